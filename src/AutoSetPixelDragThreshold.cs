@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Sets the drag threshold from a physical distance, so it feels the same on every screen density.
+/// </summary>
+public class AutoSetPixelDragThreshold : MonoBehaviour
+{
+    private const float inchToCm = 2.54f;
+
+    [SerializeField]
+    private int dragFactor = 5;
+
+    [SerializeField]
+    private float dragThresholdCM = 0.5f;
+
+    [SerializeField]
+    private float curValue = 5;
+	void Start ()
+    {
+        if (EventSystem.current == null)
+        {
+            return;
+        }
+        // Example: 0.5 cm at 326 dpi gives 0.5 * 326 / 2.54 = 64 pixels. If Screen.dpi is 0 the
+        // result is 0, which makes any movement count as a drag.
+        curValue = (int)((dragThresholdCM * Screen.dpi) / inchToCm);
+        EventSystem.current.pixelDragThreshold = (int)((dragThresholdCM * Screen.dpi) / inchToCm);
+    }
+}

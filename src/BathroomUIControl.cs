@@ -1,0 +1,152 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+using TabTale;
+
+/// <summary>
+/// Plays the refusal reaction when playRefuseAni fires, then pops in four water splashes, plays
+/// particles and slides in the hand hint.
+/// </summary>
+public class BathroomUIControl : GameView
+{
+
+	private Image image1;
+	private Image image2;
+	private Image image3;
+	private Image image4;
+	private Texture2D imageColor1;
+	private Texture2D imageColor2;
+	private Texture2D imageColor3;
+	private Texture2D imageColor4;
+	public GameObject UIRight;
+	public GameObject UIHand;
+	public Image shua;
+	public GameBathroomSceneManager click;
+	private float random1;
+	/// <summary>
+	/// True only while no reaction sequence is running.
+	/// </summary>
+	private bool one = true;
+
+	[Inject]
+	public TabTale.Zenmenia.GameData gameData { get; set; }
+	
+	protected override void OnRegister()
+	{
+		gameData.playRefuseAni.AddListener(diveWater);
+	}
+	
+	protected override void OnUnRegister()
+	{
+		gameData.playRefuseAni.RemoveListener(diveWater);
+	}
+
+	/// <summary>
+	/// Calls during a running sequence are ignored, and clicks stay blocked until AddImage clears
+	/// the guard.
+	/// </summary>
+	void diveWater(string name)
+	{
+		if (one)
+		{
+			one = false;
+			click.noClick = false;
+			// The same value feeds the animator's RCT parameter and picks the wait in AddImage.
+			random1 = UnityEngine.Random.value;
+			GameObject.Find("bathCharacter").GetComponent<Animator>().SetFloat("RCT", random1);
+			GameObject.Find("bathCharacter").GetComponent<Animator>().Play(name, 0, 0f);
+			LeanTween.moveLocalX(UIRight, 70f, 0.1f);
+			StartCoroutine(AddImage());
+		}
+	}
+
+	
+	/// <summary>
+	/// With random1 at 0.7, the last splash starts 2.5 + 1.6 + 0.5 + 0.4 + 0.4 = 5.4 s after the
+	/// call.
+	/// </summary>
+	IEnumerator  AddImage()
+	{
+		GameObject shui1 = Instantiate(Resources.Load("image1") as  GameObject);
+		GameObject shui2 = Instantiate(Resources.Load("image2") as  GameObject);
+		GameObject shui3 = Instantiate(Resources.Load("image3") as  GameObject);
+		GameObject shui4 = Instantiate(Resources.Load("image4") as  GameObject);
+		GameObject shui_parent = GameObject.Find("Waters");
+		shui1.transform.SetParent(shui_parent.transform);
+		shui2.transform.SetParent(shui_parent.transform);
+		shui3.transform.SetParent(shui_parent.transform);
+		shui4.transform.SetParent(shui_parent.transform);
+		shui1.transform.localPosition = Vector3.zero;
+		shui2.transform.localPosition = Vector3.zero;
+		shui3.transform.localPosition = Vector3.zero;
+		shui4.transform.localPosition = Vector3.zero;
+		// Zero scale hides each splash until its tween grows it to full size.
+		shui1.transform.localScale = Vector3.zero;
+		shui2.transform.localScale = Vector3.zero;
+		shui3.transform.localScale = Vector3.zero;
+		shui4.transform.localScale = Vector3.zero;
+		image1 = shui1.transform.GetComponentInChildren<Image>();
+		image2 = shui2.transform.GetComponentInChildren<Image>();
+		image3 = shui3.transform.GetComponentInChildren<Image>();
+		image4 = shui4.transform.GetComponentInChildren<Image>();
+		imageColor1 = (Texture2D) image1.mainTexture;
+		imageColor2 = (Texture2D) image2.mainTexture;
+		imageColor3 = (Texture2D) image3.mainTexture;
+		imageColor4 = (Texture2D) image4.mainTexture;
+		// Each source texture is copied into a new ARGB32 texture, and GetPixels needs the source
+		// to be readable.
+		Texture2D newImage1 = new Texture2D(imageColor1.width, imageColor1.height,TextureFormat.ARGB32, false);
+		Texture2D newImage2 = new Texture2D(imageColor2.width, imageColor2.height,TextureFormat.ARGB32, false);
+		Texture2D newImage3 = new Texture2D(imageColor3.width, imageColor3.height,TextureFormat.ARGB32, false);
+		Texture2D newImage4 = new Texture2D(imageColor4.width, imageColor4.height,TextureFormat.ARGB32, false);
+		Color[] mixedPixels1 = imageColor1.GetPixels();
+		newImage1.SetPixels(mixedPixels1); 
+		newImage1.Apply();
+		Color[] mixedPixels2 = imageColor2.GetPixels();
+		newImage2.SetPixels(mixedPixels2); 
+		newImage2.Apply();
+		Color[] mixedPixels3 = imageColor3.GetPixels();
+		newImage3.SetPixels(mixedPixels3); 
+		newImage3.Apply();
+		Color[] mixedPixels4 = imageColor4.GetPixels();
+		newImage4.SetPixels(mixedPixels4); 
+		newImage4.Apply();
+		imageColor1 = newImage1;
+		imageColor2 = newImage2;
+		imageColor3 = newImage3;
+		imageColor4 = newImage4;
+		// Fixed pixel rects mean each source texture must be at least this size, e.g. 355 by 322
+		// for the first.
+		Sprite spriteImage1 = Sprite.Create(imageColor1,new Rect(0, 0, 355, 322), new Vector2(0.5f, 0.5f));
+		Sprite spriteImage2 = Sprite.Create(imageColor2,new Rect(0, 0, 203, 311), new Vector2(0.5f, 0.5f));
+		Sprite spriteImage3 = Sprite.Create(imageColor3,new Rect(0, 0, 421, 417), new Vector2(0.5f, 0.5f));
+		Sprite spriteImage4 = Sprite.Create(imageColor4,new Rect(0, 0, 203, 311), new Vector2(0.5f, 0.5f));
+		image1.sprite = spriteImage1;
+		image2.sprite = spriteImage2;
+		image3.sprite = spriteImage3;
+		image4.sprite = spriteImage4;
+		if (random1 >0.5f)
+		{
+			yield return new WaitForSeconds(2.5f);
+		}
+		else
+		{
+			yield return new WaitForSeconds(1.5f);
+		}
+		GameObject.Find("laber").GetComponent<ParticleSystem>().Play();
+		yield return new WaitForSeconds(1.6f);
+		LeanTween.scale(shui1, Vector3.one,0.2f);
+		yield return new WaitForSeconds(0.5f);
+		LeanTween.scale(shui2, Vector3.one, 0.2f);
+		yield return new WaitForSeconds(0.4f);
+		LeanTween.scale(shui3, Vector3.one, 0.2f);
+		yield return new WaitForSeconds(0.4f);
+		LeanTween.scale(shui4, Vector3.one, 0.2f);
+		shua.enabled = true;
+		UIHand.transform.FindChild("Image").gameObject.SetActive(true);
+		LeanTween.moveLocalX(UIHand, -74f, 1f);
+		// The guard and clicks are re-armed only after the last tween has started.
+		one = true;
+		click.noClick = true;
+	}
+}

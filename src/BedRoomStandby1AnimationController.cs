@@ -1,0 +1,125 @@
+using UnityEngine;
+
+public class BedRoomStandby1AnimationController : StateMachineBehaviour
+{
+    private float moodValue;
+
+    public string isName = string.Empty;
+
+    override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+        base.OnStateEnter(animator, stateInfo, layerIndex);
+        BedRoomData.Instance.bedroomResponseMoodValue.AddListener(onGetMoodeValueHandler);
+        BedRoomData.Instance.bedroomRequestMoodValue.Dispatch();
+        // moodValue here still holds the last received value unless the response listener answers
+        // synchronously during the request dispatch.
+        if (moodValue > 0 && BedRoomData.Instance.currentUseToolType == BedRoomToolType.Comb)
+        {
+            BedRoomData.Instance.showBedRoomHitHeadArea.Dispatch(true);
+        }
+        else
+        {
+            BedRoomData.Instance.showBedRoomHitHeadArea.Dispatch(false);
+        }
+	}
+
+	override public void OnStateUpdate (Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+        base.OnStateUpdate(animator, stateInfo, layerIndex);
+        // Once per finished loop, picks the next body animation from mood: 0 cries, below 0.25
+        // screams or poses, below 0.5 speaks or poses, otherwise standby.
+        if (stateInfo.IsName(isName) && stateInfo.normalizedTime >= 1)
+        {
+            BedRoomData.Instance.bedroomRequestMoodValue.Dispatch();
+            string pose = string.Empty;
+            if (moodValue == 0)
+            {
+                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_CRY);
+                // Except in common_standby_1 or clear-screen mode, tools are re-enabled and the
+                // tool use is marked finished.
+                if (isName != "common_standby_1" && !BedRoomData.Instance.inClearScreen)
+                {
+                    BedRoomData.Instance.bedRoomToolsEnableDrag.Dispatch(true);
+                    BedRoomData.Instance.bedRoomUseToolFinish.Dispatch();
+                }
+                else
+                {
+                    BedRoomData.Instance.showBedRoomHitHeadArea.Dispatch(true);
+                }
+            }
+            else if (moodValue > 0 && moodValue < 0.25f)
+            {
+                pose = randomPos();
+                if (pose == string.Empty)
+                {
+                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SCREAM);
+                }
+                else
+                {
+                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, pose);
+                }
+                if (isName != "common_standby_1" && !BedRoomData.Instance.inClearScreen)
+                {
+                    BedRoomData.Instance.bedRoomToolsEnableDrag.Dispatch(true);
+                    BedRoomData.Instance.bedRoomUseToolFinish.Dispatch();
+                }
+                else
+                {
+                    BedRoomData.Instance.showBedRoomHitHeadArea.Dispatch(true);
+                }
+            }
+            else if (moodValue >= 0.25f && moodValue < 0.5f)
+            {
+                pose = randomPos();
+                if (pose == string.Empty)
+                {
+                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
+                }
+                else
+                {
+                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, pose);
+                }
+                if (isName != "common_standby_1" && !BedRoomData.Instance.inClearScreen)
+                {
+                    BedRoomData.Instance.bedRoomToolsEnableDrag.Dispatch(true);
+                    BedRoomData.Instance.bedRoomUseToolFinish.Dispatch();
+                }
+                else
+                {
+                    BedRoomData.Instance.showBedRoomHitHeadArea.Dispatch(true);
+                }
+            }
+            else
+            {
+                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
+            }
+        }
+	}
+
+    /// <summary>
+    /// Returns empty about half the time; otherwise one of common_pose01_0 to common_pose06_0, as
+    /// the int Range excludes 7.
+    /// </summary>
+    private string randomPos()
+    {
+        string cmd = string.Empty;
+        float a = UnityEngine.Random.Range(0f, 1f);
+        if (a > 0.5f)
+        {
+            int pos = UnityEngine.Random.Range(1, 7);
+            cmd = "common_pose0"+pos+"_0";
+        }
+        return cmd;
+    }
+
+    override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+        base.OnStateExit(animator, stateInfo, layerIndex);
+        BedRoomData.Instance.bedroomResponseMoodValue.RemoveListener(onGetMoodeValueHandler);
+	}
+
+    private void onGetMoodeValueHandler(float fvalue)
+    {
+        moodValue = fvalue;
+    }
+}

@@ -1,0 +1,124 @@
+using UnityEngine;
+using System.Collections;
+using strange.extensions.mediation.impl;
+using TabTale;
+using TabTale.Zenmenia;
+using TabTale.Plugins.IAP;
+using SoomlaGoogleV4;
+
+
+/// <summary>
+/// Book reading button that turns on the microphone while reading and stops it when reading ends.
+/// </summary>
+public class BedRoomreadBookDragButton : BedRoomDragButton
+{
+	[Inject]
+	public IModalityManager modalityManager{get; set;}
+	private MicrophoneController mMicpCtrl;
+
+	protected override void OnEnable ()
+	{
+		base.OnEnable ();
+		BedRoomData.Instance.bedRoomReadBookState.AddListener (onReadBookStateHandler);
+	}
+
+	protected override void OnDisable ()
+	{
+		base.OnDisable ();
+		BedRoomData.Instance.bedRoomReadBookState.RemoveListener (onReadBookStateHandler);
+		// Stopping by name only ends coroutines started by name; InitMicp is started with an
+		// IEnumerator.
+		StopCoroutine ("InitMicp");
+	}
+
+	private void onReadBookStateHandler (bool b)
+	{
+		if (b) {
+			startMicp ();
+
+			BedRoomData.Instance.bedroomStopSoundLayer.Dispatch (SoundLayer.Main);
+			soundManager.StopSoundLayer (SoundLayer.Music);
+
+			BedRoomData.Instance.inBookPlayBgMusic = false;
+		} else {
+			stopMicp ();
+		}
+	}
+
+	private void startMicp(){
+		StartCoroutine (InitMicp ());
+	}
+
+	private void stopMicp(){
+		StopCoroutine ("InitMicp");
+	}
+	private bool hasInit;
+	/// <summary>
+	/// Waits for the controller's authorization, asks for record audio once per session, then waits
+	/// for both grants before wiring callbacks and recording.
+	/// </summary>
+	IEnumerator InitMicp ()
+	{
+		mMicpCtrl = GetComponent<MicrophoneController> ();
+		mMicpCtrl.UserAuthorizationMicrophone ();
+		while (mMicpCtrl.AuthorizationMicrophoneing) {
+			yield return new WaitForEndOfFrame ();
+		}
+
+		if (!BedRoomData.Instance.androidHasKnowSingPrompt) {
+			androidHasAuthorizationMicrophone = false;
+			StartCoroutine (pluginManager.RequestPremission ("android.permission.RECORD_AUDIO", GameLocalization.Get ("txt_permission_rationale_use_record_audio"), (bool passed) => {
+				BedRoomData.Instance.androidHasKnowSingPrompt = true;
+				androidHasAuthorizationMicrophone = passed;
+
+				return;
+			}));
+		}
+
+		// If the prompt was already shown this session, the flag stays false and this loop waits
+		// until a grant sets it.
+		while (!androidHasAuthorizationMicrophone) {
+			yield return new WaitForEndOfFrame ();
+		}
+
+		while (!mMicpCtrl.HasAuthorizationMicrophone) {
+			yield return new WaitForEndOfFrame ();
+		}
+		mMicpCtrl.MicrophoneStartRecord = HandleMicrophoneStartRecord;
+		mMicpCtrl.MicrophoneEndRecord = HandleMicrophoneEndRecord;
+		mMicpCtrl.MicrophoneStartSpeak = HandleMicrophoneStartSpeak;
+		mMicpCtrl.MicrophoneEndSpeak = HandleMicrophoneEndSpeak;
+
+		mMicpCtrl.IsCanRecord = true; 
+		mMicpCtrl.Play ();
+	}
+		
+
+	void HandleMicrophoneStartRecord ()
+	{
+	}
+
+	void HandleMicrophoneEndRecord ()
+	{
+	}
+
+	void HandleMicrophoneStartSpeak ()
+	{
+	}
+
+	void HandleMicrophoneEndSpeak ()
+	{
+		StartCoroutine (EndSpeak ());
+	}
+
+	/// <summary>
+	/// Recording is turned off a frame after speech ends, letting the end callback finish first.
+	/// </summary>
+	IEnumerator EndSpeak ()
+    {
+		yield return new WaitForEndOfFrame();
+		mMicpCtrl.IsCanRecord = false;
+	}
+
+	bool androidHasAuthorizationMicrophone = false;
+}

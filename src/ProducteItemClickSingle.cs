@@ -1,0 +1,6 @@
+/// <summary>
+/// Each dispatch carries one string to its listeners.
+/// </summary>
+public class ProducteItemClickSingle : strange.extensions.signal.impl.Signal<string>
+{
+}

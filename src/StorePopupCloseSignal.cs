@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries no payload; listeners get no arguments.
+/// </summary>
+public class StorePopupCloseSignal : strange.extensions.signal.impl.Signal
+{
+}

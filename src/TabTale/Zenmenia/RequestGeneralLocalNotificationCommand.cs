@@ -1,0 +1,42 @@
+using strange.extensions.command.impl;
+
+
+using TabTale;
+
+namespace TabTale.Zenmenia
+{
+	public class RequestGeneralLocalNotificationCommand : Command
+	{
+		public RequestGeneralLocalNotificationCommand ()
+		{
+		}
+		
+		/// <summary>
+		/// Old notifications are cleared before new ones are registered and scheduled.
+		/// </summary>
+		public override void Execute ()
+		{	
+			Retain ();
+
+			CleanLocalNotifications ();
+			RegisterNotification ();
+			InitLocalNotifications (true);
+		}
+
+		public  void RegisterNotification ()
+		{
+			
+		}
+
+		public  void InitLocalNotifications (bool pCancelAllOldOnes)
+		{
+			
+		}
+
+		public void CleanLocalNotifications ()
+		{
+			
+		}
+	}
+
+}

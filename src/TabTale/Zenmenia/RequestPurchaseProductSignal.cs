@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+using UnityEngine;
+
+namespace TabTale.Zenmenia
+{
+	public class RequestPurchaseProductSignal:Signal<GameProductId>
+	{
+	}
+}
