@@ -3,49 +3,6 @@ using strange.extensions.signal.impl;
 using UnityEngine;
 
 /// <summary>
-/// Values start at 8 and then count up one by one, so Bobby is 9 and Pacifier is 15; code that
-/// indexes arrays by this enum must subtract the offset.
-/// </summary>
-public enum BedRoomToolType {
-	None = 0,
-	BabyBear = 8,
-	Bobby,
-	Cookie,
-	RubberDuck,
-	music,
-	Book,
-	Milk,
-	Pacifier,
-
-	/// <summary>
-	/// zSum follows the last real member and works as a count or end marker, so new members belong
-	/// above it.
-	/// </summary>
-	zSum
-}
-
-public enum BedRoomWantSomething {
-	None,
-	Bear,
-	Book,
-	Milk,
-	Nipple,
-	Radio,
-	Sleep,
-	Pillow,
-
-	zSum
-}
-
-public enum BedRoomBabyIsLike {
-	Unlike,
-	Like,
-	Throw,
-
-	zSum
-}
-
-/// <summary>
 /// Shared bedroom state and signals live in one lazily created instance, so every listener must add
 /// and remove itself through Instance.
 /// </summary>

@@ -286,6 +286,7 @@ public enum BedRoomToolType
 	BabyBear    = 3,     // 小熊
 	Book        = 4,     // 绘本
 	FeedingBottle = 5,   // 奶瓶
+	Comb        = 6,
 }
 public enum BooProgressType
 {
