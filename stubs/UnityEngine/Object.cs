@@ -53,6 +53,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
+        [Obsolete("use Destroy")] public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+
         public static void DestroyImmediate(Object obj)
         {
             if (IsNull(obj)) return;
