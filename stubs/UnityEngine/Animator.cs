@@ -25,6 +25,8 @@ namespace UnityEngine
             m_NormalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
         }
 
+        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo(m_State, m_NormalizedTime);
