@@ -3,11 +3,11 @@
 using System;
 
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-public class Inject : Attribute
+public class InjectAttribute : Attribute
 {
 }
 
 [AttributeUsage(AttributeTargets.Method)]
-public class PostConstruct : Attribute
+public class PostConstructAttribute : Attribute
 {
 }

@@ -71,9 +71,9 @@ namespace strange.extensions.injector.impl
         internal void Inject(object target, IDictionary<Type, object> extras)
         {
             Type type = target.GetType();
-            foreach (PropertyInfo p in type.GetProperties(Members).Where(p => p.IsDefined(typeof(Inject), true) && p.CanWrite))
+            foreach (PropertyInfo p in type.GetProperties(Members).Where(p => p.IsDefined(typeof(InjectAttribute), true) && p.CanWrite))
                 p.SetValue(target, GetInstance(p.PropertyType, extras));
-            foreach (MethodInfo m in type.GetMethods(Members).Where(m => m.IsDefined(typeof(PostConstruct), true)))
+            foreach (MethodInfo m in type.GetMethods(Members).Where(m => m.IsDefined(typeof(PostConstructAttribute), true)))
                 m.Invoke(target, null);
         }
     }

@@ -1,0 +1,21 @@
+public enum ParkAnimationAvatar
+{
+    Body,
+    Swing,
+    Carousel,
+    Inflatable,
+    InflatableFill,
+    IcecreamTruck,
+    Icecream1,
+    Icecream2,
+    Icecream3,
+    Icecream4,
+    Icecream5,
+    BalloonHydrogen,
+    Balloon1,
+    Balloon2,
+    Balloon3,
+    Balloon4,
+    Balloon5,
+    BalloonEnd,
+}

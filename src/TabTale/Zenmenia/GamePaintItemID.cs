@@ -1,0 +1,6 @@
+namespace TabTale.Zenmenia
+{
+    public enum GamePaintItemID
+    {
+    }
+}

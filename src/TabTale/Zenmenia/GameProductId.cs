@@ -1,0 +1,14 @@
+namespace TabTale.Zenmenia
+{
+    public enum GameProductId
+    {
+        None,
+        FullVersion,
+        Park,
+        Bath,
+        Doctor,
+        Photobooth,
+        AllItems,
+        NoAds,
+    }
+}

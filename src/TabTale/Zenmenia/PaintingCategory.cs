@@ -1,0 +1,10 @@
+namespace TabTale.Zenmenia
+{
+    public enum PaintingCategory
+    {
+        PaintingCategory_Brush,
+        PaintingCategory_Bucket,
+        PaintingCategory_Eraser,
+        PaintingCategory_Sticker,
+    }
+}

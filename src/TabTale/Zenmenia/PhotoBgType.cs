@@ -1,0 +1,8 @@
+namespace TabTale.Zenmenia
+{
+    public enum PhotoBgType
+    {
+        RealBg_FrontCamera,
+        RealBg_BackCamera,
+    }
+}

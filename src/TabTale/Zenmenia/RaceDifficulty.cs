@@ -1,0 +1,8 @@
+namespace TabTale.Zenmenia
+{
+    public enum RaceDifficulty
+    {
+        Easy,
+        Hard,
+    }
+}

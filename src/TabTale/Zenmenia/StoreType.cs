@@ -1,0 +1,9 @@
+namespace TabTale.Zenmenia
+{
+    public enum StoreType
+    {
+        Main,
+        Mini,
+        ItemMini,
+    }
+}

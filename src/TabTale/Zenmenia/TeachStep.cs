@@ -1,0 +1,11 @@
+namespace TabTale.Zenmenia
+{
+    public enum TeachStep
+    {
+        MapPartyFirstTip,
+        MapPartySecondTip,
+        DressupTip,
+        MapSelectCharacter,
+        MapPartyInvitation,
+    }
+}

@@ -1,0 +1,8 @@
+namespace TabTale.Zenmenia
+{
+    using strange.extensions.signal.impl;
+
+    public class UICategoryItemButtonSelectSignal : Signal<TallenorAssetData>
+    {
+    }
+}
