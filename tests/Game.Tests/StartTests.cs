@@ -63,11 +63,12 @@ public class StartTests
         SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
         bool mapBuilt = false;
         Harness.Scene("Map", () => mapBuilt = true);
+        Harness.Scene("CoverPage", () => Harness.Make("Play", null, typeof(GameLoadLevelButtonView)).GetComponent<GameLoadLevelButtonView>().targetSceneId = GameSceneID.Map);
         game.Start();
         List<bool> lockMask = Harness.Record(Harness.Get<GameSceneLockMaskSignal>());
         List<GameSceneID> ended = Harness.Record(Harness.Get<GameData>().endSceneSignal);
 
-        Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
+        GameObject.Find("Play").GetComponent<GameLoadLevelButtonView>().OnPointerClick(null);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Bath);
         Harness.Run(0.1f);
         Assert.NotNull(GameObject.Find("UI Scene Transition(Clone)"));
