@@ -8,7 +8,8 @@ namespace TabTale
 {
     public enum IModalMaskType
     {
-        NonMasked
+        NonMasked,
+        Masked
     }
 
     public interface IModalHandle

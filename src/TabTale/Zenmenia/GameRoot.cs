@@ -19,6 +19,7 @@ namespace TabTale.Zenmenia
             GameMainController pMainController = pControllers.AddComponent<GameMainController>();
             GamePluginManager pPluginManager = pControllers.AddComponent<GamePluginManager>();
             GamePlayerDressController pDressController = pControllers.AddComponent<GamePlayerDressController>();
+            pControllers.AddComponent<GameMoodBarView>();
             new GameObject("ScreenMask", typeof(GameScreenMask)).transform.SetParent(pControllers.transform, false);
             new GameObject("DialogCanvas").transform.SetParent(transform, false);
 
