@@ -1,6 +1,7 @@
 // Stand-in for the SDK's ads: no ad is ready unless a test's own call makes one ready and says
 // how it ends. Interstitials go through the location manager (LocationClosedSignal when shown and
-// closed); rewarded ads through IRewardedAds and the rewarded signals.
+// closed); rewarded ads through IRewardedAds and the rewarded signals (RequestRewardedAdsSignal is
+// answered by RewardedAdResultSignal).
 using strange.extensions.signal.impl;
 
 namespace TabTale.Publishing
@@ -61,10 +62,50 @@ namespace TabTale
 
     public class RewardedAdReadySignal : Signal<bool> { }
 
+    public enum GameElementType
+    {
+        State,
+        Item
+    }
+
+    /// <summary>What a rewarded ad is asked for; only its key is read back.</summary>
+    public class GameElementData
+    {
+        public string key;
+
+        public GameElementData(GameElementType type, string key, int amount = 0) { this.key = key; }
+    }
+
+    public class RequestRewardedAdsSignal : Signal<GameElementData> { }
+
+    public class RewardedAdResultSignal : Signal<bool, GameElementData> { }
+
     public class RewardedAds : IRewardedAds
     {
         bool m_Ready;
+        bool m_Rewarded;
+
+        [Inject] public RequestRewardedAdsSignal requestSignal { get; set; }
+        [Inject] public RewardedAdResultSignal resultSignal { get; set; }
+
+        /// <summary>For a test's own call only: one ad is ready, and it ends rewarded or not.</summary>
+        public void MakeReady(bool rewarded)
+        {
+            m_Ready = true;
+            m_Rewarded = rewarded;
+        }
 
         public bool IsAdReady() { return m_Ready; }
+
+        [PostConstruct]
+        public void ListenToRequests() { requestSignal.AddListener(Show); }
+
+        /// <summary>The ad plays and is used up; with none ready the request ends unrewarded.</summary>
+        void Show(GameElementData data)
+        {
+            bool rewarded = m_Ready && m_Rewarded;
+            m_Ready = false;
+            resultSignal.Dispatch(rewarded, data);
+        }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW and AssetBundle: a file:// URL really reads the file; any other URL
-// ends with an error (there is no network). An asset bundle is blank, as the art is missing.
+// ends with an error (there is no network). An asset bundle is blank, as the art is missing, and
+// LoadFromCacheOrDownload gives one for any URL.
 using System;
 using System.IO;
 
@@ -22,7 +23,10 @@ namespace UnityEngine
                 m_Bytes = File.ReadAllBytes(uri.LocalPath);
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+        WWW() { }
+
+        /// <summary>The bundles are art, which is missing: any URL gives a blank bundle.</summary>
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW { m_Bundle = new AssetBundle() }; }
 
         public string error { get; private set; }
         public override bool keepWaiting { get { return false; } }

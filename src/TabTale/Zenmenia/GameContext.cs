@@ -68,9 +68,24 @@ namespace TabTale.Zenmenia
             injectionBinder.Bind<InvitationGoNowSigin>().ToSingleton();
             injectionBinder.Bind<PaintingCategoryClickSigin>().ToSingleton();
             injectionBinder.Bind<ProducteItemClickSingle>().ToSingleton();
+            injectionBinder.Bind<RequestRewardedAdsSignal>().ToSingleton();
+            injectionBinder.Bind<RewardedAdResultSignal>().ToSingleton();
+            injectionBinder.Bind<ResultClothAssetBundleSignal>().ToSingleton();
+            injectionBinder.Bind<ResultAssetIconSignal>().ToSingleton();
+            injectionBinder.Bind<ResultAssetMaterialSignal>().ToSingleton();
+            injectionBinder.Bind<GameDesignCharacterFinishedSignal>().ToSingleton();
+            injectionBinder.Bind<TallenorAssetData>().To<TallenorAssetData>();
 
             commandBinder.Bind<GameLoadLevelSignal>().To<GameLoadLevelButtonCommand>();
             commandBinder.Bind<RequestGeneralLocalNotificationSignal>().To<RequestGeneralLocalNotificationCommand>();
+            commandBinder.Bind<GameDesignDressSignal>().To<GameDesignDressCommand>();
+            commandBinder.Bind<GameDesignFaceliftSignal>().To<GameDesignFaceliftCommand>();
+            commandBinder.Bind<GameMegaMorphSignal>().To<GameMegaMorphCommand>();
+            commandBinder.Bind<GameDesignSkinColorByColorSignal>().To<GameDesignSkinColorByColorCommand>();
+            commandBinder.Bind<GameDesignSkinColorByTextureSignal>().To<GameDesignSkinColorByTextureCommand>();
+            commandBinder.Bind<RequestClothAssetBundleSignal>().To<RequestAssetBundleCommand>();
+            commandBinder.Bind<RequestAssetIconSignal>().To<RequestAssetIconCommand>();
+            commandBinder.Bind<RequestAssetMaterialSignal>().To<RequestAssetMaterialCommand>();
         }
 
         public override void Launch()

@@ -20,8 +20,6 @@ namespace TabTale.Zenmenia
 		public GameCharacterTypes characterType { get; set; }
 		[Inject]
 		public GameCharacterController curCharacterController { get; set; }
-		[Inject]
-		public bool isRecordData { get; set; }
         [Inject]
         public ItemConfigModel itemConfigModel { get; set; }
         [Inject]
