@@ -9,7 +9,7 @@ using TabTale.Publishing;
 public class MainStoreManager : CCPopupView {
     [Inject] public GameData gameData { get; set; }
 
-    [Inject] public StoreUpdatePriceSignal m_RequestUpdatePriceSignal { get; set; }
+    [Inject] public RequestUpdatePriceSignal m_RequestUpdatePriceSignal { get; set; }
 
     [Inject] public InventoryStateModel m_Inventory { get; set; }
 
@@ -85,8 +85,8 @@ public class MainStoreManager : CCPopupView {
         else if (button == reSetButton)
             StoreReset();
         else if (button == restoreButton) {
-            // A click on the restore button is ignored unless it carries a RestoreButtonView.
-            RestoreButtonView restore = button.GetComponent<RestoreButtonView>();
+            // A click on the restore button is ignored unless it carries a GameRestoreButtonView.
+            GameRestoreButtonView restore = button.GetComponent<GameRestoreButtonView>();
             if (restore != null) {
                 restore.OnClick();
             }
@@ -123,7 +123,7 @@ public class MainStoreManager : CCPopupView {
 
     public override void OnDelayClose() {
         base.OnDelayClose();
-        if (m_MainCtrl.IsSceneLocked(gameData.currentSceneId)) {
+        if (m_MainControl.IsSceneLocked(gameData.currentSceneId)) {
 
         }
     }

@@ -8,7 +8,7 @@ using TabTale.Zenmenia;
 
 public class SceneLockManager : GameView {
     [Inject] public GameData gameData { get; set; }
-    [Inject] public StoreUpdatePriceSignal m_RequestUpdatePriceSignal { get; set; }
+    [Inject] public RequestUpdatePriceSignal m_RequestUpdatePriceSignal { get; set; }
 
     [SerializeField] private CUIBaseButton m_BackButton;
     [SerializeField] private GameObject m_TimeCountDown;

@@ -25,6 +25,7 @@ namespace TabTale
     public class LocationResult
     {
         public ApplicationLocation location;
+        public bool success;
     }
 
     public class LocationClosedSignal : Signal<LocationResult> { }
@@ -42,8 +43,13 @@ namespace TabTale
         bool m_Ready;
 
         [Inject] public LocationClosedSignal locationClosedSignal { get; set; }
+        [Inject] public RequestInterstitialSignal requestInterstitialSignal { get; set; }
 
         public int Shown { get; private set; }
+
+        /// <summary>A requested interstitial plays at the scene-transitions location.</summary>
+        [PostConstruct]
+        public void ListenToRequests() { requestInterstitialSignal.AddListener(() => Show(ApplicationLocation.SceneTransitions)); }
 
         /// <summary>For a test's own call only: an ad is ready at every location.</summary>
         public void MakeReady() { m_Ready = true; }
@@ -56,7 +62,7 @@ namespace TabTale
             if (!m_Ready) return;
             m_Ready = false;
             Shown++;
-            locationClosedSignal.Dispatch(new LocationResult { location = location });
+            locationClosedSignal.Dispatch(new LocationResult { location = location, success = true });
         }
     }
 
@@ -80,6 +86,8 @@ namespace TabTale
 
     public class RewardedAdResultSignal : Signal<bool, GameElementData> { }
 
+    public class RewardedAdClosedSignal : Signal<bool> { }
+
     public class RewardedAds : IRewardedAds
     {
         bool m_Ready;
@@ -87,6 +95,7 @@ namespace TabTale
 
         [Inject] public RequestRewardedAdsSignal requestSignal { get; set; }
         [Inject] public RewardedAdResultSignal resultSignal { get; set; }
+        [Inject] public RewardedAdClosedSignal closedSignal { get; set; }
 
         /// <summary>For a test's own call only: one ad is ready, and it ends rewarded or not.</summary>
         public void MakeReady(bool rewarded)
@@ -103,9 +112,11 @@ namespace TabTale
         /// <summary>The ad plays and is used up; with none ready the request ends unrewarded.</summary>
         void Show(GameElementData data)
         {
+            bool shown = m_Ready;
             bool rewarded = m_Ready && m_Rewarded;
             m_Ready = false;
             resultSignal.Dispatch(rewarded, data);
+            if (shown) closedSignal.Dispatch(rewarded);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the SDK's billing service: a plain stand-in that answers unpaid. Nothing is
-// purchased unless a test's own call (SetPurchased) says so; no start, setting or date does.
+// purchased and no purchase goes through unless a test's own call (SetPurchased,
+// SucceedNextPurchase) says so; no start, setting or date does.
 using System.Collections.Generic;
 using strange.extensions.signal.impl;
 
@@ -44,5 +45,18 @@ namespace TabTale
 
         /// <summary>For a test's own call only: the store reports this product as bought.</summary>
         public void SetPurchased(string iapId) { m_Purchased.Add(iapId); }
+
+        bool m_NextPurchaseSucceeds;
+
+        /// <summary>For a test's own call only: the next purchase goes through.</summary>
+        public void SucceedNextPurchase() { m_NextPurchaseSucceeds = true; }
+
+        internal bool Purchase(string iapId)
+        {
+            bool bought = m_NextPurchaseSucceeds && iapId != null;
+            m_NextPurchaseSucceeds = false;
+            if (bought) m_Purchased.Add(iapId);
+            return bought;
+        }
     }
 }

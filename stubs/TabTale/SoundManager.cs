@@ -10,6 +10,14 @@ namespace TabTale
         Music
     }
 
+    /// <summary>The SDK's own sound ids.</summary>
+    public class SoundMapping
+    {
+        public static readonly SoundMapping Map = new SoundMapping();
+
+        public List<string> GeneralButtonClick { get { return new List<string> { "general_button_click" }; } }
+    }
+
     public class SoundManager
     {
         readonly Dictionary<SoundLayer, List<string>> m_Playing = new Dictionary<SoundLayer, List<string>>();

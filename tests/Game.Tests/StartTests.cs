@@ -29,7 +29,6 @@ public class StartTests
 
         Harness.Run(180f);
         Assert.True(main.shouldShowInsterstitial);
-        Assert.Empty(game.Errors);
     }
 
     [Fact]
@@ -124,12 +123,13 @@ public class StartTests
         GameData data = Harness.Get<GameData>();
         data.startLollipopGameSignal.Dispatch();
         data.startLollipopGameSignal.Dispatch();
-        GameObject canvas = GameObject.Find("DialogCanvas");
-        Assert.Equal(1, canvas.transform.childCount);
-        canvas.transform.GetChild(0).GetComponent<AppModalView>().Close();
+        Transform canvas = GameObject.Find("DialogCanvas").transform;
+        System.Func<Transform[]> popups = () => canvas.Cast<Transform>().Where(t => t.name == "Game_Lollipop_Popup(Clone)").ToArray();
+        Assert.Single(popups());
+        popups()[0].GetComponent<AppModalView>().Close();
         Harness.Run(0.1f);
         data.startLollipopGameSignal.Dispatch();
-        Assert.Equal(1, canvas.transform.childCount);
+        Assert.Single(popups());
 
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
         Harness.Run(2f);

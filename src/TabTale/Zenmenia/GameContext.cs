@@ -42,6 +42,11 @@ namespace TabTale.Zenmenia
             injectionBinder.Bind<IAnalyticsService>().To<AnalyticsService>().ToSingleton();
             injectionBinder.Bind<ILocationManager>().To<LocationManager>().ToSingleton();
             injectionBinder.Bind<IRewardedAds>().To<RewardedAds>().ToSingleton();
+            injectionBinder.Bind<StoreManager>().ToSingleton();
+            injectionBinder.Bind<IRateUsService>().To<RateUsService>().ToSingleton();
+            injectionBinder.Bind<RateUsStateModel>().ToSingleton();
+            injectionBinder.Bind<IAppInfo>().To<AppInfo>().ToSingleton();
+            injectionBinder.Bind<GeneralParameterConfigModel>().ToSingleton();
 
             injectionBinder.Bind<RequestRestoreSignal>().ToSingleton();
             injectionBinder.Bind<PurchasesRestoredSignal>().ToSingleton();
@@ -70,6 +75,10 @@ namespace TabTale.Zenmenia
             injectionBinder.Bind<ProducteItemClickSingle>().ToSingleton();
             injectionBinder.Bind<RequestRewardedAdsSignal>().ToSingleton();
             injectionBinder.Bind<RewardedAdResultSignal>().ToSingleton();
+            injectionBinder.Bind<RewardedAdClosedSignal>().ToSingleton();
+            injectionBinder.Bind<RequestUpdatePriceSignal>().ToSingleton();
+            injectionBinder.Bind<ResultPurchaseProductSignal>().ToSingleton();
+            injectionBinder.Bind<GameSceneLockAutoToMiniStore>().ToSingleton();
             injectionBinder.Bind<ResultClothAssetBundleSignal>().ToSingleton();
             injectionBinder.Bind<ResultAssetIconSignal>().ToSingleton();
             injectionBinder.Bind<ResultAssetMaterialSignal>().ToSingleton();
@@ -86,6 +95,10 @@ namespace TabTale.Zenmenia
             commandBinder.Bind<RequestClothAssetBundleSignal>().To<RequestAssetBundleCommand>();
             commandBinder.Bind<RequestAssetIconSignal>().To<RequestAssetIconCommand>();
             commandBinder.Bind<RequestAssetMaterialSignal>().To<RequestAssetMaterialCommand>();
+            commandBinder.Bind<RequestPurchaseProductSignal>().To<RequestPurchaseProductCommand>();
+            commandBinder.Bind<RequestRestoreSignal>().To<RestorePurchasesCommand>();
+            commandBinder.Bind<GameShowRateUsSignal>().To<GameShowRateUsCommand>();
+            commandBinder.Bind<GameForParentButtonSignal>().To<GameForParentButtonCommand>();
         }
 
         public override void Launch()

@@ -20,6 +20,7 @@ namespace TabTale.Zenmenia
             GamePluginManager pPluginManager = pControllers.AddComponent<GamePluginManager>();
             GamePlayerDressController pDressController = pControllers.AddComponent<GamePlayerDressController>();
             pControllers.AddComponent<GameMoodBarView>();
+            pControllers.AddComponent<GameStoreController>();
             new GameObject("ScreenMask", typeof(GameScreenMask)).transform.SetParent(pControllers.transform, false);
             new GameObject("DialogCanvas").transform.SetParent(transform, false);
 

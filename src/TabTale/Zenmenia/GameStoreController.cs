@@ -1,0 +1,65 @@
+namespace TabTale.Zenmenia
+{
+    /// <summary>
+    /// Opens the store popups when they are asked for, and the lock mask over a locked scene when
+    /// a scene has been entered; GameSceneLockMaskSignal(false) takes the mask away.
+    /// </summary>
+    public class GameStoreController : GameView
+    {
+        private const string MainStorePrefab = "Commons/Game_MainStore_Popup";
+        private const string MiniStorePrefab = "Commons/Game_MiniStore_Popup";
+        private const string LockMaskPrefab = "Commons/Game_SceneLock_Popup";
+
+        [Inject]
+        public IModalityManager modalityManager { get; set; }
+        [Inject]
+        public GameMainController mainController { get; set; }
+        [Inject]
+        public GameShowNormalStoreSignal showNormalStoreSignal { get; set; }
+        [Inject]
+        public GameShowMiniStoreSignal showMiniStoreSignal { get; set; }
+        [Inject]
+        public GameSceneLockMaskSignal lockMaskSignal { get; set; }
+
+        private IModalHandle mLockMaskHandle;
+
+        protected override void OnRegister()
+        {
+            base.OnRegister();
+            showNormalStoreSignal.AddListener(ShowNormalStore);
+            showMiniStoreSignal.AddListener(ShowMiniStore);
+            lockMaskSignal.AddListener(ProcessLockMask);
+        }
+
+        protected override void OnUnRegister()
+        {
+            showNormalStoreSignal.RemoveListener(ShowNormalStore);
+            showMiniStoreSignal.RemoveListener(ShowMiniStore);
+            lockMaskSignal.RemoveListener(ProcessLockMask);
+            base.OnUnRegister();
+        }
+
+        private void ShowNormalStore()
+        {
+            modalityManager.Add(new AppModalHandle(MainStorePrefab, IModalMaskType.NonMasked), true);
+        }
+
+        private void ShowMiniStore(bool pFromSceneLock)
+        {
+            modalityManager.Add(new AppModalHandle(MiniStorePrefab, IModalMaskType.NonMasked), true);
+        }
+
+        private void ProcessLockMask(bool pShow)
+        {
+            if (pShow && mLockMaskHandle == null && mainController.getCurSceneLock)
+            {
+                mLockMaskHandle = modalityManager.Add(new AppModalHandle(LockMaskPrefab, IModalMaskType.NonMasked), true);
+                mLockMaskHandle.CloseCompleteEvent += pHandle => mLockMaskHandle = null;
+            }
+            else if (!pShow && mLockMaskHandle != null)
+            {
+                mLockMaskHandle.Parent.GetComponent<AppModalView>().Close();
+            }
+        }
+    }
+}
