@@ -51,6 +51,36 @@ public class SharedViewTests
         Assert.Equal(Vector2.zero, button.GetComponent<RectTransform>().anchoredPosition);
     }
 
+    /// <summary>A button that stops its own drag, as the scenes' drag buttons do.</summary>
+    public class StoppingButton : CUIBaseButton
+    {
+        public void Stop() { stopDrag(false, true); }
+    }
+
+    [Fact]
+    public void AStoppedDragReturnsTheButtonAtOnceAndDraggingComesBackOnTheNextRelease()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        Transform canvas = Canvas();
+        StoppingButton button = Harness.Woken<StoppingButton>("Button", canvas, ("_canDrag", true));
+        EventTrigger trigger = button.GetComponent<EventTrigger>();
+
+        trigger.OnPointerDown(Pointer(0, 0));
+        trigger.OnBeginDrag(Pointer(0, 0));
+        trigger.OnDrag(Pointer(900, 500));
+        button.Stop();
+        Harness.Run(0.1f);
+        Assert.False(button.canDrag);
+        Assert.Equal(Vector2.zero, button.GetComponent<RectTransform>().anchoredPosition);
+        Harness.Run(1f);
+        Assert.Equal(Vector2.zero, button.GetComponent<RectTransform>().anchoredPosition);
+
+        trigger.OnPointerUp(Pointer(0, 0));
+        Harness.Run(0.1f);
+        Assert.True(button.canDrag);
+    }
+
     [Fact]
     public void ADragToolFollowsThePointerAndGoesBackToItsSlotWhenDroppedOffTarget()
     {
