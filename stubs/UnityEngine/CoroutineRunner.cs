@@ -88,7 +88,6 @@ namespace UnityEngine
             if (completed && parent != null && !parent.m_Done && parent.m_Waiting == co)
             {
                 parent.m_Waiting = null;
-                m_YieldFrame[parent] = -1;
                 Step(parent);
             }
         }

@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public int GetInstanceID() { return m_InstanceId; }
 
-        internal bool IsAlive { get { return !m_Destroyed; } }
-
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
         public static bool operator ==(Object a, Object b)

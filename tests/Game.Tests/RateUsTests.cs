@@ -8,7 +8,6 @@ using Xunit;
 
 public class RateUsTests
 {
-    static Transform Popup(string name) { return GameObject.Find("DialogCanvas").transform.Cast<Transform>().FirstOrDefault(t => t.name == name + "(Clone)"); }
 
     [Fact]
     public void RateUsOpensUnlessNeverAndEachButtonClosesIt()
@@ -20,14 +19,14 @@ public class RateUsTests
         Func<int> closes = Harness.Count(Harness.Get<RateUsCloseSignal>());
 
         Harness.Get<GameShowRateUsSignal>().Dispatch();
-        Transform shown = Popup("RateusPrefab");
+        Transform shown = Harness.Popup("RateusPrefab");
         shown.Find("Later").GetComponent<GameCommonIdButtonView>().OnPointerClick(null);
         Assert.Equal(1, closes());
         Harness.Run(0.5f);
-        Assert.Null(Popup("RateusPrefab"));
+        Assert.Null(Harness.Popup("RateusPrefab"));
 
         Harness.Get<GameShowRateUsSignal>().Dispatch();
-        RateUsEventListener buttons = Popup("RateusPrefab").GetComponent<RateUsEventListener>();
+        RateUsEventListener buttons = Harness.Popup("RateusPrefab").GetComponent<RateUsEventListener>();
         buttons.RateUsClose();
         buttons.RateUsLater();
         buttons.RateUsNow();

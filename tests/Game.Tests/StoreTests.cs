@@ -12,7 +12,6 @@ public class StoreTests
     static string Key(GameProductId id) { return StoreData.Instance.GetProductKey(id); }
     static Text Label(string name) { return Harness.Make(name, null, typeof(Text)).GetComponent<Text>(); }
     static GameObject Ui(string name, Transform parent, params Type[] components) { return Harness.Make(name, parent, new[] { typeof(RectTransform) }.Concat(components).ToArray()); }
-    static Transform Popup(string name) { return GameObject.Find("DialogCanvas").transform.Cast<Transform>().FirstOrDefault(t => t.name == name + "(Clone)"); }
 
     [Fact]
     public void AProductButtonShowsItsPriceBuysOnlyWhenTheStoreSaysSoAndThenSaysUnlocked()
@@ -102,7 +101,7 @@ public class StoreTests
 
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Store);
         Harness.Run(0.6f);
-        Transform shown = Popup("Game_MainStore_Popup");
+        Transform shown = Harness.Popup("Game_MainStore_Popup");
         Assert.Equal(1f, shown.Find("Center").localScale.x, 2);
         Assert.False(shown.Find("Restore").gameObject.activeSelf);
         Assert.False(shown.Find("God").gameObject.activeSelf);
@@ -113,7 +112,7 @@ public class StoreTests
 
         EventTriggerClick(shown.Find("Close"));
         Harness.Run(0.5f);
-        Assert.Null(Popup("Game_MainStore_Popup"));
+        Assert.Null(Harness.Popup("Game_MainStore_Popup"));
     }
 
     static void EventTriggerClick(Transform button)
@@ -158,14 +157,14 @@ public class StoreTests
 
         Harness.Get<GameShowMiniStoreSignal>().Dispatch(false);
         Harness.Run(0.6f);
-        Transform shown = Popup("Game_MiniStore_Popup");
+        Transform shown = Harness.Popup("Game_MiniStore_Popup");
         Assert.Equal(1f, shown.Find("Content").localScale.x, 2);
         Assert.InRange(shown.Find("Content/FullVersion").localScale.x, 0.95f, 1f);
         Assert.True(LeanTween.isTweening(shown.Find("Content/FullVersion").gameObject));
 
         Harness.Get<StorePopupCloseSignal>().Dispatch();
         Harness.Run(0.6f);
-        Assert.Null(Popup("Game_MiniStore_Popup"));
+        Assert.Null(Harness.Popup("Game_MiniStore_Popup"));
         Assert.Equal(new[] { false }, lockMask);
     }
 
@@ -179,18 +178,18 @@ public class StoreTests
         List<bool> miniStores = Harness.Record(Harness.Get<GameShowMiniStoreSignal>());
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Dress);
         Harness.Run(2f);
-        Assert.Null(Popup("Game_SceneLock_Popup"));
+        Assert.Null(Harness.Popup("Game_SceneLock_Popup"));
 
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Clinic);
         Harness.Run(5f);
-        Transform shown = Popup("Game_SceneLock_Popup");
+        Transform shown = Harness.Popup("Game_SceneLock_Popup");
         Assert.Equal(Vector3.zero, shown.Find("Countdown").localScale);
         shown.GetComponent<GameSceneLockMaskView>().OnLockClick();
         shown.GetComponent<GameSceneLockMaskView>().OnLockClick();
         Harness.Run(0.1f);
-        Assert.Null(Popup("Game_SceneLock_Popup"));
+        Assert.Null(Harness.Popup("Game_SceneLock_Popup"));
         Assert.Equal(new[] { true }, miniStores);
-        Assert.NotNull(Popup("Game_MiniStore_Popup"));
+        Assert.NotNull(Harness.Popup("Game_MiniStore_Popup"));
     }
 
     [Fact]
@@ -204,13 +203,13 @@ public class StoreTests
         record.nextDailyTime = DateTime.Now.AddHours(1);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Park);
         Harness.Run(2f);
-        Transform shown = Popup("Game_SceneLock_Popup");
+        Transform shown = Harness.Popup("Game_SceneLock_Popup");
         Assert.Equal(Vector3.one, shown.Find("Countdown").localScale);
         Assert.StartsWith("00:59:", shown.Find("Countdown/Time").GetComponent<Text>().text);
 
         record.nextDailyTime = DateTime.Now.AddSeconds(-1);
         Harness.Run(2f);
-        Assert.Null(Popup("Game_SceneLock_Popup"));
+        Assert.Null(Harness.Popup("Game_SceneLock_Popup"));
         Assert.Equal(1, record.dailyInvitationCount);
         Assert.False(Harness.Get<GameMainController>().GetSceneIsLocked(GameSceneID.Park));
     }

@@ -104,10 +104,12 @@ namespace TabTale.Zenmenia
         public override void Launch()
         {
             // The config database holds the store's rows, as StoreData gives them.
+            IAPConfigModel pIAPConfigModel = injectionBinder.GetInstance<IAPConfigModel>();
+            ItemConfigModel pItemConfigModel = injectionBinder.GetInstance<ItemConfigModel>();
             foreach (StoreConfigData pConfig in StoreData.Instance.m_ConfigData.Values)
             {
-                injectionBinder.GetInstance<IAPConfigModel>().AddConfig(pConfig.GetDBIAPData());
-                injectionBinder.GetInstance<ItemConfigModel>().AddConfig(pConfig.GetDBItemData());
+                pIAPConfigModel.AddConfig(pConfig.GetDBIAPData());
+                pItemConfigModel.AddConfig(pConfig.GetDBItemData());
             }
 
             GameLoadLevelSignal pLoadLevelSignal = injectionBinder.GetInstance<GameLoadLevelSignal>();
