@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using TabTale.Analytics;
 using TabTale.Zenmenia;
@@ -45,5 +46,31 @@ public class TeachTipTests
         Harness.Run(2f);
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
         Assert.Equal(EnteySceneClickType.From_Other, Harness.Get<GameData>().ClickEnteySceneType);
+    }
+
+    [Fact]
+    public void TheInvitationsGoButtonEntersThePartySceneAndLaterSwitchesStillRun()
+    {
+        using Harness game = new Harness();
+        List<string> loaded = new List<string>();
+        SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+        Harness.Make("TeachStep_MapPartyInvitation", Harness.Prefab("UIPrefabs/TeachStep_MapPartyInvitation").transform, typeof(GameCommonNameButtonView));
+        Harness.Make("TeachStep_MapPartyInvitationGo", Harness.Prefab("UIPrefabs/TeachStep_MapPartyRoomClick").transform, typeof(GameCommonNameButtonView));
+        Harness.Scene("Map", () => Harness.Make("TeachTips", null, typeof(GameTeachTipController)));
+        game.Start();
+        Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
+        Harness.Run(2f);
+
+        Harness.Get<GameData>().processTeachStepSignal.Dispatch(TeachStep.MapPartyInvitation);
+        Harness.Popup("TeachStep_MapPartyInvitation").GetChild(0).GetComponent<GameCommonNameButtonView>().OnPointerClick(null);
+        Harness.Popup("TeachStep_MapPartyRoomClick").GetChild(0).GetComponent<GameCommonNameButtonView>().OnPointerClick(null);
+        Harness.Run(2f);
+        Assert.Equal(new[] { "Empty", "CoverPage", "Empty", "Map", "Empty", "Party" }, loaded);
+        Assert.Equal(GameSceneID.Party, Harness.Get<GameData>().currentSceneId);
+
+        Harness.Make("Home", null, typeof(GameLoadLevelButtonView)).GetComponent<GameLoadLevelButtonView>().targetSceneId = GameSceneID.Map;
+        GameObject.Find("Home").GetComponent<GameLoadLevelButtonView>().OnPointerClick(null);
+        Harness.Run(2f);
+        Assert.Equal("Map", SceneManager.GetActiveScene().name);
     }
 }

@@ -83,6 +83,9 @@ namespace TabTale.Zenmenia
             injectionBinder.Bind<ResultAssetIconSignal>().ToSingleton();
             injectionBinder.Bind<ResultAssetMaterialSignal>().ToSingleton();
             injectionBinder.Bind<GameDesignCharacterFinishedSignal>().ToSingleton();
+            injectionBinder.Bind<TapGestureSignal>().ToSingleton();
+            injectionBinder.Bind<DragGestureSignal>().ToSingleton();
+            injectionBinder.Bind<SwipeGestureSignal>().ToSingleton();
             injectionBinder.Bind<TallenorAssetData>().To<TallenorAssetData>();
 
             commandBinder.Bind<GameLoadLevelSignal>().To<GameLoadLevelButtonCommand>();

@@ -375,6 +375,7 @@ namespace TabTale.Zenmenia
             this.targetSceneName.Add(GameSceneID.PhotoStudio, "PhotoStudio");
             this.targetSceneName.Add(GameSceneID.Home, "Home");
             this.targetSceneName.Add(GameSceneID.PaintPage, "PaintGame");
+            this.targetSceneName.Add(GameSceneID.Party, "Party");
         }
 
         /// <summary>

@@ -21,6 +21,7 @@ namespace TabTale.Zenmenia
             GamePlayerDressController pDressController = pControllers.AddComponent<GamePlayerDressController>();
             pControllers.AddComponent<GameMoodBarView>();
             pControllers.AddComponent<GameStoreController>();
+            pControllers.AddComponent<GameGestureView>();
             new GameObject("ScreenMask", typeof(GameScreenMask)).transform.SetParent(pControllers.transform, false);
             new GameObject("DialogCanvas").transform.SetParent(transform, false);
 
