@@ -63,7 +63,7 @@ public class PhotoStudioPhotoPrefabView : GameView
 		mPhotoImage.texture = pTexture2D;
 		
 		byte[] pBytes = pTexture2D.EncodeToPNG();
-		System.IO.File.WriteAllBytes(gamePluginManager.ScreenshotPath("ZenmeNia_SuperModel_PhotoStudio_ZenmeNia.png"), pBytes);
+		System.IO.File.WriteAllBytes(gamePluginManager.ScreenshotPath("/ZenmeNia_SuperModel_PhotoStudio_ZenmeNia.png"), pBytes);
 		prefabViewAppear();
 	}
 	
@@ -147,7 +147,7 @@ public class PhotoStudioPhotoPrefabView : GameView
 			soundManager.PlaySound (CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main, false);
 			// Saves the file written in Start under the same name, so a later capture overwrites
 			// it.
-			photoAlbumSaveImageSignal.Dispatch(gamePluginManager.ScreenshotPath("ZenmeNia_SuperModel_PhotoStudio_ZenmeNia.png"));
+			photoAlbumSaveImageSignal.Dispatch(gamePluginManager.ScreenshotPath("/ZenmeNia_SuperModel_PhotoStudio_ZenmeNia.png"));
 			break;
 		}
 	}

@@ -126,7 +126,8 @@ namespace UnityEngine
 
         internal WebCamTexture() { }
 
-        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS) { }
+        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS) { this.deviceName = deviceName; }
+        public string deviceName { get; private set; }
         public bool isPlaying { get; private set; }
         public override int width { get { return m_Width; } }
         public override int height { get { return m_Height; } }

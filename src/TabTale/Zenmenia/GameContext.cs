@@ -64,6 +64,8 @@ namespace TabTale.Zenmenia
             injectionBinder.Bind<GameCommonIdButtonSignal>().ToSingleton();
             injectionBinder.Bind<BrushItemClickSigin>().ToSingleton();
             injectionBinder.Bind<PhotoAlbumSaveImageSignal>().ToSingleton();
+            injectionBinder.Bind<PhotoInitBgImageByTypeSignal>().ToSingleton();
+            injectionBinder.Bind<PhotoStudioBgImageMoveSignal>().ToSingleton();
             injectionBinder.Bind<InitUICategoryItemButtonSignal>().ToSingleton();
             injectionBinder.Bind<UICategoryItemButtonSelectSignal>().ToSingleton();
             injectionBinder.Bind<GamePaueseSignal>().ToSingleton();

@@ -215,6 +215,7 @@ namespace TabTale.Zenmenia
             this.InitAudioData();
             this.InitSignalsRelatedData();
             this.InitPaintingData();
+            this.InitPhotoStudioData();
             this.initRaceAnimsInfo();
         }
 
@@ -1112,6 +1113,15 @@ namespace TabTale.Zenmenia
 
         private void InitPhotoStudioData()
         {
+            // The backgrounds of the photo strip, in the order it shows them.
+            this.listPhotoImageData = new List<TallenorAssetData>();
+            for (int i = 1; i <= 6; i++)
+            {
+                TallenorAssetData item = new TallenorAssetData();
+                item.targetCategoryType = AssetCategoryType.Photo_BgTxture;
+                item.AssetsHolder.imageHolderList.Add(new TallenorAssetData.ImageHolder { imagePath = "PhotoStudio/photo_bg_" + i.ToString("00") });
+                this.listPhotoImageData.Add(item);
+            }
         }
 
         public int PhotoStudioCenterImageIndex { get; set; }

@@ -2,6 +2,7 @@ namespace TabTale.Zenmenia
 {
     public enum PhotoBgType
     {
+        ImageBg,
         RealBg_FrontCamera,
         RealBg_BackCamera,
     }
