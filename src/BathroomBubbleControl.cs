@@ -1,4 +1,5 @@
 using UnityEngine;
+using TabTale;
 using TabTale.Zenmenia;
 using SwrveUnity.Helpers;
 

@@ -80,6 +80,7 @@ public enum GameItemID
 	Bath_UI,						// pop
 
 	DressUp_Diapers=10,           //尿布
+	NONE_TOTAL,
 
 }
 /// <summary>

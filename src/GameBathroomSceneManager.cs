@@ -215,7 +215,7 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 				break;
 			
 			case "Clinic_Checklist":
-				modalityManager.Add(new AppModalHandle("Clinic_ChecklistPopup", IModalMaskType.NonMasked), true, false);
+				modalityManager.Add(new AppModalHandle("Bathroom_Checklist", IModalMaskType.NonMasked), true, false);
 				break;
 			
 		}

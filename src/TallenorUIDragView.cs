@@ -94,10 +94,16 @@ public class TallenorUIDragView : GameView, IPointerDownHandler, IPointerUpHandl
     }
 
     /// <summary>
-    /// Plays the finished effect where the tool is; it goes after ten seconds.
+    /// Shows the tool's done tick ("Image_Done", which the bath's checklist and scene read) and
+    /// plays the finished effect where the tool is; it goes after ten seconds.
     /// </summary>
     protected void ShowFinishedEffect()
     {
+        Transform pDone = transform.Find("Image_Done");
+        if (pDone != null)
+        {
+            pDone.localScale = Vector3.one;
+        }
         if (finishedParticle == null)
         {
             return;

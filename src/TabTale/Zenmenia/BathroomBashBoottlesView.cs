@@ -109,11 +109,10 @@ public class BathroomBashBoottlesView : TallenorUIDragView
 					if (!onlyOne)
 					{
 						onlyOne = true;
-						// When the pool runs out it refills from randomArrayOld. This assigns the
-						// same list reference, so later RemoveAt calls also shrink randomArrayOld.
+						// When the pool runs out it refills with a copy of randomArrayOld.
 						if (randomArray.Count == 0)
 						{
-							randomArray = randomArrayOld;
+							randomArray = randomArrayOld.ToList();
 						}
 						int randomIndex = UnityEngine.Random.Range(0, randomArray.Count);
 						randomBool = randomArray [randomIndex];

@@ -113,7 +113,7 @@ public class BathroomBrushDragView : TallenorUIDragView
 						onlyOne = true;
 						if (randomArray.Count == 0)
 						{
-							randomArray = randomArrayOld;
+							randomArray = randomArrayOld.ToList();
 						}
 						int randomIndex = UnityEngine.Random.Range(0, randomArray.Count);
 						randomBool = randomArray [randomIndex];

@@ -99,7 +99,7 @@ namespace TabTale.Zenmenia
                         onlyOne = true;
                         if (randomArray.Count == 0)
                         {
-                            randomArray = randomArrayOld;
+                            randomArray = randomArrayOld.ToList();
                         }
                         int rd = UnityEngine.Random.Range(0, randomArray.Count);
                         randomBool = randomArray[rd];

@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TabTale;
+using TabTale.Zenmenia;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class BathTests
+{
+    /// <summary>What the Bath scene holds that the tests reach.</summary>
+    class Bath
+    {
+        public GameBathroomSceneManager manager;
+        public BathroomWaterTracesControl traces;
+        public BathroomBashBoottlesView bottles;
+        public BathroomBrushDragView brush;
+        public BathroomShowerHeadsView shower;
+        public BathroomDivingEquipmentView wiper;
+        public BathroomDuckView duck;
+        public BathroomDiveView goggles;
+        public BathroomUIControl ui;
+        public BathroomCheckList checklist;
+        public Animator Character { get { return GameObject.Find("bathCharacter").GetComponent<Animator>(); } }
+    }
+
+    static GameObject Asset(string name)
+    {
+        GameObject go = new GameObject(name);
+        EngineLoop.MakeAsset(go);
+        return go;
+    }
+
+    /// <summary>A collider that stands for a game item.</summary>
+    static GameObject Target(string name, Transform parent, GameItemID id, Vector3 position)
+    {
+        GameObject go = Harness.Make(name, parent, typeof(BoxCollider), typeof(GameItemIDColliderObject));
+        go.GetComponent<GameItemIDColliderObject>().m_GameItemID = id;
+        go.transform.localPosition = position;
+        return go;
+    }
+
+    /// <summary>A tool in its slot, with its done tick and its tip; it accepts every drop unless refuse.</summary>
+    static T Tool<T>(string name, Transform canvas, Transform top, GameObject stars, bool refuse, GameItemID id) where T : TallenorUIDragView
+    {
+        Transform slot = Harness.Make(name + "Slot", canvas, typeof(RectTransform)).transform;
+        T tool = Harness.Woken<T>(name, slot, ("moveParent", top), ("finishedParticle", stars), ("randomArrayOld", new List<bool> { !refuse }));
+        Harness.Make("Image_Done", tool.transform, typeof(RectTransform)).transform.localScale = Vector3.zero;
+        Harness.Set(tool, "m_TriggerPoint", Harness.Make("Tip", tool.transform, typeof(RectTransform)).transform);
+        if (typeof(T) != typeof(BathroomDiveView)) Harness.Set(tool, "m_ItemID", id);
+        return tool;
+    }
+
+    static Vector3 Done(Component tool) { return tool.transform.Find("Image_Done").localScale; }
+
+    static Vector3 Position(string name) { return GameObject.Find(name).transform.position; }
+
+    static PointerEventData At(Vector3 world)
+    {
+        return new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(world) };
+    }
+
+    /// <summary>Presses the tool and drags it onto that point of the world.</summary>
+    static void Drop(TallenorUIDragView tool, Vector3 world)
+    {
+        tool.OnPointerDown(At(world));
+        tool.OnBeginDrag(At(world));
+        tool.OnDrag(At(world));
+    }
+
+    /// <summary>Enters the Bath scene, built as the scene file holds it.</summary>
+    static Bath Enter(bool refuse = false)
+    {
+        Bath s = new Bath();
+        Harness.Scene("Bath", () =>
+        {
+            Harness.Make("EventSystem", null, typeof(EventSystem));
+            GameObject main = Harness.Make("Main Camera", null, typeof(Camera));
+            main.tag = "MainCamera";
+            main.GetComponent<Camera>().orthographic = true;
+            main.transform.position = new Vector3(0, 0, -10);
+            GameObject uiCamera = Harness.Make("Camera_UI", null, typeof(Camera));
+            uiCamera.tag = "UICamera";
+            uiCamera.GetComponent<Camera>().orthographic = true;
+            Transform canvas = Harness.Make("Canvas_UI", uiCamera.transform, typeof(RectTransform)).transform;
+            Transform top = Harness.Make("Top", canvas, typeof(RectTransform)).transform;
+            foreach (string name in new[] { "spray", "bubble", "laber", "EX" })
+                Harness.Make(name, null, typeof(ParticleSystem)).GetComponent<ParticleSystem>().playOnAwake = false;
+            foreach (string name in new[] { "ToolsUI", "BgMask", "Diving", "Wan", "TipStart", "TipEnd", "UIRight", "Waters" })
+                Harness.Make(name, canvas, typeof(RectTransform));
+            Harness.Make("Mask", canvas, typeof(RectTransform), typeof(Mask));
+            Harness.Make("Bip001 Head", null);
+            Harness.Make("bottom", null);
+            Harness.Make("head", null, typeof(SkinnedMeshRenderer));
+            Harness.Make("body", null, typeof(SkinnedMeshRenderer));
+            Harness.Make("babybossSPA", null, typeof(AudioSource));
+            Harness.Make("bathroom@dive", null, typeof(Animator));
+            Target("Body", null, GameItemID.Bath_Water, new Vector3(3, 0, 0));
+            Target("DuckTarget", null, GameItemID.Bath_Duck, new Vector3(-3, 0, 0));
+            Target("GoggleTarget", null, GameItemID.Bath_Goggle, new Vector3(0, 3, 0));
+            GameObject mat = Harness.Make("WaterTracesMat", null, typeof(MeshRenderer));
+            mat.GetComponent<MeshRenderer>().sharedMaterial = Resources.Load<ProceduralMaterial>("Bathroom/WaterTraces");
+            s.traces = Harness.Make("WaterTraces", null, typeof(BathroomWaterTracesControl)).GetComponent<BathroomWaterTracesControl>();
+            s.traces.mWaterTracesMat = mat;
+
+            GameObject leaf = Asset("Leaf");
+            for (int i = 0; i < 4; i++) Target("Leaf" + i, leaf.transform, GameItemID.Bath_Sponge, Vector3.zero);
+            GameObject foam = Asset("Foam");
+            for (int i = 0; i < 2; i++) Target("Foam" + i, foam.transform, GameItemID.Bath_BashBootles, new Vector3(i * 2 - 1, 0, 0)).AddComponent<MeshRenderer>().gameObject.AddComponent<BathroomFoamControl>();
+            GameObject hit = Asset("Hit");
+            Harness.Make("Face", hit.transform, typeof(SphereCollider)).tag = "Hit";
+            GameObject stars = Asset("Stars");
+
+            s.bottles = Tool<BathroomBashBoottlesView>("Image_BashBottles", canvas, top, stars, refuse, GameItemID.Bath_BashBootles);
+            s.brush = Tool<BathroomBrushDragView>("Image_Sponge", canvas, top, stars, refuse, GameItemID.Bath_Sponge);
+            s.shower = Tool<BathroomShowerHeadsView>("Image_ShowerHeads", canvas, top, stars, refuse, GameItemID.Bath_Water);
+            s.wiper = Tool<BathroomDivingEquipmentView>("Image_DivingEquipment", canvas, top, stars, refuse, GameItemID.Bath_Water);
+            s.duck = Tool<BathroomDuckView>("Image_Duck", canvas, top, stars, refuse, GameItemID.Bath_Duck);
+            s.duck.mDuckAinmator = Harness.Make("Duck", canvas, typeof(Animator)).GetComponent<Animator>();
+            s.goggles = Tool<BathroomDiveView>("Goggles", canvas, top, stars, refuse, GameItemID.Bath_Goggle);
+            s.goggles.gameObject.AddComponent<Image>();
+            s.goggles.hand = Harness.Make("Hand", canvas);
+            s.goggles.tip = Harness.Make("GogglesTip", canvas);
+            s.goggles.diving = GameObject.Find("Diving");
+            s.goggles.bg = GameObject.Find("BgMask");
+            s.ui = Harness.Make("UI", canvas, typeof(BathroomUIControl)).GetComponent<BathroomUIControl>();
+            s.ui.UIRight = GameObject.Find("UIRight");
+            s.ui.UIHand = Harness.Make("UIHand", canvas);
+            Harness.Make("Image", s.ui.UIHand.transform).SetActive(false);
+            s.ui.shua = Harness.Make("Shua", canvas, typeof(Image)).GetComponent<Image>();
+            s.ui.shua.enabled = false;
+            s.checklist = Harness.Woken<BathroomCheckList>("Checklist", canvas);
+            Transform bubble = Harness.Make("ThinkBubble", canvas).transform;
+            Harness.Make("Icon", Harness.Make("Cloud", bubble).transform, typeof(Image));
+
+            s.manager = Harness.Woken<GameBathroomSceneManager>("SceneManager", null,
+                ("toolsUIParent", GameObject.Find("ToolsUI")), ("maskUI", GameObject.Find("Mask")), ("mBathroomLeafPrefab", leaf),
+                ("mBathroomFoamPrefab", foam), ("mHitPrefab", hit), ("thinkBubbleParent", bubble.gameObject),
+                ("bgmask", GameObject.Find("BgMask")), ("diving", GameObject.Find("Diving")), ("wan", GameObject.Find("Wan")),
+                ("first", s.brush.transform.Find("Image_Done").gameObject), ("second", s.bottles.transform.Find("Image_Done").gameObject),
+                ("third", s.shower.transform.Find("Image_Done").gameObject), ("fourth", s.wiper.transform.Find("Image_Done").gameObject),
+                ("fifth", s.duck.transform.Find("Image_Done").gameObject), ("startPos", GameObject.Find("TipStart")),
+                ("endPos", GameObject.Find("TipEnd")), ("EX", GameObject.Find("EX").GetComponent<ParticleSystem>()));
+            s.goggles.click = s.duck.click = s.ui.click = s.manager;
+        });
+        Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Bath);
+        Harness.Run(2f);
+        return s;
+    }
+
+    [Fact]
+    public void TheBathDressesItsCharacterPutsThePropsOnItsHeadStartsDryAndDirtyAndGivesTheDressedOneBack()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        GamePlayerDressController dress = Harness.Get<GamePlayerDressController>();
+        GameCharacterController main = dress.CreateMainCharacter(true);
+        GameData data = Harness.Get<GameData>();
+        List<TallenorAssetData> asked = Harness.Record(Harness.Get<RequestClothAssetBundleSignal>());
+        Func<int> started = Harness.Count(data.sceneStartSignal);
+        List<bool> mood = Harness.Record(data.EnableMoodAutoReduceSignal);
+        Bath bath = Enter();
+
+        GameCharacterController baby = dress.mCurCharacterController;
+        Assert.Equal("bathCharacter", baby.selfCharacterName);
+        Assert.True(baby.IsAllClothReady);
+        Assert.Equal(data.GameDesignDressInfos(data.curRole), asked.Select(c => c.targetAssetId));
+        Assert.False(main.gameObject.activeSelf);
+        Assert.Equal(new[] { "Leaf(Clone)", "Foam(Clone)", "Hit(Clone)" }, GameObject.Find("Bip001 Head").transform.Cast<Transform>().Select(t => t.name));
+        Assert.Equal(0f, bath.traces.getWaterAlpha());
+        Assert.Equal(1f, bath.traces.getTracesAlpha());
+        Assert.Equal(1, started());
+        Assert.Equal(new[] { true }, mood);
+        Assert.Null(GameObject.Find("bottom"));
+        Assert.False(Input.multiTouchEnabled);
+
+        Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
+        Harness.Run(2f);
+        Assert.Same(main, dress.mCurCharacterController);
+        Assert.True(main.gameObject.activeSelf);
+        Assert.True(Input.multiTouchEnabled);
+    }
+}
