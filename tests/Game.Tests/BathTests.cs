@@ -183,4 +183,216 @@ public class BathTests
         Assert.True(main.gameObject.activeSelf);
         Assert.True(Input.multiTouchEnabled);
     }
+
+    [Fact]
+    public void AFoamBottleShowsEachFoamItTouchesAndWhenAllShowTheDirtGoes()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        Bath bath = Enter();
+        BathroomFoamControl[] foams = Object.FindObjectsOfType<BathroomFoamControl>();
+        Transform slot = bath.bottles.transform.parent;
+
+        // A press draws anew each time: the third press needs the pool refilled a second time.
+        foreach (BathroomFoamControl foam in foams)
+        {
+            Drop(bath.bottles, foam.transform.position);
+            Assert.False(foam.isHide());
+        }
+        Assert.True(bath.Character.GetBool("Pao"));
+        Assert.True(GameObject.Find("bubble").GetComponent<ParticleSystem>().isPlaying);
+        Assert.Equal(1f, bath.traces.getTracesAlpha());
+        Harness.Run(0.6f);
+        Drop(bath.bottles, foams[0].transform.position);
+
+        Assert.Equal(0f, bath.traces.getTracesAlpha());
+        Assert.True(bath.bottles.Finished());
+        Assert.Same(slot, bath.bottles.transform.parent);
+        Assert.Equal(Vector3.one, Done(bath.bottles));
+        Assert.NotNull(slot.Find("Stars(Clone)"));
+        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("common_smile02"));
+        Assert.False(bath.Character.GetBool("Pao"));
+    }
+
+    [Fact]
+    public void TheBrushTakesOneTouchedPieceEachHalfSecondAndIsFinishedAfterFour()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        Bath bath = Enter();
+        Func<int> left = () => Object.FindObjectsOfType<GameItemIDColliderObject>().Count(i => i.m_GameItemID == GameItemID.Bath_Sponge);
+        Vector3 head = Position("Bip001 Head");
+
+        Drop(bath.brush, head);
+        Assert.Equal(3, left());
+        bath.brush.OnDrag(At(head));
+        Assert.Equal(3, left());
+        for (int i = 2; i >= 0; i--)
+        {
+            Assert.Equal(Vector3.zero, Done(bath.brush));
+            Harness.Run(0.55f);
+            bath.brush.OnDrag(At(head));
+            Assert.Equal(i, left());
+        }
+        Assert.Equal(Vector3.one, Done(bath.brush));
+        Assert.True(bath.Character.GetBool("Change"));
+        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("common_smile02"));
+    }
+
+    [Fact]
+    public void TheShowerHeadFillsTheWaterAndThenTheDivingEquipmentWipesItWhileOverTheBody()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        Bath bath = Enter();
+        Vector3 body = Position("Body");
+
+        Drop(bath.shower, new Vector3(0, -4, 0));
+        Assert.Equal(0f, bath.traces.getWaterAlpha());
+        for (int i = 0; i < 200 && !bath.shower.Finished(); i++) bath.shower.OnDrag(At(body));
+        Assert.True(bath.shower.Finished());
+        Assert.Equal(1f, bath.traces.getWaterAlpha());
+        Assert.Equal(Vector3.one, Done(bath.shower));
+
+        Drop(bath.wiper, body);
+        for (int i = 0; i < 49; i++) bath.wiper.OnDrag(At(body));
+        bath.wiper.OnDrag(At(new Vector3(0, -4, 0)));
+        Assert.Equal(0.5f, bath.traces.getWaterAlpha(), 3);
+        for (int i = 0; i < 45; i++) bath.wiper.OnDrag(At(body));
+        Assert.Equal(0f, bath.traces.getWaterAlpha());
+        Assert.Equal(Vector3.one, Done(bath.wiper));
+        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("common_smile02"));
+    }
+
+    [Fact]
+    public void TheDuckDroppedOnItsTargetPlaysComesBackAndIsFinished()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        Bath bath = Enter();
+        Transform slot = bath.duck.transform.parent;
+
+        Drop(bath.duck, Position("DuckTarget"));
+        Assert.False(bath.manager.noClick);
+        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("Duck"));
+        Assert.True(bath.duck.mDuckAinmator.GetCurrentAnimatorStateInfo(0).IsName("Duck"));
+        Harness.Run(4.1f);
+        Assert.Same(slot, bath.duck.transform.parent);
+        Assert.Equal(Vector3.one, Done(bath.duck));
+        Assert.True(bath.manager.noClick);
+    }
+
+    [Fact]
+    public void TheGogglesDroppedOnTheirTargetPlayTheDiveAndAreFinished()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        Bath bath = Enter();
+
+        Drop(bath.goggles, Position("GoggleTarget"));
+        Assert.False(bath.goggles.GetComponent<Image>().enabled);
+        Assert.False(bath.goggles.hand.activeSelf);
+        Assert.False(bath.manager.noClick);
+        Harness.Run(0.1f);
+        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("bathroom_dive"));
+        Assert.True(bath.Character.GetBool("Three"));
+        Assert.True(GameObject.Find("bathroom@dive").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("dive"));
+        Harness.Run(7f);
+        Assert.NotNull(bath.goggles.transform.parent.Find("Stars(Clone)"));
+        Assert.Equal(-65f, bath.goggles.bg.transform.localPosition.x, 3);
+        Assert.True(bath.manager.noClick);
+    }
+
+    [Fact]
+    public void ARefusedToolReturnsAndTheRefuseReactionBringsTheSplashesAndTheHand()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        for (int i = 1; i <= 4; i++)
+        {
+            GameObject splash = Harness.Prefab("image" + i);
+            Harness.Make("Image", splash.transform, typeof(Image)).GetComponent<Image>().sprite = Sprite.Create(new Texture2D(8, 8, TextureFormat.ARGB32, false), new Rect(0, 0, 8, 8), Vector2.zero);
+        }
+        Bath bath = Enter(refuse: true);
+        List<string> refused = Harness.Record(Harness.Get<GameData>().playRefuseAni);
+        BathroomFoamControl foam = Object.FindObjectOfType<BathroomFoamControl>();
+
+        Drop(bath.bottles, foam.transform.position);
+        bath.bottles.OnDrag(At(foam.transform.position));
+        Assert.Equal(new[] { "refuse" }, refused);
+        Assert.True(foam.isHide());
+        Assert.Equal(Vector3.zero, bath.bottles.transform.localPosition);
+        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("refuse"));
+        Assert.False(bath.manager.noClick);
+        Harness.Run(0.2f);
+        Assert.Equal(70f, bath.ui.UIRight.transform.localPosition.x, 3);
+
+        Harness.Run(7f);
+        Transform waters = GameObject.Find("Waters").transform;
+        Assert.Equal(4, waters.childCount);
+        Assert.All(waters.Cast<Transform>(), t => Assert.Equal(Vector3.one, t.localScale));
+        Assert.True(bath.ui.shua.enabled);
+        Assert.True(bath.ui.UIHand.transform.Find("Image").gameObject.activeSelf);
+        Assert.Equal(-74f, bath.ui.UIHand.transform.localPosition.x, 3);
+        Assert.True(bath.manager.noClick);
+    }
+
+    [Fact]
+    public void TheChecklistOpensWithATickForEachFinishedToolAndItsCloseButtonClosesIt()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        Transform list = Harness.Make("AllOK", Harness.Prefab("Bathroom_Checklist", typeof(BathroomChecklistManager)).transform).transform;
+        for (int i = 1; i <= 5; i++) Harness.Make("OK" + i, list);
+        Bath bath = Enter();
+        Drop(bath.duck, Position("DuckTarget"));
+        Harness.Run(4.1f);
+
+        bath.checklist.OnPointerDown(At(Vector3.zero));
+        Transform popup = Harness.Popup("Bathroom_Checklist");
+        Assert.Equal(new[] { false, false, false, false, true }, popup.Find("AllOK").Cast<Transform>().Select(t => t.gameObject.activeSelf));
+        popup.GetComponent<BathroomChecklistManager>().closeChecklist();
+        Harness.Run(0.6f);
+        Assert.Null(Harness.Popup("Bathroom_Checklist"));
+
+        Harness.Get<GameCommonNameButtonSignal>().Dispatch("Clinic_Checklist");
+        Assert.NotNull(Harness.Popup("Bathroom_Checklist"));
+    }
+
+    [Fact]
+    public void TheIdleValueChangesTheThinkBubbleComesAndGoesAnUnlockedHeadTapPlaysAndAllFiveToolsAreCelebrated()
+    {
+        using Harness game = new Harness();
+        game.Start();
+        Bath bath = Enter();
+        List<Vector3[]> tips = new List<Vector3[]>();
+        Harness.Get<GameData>().showFeedTipHandSignal.AddListener((id, loop, path) => tips.Add(path));
+        Animator character = bath.Character;
+        character.Play("bathroom_standby", 0, 0);
+        float value = character.GetFloat("Value");
+        Harness.Run(2.1f);
+        Assert.NotEqual(value, character.GetFloat("Value"));
+        Assert.True(GameObject.Find("spray").GetComponent<ParticleSystem>().isPlaying);
+        Transform bubble = GameObject.Find("ThinkBubble").transform;
+        Assert.Equal(Vector3.one, bubble.localScale);
+        Assert.NotNull(bubble.GetComponentInChildren<Image>().sprite);
+        Harness.Run(5f);
+        Assert.Equal(Vector3.zero, bubble.localScale);
+
+        Input.mousePosition = Camera.main.WorldToScreenPoint(Position("Bip001 Head"));
+        System.Action tap = () => { Input.SetMouseButton(0, true); Harness.Run(0.05f); Input.SetMouseButton(0, false); Harness.Run(0.05f); };
+        tap();
+        Assert.False(character.GetCurrentAnimatorStateInfo(0).IsName("common_tap_head"));
+        Harness.Get<InventoryStateModel>().SetQuantity(StoreData.Instance.GetProductKey(GameProductId.Bath), 1);
+        tap();
+        Assert.True(character.GetCurrentAnimatorStateInfo(0).IsName("common_tap_head"));
+
+        foreach (TallenorUIDragView tool in new TallenorUIDragView[] { bath.brush, bath.bottles, bath.shower, bath.wiper, bath.duck })
+            tool.transform.Find("Image_Done").localScale = Vector3.one;
+        Harness.Run(1.7f);
+        Assert.Equal(180f, bath.goggles.diving.transform.localPosition.x, 3);
+        Assert.Single(tips);
+        Assert.True(GameObject.Find("EX").GetComponent<ParticleSystem>().isPlaying);
+        Assert.InRange(GameObject.Find("Wan").transform.localScale.x, 1f, 1.1f);
+    }
 }
