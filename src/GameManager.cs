@@ -947,11 +947,12 @@ public class GameManager : GameView
         {
             return;
         }
+        drawingAreaImage.sortingOrder = getBgColorCurrOrder(Character.currentCharacterIndex);
     }
 
     public void SetCharacterOrderColor()
     {
-
+        drawingAreaImage.color = getBgColor(Character.currentCharacterIndex);
     }
 
     public void LoadCurrentCharacter()

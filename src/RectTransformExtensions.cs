@@ -20,4 +20,9 @@ public static class RectTransformExtensions
     {
         pTrans.sizeDelta = new Vector2(pTrans.sizeDelta.x + pWidth - pTrans.rect.width, pTrans.sizeDelta.y);
     }
+
+    public static void SetHeight(this RectTransform pTrans, float pHeight)
+    {
+        pTrans.sizeDelta = new Vector2(pTrans.sizeDelta.x, pTrans.sizeDelta.y + pHeight - pTrans.rect.height);
+    }
 }

@@ -90,7 +90,7 @@ public class UIEvents : TabTale.GameView
 			return;
 		
 		// Size changes apply only to brushes; the click sound still plays when they are ignored.
-		if(gameManager.currentTool.feature!=Tool.Features.Brush)
+		if(gameManager.currentTool.feature!=Tool.ToolFeature.Line)
 			return;
 		
 		gameManager.setThicknessSize(thicknessSize);

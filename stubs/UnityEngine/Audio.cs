@@ -40,7 +40,7 @@ namespace UnityEngine
         int m_Channels = 1;
         int m_Frequency = 44100;
 
-        internal float length { get { return m_Frequency == 0 ? 0f : m_Data.Length / m_Channels / (float)m_Frequency; } }
+        public float length { get { return m_Frequency == 0 ? 0f : m_Data.Length / m_Channels / (float)m_Frequency; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
         {
