@@ -304,8 +304,8 @@ public class FeedApplePopupView : GameView
 	{
 		switch (pGesture.Direction) {
 		case FingerGestures.SwipeDirection.Down:
-		case FingerGestures.SwipeDirection.LowerRight:
-		case FingerGestures.SwipeDirection.LowerLeft:
+		case FingerGestures.SwipeDirection.LowerRightDiagonal:
+		case FingerGestures.SwipeDirection.LowerLeftDiagonal:
 			{
 				gameData.hideFeedTipHandSignal.Dispatch(1);
 				// The swipe must start on the first-part apple collider. Only downward swipes

@@ -7,9 +7,5 @@ public static class FingerGestures
         Down = 1,
         LowerRightDiagonal = 2,
         LowerLeftDiagonal = 3,
-
-        // The game also spells the two lower diagonals this way.
-        LowerRight = LowerRightDiagonal,
-        LowerLeft = LowerLeftDiagonal,
     }
 }

@@ -31,7 +31,10 @@ namespace UnityEngine
 
         public void Stop() { m_Playing = false; }
 
-        public void PlayOneShot(AudioClip clip) { }
+        /// <summary>The clip PlayOneShot played last (not part of Unity's API; for the host and tests).</summary>
+        [field: NonSerialized] public AudioClip lastOneShot { get; private set; }
+
+        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
     }
 
     public class AudioClip : Object

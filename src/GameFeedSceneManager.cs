@@ -1,0 +1,41 @@
+using UnityEngine;
+using TabTale.Zenmenia;
+
+/// <summary>
+/// The Feed scene's manager: it sets the current scene and, when a food is dropped on the baby,
+/// opens that food's game and its top bar under the scene's dialog parents.
+/// </summary>
+public class GameFeedSceneManager : GameSceneManagerBase
+{
+    public GameObject dialogUIParent;
+    public GameObject dialogTopUIParent;
+
+    protected override void OnRegister()
+    {
+        base.OnRegister();
+        gameData.startFeedGameSignal.AddListener(ProcessStartFeedGameEvent);
+        gameData.currentSceneId = GameSceneID.Feed;
+    }
+
+    protected override void OnUnRegister()
+    {
+        gameData.startFeedGameSignal.RemoveListener(ProcessStartFeedGameEvent);
+        base.OnUnRegister();
+    }
+
+    private void ProcessStartFeedGameEvent(FeedFoodType pFoodType)
+    {
+        CreateUIPopup("Kitchen/Feed_Game_" + pFoodType, dialogUIParent);
+        CreateUIPopup("Kitchen/Feed_Game_" + pFoodType + "_TopUI", dialogTopUIParent);
+    }
+
+    private void CreateUIPopup(string pPath, GameObject pParent)
+    {
+        GameObject uiPref = Resources.Load<GameObject>(pPath);
+        GameObject popup = Instantiate(uiPref, pParent.transform);
+        popup.name = uiPref.name;
+        RectTransform rect = popup.GetComponent<RectTransform>();
+        rect.offsetMin = Vector2.zero;
+        rect.offsetMax = Vector2.zero;
+    }
+}
