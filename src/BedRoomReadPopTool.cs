@@ -85,7 +85,7 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
     /// isCloseBtnClick makes this run only once, whether it comes from the close button or the
     /// end-of-reading event.
     /// </summary>
-    private void onBedRoomReadBookEndhandler(bool fromClose = false)
+    private void onBedRoomReadBookEndhandler()
     {
         if (isCloseBtnClick)
             return;
@@ -102,7 +102,7 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
 
     public void closeBtnClick()
     {
-        this.onBedRoomReadBookEndhandler(true);
+        this.onBedRoomReadBookEndhandler();
     }
     
     protected override void OnEnable()

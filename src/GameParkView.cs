@@ -206,7 +206,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         // The bedgown goes onto dressController.mCurCharacterController, not onto
         // mainCharacterController. The wait below only checks
         // mainCharacterController.IsAllClothReady.
-        dressController.mCurCharacterController.RequestNewClothByClothAssetData("Bedgown_001_1", false);
+        dressController.mCurCharacterController.RequestNewClothByDesign("Bedgown_001_1", false);
         // Toy spawning waits until every requested cloth has loaded, so the toys copy a finished
         // character transform.
         while (!mainCharacterController.IsAllClothReady)

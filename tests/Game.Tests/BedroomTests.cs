@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TabTale;
+using TabTale.Zenmenia;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class BedroomTests
+{
+    /// <summary>What the Bedroom scene holds, as the test builds it.</summary>
+    class Room
+    {
+        public GameBedroomScenceManager manager;
+        public BedRoomTools tools;
+        public Dictionary<BedRoomToolType, BedRoomDragButton> drag = new Dictionary<BedRoomToolType, BedRoomDragButton>();
+        public Animator pillow;
+        public RectTransform rightBar;
+        public CUIBaseButton head;
+        public BedroomTipsHandControl hand;
+        public Image circle;
+        public GameLoadLevelButtonView next;
+
+        public Animator baby { get { return Harness.Get<GamePlayerDressController>().mCurCharacterController.GetComponent<Animator>(); } }
+        public BedRoomPacifierTool pacifiers { get { return tools.pacifierTool; } }
+        public BedRoomBabyBearTool bears { get { return tools.babyBearTool; } }
+        public BedRoomRadioTool radio { get { return tools.radioTool; } }
+        public BedRoomWantSomethingController want { get { return tools.want; } }
+
+        /// <summary>A toy prop the manager placed, by its field name.</summary>
+        public GameObject Toy(string field) { return (GameObject)typeof(GameBedroomScenceManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager); }
+    }
+
+    /// <summary>
+    /// A scene object whose component has its serialized fields set before it wakes; a Type value
+    /// is a component of the object itself, a null field name only adds that component.
+    /// </summary>
+    static T Add<T>(string name, Transform parent, bool active, params (string, object)[] fields) where T : Component
+    {
+        GameObject go = Harness.Make(name, parent, typeof(RectTransform));
+        go.SetActive(false);
+        T view = go.AddComponent<T>();
+        foreach ((string field, object value) in fields)
+        {
+            if (field == null) go.AddComponent((Type)value);
+            else Harness.Set(view, field, value is Type t ? go.GetComponent(t) ?? go.AddComponent(t) : value);
+        }
+        go.SetActive(active);
+        return view;
+    }
+
+    /// <summary>A pacifier or teddy panel: five variant buttons and a close button, hidden.</summary>
+    static TTool Panel<TTool, TButton>(Transform parent, BedRoomToolType type) where TTool : MonoBehaviour where TButton : CUIBaseButton
+    {
+        TTool tool = Add<TTool>(type + "Tool", parent, false, ("rect", typeof(RectTransform)), ("toolType", type));
+        BedRoomPacifierSelect select = Add<BedRoomPacifierSelect>("Select", tool.transform, true, ("rect", typeof(RectTransform)), ("img", typeof(Image)));
+        for (int i = 1; i <= 5; i++) Add<TButton>(type + "_" + i, tool.transform, true, ("selectImg", select), ("index", i), ("neverLocked", true));
+        Harness.Set(tool, "closeBtn", Add<CUIBaseButton>("Close", tool.transform, true));
+        return tool;
+    }
+
+    static BedRoomRadioTool Radio(Transform parent)
+    {
+        BedRoomRadioTool radio = Add<BedRoomRadioTool>("RadioTool", parent, false, ("rect", typeof(RectTransform)), ("toolType", BedRoomToolType.Radio),
+            ("playSp", Resources.Load<Sprite>("radio_play")), ("pauseSp", Resources.Load<Sprite>("radio_pause")));
+        foreach (string button in new[] { "closeBtn", "playBtn", "preBtn", "nextBtn" })
+            Harness.Set(radio, button, Add<CUIBaseButton>(button, radio.transform, true, (null, typeof(Image))));
+        foreach (string screen in new[] { "screen1", "screen2", "screen3" })
+            Harness.Set(radio, screen, Add<Image>(screen, radio.transform, true));
+        return radio;
+    }
+
+    /// <summary>The reading popup's prefab: three books, the voice wave and the progress ring.</summary>
+    static void ReadBookPopup()
+    {
+        BedRoomReadPopTool book = Add<BedRoomReadPopTool>("BedRoomReadBook", null, false, ("toolType", BedRoomToolType.Book));
+        Harness.Set(book, "progress", Add<BedRoomReadProgress>("Progress", book.transform, true, ("img", typeof(Image)), ("head", typeof(RectTransform))));
+        foreach (string image in new[] { "book1", "book2", "book3", "voice" })
+            Harness.Set(book, image, Add<Image>(image, book.transform, true));
+        EngineLoop.RegisterResource("BedRoomReadBook", book.gameObject);
+        book.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// Starts the game with the main character made, builds the Bedroom scene and its prefabs, and
+    /// enters it through GameLoadLevelSignal.
+    /// </summary>
+    static Room Enter(Harness game, Action started = null)
+    {
+        typeof(BedRoomData).GetField("_this", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Harness.Prefab("BedRoomPacifier", typeof(Animator), typeof(MeshRenderer));
+        Harness.Prefab("BedRoomBear", typeof(Animator), typeof(SkinnedMeshRenderer));
+        Harness.Prefab("BedRoomRadio", typeof(Animator), typeof(ParticleSystem));
+        Harness.Prefab("BedRoomBook", typeof(Animator));
+        Harness.Prefab("BedRoomBottle", typeof(Animation));
+        ReadBookPopup();
+        Room room = new Room();
+        Harness.Scene("Bedroom", () =>
+        {
+            GameObject main = Harness.Make("Main Camera", null, typeof(Camera));
+            main.tag = "MainCamera";
+            main.transform.position = new Vector3(0f, 0.5f, -4f);
+            GameObject uiCamera = Harness.Make("Camera_UI", null, typeof(Camera));
+            uiCamera.GetComponent<Camera>().orthographic = true;
+            Transform canvas = Harness.Make("Canvas_UI", uiCamera.transform, typeof(RectTransform), typeof(CanvasScaler)).transform;
+            room.rightBar = Harness.Make("RightBar", canvas, typeof(RectTransform)).GetComponent<RectTransform>();
+            foreach (BedRoomToolType type in new[] { BedRoomToolType.Pacifier, BedRoomToolType.BabyBear, BedRoomToolType.Radio, BedRoomToolType.FeedingBottle })
+                room.drag[type] = Add<BedRoomDragButton>(type.ToString(), room.rightBar, true, ("toolType", type), ("neverLocked", true));
+            room.drag[BedRoomToolType.Book] = Add<BedRoomreadBookDragButton>("Book", room.rightBar, true, ("toolType", BedRoomToolType.Book), ("neverLocked", true),
+                (null, typeof(AudioSource)), (null, typeof(MicrophoneController)));
+            room.head = Add<CUIBaseButton>("HeadHitArea", canvas, true);
+            room.hand = Add<BedroomTipsHandControl>("TipsHand", canvas, false, ("rect", typeof(RectTransform)), ("img", typeof(Image)),
+                ("sps", new[] { new Sprite(), new Sprite(), new Sprite() }));
+            room.circle = Add<Image>("CircleTips", canvas, false);
+            room.next = Add<GameLoadLevelButtonView>("Next", canvas, true, ("targetSceneId", GameSceneID.Map));
+            room.pillow = Harness.Make("Pillow", null, typeof(Animator)).GetComponent<Animator>();
+            Transform dialogs = Harness.Make("Dialogs", canvas, typeof(RectTransform)).transform;
+            room.tools = Add<BedRoomTools>("BedRoomTools", canvas, true,
+                ("pacifierTool", Panel<BedRoomPacifierTool, BedRoomPacifierToolButton>(canvas, BedRoomToolType.Pacifier)),
+                ("babyBearTool", Panel<BedRoomBabyBearTool, BedRoomBabyBearToolButton>(canvas, BedRoomToolType.BabyBear)),
+                ("radioTool", Radio(canvas)),
+                ("want", Add<BedRoomWantSomethingController>("Want", canvas, true, ("rect", typeof(RectTransform)), ("icon", typeof(Image)))),
+                ("dialogUIParent", dialogs.gameObject), ("dialogTopUIParent", dialogs.gameObject),
+                ("milkParticle", Harness.Make("MilkParticle", canvas, typeof(ParticleSystem)).GetComponent<ParticleSystem>()));
+            room.manager = Add<GameBedroomScenceManager>("SceneManager", null, true, ("rightBarRect", room.rightBar), ("nextButton", room.next),
+                ("headHitArea", room.head), ("tipsHandControl", room.hand), ("circle_tips", room.circle), ("pillowAnimator", room.pillow),
+                ("animatorController", new RuntimeAnimatorController()));
+        });
+        game.Start();
+        Harness.Get<GamePlayerDressController>().CreateMainCharacter(false);
+        started?.Invoke();
+        Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Bedroom);
+        Harness.Run(3f);
+        return room;
+    }
+
+    [Fact]
+    public void TheBedroomDressesItsOwnBabyInPyjamasPlacesTheToysAndStartsTheMoodDrain()
+    {
+        using Harness game = new Harness();
+        List<TallenorAssetData> asked = null;
+        Room room = Enter(game, () => asked = Harness.Record(Harness.Get<RequestClothAssetBundleSignal>()));
+        GamePlayerDressController dress = Harness.Get<GamePlayerDressController>();
+        GameData data = Harness.Get<GameData>();
+
+        GameCharacterController baby = dress.mCurCharacterController;
+        Assert.Equal("bathCharacter", baby.selfCharacterName);
+        Assert.False(dress.mCharacterTrans.gameObject.activeSelf);
+        Assert.Equal(data.GameDesignDressInfos(data.curRole).Append("Bedgown_001_1"), asked.Select(c => c.targetAssetId));
+        Assert.Equal(AssetCategoryType.DU_Bedgown, asked.Last().targetCategoryType);
+        Assert.True(baby.IsAllClothReady);
+        Assert.Equal(1.15f, baby.transform.localScale.x, 3);
+        foreach (string toy in new[] { "bedRoomPacifier", "bedRoomBear", "bedRoomRadio", "bedRoomBook", "bedRoomBottle" })
+        {
+            Assert.Equal(baby.transform.localPosition, room.Toy(toy).transform.localPosition);
+            Assert.Equal(toy == "bedRoomBook", room.Toy(toy).activeSelf);
+        }
+        Assert.True(data.isProcessingAutoReduce);
+        Assert.True(room.pillow.GetCurrentAnimatorStateInfo(0).IsName(BedRoomData.BED_PILLOW_GET_UP));
+        Assert.False(room.next.gameObject.activeSelf);
+
+        Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
+        Harness.Run(2f);
+        Assert.Same(dress.mCharacterController, dress.mCurCharacterController);
+        Assert.True(dress.mCharacterTrans.gameObject.activeSelf);
+        Assert.False(data.isProcessingAutoReduce);
+    }
+}
