@@ -504,7 +504,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
                 {
                     if (success)
                     {
-                        MeshRenderer renderer = bedRoomPacifier.GetComponentInChildren<MeshRenderer>();
+                        MeshRenderer renderer = bedRoomPacifier.GetComponentInChildren<MeshRenderer>(true);
                         // The texture path is built from selectIndex with a fixed "00" prefix. For
                         // example, index 3 gives bedroom_nipple_003, so an index of 10 or more
                         // gives a different file name.
@@ -517,7 +517,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
                 {
                     if (success)
                     {
-                        SkinnedMeshRenderer renderer = bedRoomBear.GetComponentInChildren<SkinnedMeshRenderer>();
+                        SkinnedMeshRenderer renderer = bedRoomBear.GetComponentInChildren<SkinnedMeshRenderer>(true);
                         renderer.material.mainTexture = Resources.Load("bedroomItemsTextures/bear/bedroom_teddy_bear_00" + selectIndex,
                             typeof(Texture)) as Texture;
                     }

@@ -137,6 +137,56 @@ public class BedroomTests
         return room;
     }
 
+    static PointerEventData Pointer(Vector3 p) { return new PointerEventData(EventSystem.current) { position = p }; }
+
+    static void Click(Component button) { button.GetComponent<EventTrigger>().OnPointerClick(Pointer(Vector3.zero)); }
+
+    /// <summary>Seeds UnityEngine.Random so that the drop's draw comes out as asked.</summary>
+    static void Seed(BedRoomDragButton button, BedRoomToolType type, BedRoomBabyIsLike draw)
+    {
+        MethodInfo variant = typeof(BedRoomDragButton).GetMethod("getRandom", BindingFlags.NonPublic | BindingFlags.Instance);
+        for (int seed = 0; ; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            if (type == BedRoomToolType.Pacifier || type == BedRoomToolType.BabyBear) variant.Invoke(button, new object[] { type });
+            if (BedRoomData.Instance.getIsLike() == draw)
+            {
+                UnityEngine.Random.InitState(seed);
+                return;
+            }
+        }
+    }
+
+    /// <summary>Drags a tool from the bar over the baby and lets go, as the engine would; None leaves the draw alone.</summary>
+    static void Drop(Room room, BedRoomToolType type, BedRoomBabyIsLike draw = BedRoomBabyIsLike.None)
+    {
+        BedRoomDragButton button = room.drag[type];
+        EventTrigger trigger = button.GetComponent<EventTrigger>();
+        Vector3 baby = Camera.main.WorldToScreenPoint(room.baby.transform.position);
+        Input.mousePosition = baby;
+        trigger.OnPointerDown(Pointer(baby));
+        trigger.OnBeginDrag(Pointer(baby));
+        if (draw != BedRoomBabyIsLike.None) Seed(button, type, draw);
+        trigger.OnDrag(Pointer(baby));
+        trigger.OnPointerUp(Pointer(baby));
+        trigger.OnEndDrag(Pointer(baby));
+    }
+
+    /// <summary>The animator's state as the engine reports it to a state machine behaviour.</summary>
+    static AnimatorStateInfo At(Animator animator, string state, float normalizedTime)
+    {
+        animator.Play(state, 0, normalizedTime);
+        return animator.GetCurrentAnimatorStateInfo(0);
+    }
+
+    static bool Plays(Animator animator, string state) { return animator.GetCurrentAnimatorStateInfo(0).IsName(state); }
+
+    /// <summary>The baby's clip ends and the animator goes back to standby, whose behaviour ends the tool's turn.</summary>
+    static void BackToStandby(Room room)
+    {
+        new BedRoomStandbyAnimationController().OnStateEnter(room.baby, At(room.baby, BedRoomData.COMMON_STANDBY, 0f), 0);
+    }
+
     [Fact]
     public void TheBedroomDressesItsOwnBabyInPyjamasPlacesTheToysAndStartsTheMoodDrain()
     {
@@ -167,5 +217,93 @@ public class BedroomTests
         Assert.Same(dress.mCharacterController, dress.mCurCharacterController);
         Assert.True(dress.mCharacterTrans.gameObject.activeSelf);
         Assert.False(data.isProcessingAutoReduce);
+    }
+
+    [Fact]
+    public void ALikedPacifierPlaysAndRaisesTheMoodWhenItEndsAndAThrownTeddyLowersIt()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        GameData data = Harness.Get<GameData>();
+        GameObject pacifier = room.Toy("bedRoomPacifier");
+
+        Drop(room, BedRoomToolType.Pacifier, BedRoomBabyIsLike.Like);
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_SUCK_PACIFIER));
+        Assert.True(pacifier.activeSelf);
+        Assert.True(Plays(pacifier.GetComponent<Animator>(), BedRoomData.PACIFIER));
+        Assert.Same(Resources.Load<Texture>("bedroomItemsTextures/nipple/bedroom_nipple_003"), pacifier.GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.False(data.isProcessingAutoReduce);
+        float mood = data.curMoodValue;
+        BackToStandby(room);
+        Assert.Equal(mood + 0.2f, data.curMoodValue, 3);
+        Assert.False(pacifier.activeSelf);
+        Assert.True(data.isProcessingAutoReduce);
+        Harness.Run(0.5f);
+
+        Drop(room, BedRoomToolType.BabyBear, BedRoomBabyIsLike.Throw);
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_BABY_THROW_Bear));
+        Assert.True(Plays(room.Toy("bedRoomBear").GetComponent<Animator>(), BedRoomData.BED_THROW_BEAR));
+        mood = data.curMoodValue;
+        BackToStandby(room);
+        Assert.Equal(mood - 0.1f, data.curMoodValue, 3);
+    }
+
+    [Fact]
+    public void AnUnlikedTeddyIsWantedInAnotherLookAndThenItsVariantPanelOpens()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+
+        Drop(room, BedRoomToolType.BabyBear, BedRoomBabyIsLike.Unlike);
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
+        Assert.Equal(BedRoomToolType.BabyBear, BedRoomData.Instance.currentWant.type);
+        new BedRoomAnimationEndController { animationName = "common_refused_things" }.OnStateExit(room.baby, At(room.baby, "common_refused_things", 1f), 0);
+        Harness.Run(0.5f);
+        Assert.True(room.want.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, room.want.transform.localScale);
+        Assert.False(room.bears.gameObject.activeSelf);
+
+        new BedRoomAnimationEndController { animationName = "common_want _things" }.OnStateExit(room.baby, At(room.baby, "common_want _things", 1f), 0);
+        Harness.Run(0.5f);
+        Assert.True(room.bears.gameObject.activeSelf);
+        Assert.Equal(2, room.bears.currentSelectIndex);
+    }
+
+    [Fact]
+    public void WithAnEmptyMoodADroppedToolGoesBackAndIsNotUsed()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        List<BedRoomToolType> used = new List<BedRoomToolType>();
+        BedRoomData.Instance.bedRoomUseTool.AddListener((type, success, index) => used.Add(type));
+        Harness.Get<GameData>().SetMoodValueSignal.Dispatch(0f);
+        Vector2 home = room.drag[BedRoomToolType.Pacifier].GetComponent<RectTransform>().anchoredPosition;
+
+        Drop(room, BedRoomToolType.Pacifier);
+        Harness.Run(0.5f);
+        Assert.Empty(used);
+        Assert.Equal(home, room.drag[BedRoomToolType.Pacifier].GetComponent<RectTransform>().anchoredPosition);
+        Assert.True(room.drag[BedRoomToolType.Pacifier].canDrag);
+    }
+
+    [Fact]
+    public void TheVariantPanelUsesTheChosenPacifierInItsLookAndHides()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        BedRoomData.Instance.currentWant = new BedRoomWantSomething(BedRoomToolType.Pacifier, 4);
+
+        BedRoomData.Instance.bedRoomShowWantPop.Dispatch(2);
+        Harness.Run(0.5f);
+        Assert.True(room.pacifiers.gameObject.activeSelf);
+        Click(room.pacifiers.transform.Find("Pacifier_4"));
+        Click(room.pacifiers.transform.Find("Close"));
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_SUCK_PACIFIER));
+        Assert.Same(Resources.Load<Texture>("bedroomItemsTextures/nipple/bedroom_nipple_004"), room.Toy("bedRoomPacifier").GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.False(room.pacifiers.gameObject.activeSelf);
     }
 }
