@@ -118,6 +118,10 @@ public class BedroomTests
             room.next = Add<GameLoadLevelButtonView>("Next", canvas, true, ("targetSceneId", GameSceneID.Map));
             room.pillow = Harness.Make("Pillow", null, typeof(Animator)).GetComponent<Animator>();
             Transform dialogs = Harness.Make("Dialogs", canvas, typeof(RectTransform)).transform;
+            // The manager wakes first, so it hears a tool's end before the tools panel clears it.
+            room.manager = Add<GameBedroomScenceManager>("SceneManager", null, true, ("rightBarRect", room.rightBar), ("nextButton", room.next),
+                ("headHitArea", room.head), ("tipsHandControl", room.hand), ("circle_tips", room.circle), ("pillowAnimator", room.pillow),
+                ("animatorController", new RuntimeAnimatorController()));
             room.tools = Add<BedRoomTools>("BedRoomTools", canvas, true,
                 ("pacifierTool", Panel<BedRoomPacifierTool, BedRoomPacifierToolButton>(canvas, BedRoomToolType.Pacifier)),
                 ("babyBearTool", Panel<BedRoomBabyBearTool, BedRoomBabyBearToolButton>(canvas, BedRoomToolType.BabyBear)),
@@ -125,9 +129,6 @@ public class BedroomTests
                 ("want", Add<BedRoomWantSomethingController>("Want", canvas, true, ("rect", typeof(RectTransform)), ("icon", typeof(Image)))),
                 ("dialogUIParent", dialogs.gameObject), ("dialogTopUIParent", dialogs.gameObject),
                 ("milkParticle", Harness.Make("MilkParticle", canvas, typeof(ParticleSystem)).GetComponent<ParticleSystem>()));
-            room.manager = Add<GameBedroomScenceManager>("SceneManager", null, true, ("rightBarRect", room.rightBar), ("nextButton", room.next),
-                ("headHitArea", room.head), ("tipsHandControl", room.hand), ("circle_tips", room.circle), ("pillowAnimator", room.pillow),
-                ("animatorController", new RuntimeAnimatorController()));
         });
         game.Start();
         Harness.Get<GamePlayerDressController>().CreateMainCharacter(false);
@@ -177,6 +178,14 @@ public class BedroomTests
     {
         animator.Play(state, 0, normalizedTime);
         return animator.GetCurrentAnimatorStateInfo(0);
+    }
+
+    /// <summary>The baby's radio-set clip reaches its end, so the radio is ready to be listened to.</summary>
+    static void RadioSet(Room room)
+    {
+        Assert.True(Plays(room.baby, BedRoomData.BED_RADIOSET));
+        new BedRoomAnimationOnceEndController { animationName = BedRoomData.BED_RADIOSET }.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_RADIOSET, 1f), 0);
+        Harness.Run(0.5f);
     }
 
     static bool Plays(Animator animator, string state) { return animator.GetCurrentAnimatorStateInfo(0).IsName(state); }
@@ -305,5 +314,73 @@ public class BedroomTests
         Assert.True(Plays(room.baby, BedRoomData.BED_SUCK_PACIFIER));
         Assert.Same(Resources.Load<Texture>("bedroomItemsTextures/nipple/bedroom_nipple_004"), room.Toy("bedRoomPacifier").GetComponent<MeshRenderer>().material.mainTexture);
         Assert.False(room.pacifiers.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ALikedRadioLullsTheBabyToSleepAndAThrownOneBreaksTheScreen()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        SoundManager sound = Harness.Get<SoundManager>();
+        GameObject radio = room.Toy("bedRoomRadio");
+
+        Drop(room, BedRoomToolType.Radio, BedRoomBabyIsLike.Like);
+        Harness.Run(0.5f);
+        Assert.True(Plays(radio.GetComponent<Animator>(), BedRoomData.BED_RADIO_RISING));
+        RadioSet(room);
+        Assert.True(Plays(room.baby, BedRoomData.BED_LAYDOWN_0));
+        Assert.True(radio.GetComponent<ParticleSystem>().isPlaying);
+        Assert.StartsWith("sleep_music_0", Assert.Single(sound.Playing(SoundLayer.Main)));
+        Assert.Empty(sound.Playing(SoundLayer.Music));
+        new BedRoomSleepAnimationController { aniName = BedRoomData.BED_SLEEP_0 }.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_SLEEP_0, 2f), 0);
+        Assert.True(Plays(room.baby, BedRoomData.BED_SLEEP_2));
+        BackToStandby(room);
+        Harness.Run(0.5f);
+        Assert.Equal(new List<string> { "activities_music" }, sound.Playing(SoundLayer.Music));
+
+        Drop(room, BedRoomToolType.Radio, BedRoomBabyIsLike.Throw);
+        Harness.Run(0.5f);
+        RadioSet(room);
+        Assert.True(Plays(room.baby, BedRoomData.BED_BABY_THROW_RADIO));
+        BedroomThrowSomthingAnimationController hit = new BedroomThrowSomthingAnimationController { animationName = BedRoomData.BED_BABY_THROW_RADIO, hitTime = 0.4f };
+        hit.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_BABY_THROW_RADIO, 0.5f), 0);
+        hit.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_BABY_THROW_RADIO, 0.6f), 0);
+        Assert.Single(GameObject.Find("DialogCanvas").transform.Cast<Transform>(), t => t.name == "Feed_BreakScreen_Popup(Clone)");
+    }
+
+    [Fact]
+    public void AnUnlikedRadioOffersItsPanelWhoseStationTheBabyThenListensTo()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        SoundManager sound = Harness.Get<SoundManager>();
+        Transform panel = room.radio.transform;
+
+        Drop(room, BedRoomToolType.Radio, BedRoomBabyIsLike.Unlike);
+        Harness.Run(0.5f);
+        RadioSet(room);
+        Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_RADIO));
+        Assert.True(room.radio.gameObject.activeSelf);
+        string first = Assert.Single(sound.Playing(SoundLayer.Main));
+
+        Click(panel.Find("nextBtn"));
+        string second = Assert.Single(sound.Playing(SoundLayer.Main));
+        Assert.NotEqual(first, second);
+        Harness.Run(0.5f);
+        Assert.Equal(0f, panel.Find("screen1").GetComponent<Image>().color.a);
+        Click(panel.Find("preBtn"));
+        Assert.Equal(second, Assert.Single(sound.Playing(SoundLayer.Main)));
+        Harness.Run(2f);
+        Click(panel.Find("playBtn"));
+        Assert.Empty(sound.Playing(SoundLayer.Main));
+        Assert.Same(Resources.Load<Sprite>("radio_play"), panel.Find("playBtn").GetComponent<Image>().sprite);
+        Click(panel.Find("playBtn"));
+        Assert.Equal(second, Assert.Single(sound.Playing(SoundLayer.Main)));
+
+        Click(panel.Find("closeBtn"));
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_LAYDOWN_0));
+        Assert.Equal(second, Assert.Single(sound.Playing(SoundLayer.Main)));
+        Assert.False(room.radio.gameObject.activeSelf);
     }
 }
