@@ -188,6 +188,28 @@ public class BedroomTests
         Harness.Run(0.5f);
     }
 
+    /// <summary>The microphone hears a steady voice of that loudness for those seconds.</summary>
+    static void Speak(float loudness, float seconds)
+    {
+        for (float t = 0f; t < seconds; t += EngineLoop.FrameTime)
+        {
+            Microphone.Feed(Enumerable.Repeat(loudness, 1470).ToArray());
+            EngineLoop.Frame(EngineLoop.FrameTime);
+        }
+    }
+
+    /// <summary>On an Android phone whose user allows the microphone, the book is read to the baby and its popup opens.</summary>
+    static BedRoomReadProgress OpenBook(Room room)
+    {
+        Application.platform = RuntimePlatform.Android;
+        AndroidPermissionsWrapper.Instance.UserAllows = true;
+        Drop(room, BedRoomToolType.Book, BedRoomBabyIsLike.Like);
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_READBOOK));
+        new BedRoomListenBookStartController().OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_READBOOK, 0.9f), 0);
+        return Harness.Popup("BedRoomReadBook").GetComponentInChildren<BedRoomReadProgress>();
+    }
+
     static bool Plays(Animator animator, string state) { return animator.GetCurrentAnimatorStateInfo(0).IsName(state); }
 
     /// <summary>The baby's clip ends and the animator goes back to standby, whose behaviour ends the tool's turn.</summary>
@@ -382,5 +404,44 @@ public class BedroomTests
         Assert.True(Plays(room.baby, BedRoomData.BED_LAYDOWN_0));
         Assert.Equal(second, Assert.Single(sound.Playing(SoundLayer.Main)));
         Assert.False(room.radio.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ReadingAloudRecordsTheVoiceForTenSecondsThenPlaysItBackWhileTheBabyListens()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        BedRoomReadProgress ring = OpenBook(room);
+        AudioSource playback = room.drag[BedRoomToolType.Book].GetComponent<AudioSource>();
+
+        Speak(0.05f, 2f);
+        Assert.True(AndroidPermissionsWrapper.Instance.CheckSelfPermission("android.permission.RECORD_AUDIO"));
+        Assert.True(Microphone.GetPosition(null) > 0);
+        Assert.Equal(0f, ring.img.fillAmount);
+        Speak(0.3f, 5f);
+        Assert.InRange(ring.img.fillAmount, 0.4f, 0.6f);
+        Speak(0.3f, 6f);
+        Assert.Null(Harness.Popup("BedRoomReadBook"));
+        Assert.True(playback.isPlaying);
+        Assert.Equal(1.4f, playback.pitch);
+        Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 9.5f / 1.4f, 10.5f / 1.4f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
+        Assert.True(Plays(room.Toy("bedRoomBook").GetComponent<Animator>(), BedRoomData.BED_BOOK_LISTEN));
+    }
+
+    [Fact]
+    public void TheReadBookCloseButtonEndsTheReadingEarlyAndPlaysBackWhatWasSaid()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        BedRoomReadProgress ring = OpenBook(room);
+
+        Speak(0.3f, 4f);
+        Harness.Popup("BedRoomReadBook").GetComponent<BedRoomReadPopTool>().closeBtnClick();
+        Speak(0.3f, 1f);
+        Assert.Null(Harness.Popup("BedRoomReadBook"));
+        Assert.True(room.drag[BedRoomToolType.Book].GetComponent<AudioSource>().isPlaying);
+        Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 2f / 1.4f, 4f / 1.4f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
     }
 }
