@@ -444,4 +444,60 @@ public class BedroomTests
         Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 2f / 1.4f, 4f / 1.4f);
         Assert.True(Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
     }
+
+    [Fact]
+    public void ALikedBottleIsDrunkAndAThrownOneMustBeCleanedOffTheScreenToEndTheTurn()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        GameData data = Harness.Get<GameData>();
+        Animation bottle = room.Toy("bedRoomBottle").GetComponent<Animation>();
+        List<FeedFoodType> splats = Harness.Record(data.initCleanScreenFoodSignal);
+
+        Drop(room, BedRoomToolType.FeedingBottle, BedRoomBabyIsLike.Like);
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_FEED_MILK));
+        Assert.Equal(BedRoomData.MILK, bottle.lastPlayedClip.name);
+        BackToStandby(room);
+        Harness.Run(0.5f);
+
+        Drop(room, BedRoomToolType.FeedingBottle, BedRoomBabyIsLike.Throw);
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_BABY_THROW_MILK));
+        Assert.True(room.tools.milkParticle.isPlaying);
+        new BedroomThrowSomthingAnimationController { animationName = BedRoomData.BED_BABY_THROW_MILK, hitTime = 0.5f }.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_BABY_THROW_MILK, 0.5f), 0);
+        Assert.Equal(new[] { FeedFoodType.Milk }, splats);
+        float mood = data.curMoodValue;
+        BackToStandby(room);
+        Assert.Equal(mood, data.curMoodValue);
+        Harness.Popup("Feed_CleanScreen_Popup").GetComponent<AppModalView>().Close();
+        Assert.Equal(mood - 0.1f, data.curMoodValue, 3);
+        Assert.False(BedRoomData.Instance.inClearScreen);
+        Assert.True(room.drag[BedRoomToolType.FeedingBottle].canDrag);
+    }
+
+    [Fact]
+    public void AnUnlikedBottleAsksForMilkPowderOpensTheMilkGameAndFinishingItFeedsTheBaby()
+    {
+        using Harness game = new Harness();
+        Harness.Prefab("Kitchen/Feed_Game_Milk", typeof(RectTransform));
+        Harness.Prefab("Kitchen/Feed_Game_Milk_TopUI", typeof(RectTransform));
+        Room room = Enter(game);
+
+        Drop(room, BedRoomToolType.FeedingBottle, BedRoomBabyIsLike.Unlike);
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
+        new BedRoomAnimationEndController { animationName = "common_refused_things" }.OnStateExit(room.baby, At(room.baby, "common_refused_things", 1f), 0);
+        Harness.Run(1f);
+        Assert.StartsWith("kitchen_milk_powder_00", room.want.icon.sprite.name);
+        Transform dialogs = room.tools.dialogUIParent.transform;
+        Assert.Empty(dialogs.Cast<Transform>());
+        Harness.Run(2f);
+        Assert.Equal(new[] { "Feed_Game_Milk", "Feed_Game_Milk_TopUI" }, dialogs.Cast<Transform>().Select(t => t.name));
+
+        Harness.Get<GameData>().FeedMiniGameOverSignal.Dispatch(FeedFoodType.Milk);
+        Harness.Run(0.5f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_FEED_MILK));
+        Assert.False(room.want.gameObject.activeSelf);
+    }
 }
