@@ -500,4 +500,93 @@ public class BedroomTests
         Assert.True(Plays(room.baby, BedRoomData.BED_FEED_MILK));
         Assert.False(room.want.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void AnIdleBabyWantsSomethingEveryTwelveSecondsForFive()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        string[] icons = { "icon_bedroom_nipple", "icon_bedroom_radio_001", "icon_bedroom_teddy_bear", "icon_bedroom_book_001", "icon_bottle" };
+
+        for (int i = 0; BedRoomData.Instance.currentWant == null; i++)
+        {
+            Assert.True(i < 120);
+            Harness.Run(0.1f);
+        }
+        Assert.Equal(BedRoomToolType.None, BedRoomData.Instance.currentWant.type);
+        Harness.Run(0.5f);
+        Assert.Contains(room.want.icon.sprite.name, icons);
+        Assert.Equal(Vector3.one, room.want.transform.localScale);
+        Harness.Run(5f);
+        Assert.Null(BedRoomData.Instance.currentWant);
+        Assert.False(room.want.gameObject.activeSelf);
+        Harness.Run(11f);
+        Assert.Null(BedRoomData.Instance.currentWant);
+        Harness.Run(1.5f);
+        Assert.NotNull(BedRoomData.Instance.currentWant);
+    }
+
+    [Fact]
+    public void HeadTapsPlayATapAndTheFourthQuickOneMakesTheBabyFallDown()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+
+        for (int i = 0; i < 3; i++)
+        {
+            Click(room.head);
+            Assert.True(Plays(room.baby, ParkData.COMMON_TAP_HEAD_1));
+            Harness.Run(0.2f);
+        }
+        Click(room.head);
+        Assert.True(Plays(room.baby, ParkData.COMMON_TAP_FALL_DOWN_1));
+        Assert.False(room.head.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PressingAToolShowsTheGuideHandFromTheToolToTheBabyUntilItIsLetGo()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        EventTrigger bear = room.drag[BedRoomToolType.BabyBear].GetComponent<EventTrigger>();
+        Vector2 from = ParkData.WordToScenePointForUI(GameObject.Find("Camera_UI").GetComponent<Camera>(), bear.transform.position) + new Vector2(50f, -25f);
+        Vector2 to = ParkData.WordToScenePoint(room.baby.transform.position) + new Vector2(0f, 100f);
+
+        bear.OnPointerDown(Pointer(Vector3.zero));
+        Assert.True(room.hand.gameObject.activeSelf);
+        Assert.Equal(from, room.hand.rect.anchoredPosition);
+        Assert.Equal(to, room.circle.GetComponent<RectTransform>().anchoredPosition);
+        Harness.Run(1.2f);
+        Assert.InRange(Vector2.Distance(room.hand.rect.anchoredPosition, to), 0.01f, Vector2.Distance(from, to) - 0.01f);
+        bear.OnPointerUp(Pointer(Vector3.zero));
+        Assert.False(room.hand.gameObject.activeSelf || room.circle.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AnEmptyMoodStartsTheLollipopGameEachGoodLollipopAddsAHalfAndAFullMoodShowsTheNextButton()
+    {
+        using Harness game = new Harness();
+        Room room = Enter(game);
+        GameData data = Harness.Get<GameData>();
+
+        data.SetMoodValueSignal.Dispatch(0f);
+        Assert.NotNull(Harness.Popup("Game_Lollipop_Popup"));
+        Assert.False(room.head.gameObject.activeSelf);
+        Harness.Run(0.5f);
+        Assert.Equal(146f, room.rightBar.localPosition.x, 1);
+
+        data.playAnimSignal.Dispatch("EatLolipop");
+        Assert.True(Plays(room.baby, BedRoomData.COMMON_EAT_LOLLIPOP));
+        data.lollipopDragSuccessSignal.Dispatch();
+        Assert.Equal(0.5f, data.curMoodValue);
+        Assert.False(room.next.gameObject.activeSelf);
+        data.lollipopDragSuccessSignal.Dispatch();
+        Assert.True(room.next.gameObject.activeSelf);
+
+        Harness.Popup("Game_Lollipop_Popup").GetComponent<AppModalView>().Close();
+        new BedRoomAnimationEndController { animationName = "common_smile01" }.OnStateExit(room.baby, At(room.baby, "common_smile01", 1f), 0);
+        Harness.Run(0.5f);
+        Assert.Equal(4f, room.rightBar.localPosition.x, 1);
+        Assert.True(data.isProcessingAutoReduce);
+    }
 }
