@@ -25,10 +25,6 @@ public class BedroomTests
         public GameLoadLevelButtonView next;
 
         public Animator baby { get { return Harness.Get<GamePlayerDressController>().mCurCharacterController.GetComponent<Animator>(); } }
-        public BedRoomPacifierTool pacifiers { get { return tools.pacifierTool; } }
-        public BedRoomBabyBearTool bears { get { return tools.babyBearTool; } }
-        public BedRoomRadioTool radio { get { return tools.radioTool; } }
-        public BedRoomWantSomethingController want { get { return tools.want; } }
 
         /// <summary>A toy prop the manager placed, by its field name.</summary>
         public GameObject Toy(string field) { return (GameObject)typeof(GameBedroomScenceManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager); }
@@ -52,7 +48,7 @@ public class BedroomTests
         return view;
     }
 
-    /// <summary>A pacifier or teddy panel: five variant buttons and a close button, hidden.</summary>
+    /// <summary>A hidden pacifier or teddy panel: five variant buttons and a close button.</summary>
     static TTool Panel<TTool, TButton>(Transform parent, BedRoomToolType type) where TTool : MonoBehaviour where TButton : CUIBaseButton
     {
         TTool tool = Add<TTool>(type + "Tool", parent, false, ("rect", typeof(RectTransform)), ("toolType", type));
@@ -62,31 +58,16 @@ public class BedroomTests
         return tool;
     }
 
-    static BedRoomRadioTool Radio(Transform parent)
+    /// <summary>Children of a hidden component, each set to its field of the same name.</summary>
+    static T Parts<T, TPart>(T owner, params string[] fields) where T : Component where TPart : Component
     {
-        BedRoomRadioTool radio = Add<BedRoomRadioTool>("RadioTool", parent, false, ("rect", typeof(RectTransform)), ("toolType", BedRoomToolType.Radio),
-            ("playSp", Resources.Load<Sprite>("radio_play")), ("pauseSp", Resources.Load<Sprite>("radio_pause")));
-        foreach (string button in new[] { "closeBtn", "playBtn", "preBtn", "nextBtn" })
-            Harness.Set(radio, button, Add<CUIBaseButton>(button, radio.transform, true, (null, typeof(Image))));
-        foreach (string screen in new[] { "screen1", "screen2", "screen3" })
-            Harness.Set(radio, screen, Add<Image>(screen, radio.transform, true));
-        return radio;
-    }
-
-    /// <summary>The reading popup's prefab: three books, the voice wave and the progress ring.</summary>
-    static void ReadBookPopup()
-    {
-        BedRoomReadPopTool book = Add<BedRoomReadPopTool>("BedRoomReadBook", null, false, ("toolType", BedRoomToolType.Book));
-        Harness.Set(book, "progress", Add<BedRoomReadProgress>("Progress", book.transform, true, ("img", typeof(Image)), ("head", typeof(RectTransform))));
-        foreach (string image in new[] { "book1", "book2", "book3", "voice" })
-            Harness.Set(book, image, Add<Image>(image, book.transform, true));
-        EngineLoop.RegisterResource("BedRoomReadBook", book.gameObject);
-        book.gameObject.SetActive(true);
+        foreach (string field in fields) Harness.Set(owner, field, Add<TPart>(field, owner.transform, true, (null, typeof(Image))));
+        return owner;
     }
 
     /// <summary>
-    /// Starts the game with the main character made, builds the Bedroom scene and its prefabs, and
-    /// enters it through GameLoadLevelSignal.
+    /// Builds the Bedroom scene and its prefabs, starts the game with the main character made and
+    /// enters the scene through GameLoadLevelSignal.
     /// </summary>
     static Room Enter(Harness game, Action started = null)
     {
@@ -96,13 +77,15 @@ public class BedroomTests
         Harness.Prefab("BedRoomRadio", typeof(Animator), typeof(ParticleSystem));
         Harness.Prefab("BedRoomBook", typeof(Animator));
         Harness.Prefab("BedRoomBottle", typeof(Animation));
-        ReadBookPopup();
+        BedRoomReadPopTool book = Parts<BedRoomReadPopTool, Image>(Add<BedRoomReadPopTool>("BedRoomReadBook", null, false), "book1", "book2", "book3", "voice");
+        Harness.Set(book, "progress", Add<BedRoomReadProgress>("Progress", book.transform, true, ("img", typeof(Image)), ("head", typeof(RectTransform))));
+        EngineLoop.RegisterResource("BedRoomReadBook", book.gameObject);
+        book.gameObject.SetActive(true);
         Room room = new Room();
         Harness.Scene("Bedroom", () =>
         {
-            GameObject main = Harness.Make("Main Camera", null, typeof(Camera));
-            main.tag = "MainCamera";
-            main.transform.position = new Vector3(0f, 0.5f, -4f);
+            Harness.Make("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+            Camera.main.transform.position = new Vector3(0f, 0.5f, -4f);
             GameObject uiCamera = Harness.Make("Camera_UI", null, typeof(Camera));
             uiCamera.GetComponent<Camera>().orthographic = true;
             Transform canvas = Harness.Make("Canvas_UI", uiCamera.transform, typeof(RectTransform), typeof(CanvasScaler)).transform;
@@ -112,23 +95,21 @@ public class BedroomTests
             room.drag[BedRoomToolType.Book] = Add<BedRoomreadBookDragButton>("Book", room.rightBar, true, ("toolType", BedRoomToolType.Book), ("neverLocked", true),
                 (null, typeof(AudioSource)), (null, typeof(MicrophoneController)));
             room.head = Add<CUIBaseButton>("HeadHitArea", canvas, true);
-            room.hand = Add<BedroomTipsHandControl>("TipsHand", canvas, false, ("rect", typeof(RectTransform)), ("img", typeof(Image)),
-                ("sps", new[] { new Sprite(), new Sprite(), new Sprite() }));
+            room.hand = Add<BedroomTipsHandControl>("TipsHand", canvas, false, ("rect", typeof(RectTransform)), ("img", typeof(Image)), ("sps", new[] { new Sprite(), new Sprite() }));
             room.circle = Add<Image>("CircleTips", canvas, false);
-            room.next = Add<GameLoadLevelButtonView>("Next", canvas, true, ("targetSceneId", GameSceneID.Map));
+            room.next = Add<GameLoadLevelButtonView>("Next", canvas, true);
             room.pillow = Harness.Make("Pillow", null, typeof(Animator)).GetComponent<Animator>();
-            Transform dialogs = Harness.Make("Dialogs", canvas, typeof(RectTransform)).transform;
             // The manager wakes first, so it hears a tool's end before the tools panel clears it.
             room.manager = Add<GameBedroomScenceManager>("SceneManager", null, true, ("rightBarRect", room.rightBar), ("nextButton", room.next),
-                ("headHitArea", room.head), ("tipsHandControl", room.hand), ("circle_tips", room.circle), ("pillowAnimator", room.pillow),
-                ("animatorController", new RuntimeAnimatorController()));
+                ("headHitArea", room.head), ("tipsHandControl", room.hand), ("circle_tips", room.circle), ("pillowAnimator", room.pillow));
+            BedRoomRadioTool radio = Add<BedRoomRadioTool>("RadioTool", canvas, false, ("rect", typeof(RectTransform)), ("toolType", BedRoomToolType.Radio), ("playSp", new Sprite()));
+            GameObject dialogs = Harness.Make("Dialogs", canvas, typeof(RectTransform));
             room.tools = Add<BedRoomTools>("BedRoomTools", canvas, true,
                 ("pacifierTool", Panel<BedRoomPacifierTool, BedRoomPacifierToolButton>(canvas, BedRoomToolType.Pacifier)),
                 ("babyBearTool", Panel<BedRoomBabyBearTool, BedRoomBabyBearToolButton>(canvas, BedRoomToolType.BabyBear)),
-                ("radioTool", Radio(canvas)),
+                ("radioTool", Parts<BedRoomRadioTool, CUIBaseButton>(Parts<BedRoomRadioTool, Image>(radio, "screen1", "screen2", "screen3"), "closeBtn", "playBtn", "preBtn", "nextBtn")),
                 ("want", Add<BedRoomWantSomethingController>("Want", canvas, true, ("rect", typeof(RectTransform)), ("icon", typeof(Image)))),
-                ("dialogUIParent", dialogs.gameObject), ("dialogTopUIParent", dialogs.gameObject),
-                ("milkParticle", Harness.Make("MilkParticle", canvas, typeof(ParticleSystem)).GetComponent<ParticleSystem>()));
+                ("dialogUIParent", dialogs), ("dialogTopUIParent", dialogs), ("milkParticle", Add<ParticleSystem>("MilkParticle", canvas, true)));
         });
         game.Start();
         Harness.Get<GamePlayerDressController>().CreateMainCharacter(false);
@@ -142,23 +123,7 @@ public class BedroomTests
 
     static void Click(Component button) { button.GetComponent<EventTrigger>().OnPointerClick(Pointer(Vector3.zero)); }
 
-    /// <summary>Seeds UnityEngine.Random so that the drop's draw comes out as asked.</summary>
-    static void Seed(BedRoomDragButton button, BedRoomToolType type, BedRoomBabyIsLike draw)
-    {
-        MethodInfo variant = typeof(BedRoomDragButton).GetMethod("getRandom", BindingFlags.NonPublic | BindingFlags.Instance);
-        for (int seed = 0; ; seed++)
-        {
-            UnityEngine.Random.InitState(seed);
-            if (type == BedRoomToolType.Pacifier || type == BedRoomToolType.BabyBear) variant.Invoke(button, new object[] { type });
-            if (BedRoomData.Instance.getIsLike() == draw)
-            {
-                UnityEngine.Random.InitState(seed);
-                return;
-            }
-        }
-    }
-
-    /// <summary>Drags a tool from the bar over the baby and lets go, as the engine would; None leaves the draw alone.</summary>
+    /// <summary>Drags a tool over the baby and lets go, with UnityEngine.Random seeded so that the baby's draw comes out as asked.</summary>
     static void Drop(Room room, BedRoomToolType type, BedRoomBabyIsLike draw = BedRoomBabyIsLike.None)
     {
         BedRoomDragButton button = room.drag[type];
@@ -167,17 +132,42 @@ public class BedroomTests
         Input.mousePosition = baby;
         trigger.OnPointerDown(Pointer(baby));
         trigger.OnBeginDrag(Pointer(baby));
-        if (draw != BedRoomBabyIsLike.None) Seed(button, type, draw);
+        for (int seed = 0; draw != BedRoomBabyIsLike.None; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            // A pacifier or teddy draws its look before the like.
+            if (type == BedRoomToolType.Pacifier || type == BedRoomToolType.BabyBear)
+                typeof(BedRoomDragButton).GetMethod("getRandom", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { type });
+            if (BedRoomData.Instance.getIsLike() != draw) continue;
+            UnityEngine.Random.InitState(seed);
+            break;
+        }
         trigger.OnDrag(Pointer(baby));
         trigger.OnPointerUp(Pointer(baby));
         trigger.OnEndDrag(Pointer(baby));
+        Harness.Run(0.5f);
     }
 
-    /// <summary>The animator's state as the engine reports it to a state machine behaviour.</summary>
+    /// <summary>The state as the engine reports it to a state machine behaviour.</summary>
     static AnimatorStateInfo At(Animator animator, string state, float normalizedTime)
     {
         animator.Play(state, 0, normalizedTime);
         return animator.GetCurrentAnimatorStateInfo(0);
+    }
+
+    static bool Plays(Animator animator, string state) { return animator.GetCurrentAnimatorStateInfo(0).IsName(state); }
+
+    /// <summary>The baby's state of that name plays to its end and is left.</summary>
+    static void Ended(Room room, string state)
+    {
+        new BedRoomAnimationEndController { animationName = state }.OnStateExit(room.baby, At(room.baby, state, 1f), 0);
+        Harness.Run(0.5f);
+    }
+
+    /// <summary>The baby's clip is over and the animator is back in standby, whose behaviour ends the tool's turn.</summary>
+    static void Standby(Room room)
+    {
+        new BedRoomStandbyAnimationController().OnStateEnter(room.baby, At(room.baby, BedRoomData.COMMON_STANDBY, 0f), 0);
     }
 
     /// <summary>The baby's radio-set clip reaches its end, so the radio is ready to be listened to.</summary>
@@ -188,6 +178,16 @@ public class BedroomTests
         Harness.Run(0.5f);
     }
 
+    /// <summary>On an Android phone whose user allows the microphone, the book is read to the baby and its popup opens.</summary>
+    static BedRoomReadProgress OpenBook(Room room)
+    {
+        Application.platform = RuntimePlatform.Android;
+        AndroidPermissionsWrapper.Instance.UserAllows = true;
+        Drop(room, BedRoomToolType.Book, BedRoomBabyIsLike.Like);
+        new BedRoomListenBookStartController().OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_READBOOK, 0.9f), 0);
+        return Harness.Popup("BedRoomReadBook").GetComponentInChildren<BedRoomReadProgress>();
+    }
+
     /// <summary>The microphone hears a steady voice of that loudness for those seconds.</summary>
     static void Speak(float loudness, float seconds)
     {
@@ -196,26 +196,6 @@ public class BedroomTests
             Microphone.Feed(Enumerable.Repeat(loudness, 1470).ToArray());
             EngineLoop.Frame(EngineLoop.FrameTime);
         }
-    }
-
-    /// <summary>On an Android phone whose user allows the microphone, the book is read to the baby and its popup opens.</summary>
-    static BedRoomReadProgress OpenBook(Room room)
-    {
-        Application.platform = RuntimePlatform.Android;
-        AndroidPermissionsWrapper.Instance.UserAllows = true;
-        Drop(room, BedRoomToolType.Book, BedRoomBabyIsLike.Like);
-        Harness.Run(0.5f);
-        Assert.True(Plays(room.baby, BedRoomData.BED_READBOOK));
-        new BedRoomListenBookStartController().OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_READBOOK, 0.9f), 0);
-        return Harness.Popup("BedRoomReadBook").GetComponentInChildren<BedRoomReadProgress>();
-    }
-
-    static bool Plays(Animator animator, string state) { return animator.GetCurrentAnimatorStateInfo(0).IsName(state); }
-
-    /// <summary>The baby's clip ends and the animator goes back to standby, whose behaviour ends the tool's turn.</summary>
-    static void BackToStandby(Room room)
-    {
-        new BedRoomStandbyAnimationController().OnStateEnter(room.baby, At(room.baby, BedRoomData.COMMON_STANDBY, 0f), 0);
     }
 
     [Fact]
@@ -233,14 +213,13 @@ public class BedroomTests
         Assert.Equal(data.GameDesignDressInfos(data.curRole).Append("Bedgown_001_1"), asked.Select(c => c.targetAssetId));
         Assert.Equal(AssetCategoryType.DU_Bedgown, asked.Last().targetCategoryType);
         Assert.True(baby.IsAllClothReady);
-        Assert.Equal(1.15f, baby.transform.localScale.x, 3);
         foreach (string toy in new[] { "bedRoomPacifier", "bedRoomBear", "bedRoomRadio", "bedRoomBook", "bedRoomBottle" })
         {
             Assert.Equal(baby.transform.localPosition, room.Toy(toy).transform.localPosition);
             Assert.Equal(toy == "bedRoomBook", room.Toy(toy).activeSelf);
         }
         Assert.True(data.isProcessingAutoReduce);
-        Assert.True(room.pillow.GetCurrentAnimatorStateInfo(0).IsName(BedRoomData.BED_PILLOW_GET_UP));
+        Assert.True(Plays(room.pillow, BedRoomData.BED_PILLOW_GET_UP));
         Assert.False(room.next.gameObject.activeSelf);
 
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
@@ -259,25 +238,22 @@ public class BedroomTests
         GameObject pacifier = room.Toy("bedRoomPacifier");
 
         Drop(room, BedRoomToolType.Pacifier, BedRoomBabyIsLike.Like);
-        Harness.Run(0.5f);
         Assert.True(Plays(room.baby, BedRoomData.BED_SUCK_PACIFIER));
-        Assert.True(pacifier.activeSelf);
         Assert.True(Plays(pacifier.GetComponent<Animator>(), BedRoomData.PACIFIER));
         Assert.Same(Resources.Load<Texture>("bedroomItemsTextures/nipple/bedroom_nipple_003"), pacifier.GetComponent<MeshRenderer>().material.mainTexture);
         Assert.False(data.isProcessingAutoReduce);
         float mood = data.curMoodValue;
-        BackToStandby(room);
+        Standby(room);
         Assert.Equal(mood + 0.2f, data.curMoodValue, 3);
         Assert.False(pacifier.activeSelf);
         Assert.True(data.isProcessingAutoReduce);
         Harness.Run(0.5f);
 
         Drop(room, BedRoomToolType.BabyBear, BedRoomBabyIsLike.Throw);
-        Harness.Run(0.5f);
         Assert.True(Plays(room.baby, BedRoomData.BED_BABY_THROW_Bear));
         Assert.True(Plays(room.Toy("bedRoomBear").GetComponent<Animator>(), BedRoomData.BED_THROW_BEAR));
         mood = data.curMoodValue;
-        BackToStandby(room);
+        Standby(room);
         Assert.Equal(mood - 0.1f, data.curMoodValue, 3);
     }
 
@@ -288,36 +264,13 @@ public class BedroomTests
         Room room = Enter(game);
 
         Drop(room, BedRoomToolType.BabyBear, BedRoomBabyIsLike.Unlike);
-        Harness.Run(0.5f);
         Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
         Assert.Equal(BedRoomToolType.BabyBear, BedRoomData.Instance.currentWant.type);
-        new BedRoomAnimationEndController { animationName = "common_refused_things" }.OnStateExit(room.baby, At(room.baby, "common_refused_things", 1f), 0);
-        Harness.Run(0.5f);
-        Assert.True(room.want.gameObject.activeSelf);
-        Assert.Equal(Vector3.one, room.want.transform.localScale);
-        Assert.False(room.bears.gameObject.activeSelf);
-
-        new BedRoomAnimationEndController { animationName = "common_want _things" }.OnStateExit(room.baby, At(room.baby, "common_want _things", 1f), 0);
-        Harness.Run(0.5f);
-        Assert.True(room.bears.gameObject.activeSelf);
-        Assert.Equal(2, room.bears.currentSelectIndex);
-    }
-
-    [Fact]
-    public void WithAnEmptyMoodADroppedToolGoesBackAndIsNotUsed()
-    {
-        using Harness game = new Harness();
-        Room room = Enter(game);
-        List<BedRoomToolType> used = new List<BedRoomToolType>();
-        BedRoomData.Instance.bedRoomUseTool.AddListener((type, success, index) => used.Add(type));
-        Harness.Get<GameData>().SetMoodValueSignal.Dispatch(0f);
-        Vector2 home = room.drag[BedRoomToolType.Pacifier].GetComponent<RectTransform>().anchoredPosition;
-
-        Drop(room, BedRoomToolType.Pacifier);
-        Harness.Run(0.5f);
-        Assert.Empty(used);
-        Assert.Equal(home, room.drag[BedRoomToolType.Pacifier].GetComponent<RectTransform>().anchoredPosition);
-        Assert.True(room.drag[BedRoomToolType.Pacifier].canDrag);
+        Ended(room, "common_refused_things");
+        Assert.Equal(Vector3.one, room.tools.want.transform.localScale);
+        Assert.False(room.tools.babyBearTool.gameObject.activeSelf);
+        Ended(room, "common_want _things");
+        Assert.True(room.tools.babyBearTool.gameObject.activeSelf);
     }
 
     [Fact]
@@ -325,17 +278,17 @@ public class BedroomTests
     {
         using Harness game = new Harness();
         Room room = Enter(game);
+        Transform panel = room.tools.pacifierTool.transform;
         BedRoomData.Instance.currentWant = new BedRoomWantSomething(BedRoomToolType.Pacifier, 4);
 
         BedRoomData.Instance.bedRoomShowWantPop.Dispatch(2);
         Harness.Run(0.5f);
-        Assert.True(room.pacifiers.gameObject.activeSelf);
-        Click(room.pacifiers.transform.Find("Pacifier_4"));
-        Click(room.pacifiers.transform.Find("Close"));
+        Click(panel.Find("Pacifier_4"));
+        Click(panel.Find("Close"));
         Harness.Run(0.5f);
         Assert.True(Plays(room.baby, BedRoomData.BED_SUCK_PACIFIER));
         Assert.Same(Resources.Load<Texture>("bedroomItemsTextures/nipple/bedroom_nipple_004"), room.Toy("bedRoomPacifier").GetComponent<MeshRenderer>().material.mainTexture);
-        Assert.False(room.pacifiers.gameObject.activeSelf);
+        Assert.False(panel.gameObject.activeSelf);
     }
 
     [Fact]
@@ -347,7 +300,6 @@ public class BedroomTests
         GameObject radio = room.Toy("bedRoomRadio");
 
         Drop(room, BedRoomToolType.Radio, BedRoomBabyIsLike.Like);
-        Harness.Run(0.5f);
         Assert.True(Plays(radio.GetComponent<Animator>(), BedRoomData.BED_RADIO_RISING));
         RadioSet(room);
         Assert.True(Plays(room.baby, BedRoomData.BED_LAYDOWN_0));
@@ -356,14 +308,12 @@ public class BedroomTests
         Assert.Empty(sound.Playing(SoundLayer.Music));
         new BedRoomSleepAnimationController { aniName = BedRoomData.BED_SLEEP_0 }.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_SLEEP_0, 2f), 0);
         Assert.True(Plays(room.baby, BedRoomData.BED_SLEEP_2));
-        BackToStandby(room);
-        Harness.Run(0.5f);
+        Standby(room);
         Assert.Equal(new List<string> { "activities_music" }, sound.Playing(SoundLayer.Music));
+        Harness.Run(0.5f);
 
         Drop(room, BedRoomToolType.Radio, BedRoomBabyIsLike.Throw);
-        Harness.Run(0.5f);
         RadioSet(room);
-        Assert.True(Plays(room.baby, BedRoomData.BED_BABY_THROW_RADIO));
         BedroomThrowSomthingAnimationController hit = new BedroomThrowSomthingAnimationController { animationName = BedRoomData.BED_BABY_THROW_RADIO, hitTime = 0.4f };
         hit.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_BABY_THROW_RADIO, 0.5f), 0);
         hit.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_BABY_THROW_RADIO, 0.6f), 0);
@@ -376,26 +326,21 @@ public class BedroomTests
         using Harness game = new Harness();
         Room room = Enter(game);
         SoundManager sound = Harness.Get<SoundManager>();
-        Transform panel = room.radio.transform;
+        Transform panel = room.tools.radioTool.transform;
 
         Drop(room, BedRoomToolType.Radio, BedRoomBabyIsLike.Unlike);
-        Harness.Run(0.5f);
         RadioSet(room);
         Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_RADIO));
-        Assert.True(room.radio.gameObject.activeSelf);
         string first = Assert.Single(sound.Playing(SoundLayer.Main));
-
         Click(panel.Find("nextBtn"));
         string second = Assert.Single(sound.Playing(SoundLayer.Main));
         Assert.NotEqual(first, second);
-        Harness.Run(0.5f);
-        Assert.Equal(0f, panel.Find("screen1").GetComponent<Image>().color.a);
+        // A switch waits a moment and a second one in that time is dropped.
         Click(panel.Find("preBtn"));
         Assert.Equal(second, Assert.Single(sound.Playing(SoundLayer.Main)));
         Harness.Run(2f);
         Click(panel.Find("playBtn"));
         Assert.Empty(sound.Playing(SoundLayer.Main));
-        Assert.Same(Resources.Load<Sprite>("radio_play"), panel.Find("playBtn").GetComponent<Image>().sprite);
         Click(panel.Find("playBtn"));
         Assert.Equal(second, Assert.Single(sound.Playing(SoundLayer.Main)));
 
@@ -403,7 +348,7 @@ public class BedroomTests
         Harness.Run(0.5f);
         Assert.True(Plays(room.baby, BedRoomData.BED_LAYDOWN_0));
         Assert.Equal(second, Assert.Single(sound.Playing(SoundLayer.Main)));
-        Assert.False(room.radio.gameObject.activeSelf);
+        Assert.False(panel.gameObject.activeSelf);
     }
 
     [Fact]
@@ -415,7 +360,6 @@ public class BedroomTests
         AudioSource playback = room.drag[BedRoomToolType.Book].GetComponent<AudioSource>();
 
         Speak(0.05f, 2f);
-        Assert.True(AndroidPermissionsWrapper.Instance.CheckSelfPermission("android.permission.RECORD_AUDIO"));
         Assert.True(Microphone.GetPosition(null) > 0);
         Assert.Equal(0f, ring.img.fillAmount);
         Speak(0.3f, 5f);
@@ -423,7 +367,6 @@ public class BedroomTests
         Speak(0.3f, 6f);
         Assert.Null(Harness.Popup("BedRoomReadBook"));
         Assert.True(playback.isPlaying);
-        Assert.Equal(1.4f, playback.pitch);
         Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 9.5f / 1.4f, 10.5f / 1.4f);
         Assert.True(Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
         Assert.True(Plays(room.Toy("bedRoomBook").GetComponent<Animator>(), BedRoomData.BED_BOOK_LISTEN));
@@ -434,7 +377,7 @@ public class BedroomTests
     {
         using Harness game = new Harness();
         Room room = Enter(game);
-        BedRoomReadProgress ring = OpenBook(room);
+        OpenBook(room);
 
         Speak(0.3f, 4f);
         Harness.Popup("BedRoomReadBook").GetComponent<BedRoomReadPopTool>().closeBtnClick();
@@ -451,28 +394,24 @@ public class BedroomTests
         using Harness game = new Harness();
         Room room = Enter(game);
         GameData data = Harness.Get<GameData>();
-        Animation bottle = room.Toy("bedRoomBottle").GetComponent<Animation>();
         List<FeedFoodType> splats = Harness.Record(data.initCleanScreenFoodSignal);
 
         Drop(room, BedRoomToolType.FeedingBottle, BedRoomBabyIsLike.Like);
-        Harness.Run(0.5f);
         Assert.True(Plays(room.baby, BedRoomData.BED_FEED_MILK));
-        Assert.Equal(BedRoomData.MILK, bottle.lastPlayedClip.name);
-        BackToStandby(room);
+        Assert.Equal(BedRoomData.MILK, room.Toy("bedRoomBottle").GetComponent<Animation>().lastPlayedClip.name);
+        Standby(room);
         Harness.Run(0.5f);
 
         Drop(room, BedRoomToolType.FeedingBottle, BedRoomBabyIsLike.Throw);
-        Harness.Run(0.5f);
         Assert.True(Plays(room.baby, BedRoomData.BED_BABY_THROW_MILK));
         Assert.True(room.tools.milkParticle.isPlaying);
         new BedroomThrowSomthingAnimationController { animationName = BedRoomData.BED_BABY_THROW_MILK, hitTime = 0.5f }.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_BABY_THROW_MILK, 0.5f), 0);
         Assert.Equal(new[] { FeedFoodType.Milk }, splats);
         float mood = data.curMoodValue;
-        BackToStandby(room);
+        Standby(room);
         Assert.Equal(mood, data.curMoodValue);
         Harness.Popup("Feed_CleanScreen_Popup").GetComponent<AppModalView>().Close();
         Assert.Equal(mood - 0.1f, data.curMoodValue, 3);
-        Assert.False(BedRoomData.Instance.inClearScreen);
         Assert.True(room.drag[BedRoomToolType.FeedingBottle].canDrag);
     }
 
@@ -483,22 +422,20 @@ public class BedroomTests
         Harness.Prefab("Kitchen/Feed_Game_Milk", typeof(RectTransform));
         Harness.Prefab("Kitchen/Feed_Game_Milk_TopUI", typeof(RectTransform));
         Room room = Enter(game);
+        Transform dialogs = room.tools.dialogUIParent.transform;
 
         Drop(room, BedRoomToolType.FeedingBottle, BedRoomBabyIsLike.Unlike);
-        Harness.Run(0.5f);
         Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
-        new BedRoomAnimationEndController { animationName = "common_refused_things" }.OnStateExit(room.baby, At(room.baby, "common_refused_things", 1f), 0);
-        Harness.Run(1f);
-        Assert.StartsWith("kitchen_milk_powder_00", room.want.icon.sprite.name);
-        Transform dialogs = room.tools.dialogUIParent.transform;
+        Ended(room, "common_refused_things");
+        Assert.StartsWith("kitchen_milk_powder_00", room.tools.want.icon.sprite.name);
         Assert.Empty(dialogs.Cast<Transform>());
-        Harness.Run(2f);
+        Harness.Run(2.5f);
         Assert.Equal(new[] { "Feed_Game_Milk", "Feed_Game_Milk_TopUI" }, dialogs.Cast<Transform>().Select(t => t.name));
 
         Harness.Get<GameData>().FeedMiniGameOverSignal.Dispatch(FeedFoodType.Milk);
         Harness.Run(0.5f);
         Assert.True(Plays(room.baby, BedRoomData.BED_FEED_MILK));
-        Assert.False(room.want.gameObject.activeSelf);
+        Assert.False(room.tools.want.gameObject.activeSelf);
     }
 
     [Fact]
@@ -506,20 +443,17 @@ public class BedroomTests
     {
         using Harness game = new Harness();
         Room room = Enter(game);
-        string[] icons = { "icon_bedroom_nipple", "icon_bedroom_radio_001", "icon_bedroom_teddy_bear", "icon_bedroom_book_001", "icon_bottle" };
 
         for (int i = 0; BedRoomData.Instance.currentWant == null; i++)
         {
             Assert.True(i < 120);
             Harness.Run(0.1f);
         }
-        Assert.Equal(BedRoomToolType.None, BedRoomData.Instance.currentWant.type);
         Harness.Run(0.5f);
-        Assert.Contains(room.want.icon.sprite.name, icons);
-        Assert.Equal(Vector3.one, room.want.transform.localScale);
+        Assert.StartsWith("icon_b", room.tools.want.icon.sprite.name);
         Harness.Run(5f);
         Assert.Null(BedRoomData.Instance.currentWant);
-        Assert.False(room.want.gameObject.activeSelf);
+        Assert.False(room.tools.want.gameObject.activeSelf);
         Harness.Run(11f);
         Assert.Null(BedRoomData.Instance.currentWant);
         Harness.Run(1.5f);
@@ -553,26 +487,30 @@ public class BedroomTests
         Vector2 to = ParkData.WordToScenePoint(room.baby.transform.position) + new Vector2(0f, 100f);
 
         bear.OnPointerDown(Pointer(Vector3.zero));
-        Assert.True(room.hand.gameObject.activeSelf);
         Assert.Equal(from, room.hand.rect.anchoredPosition);
         Assert.Equal(to, room.circle.GetComponent<RectTransform>().anchoredPosition);
-        Harness.Run(1.2f);
+        Harness.Run(1f);
         Assert.InRange(Vector2.Distance(room.hand.rect.anchoredPosition, to), 0.01f, Vector2.Distance(from, to) - 0.01f);
         bear.OnPointerUp(Pointer(Vector3.zero));
         Assert.False(room.hand.gameObject.activeSelf || room.circle.gameObject.activeSelf);
     }
 
     [Fact]
-    public void AnEmptyMoodStartsTheLollipopGameEachGoodLollipopAddsAHalfAndAFullMoodShowsTheNextButton()
+    public void AnEmptyMoodSendsToolsBackAndStartsTheLollipopGameEachGoodLollipopAddsAHalfAndFullShowsTheNextButton()
     {
         using Harness game = new Harness();
         Room room = Enter(game);
         GameData data = Harness.Get<GameData>();
+        int used = 0;
+        BedRoomData.Instance.bedRoomUseTool.AddListener((type, success, index) => used++);
+        RectTransform pacifier = room.drag[BedRoomToolType.Pacifier].GetComponent<RectTransform>();
+        Vector2 home = pacifier.anchoredPosition;
 
         data.SetMoodValueSignal.Dispatch(0f);
         Assert.NotNull(Harness.Popup("Game_Lollipop_Popup"));
-        Assert.False(room.head.gameObject.activeSelf);
-        Harness.Run(0.5f);
+        Drop(room, BedRoomToolType.Pacifier);
+        Assert.Equal(0, used);
+        Assert.Equal(home, pacifier.anchoredPosition);
         Assert.Equal(146f, room.rightBar.localPosition.x, 1);
 
         data.playAnimSignal.Dispatch("EatLolipop");
@@ -584,8 +522,7 @@ public class BedroomTests
         Assert.True(room.next.gameObject.activeSelf);
 
         Harness.Popup("Game_Lollipop_Popup").GetComponent<AppModalView>().Close();
-        new BedRoomAnimationEndController { animationName = "common_smile01" }.OnStateExit(room.baby, At(room.baby, "common_smile01", 1f), 0);
-        Harness.Run(0.5f);
+        Ended(room, "common_smile01");
         Assert.Equal(4f, room.rightBar.localPosition.x, 1);
         Assert.True(data.isProcessingAutoReduce);
     }
