@@ -9,8 +9,13 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class BedroomTests
+public class BedroomTests : IDisposable
 {
+    /// <summary>BedRoomData outlives scenes: each test starts with a new one and leaves none behind.</summary>
+    public BedroomTests() { Dispose(); }
+
+    public void Dispose() { typeof(BedRoomData).GetField("_this", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null); }
+
     /// <summary>What the Bedroom scene holds, as the test builds it.</summary>
     class Room
     {
@@ -71,7 +76,6 @@ public class BedroomTests
     /// </summary>
     static Room Enter(Harness game, Action started = null)
     {
-        typeof(BedRoomData).GetField("_this", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Harness.Prefab("BedRoomPacifier", typeof(Animator), typeof(MeshRenderer));
         Harness.Prefab("BedRoomBear", typeof(Animator), typeof(SkinnedMeshRenderer));
         Harness.Prefab("BedRoomRadio", typeof(Animator), typeof(ParticleSystem));
