@@ -14,6 +14,7 @@ public class ParkTests : IDisposable
     readonly Dictionary<ParkToolType, ParkDragButton> buttons = new Dictionary<ParkToolType, ParkDragButton>();
     GameParkScenceManager manager;
     GameRoot root;
+    ParkToolType free;
 
     // ParkData lives for the whole process, as in the game: each test starts with a new one.
     public ParkTests() { Dispose(); }
@@ -47,7 +48,7 @@ public class ParkTests : IDisposable
         Transform canvas = Harness.Make("Canvas_UI", Harness.Make("Camera_UI", null, typeof(Camera)).transform, typeof(RectTransform), typeof(CanvasScaler)).transform;
         RectTransform bar = Ui<RectTransform>("RightBar", canvas);
         foreach (ParkToolType type in Enum.GetValues(typeof(ParkToolType)).Cast<ParkToolType>().Skip(1))
-            buttons[type] = Ui<ParkDragButton>(type.ToString(), bar, true, ("toolType", type), ("lockUI", Harness.Make("Lock" + type, bar)), ("getfreeUI", Harness.Make("Free" + type, bar)));
+            buttons[type] = Ui<ParkDragButton>(type.ToString(), bar, true, ("toolType", type), ("neverLocked", type == free), ("lockUI", Harness.Make("Lock" + type, bar)), ("getfreeUI", Harness.Make("Free" + type, bar)));
         Transform want = Ui<RectTransform>("Want", canvas, false);
         ParkTools tools = Ui<ParkTools>("Area", null, true, ("rightBarRect", bar), ("want", Ui<ParkWantSomethingController>("Bubble", want, false,
             ("rect", want), ("icon", Ui<Image>("Icon", want)), ("ico_1", Ui<RectTransform>("Ice", want)), ("ico_2", Ui<RectTransform>("Balloon", want)),
@@ -64,10 +65,20 @@ public class ParkTests : IDisposable
         Fill(manager.tipsHandControl, ("rect", manager.tipsHandControl.GetComponent<RectTransform>()), ("img", manager.tipsHandControl.GetComponent<Image>()));
     }
 
-    /// <summary>Starts the game and enters the Park through GameLoadLevelSignal; the park is bought unless locked.</summary>
-    void Enter(bool locked = false)
+    /// <summary>The tools' prefabs, as ParkTools loads them.</summary>
+    static void Prefabs()
     {
+        GameObject carousel = Harness.Prefab("ParkCarousel", typeof(ParkCarouselControl));
+        Fill(carousel.GetComponent<ParkCarouselControl>(), ("toolType", ParkToolType.Carousel), ("centerTrs", Harness.Make("Center", carousel.transform).transform),
+            ("rotationTarget", Harness.Make("Horses", carousel.transform).transform), ("ani", Anim("Carousel", carousel.transform)));
+    }
+
+    /// <summary>Starts the game and enters the Park through GameLoadLevelSignal; the park is bought unless locked.</summary>
+    void Enter(bool locked = false, ParkToolType free = ParkToolType.None)
+    {
+        this.free = free;
         Harness.Scene("Park", Build);
+        Prefabs();
         root = new GameObject("GameRoot").AddComponent<GameRoot>();
         Harness.Run(2f);
         Harness.Get<GameRecordStateModel>().nextDailyTime = DateTime.Now.AddHours(1);
@@ -75,6 +86,50 @@ public class ParkTests : IDisposable
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Park);
         Harness.Run(3f);
     }
+
+    static PointerEventData Pointer(Vector3 screen) { return new PointerEventData(EventSystem.current) { position = screen }; }
+
+    static void Press(CUIBaseButton button) { button.GetComponent<EventTrigger>().OnPointerDown(Pointer(Vector3.zero)); }
+
+    /// <summary>Drags a button, the finger going to where the main camera sees that point.</summary>
+    static void DragTo(CUIBaseButton button, Vector3 world)
+    {
+        EventTrigger trigger = button.GetComponent<EventTrigger>();
+        Vector3 screen = Camera.main.WorldToScreenPoint(world);
+        Input.mousePosition = screen;
+        trigger.OnPointerDown(Pointer(screen));
+        trigger.OnBeginDrag(Pointer(screen));
+        trigger.OnDrag(Pointer(screen));
+    }
+
+    /// <summary>A finger drawn across the screen by dx, dy, as FingerGestures tells the root.</summary>
+    void Swipe(float dx, float dy = 0f)
+    {
+        Vector2 from = new Vector2(600f, 300f);
+        root.gameObject.BroadcastMessage("OnDrag", new DragGesture { Phase = ContinuousGesturePhase.Started, StartPosition = from, Position = from }, SendMessageOptions.DontRequireReceiver);
+        root.gameObject.BroadcastMessage("OnDrag", new DragGesture { Phase = ContinuousGesturePhase.Ended, StartPosition = from, Position = from + new Vector2(dx, dy) }, SendMessageOptions.DontRequireReceiver);
+    }
+
+    /// <summary>The engine plays the state to its end and calls its behaviour (by default the one that tells the park a state ended).</summary>
+    static void Ended(Animator animator, string state, StateMachineBehaviour behaviour = null)
+    {
+        animator.Play(state, 0, 1f);
+        (behaviour ?? new ParkAnimationEndController { animationName = state }).OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+    }
+
+    /// <summary>Frames of a phone's 60 per second: a carousel lap gives a swipe back within a few degrees.</summary>
+    static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) EngineLoop.Frame(1f / 60f);
+    }
+
+    static bool Playing(Animator animator, string state) { return animator.GetCurrentAnimatorStateInfo(0).IsName(state); }
+
+    static Animator Body { get { return Harness.Get<GamePlayerDressController>().mCharacterTrans.GetComponent<Animator>(); } }
+
+    static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+    static Vector3 Baby { get { return Harness.Get<GamePlayerDressController>().mCharacterTrans.position; } }
 
     [Fact]
     public void TheBabyComesInTheLockHoldsTheStartAndADailyInvitationLetsItInAndIsUsedUpOnLeaving()
@@ -100,5 +155,71 @@ public class ParkTests : IDisposable
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Park);
         Harness.Run(3f);
         Assert.False(data.isProcessingAutoReduce);
+    }
+
+    [Fact]
+    public void AToolButtonIsLockedUntilBoughtOrFreedByAnAdAndDraggedOntoTheBabyStartsItsToolWhileTheOthersWait()
+    {
+        using Harness game = new Harness();
+        Enter(locked: true, free: ParkToolType.Carousel);
+        List<bool> miniStore = Harness.Record(Harness.Get<GameShowMiniStoreSignal>());
+        ParkDragButton carousel = buttons[ParkToolType.Carousel], swing = buttons[ParkToolType.Swing];
+        Assert.True(carousel.canDrag);
+        Assert.False(swing.canDrag);
+        Assert.True(Shown("LockSwing"));
+
+        Press(swing);
+        Assert.Equal(new[] { false }, miniStore);
+        ((RewardedAds)Harness.Get<TabTale.Publishing.IRewardedAds>()).MakeReady(true);
+        Harness.Get<RewardedAdReadySignal>().Dispatch(true);
+        Assert.True(Shown("FreeSwing"));
+        Press(swing);
+        Assert.True(swing.canDrag);
+        Assert.False(Shown("FreeSwing") || Shown("LockSwing"));
+        Assert.False(buttons[ParkToolType.Icecream].canDrag);
+
+        DragTo(carousel, Baby);
+        Harness.Run(0.5f);
+        Assert.Equal(ParkToolType.Carousel, ParkData.Instance.currentTool);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<ParkCarouselControl>());
+        Assert.False(swing.canDrag || carousel.canDrag);
+        ParkData.Instance.parkToolsEnableDrag.Dispatch(true);
+        Assert.True(swing.canDrag && carousel.canDrag);
+        Assert.Equal(ParkToolType.None, ParkData.Instance.currentTool);
+    }
+
+    [Fact]
+    public void TheCarouselSpeedsUpWithUpToFiveRightSwipesThenSlowsDownAndGivesTheButtonsBack()
+    {
+        using Harness game = new Harness();
+        Enter();
+        int accepted = 0;
+        ParkData.Instance.parkShowDirNotice.AddListener((show, dir) => accepted += show ? 0 : 1);
+        DragTo(buttons[ParkToolType.Carousel], Baby);
+        Harness.Run(1f);
+        Assert.True(Playing(Body, "park_carousel01"));
+        Ended(Body, "park_carousel01");
+        Swipe(-300f);
+        Swipe(200f, 300f);
+        Assert.Equal(0, accepted);
+
+        for (int i = 0; i < 300 && accepted < 5; i++)
+        {
+            Swipe(300f, 50f);
+            Frames(6);
+        }
+        Assert.Equal(5, accepted);
+        Swipe(300f);
+        Assert.Equal(5, accepted);
+        Transform baby = Harness.Get<GamePlayerDressController>().mCharacterTrans;
+        Assert.NotEqual(0f, baby.localEulerAngles.y);
+
+        Frames(1800);
+        Assert.True(Playing(Body, "park_carousel08_03"));
+        Assert.True(Playing(UnityEngine.Object.FindObjectOfType<ParkCarouselControl>().ani, "carousel07"));
+        Assert.Equal(Vector3.zero, baby.localEulerAngles);
+        Assert.False(buttons[ParkToolType.Swing].canDrag);
+        Ended(Body, "park_carousel07");
+        Assert.True(buttons[ParkToolType.Swing].canDrag);
     }
 }
