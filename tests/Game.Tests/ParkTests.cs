@@ -71,6 +71,9 @@ public class ParkTests : IDisposable
         GameObject carousel = Harness.Prefab("ParkCarousel", typeof(ParkCarouselControl));
         Fill(carousel.GetComponent<ParkCarouselControl>(), ("toolType", ParkToolType.Carousel), ("centerTrs", Harness.Make("Center", carousel.transform).transform),
             ("rotationTarget", Harness.Make("Horses", carousel.transform).transform), ("ani", Anim("Carousel", carousel.transform)));
+        GameObject swing = Harness.Prefab("ParkSwing", typeof(ParkSwingControl));
+        Fill(swing.GetComponent<ParkSwingControl>(), ("toolType", ParkToolType.Swing), ("centerTrs", Harness.Make("Bar", swing.transform).transform),
+            ("rotationTarget", Harness.Make("Seat", swing.transform).transform), ("ani", Anim("Swing", swing.transform)));
     }
 
     /// <summary>Starts the game and enters the Park through GameLoadLevelSignal; the park is bought unless locked.</summary>
@@ -221,5 +224,45 @@ public class ParkTests : IDisposable
         Assert.False(buttons[ParkToolType.Swing].canDrag);
         Ended(Body, "park_carousel07");
         Assert.True(buttons[ParkToolType.Swing].canDrag);
+    }
+
+    [Fact]
+    public void LeftSwipesPushTheSwingHigherAndThreeTimesAtTheTopSendTheBabyOffAndBack()
+    {
+        using Harness game = new Harness();
+        Enter();
+        DragTo(buttons[ParkToolType.Swing], Baby);
+        Harness.Run(1f);
+        ParkSwingControl swing = UnityEngine.Object.FindObjectOfType<ParkSwingControl>();
+        Assert.True(Playing(swing.ani, "park_swing_02_Swing"));
+        Ended(Body, "park_swing_02");
+        Swipe(300f);
+        Harness.Run(1f);
+        Assert.Equal(0f, swing.rotationTarget.localEulerAngles.y);
+
+        List<float> peaks = new List<float>();
+        for (int push = 0; push < 20 && !Playing(swing.ani, "park_swing_away_swing"); push++)
+        {
+            Swipe(-300f, 20f);
+            float peak = 0f;
+            for (int i = 0; i < 60; i++)
+            {
+                Harness.Run(1f / 30f);
+                peak = Mathf.Max(peak, 180f - Mathf.Abs(swing.rotationTarget.localEulerAngles.y - 180f));
+            }
+            peaks.Add(peak);
+        }
+        Assert.True(Playing(swing.ani, "park_swing_away_swing"));
+        Assert.True(peaks[3] > peaks[2] && peaks[2] > peaks[1]);
+        Assert.InRange(peaks.Max(), 170f, 180f);
+        Assert.Equal(ParkToolType.Swing, ParkData.Instance.currentTool);
+
+        new ParkAnimationEnterController { aniName = "park_swing_away_swing" }.OnStateEnter(swing.ani, swing.ani.GetCurrentAnimatorStateInfo(0), 0);
+        Assert.True(Playing(Body, "park_swing_away_02"));
+        Harness.Run(0.1f);
+        Assert.Equal(new Vector3(-0.05f, 0.05f, 0.17f), Harness.Get<GamePlayerDressController>().mCharacterTrans.localPosition);
+        Ended(Body, "park_swing_away_02");
+        Assert.True(buttons[ParkToolType.Carousel].canDrag);
+        Assert.Equal(ParkToolType.None, ParkData.Instance.currentTool);
     }
 }
