@@ -146,13 +146,13 @@ namespace UnityEngine
         }
 
         /// <summary>Brings the behaviours of the object (and its children) in line with its activation.</summary>
-        internal static void UpdateActivation(GameObject go, bool children = true)
+        internal static void UpdateActivation(GameObject go, bool children = true, Component only = null)
         {
             if (go.m_Destroyed) return;
             bool active = go.activeInHierarchy;
             foreach (Component c in go.m_Components.ToArray())
             {
-                if (!(c is MonoBehaviour mb) || mb.m_Destroyed) continue;
+                if (!(c is MonoBehaviour mb) || mb.m_Destroyed || (only != null && c != only)) continue;
                 if (active && !mb.m_Awoken)
                 {
                     mb.m_Awoken = true;

@@ -78,7 +78,8 @@ namespace UnityEngine
             c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
-            EngineLoop.UpdateActivation(this);
+            // Only the new component wakes: one that adds a component in its own Awake is enabled after that Awake.
+            EngineLoop.UpdateActivation(this, false, c);
             return c;
         }
 

@@ -74,6 +74,24 @@ public class ParkTests : IDisposable
         GameObject swing = Harness.Prefab("ParkSwing", typeof(ParkSwingControl));
         Fill(swing.GetComponent<ParkSwingControl>(), ("toolType", ParkToolType.Swing), ("centerTrs", Harness.Make("Bar", swing.transform).transform),
             ("rotationTarget", Harness.Make("Seat", swing.transform).transform), ("ani", Anim("Swing", swing.transform)));
+        GameObject ice = Harness.Prefab("ParkIceCream", typeof(ParkIceCreamControl));
+        GameObject truck = Harness.Make("Truck", ice.transform, typeof(Animator), typeof(BoxCollider), typeof(ParkIceCreamTruckControl));
+        Fill(truck.GetComponent<ParkIceCreamTruckControl>(), ("truckName", "Truck"));
+        truck.GetComponent<BoxCollider>().size = Vector3.one * 0.2f;
+        truck.transform.localPosition = new Vector3(0.8f, 0.3f, 0f);
+        Transform cone = Harness.Make("Cone", ice.transform).transform;
+        Fill(ice.GetComponent<ParkIceCreamControl>(), ("toolType", ParkToolType.Icecream), ("truckAni", truck.GetComponent<Animator>()));
+        for (int i = 1; i <= 5; i++)
+        {
+            GameObject scoop = Harness.Make("Ice" + i, i == 1 ? cone : ice.transform, typeof(MeshRenderer), typeof(Animator));
+            Fill(ice.GetComponent<ParkIceCreamControl>(), ("ice" + i, scoop), ("ice" + i + "Ani", scoop.GetComponent<Animator>()), ("iceFall" + i, Harness.Make("Fallen" + i, ice.transform, typeof(MeshRenderer))));
+            if (i > 3) continue;
+            GameObject face = Harness.Make("Face" + i, ice.transform, typeof(MeshRenderer), typeof(BoxCollider), typeof(ParkIceOnFaceControl));
+            face.transform.localPosition = new Vector3(0f, 0.8f, 0.3f);
+            face.GetComponent<BoxCollider>().size = Vector3.one * 0.1f;
+            Fill(face.GetComponent<ParkIceOnFaceControl>(), ("index", i), ("bc", face.GetComponent<BoxCollider>()));
+            Fill(ice.GetComponent<ParkIceCreamControl>(), ("iceFallFace" + i, face));
+        }
     }
 
     /// <summary>Starts the game and enters the Park through GameLoadLevelSignal; the park is bought unless locked.</summary>
@@ -116,8 +134,14 @@ public class ParkTests : IDisposable
     /// <summary>The engine plays the state to its end and calls its behaviour (by default the one that tells the park a state ended).</summary>
     static void Ended(Animator animator, string state, StateMachineBehaviour behaviour = null)
     {
-        animator.Play(state, 0, 1f);
-        (behaviour ?? new ParkAnimationEndController { animationName = state }).OnStateExit(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+        (behaviour ?? new ParkAnimationEndController { animationName = state }).OnStateExit(animator, At(animator, state), 0);
+    }
+
+    /// <summary>The animator in that state, at that normalized time.</summary>
+    static AnimatorStateInfo At(Animator animator, string state, float time = 1f)
+    {
+        animator.Play(state, 0, time);
+        return animator.GetCurrentAnimatorStateInfo(0);
     }
 
     /// <summary>Frames of a phone's 60 per second: a carousel lap gives a swipe back within a few degrees.</summary>
@@ -264,5 +288,46 @@ public class ParkTests : IDisposable
         Ended(Body, "park_swing_away_02");
         Assert.True(buttons[ParkToolType.Carousel].canDrag);
         Assert.Equal(ParkToolType.None, ParkData.Instance.currentTool);
+    }
+
+    [Fact]
+    public void FiveTapsOnTheTruckStackTheScoopsUntilTheyFallOnTheFaceAndWipingTheThreeOffEndsIt()
+    {
+        using Harness game = new Harness();
+        Enter();
+        DragTo(buttons[ParkToolType.Icecream], Baby);
+        Harness.Run(1f);
+        ParkIceCreamControl ice = UnityEngine.Object.FindObjectOfType<ParkIceCreamControl>();
+        Assert.True(Playing(ice.truckAni, "icecream_truck_chuxian"));
+        Ended(ice.truckAni, "icecream_truck_chuxian");
+        GameObject truck = ice.truckAni.gameObject;
+        Input.mousePosition = Camera.main.WorldToScreenPoint(truck.transform.position);
+        Animator[] scoops = { ice.ice1Ani, ice.ice2Ani, ice.ice3Ani, ice.ice4Ani };
+        string[] ends = { "icecream01_catch02", "icecream02_catch03", "icecream03_catch04", "icecream04_catch05" };
+        for (int i = 0; i < 4; i++)
+        {
+            truck.SendMessage("OnMouseDown");
+            truck.SendMessage("OnMouseDown");
+            Assert.Equal(i + 2, ParkData.Instance.getIceCount);
+            Ended(scoops[i], ends[i]);
+        }
+        truck.SendMessage("OnMouseDown");
+        Assert.True(Playing(Body, "park_fall_down") && ParkData.Instance.inClearFace);
+        Ended(Body, "park_fall_down");
+        new ParkAnimationUpdateController { animationName = "icecream_truck_xiaoshi" }.OnStateUpdate(ice.truckAni, At(ice.truckAni, "icecream_truck_xiaoshi"), 0);
+        Harness.Run(1f);
+        Assert.True(Shown("IceHand/Towel"));
+
+        CUIBaseButton towel = GameObject.Find("IceHand/Towel").GetComponent<CUIBaseButton>();
+        Vector3 face = Camera.main.WorldToScreenPoint(ice.iceFallFace1.transform.position);
+        DragTo(towel, ice.iceFallFace1.transform.position);
+        Assert.Equal(205, (int)Math.Round(ice.iceFallFace1.GetComponent<MeshRenderer>().material.color.a * 255));
+        for (int i = 0; i < 7; i++) towel.GetComponent<EventTrigger>().OnDrag(Pointer(face));
+        Assert.True(ParkData.Instance.hasClearFace);
+        Assert.True(Playing(Body, "common_happy"));
+        Harness.Run(1f);
+        Assert.False(ice.gameObject.activeSelf);
+        Assert.Equal(ParkToolType.None, ParkData.Instance.currentTool);
+        Assert.True(buttons[ParkToolType.Swing].canDrag);
     }
 }
