@@ -110,7 +110,10 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components)
                     if (type.IsInstanceOfType(c) && !c.m_Destroyed && (!(c is Behaviour b) || b.enabled)) found.Add(c);
             }
-            return found.ToArray();
+            // An array of the asked type, as Unity gives, so callers may cast it to that type's array.
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }

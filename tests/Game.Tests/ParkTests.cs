@@ -92,6 +92,40 @@ public class ParkTests : IDisposable
             Fill(face.GetComponent<ParkIceOnFaceControl>(), ("index", i), ("bc", face.GetComponent<BoxCollider>()));
             Fill(ice.GetComponent<ParkIceCreamControl>(), ("iceFallFace" + i, face));
         }
+        GameObject balloons = Harness.Prefab("ParkBallboon", typeof(ParkBallboonControl));
+        ParkBallboonControl balloon = balloons.GetComponent<ParkBallboonControl>();
+        Harness.Make("park@fill_balloon", balloons.transform);
+        Harness.Make("park@balloon_Into_out", balloons.transform);
+        GameObject tank = Harness.Make("Tank", balloons.transform, typeof(Animator), typeof(BoxCollider), typeof(ParkBalloonOnHydrogenControl));
+        GameObject filled = Harness.Make("Filled", balloons.transform, typeof(Animator), typeof(SkinnedMeshRenderer), typeof(BoxCollider), typeof(ParkBalloonOnHydrogenControl));
+        GameObject held = Harness.Make("Held", balloons.transform, typeof(MeshRenderer), typeof(ParkBallboonDragControl));
+        GameObject bin = Harness.Make("Bin", balloons.transform), pieces = Harness.Make("Pieces", balloons.transform, typeof(Animator));
+        Fill(tank.GetComponent<ParkBalloonOnHydrogenControl>(), ("type", 1), ("bc", tank.GetComponent<BoxCollider>()));
+        Fill(filled.GetComponent<ParkBalloonOnHydrogenControl>(), ("type", 2), ("balloonSkinMR", filled.GetComponent<SkinnedMeshRenderer>()));
+        Fill(held.GetComponent<ParkBallboonDragControl>(), ("mr", held.GetComponent<MeshRenderer>()));
+        Fill(balloon, ("toolType", ParkToolType.Balloon), ("hydrogen", tank), ("hydrogenAni", tank.GetComponent<Animator>()), ("hydrogenCreat", filled),
+            ("hydrogenCreatAni", filled.GetComponent<Animator>()), ("dragBall", held), ("dragControl", held.GetComponent<ParkBallboonDragControl>()),
+            ("trush", bin), ("explosiveObj", pieces), ("piecesAni", pieces.GetComponent<Animator>()));
+        string[] sets = { "A", "B", "C", "D", "E", "_End" };
+        for (int set = 0; set < 6; set++)
+        {
+            string name = set < 5 ? "balloon" + (set + 1) : "balloonEnd";
+            GameObject group = Harness.Make(name, balloons.transform, typeof(Animator));
+            Fill(balloon, (name, group), (name + "Ani", group.GetComponent<Animator>()));
+            for (int line = 1; line <= 5; line++)
+            {
+                GameObject rope = Harness.Make("Line" + line, group.transform, typeof(SkinnedMeshRenderer), typeof(ParkBalloonLineControl));
+                if (line <= Math.Min(set + 1, 5)) Fill(balloon, ("smr" + sets[set] + line, rope.GetComponent<SkinnedMeshRenderer>()));
+            }
+            group.SetActive(false);
+            if (set == 5) continue;
+            GameObject piece = Harness.Make("Piece" + (set + 1), pieces.transform, typeof(MeshRenderer), typeof(ParkBallBoonPiecesControl));
+            Fill(piece.GetComponent<ParkBallBoonPiecesControl>(), ("index", set + 1), ("taraget", bin));
+        }
+        filled.SetActive(false);
+        held.SetActive(false);
+        bin.SetActive(false);
+        pieces.SetActive(false);
     }
 
     /// <summary>Starts the game and enters the Park through GameLoadLevelSignal; the park is bought unless locked.</summary>
@@ -329,5 +363,55 @@ public class ParkTests : IDisposable
         Assert.False(ice.gameObject.activeSelf);
         Assert.Equal(ParkToolType.None, ParkData.Instance.currentTool);
         Assert.True(buttons[ParkToolType.Swing].canDrag);
+    }
+
+    /// <summary>A balloon dragged to the tank, filled, picked up and held at that screen point, then let go.</summary>
+    static void Balloon(ParkBallboonControl balloons, Vector3 screen)
+    {
+        DragTo(GameObject.Find("BalloonHand/Balloon").GetComponent<CUIBaseButton>(), balloons.hydrogen.transform.position);
+        Assert.True(balloons.hydrogenCreat.activeSelf);
+        Harness.Run(1f);
+        Ended(balloons.hydrogenCreatAni, "fill_balloon");
+        Input.mousePosition = screen;
+        Input.SetMouseButton(0, true);
+        balloons.hydrogenCreat.SendMessage("OnMouseDown");
+        Harness.Run(0.5f);
+        Input.SetMouseButton(0, false);
+        Harness.Run(2f);
+    }
+
+    [Fact]
+    public void ABalloonFilledAtTheTankIsHeldOnTheBabyOrFloatsAwayAndAtFiveTheBabyFliesUntilThePiecesAreBinned()
+    {
+        using Harness game = new Harness();
+        Enter();
+        DragTo(buttons[ParkToolType.Balloon], Baby);
+        Harness.Run(1f);
+        ParkBallboonControl balloons = UnityEngine.Object.FindObjectOfType<ParkBallboonControl>();
+        Balloon(balloons, Vector3.zero);
+        Assert.Equal(0, ParkData.Instance.getBalloonCount);
+        Assert.Equal(1.7f, balloons.dragControl.transform.position.y, 3);
+        for (int given = 1; given <= 5; given++)
+        {
+            Balloon(balloons, Camera.main.WorldToScreenPoint(Baby));
+            Assert.Equal(given, ParkData.Instance.getBalloonCount);
+            Assert.Equal(given == 1, balloons.balloon1.activeSelf);
+        }
+        Assert.True(balloons.balloon5.activeSelf);
+        Assert.True(Playing(Body, "park_balloonE01"));
+        Assert.True(Playing(balloons.hydrogenAni, "balloon_out"));
+        new ParkAnimationUpdateController { animationName = "park_balloonE01" }.OnStateUpdate(Body, At(Body, "park_balloonE01"), 0);
+        Assert.True(Playing(Body, "park_fly_up"));
+        Ended(Body, "park_drop_down");
+        ParkBallBoonPiecesControl[] pieces = balloons.explosiveObj.GetComponentsInChildren<ParkBallBoonPiecesControl>();
+        foreach (ParkBallBoonPiecesControl piece in pieces)
+        {
+            Assert.True(buttons[ParkToolType.Swing].canDrag == false);
+            piece.SendMessage("OnMouseDown");
+            Harness.Run(1.2f);
+        }
+        Assert.False(balloons.gameObject.activeSelf);
+        Assert.True(buttons[ParkToolType.Swing].canDrag);
+        Assert.Equal(0, ParkData.Instance.getBalloonCount);
     }
 }
