@@ -122,6 +122,19 @@ public class ParkTests : IDisposable
             GameObject piece = Harness.Make("Piece" + (set + 1), pieces.transform, typeof(MeshRenderer), typeof(ParkBallBoonPiecesControl));
             Fill(piece.GetComponent<ParkBallBoonPiecesControl>(), ("index", set + 1), ("taraget", bin));
         }
+        GameObject jump = Harness.Prefab("ParkJump", typeof(ParkJumpControl));
+        GameObject pump = Harness.Make("PumpHandle", jump.transform, typeof(Animator), typeof(BoxCollider), typeof(ParkJumpFillPressControl));
+        GameObject area = Harness.Make("jumpHitArea", jump.transform, typeof(BoxCollider)), burst = Harness.Make("Burst", jump.transform, typeof(Animator));
+        pump.transform.localPosition = new Vector3(-0.9f, 0.3f, 0f);
+        area.transform.localPosition = new Vector3(0.8f, 0.2f, 0f);
+        pump.GetComponent<BoxCollider>().size = area.GetComponent<BoxCollider>().size = Vector3.one * 0.2f;
+        Fill(pump.GetComponent<ParkJumpFillPressControl>(), ("targetName", "PumpHandle"));
+        Fill(jump.GetComponent<ParkJumpControl>(), ("toolType", ParkToolType.Inflatable), ("bed", Harness.Make("Bed", jump.transform)), ("explosive", burst),
+            ("jumpAni", Anim("Bouncer", jump.transform)), ("fillAni", pump.GetComponent<Animator>()), ("piecesAni", burst.GetComponent<Animator>()),
+            ("trush", Harness.Make("Bin", jump.transform)), ("shadow", Harness.Make("Shadow", jump.transform).transform));
+        for (int i = 1; i <= 5; i++)
+            Fill(Harness.Make("Piece" + i, burst.transform, typeof(ParkJumpPiecesControl)).GetComponent<ParkJumpPiecesControl>(), ("index", i), ("taraget", jump.GetComponent<ParkJumpControl>().trush));
+        burst.SetActive(false);
         filled.SetActive(false);
         held.SetActive(false);
         bin.SetActive(false);
@@ -413,5 +426,53 @@ public class ParkTests : IDisposable
         Assert.False(balloons.gameObject.activeSelf);
         Assert.True(buttons[ParkToolType.Swing].canDrag);
         Assert.Equal(0, ParkData.Instance.getBalloonCount);
+    }
+
+    [Fact]
+    public void ThePumpAtTheBouncerPressedThreeTimesAForThreeRoundsInflatesItUntilItBurstsAndFivePiecesBinnedEndIt()
+    {
+        using Harness game = new Harness();
+        Enter();
+        DragTo(buttons[ParkToolType.Inflatable], Baby);
+        Harness.Run(1f);
+        ParkJumpControl bouncer = UnityEngine.Object.FindObjectOfType<ParkJumpControl>();
+        GameObject pump = bouncer.fillAni.gameObject;
+        ParkAnimationPlayerJumpUpdateController jumping = new ParkAnimationPlayerJumpUpdateController();
+        for (int round = 1; round <= 3; round++)
+        {
+            jumping.OnStateUpdate(Body, At(Body, "park_jump", 2f), 0);
+            Assert.True(Playing(Body, "park_want_fill_bouncer"));
+            Harness.Run(0.5f);
+            if (round == 1)
+            {
+                DragTo(GameObject.Find("PumpHand/Pump").GetComponent<CUIBaseButton>(), GameObject.Find("jumpHitArea").transform.position);
+                Ended(bouncer.fillAni, "jump_pump_enter");
+            }
+            Input.mousePosition = Camera.main.WorldToScreenPoint(pump.transform.position);
+            for (int press = 1; press <= 3; press++)
+            {
+                pump.SendMessage("OnMouseDown");
+                pump.SendMessage("OnMouseDown");
+                Assert.Equal(press, ParkData.Instance.jumpFillOnceTimes);
+                Harness.Run(1f);
+                new ParkAnimationJumpPumpUpdateController().OnStateExit(bouncer.fillAni, At(bouncer.fillAni, "jump_pump_press"), 0);
+            }
+            Assert.Equal(1f + 0.15f * round, bouncer.bed.transform.localScale.x, 3);
+            Assert.True(Playing(Body, "park_jump"));
+            jumping.OnStateExit(Body, At(Body, "park_jump"), 0);
+        }
+        jumping.OnStateUpdate(Body, At(Body, "park_jump", 2f), 0);
+        Assert.True(Playing(Body, "park_jump_fly") && bouncer.explosive.activeSelf);
+        Assert.Equal(Vector3.one, bouncer.bed.transform.localScale);
+        new ParkAnimationUpdateController { animationName = "bouncer_explosive" }.OnStateUpdate(bouncer.jumpAni, At(bouncer.jumpAni, "bouncer_explosive"), 0);
+        foreach (ParkJumpPiecesControl piece in bouncer.explosive.GetComponentsInChildren<ParkJumpPiecesControl>())
+        {
+            Assert.False(buttons[ParkToolType.Swing].canDrag);
+            piece.SendMessage("OnMouseDown");
+            Harness.Run(1.2f);
+        }
+        Assert.False(bouncer.gameObject.activeSelf);
+        Assert.True(buttons[ParkToolType.Swing].canDrag);
+        Assert.True(Playing(Body, "common_standby"));
     }
 }
