@@ -31,6 +31,14 @@ public class ParkTests : IDisposable
         return c;
     }
 
+    /// <summary>A component added to an object that stays inactive until the game shows it.</summary>
+    static T Add<T>(Component at, params (string, object)[] fields) where T : Component
+    {
+        T c = at.gameObject.AddComponent<T>();
+        Fill(c, fields);
+        return c;
+    }
+
     static void Fill(object target, params (string, object)[] fields)
     {
         foreach ((string field, object value) in fields) Harness.Set(target, field, value);
@@ -49,10 +57,10 @@ public class ParkTests : IDisposable
         RectTransform bar = Ui<RectTransform>("RightBar", canvas);
         foreach (ParkToolType type in Enum.GetValues(typeof(ParkToolType)).Cast<ParkToolType>().Skip(1))
             buttons[type] = Ui<ParkDragButton>(type.ToString(), bar, true, ("toolType", type), ("neverLocked", type == free), ("lockUI", Harness.Make("Lock" + type, bar)), ("getfreeUI", Harness.Make("Free" + type, bar)));
-        Transform want = Ui<RectTransform>("Want", canvas, false);
-        ParkTools tools = Ui<ParkTools>("Area", null, true, ("rightBarRect", bar), ("want", Ui<ParkWantSomethingController>("Bubble", want, false,
-            ("rect", want), ("icon", Ui<Image>("Icon", want)), ("ico_1", Ui<RectTransform>("Ice", want)), ("ico_2", Ui<RectTransform>("Balloon", want)),
-            ("ico_3", Ui<RectTransform>("Carousel", want)), ("ico_4", Ui<RectTransform>("Swing", want)), ("ico_5", Ui<RectTransform>("Bouncer", want)))));
+        RectTransform want = Ui<RectTransform>("Want", canvas, false);
+        ParkTools tools = Ui<ParkTools>("Area", null, true, ("rightBarRect", bar), ("want", Add<ParkWantSomethingController>(want, ("rect", want), ("icon", Ui<Image>("Icon", want)),
+            ("ico_1", Ui<RectTransform>("Ice", want)), ("ico_2", Ui<RectTransform>("Balloon", want)), ("ico_3", Ui<RectTransform>("Carousel", want)),
+            ("ico_4", Ui<RectTransform>("Swing", want)), ("ico_5", Ui<RectTransform>("Bouncer", want)))));
         RectTransform iceHand = Ui<RectTransform>("IceHand", canvas, false), balloonHand = Ui<RectTransform>("BalloonHand", canvas, false), pumpHand = Ui<RectTransform>("PumpHand", canvas, false);
         Ui<ParkIcecreamBuControl>("Towel", iceHand, true, ("img", iceHand.GetComponent<Image>()), ("oldSp", new Sprite()), ("changeSp", new Sprite()));
         Ui<ParkBallBoonQiQiuControl>("Balloon", balloonHand);
@@ -60,7 +68,7 @@ public class ParkTests : IDisposable
         RectTransform notice = Ui<RectTransform>("Notice", canvas, false);
         manager = Ui<GameParkScenceManager>("SceneManager", null, true, ("rightBarRect", bar), ("nextButton", Ui<GameLoadLevelButtonView>("Next", canvas)), ("area", tools),
             ("icecreamHandRect", iceHand), ("ballboonHandRect", balloonHand), ("jumpFillHandRect", pumpHand), ("circle_tips", Ui<Image>("Circle", canvas, false)),
-            ("dirNoticControl", Ui<ParkDirNoticeControl>("Dir", notice, true, ("rect", notice), ("handRect", Ui<RectTransform>("Hand", notice)))),
+            ("dirNoticControl", Add<ParkDirNoticeControl>(notice, ("rect", notice), ("handRect", Ui<RectTransform>("Hand", notice)))),
             ("tipsHandControl", Ui<ParkTipsHandControl>("Guide", canvas, false, ("sps", new[] { new Sprite(), new Sprite() }))), ("headHitArea", Ui<CUIBaseButton>("Head", canvas)));
         Fill(manager.tipsHandControl, ("rect", manager.tipsHandControl.GetComponent<RectTransform>()), ("img", manager.tipsHandControl.GetComponent<Image>()));
     }
@@ -474,5 +482,40 @@ public class ParkTests : IDisposable
         Assert.False(bouncer.gameObject.activeSelf);
         Assert.True(buttons[ParkToolType.Swing].canDrag);
         Assert.True(Playing(Body, "common_standby"));
+    }
+
+    [Fact]
+    public void TheGuideHandLeadsFromTheSwingOnTheFirstVisitAWishShowsAfterTwelveIdleSecondsForFiveAndTheHintPointsTheSwipe()
+    {
+        using Harness game = new Harness();
+        Enter();
+        ParkTipsHandControl hand = manager.tipsHandControl;
+        Assert.True(hand.gameObject.activeSelf && hand.isMove && manager.circle_tips.gameObject.activeSelf);
+        Assert.Equal(ParkData.WordToScenePoint(Baby) + new Vector2(0f, 100f), manager.circle_tips.rectTransform.anchoredPosition);
+        Vector2 from = hand.rect.anchoredPosition;
+        Harness.Run(0.8f);
+        Assert.NotEqual(from, hand.rect.anchoredPosition);
+        buttons[ParkToolType.Carousel].GetComponent<EventTrigger>().OnPointerUp(Pointer(Vector3.zero));
+        Assert.False(hand.gameObject.activeSelf || manager.circle_tips.gameObject.activeSelf);
+
+        ParkWantSomethingController want = manager.area.want;
+        Harness.Run(7f);
+        Assert.Null(ParkData.Instance.currentWant);
+        Harness.Run(3f);
+        Assert.Equal(ParkToolType.None, ParkData.Instance.currentWant.type);
+        Assert.True(want.gameObject.activeSelf && want.icon.gameObject.activeSelf && want.icon.sprite != null);
+        Assert.Equal(Vector3.one, want.rect.localScale);
+        Harness.Run(5.5f);
+        Assert.Null(ParkData.Instance.currentWant);
+        Assert.False(want.gameObject.activeSelf);
+
+        new ParkOnAnimationWantController { type = ParkToolType.Swing }.OnStateEnter(Body, At(Body, "park_want_swing", 0f), 0);
+        Assert.True(manager.dirNoticControl.gameObject.activeSelf && want.ico_4.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, manager.dirNoticControl.rect.localScale);
+        Harness.Run(1f);
+        Assert.True(manager.dirNoticControl.handRect.anchoredPosition.x < -300f);
+        new ParkOnAnimationWantController { type = ParkToolType.Carousel }.OnStateEnter(Body, At(Body, "park_carousel02", 0f), 0);
+        Assert.Equal(new Vector3(-1f, 1f, 1f), manager.dirNoticControl.rect.localScale);
+        Assert.True(want.ico_3.gameObject.activeSelf && !want.ico_4.gameObject.activeSelf);
     }
 }
