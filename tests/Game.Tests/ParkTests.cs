@@ -518,4 +518,54 @@ public class ParkTests : IDisposable
         Assert.Equal(new Vector3(-1f, 1f, 1f), manager.dirNoticControl.rect.localScale);
         Assert.True(want.ico_3.gameObject.activeSelf && !want.ico_4.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void HeadTapsPlayByMoodQuickOnesKnockTheBabyDownTheStandbyFollowsTheMoodAndAnEmptyMoodOpensTheLollipopGame()
+    {
+        using Harness game = new Harness();
+        Harness.Prefab("Commons/Game_Lollipop_Popup");
+        Enter();
+        GameData data = Harness.Get<GameData>();
+        EventTrigger head = manager.headHitArea.GetComponent<EventTrigger>();
+        data.SetMoodValueSignal.Dispatch(0.8f);
+        for (int tap = 0; tap < 3; tap++)
+        {
+            head.OnPointerClick(Pointer(Vector3.zero));
+            Assert.True(Playing(Body, "common_tap_head"));
+        }
+        head.OnPointerClick(Pointer(Vector3.zero));
+        Assert.True(Playing(Body, "common_tap_fall_down02"));
+        Assert.False(manager.headHitArea.gameObject.activeSelf);
+
+        data.SetMoodValueSignal.Dispatch(0.3f);
+        Assert.True(Playing(Body, "common_speak"));
+        ParkStandby1AnimationController standby = new ParkStandby1AnimationController { isName = "common_standby" };
+        standby.OnStateEnter(Body, At(Body, "common_standby", 0f), 0);
+        Assert.True(manager.headHitArea.gameObject.activeSelf);
+        head.OnPointerClick(Pointer(Vector3.zero));
+        Assert.True(Playing(Body, "common_tap_head_1"));
+        standby.OnStateUpdate(Body, At(Body, "common_standby"), 0);
+        Assert.False(Playing(Body, "common_standby"));
+        data.SetMoodValueSignal.Dispatch(0.8f);
+        standby.OnStateUpdate(Body, At(Body, "common_standby"), 0);
+        Assert.True(Playing(Body, "common_standby"));
+        standby.OnStateExit(Body, At(Body, "common_standby"), 0);
+
+        data.SetMoodValueSignal.Dispatch(0f);
+        Harness.Run(0.5f);
+        Assert.NotNull(Harness.Popup("Game_Lollipop_Popup"));
+        Assert.Equal(146f, manager.rightBarRect.anchoredPosition.x, 1);
+        Assert.False(manager.headHitArea.gameObject.activeSelf);
+        data.endDragLollipopSignal.Dispatch();
+        Assert.True(Playing(Body, "common_cry"));
+        data.lollipopDragSuccessSignal.Dispatch();
+        data.lollipopDragSuccessSignal.Dispatch();
+        Assert.Equal(1f, data.curMoodValue);
+        Assert.True(manager.nextButton.gameObject.activeSelf);
+        data.EnableMoodAutoReduceSignal.Dispatch(false);
+        Ended(Body, "common_smile02");
+        Harness.Run(0.5f);
+        Assert.True(data.isProcessingAutoReduce);
+        Assert.Equal(4f, manager.rightBarRect.anchoredPosition.x, 1);
+    }
 }
