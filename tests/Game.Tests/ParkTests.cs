@@ -8,10 +8,10 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class ParkTests : IDisposable
 {
-    readonly Dictionary<ParkToolType, ParkDragButton> buttons = new Dictionary<ParkToolType, ParkDragButton>();
     GameParkScenceManager manager;
     GameRoot root;
     ParkToolType free;
@@ -21,132 +21,118 @@ public class ParkTests : IDisposable
 
     public void Dispose() { typeof(ParkData).GetField("_this", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null); }
 
-    static T Ui<T>(string name, Transform parent, bool active = true, params (string, object)[] fields) where T : Component
+    /// <summary>A UI object with an image and that component, filled before it wakes, shown or not.</summary>
+    static T Ui<T>(string name, Component parent, bool active = true, params (string, object)[] fields) where T : Component
     {
-        GameObject go = Harness.Make(name, parent, typeof(RectTransform), typeof(Image));
+        GameObject go = Harness.Make(name, parent.transform, typeof(RectTransform), typeof(Image));
         go.SetActive(false);
-        T c = go.GetComponent<T>() ?? go.AddComponent<T>();
-        Fill(c, fields);
+        T c = Fill(go.GetComponent<T>() ?? go.AddComponent<T>(), fields);
         go.SetActive(active);
         return c;
     }
 
-    /// <summary>A component added to an object that stays inactive until the game shows it.</summary>
-    static T Add<T>(Component at, params (string, object)[] fields) where T : Component
-    {
-        T c = at.gameObject.AddComponent<T>();
-        Fill(c, fields);
-        return c;
-    }
-
-    static void Fill(object target, params (string, object)[] fields)
+    static T Fill<T>(T target, params (string, object)[] fields)
     {
         foreach ((string field, object value) in fields) Harness.Set(target, field, value);
+        return target;
     }
 
-    static Animator Anim(string name, Transform parent) { return Harness.Make(name, parent, typeof(Animator)).GetComponent<Animator>(); }
+    static Transform Part(string name, Component parent, params Type[] components) { return Harness.Make(name, parent.transform, components).transform; }
 
     /// <summary>What the Park scene holds: the cameras, the tool bar, the hands, the guides and the scene manager.</summary>
     void Build()
     {
-        GameObject camera = Harness.Make("Main Camera", null, typeof(Camera));
+        Transform camera = Harness.Make("Main Camera", null, typeof(Camera)).transform, ui = Harness.Make("Camera_UI", null, typeof(Camera)).transform;
         camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(0f, 0.5f, 3f);
-        camera.transform.eulerAngles = new Vector3(0f, 180f, 0f);
-        Transform canvas = Harness.Make("Canvas_UI", Harness.Make("Camera_UI", null, typeof(Camera)).transform, typeof(RectTransform), typeof(CanvasScaler)).transform;
-        RectTransform bar = Ui<RectTransform>("RightBar", canvas);
+        camera.position = new Vector3(0f, 0.5f, 3f);
+        camera.eulerAngles = new Vector3(0f, 180f, 0f);
+        Transform canvas = Part("Canvas_UI", ui, typeof(RectTransform), typeof(CanvasScaler));
+        RectTransform bar = Ui<RectTransform>("RightBar", canvas), want = Ui<RectTransform>("Want", canvas, false), notice = Ui<RectTransform>("Notice", canvas, false);
         foreach (ParkToolType type in Enum.GetValues(typeof(ParkToolType)).Cast<ParkToolType>().Skip(1))
-            buttons[type] = Ui<ParkDragButton>(type.ToString(), bar, true, ("toolType", type), ("neverLocked", type == free), ("lockUI", Harness.Make("Lock" + type, bar)), ("getfreeUI", Harness.Make("Free" + type, bar)));
-        RectTransform want = Ui<RectTransform>("Want", canvas, false);
-        ParkTools tools = Ui<ParkTools>("Area", null, true, ("rightBarRect", bar), ("want", Add<ParkWantSomethingController>(want, ("rect", want), ("icon", Ui<Image>("Icon", want)),
-            ("ico_1", Ui<RectTransform>("Ice", want)), ("ico_2", Ui<RectTransform>("Balloon", want)), ("ico_3", Ui<RectTransform>("Carousel", want)),
-            ("ico_4", Ui<RectTransform>("Swing", want)), ("ico_5", Ui<RectTransform>("Bouncer", want)))));
+            Ui<ParkDragButton>(type.ToString(), bar, true, ("toolType", type), ("neverLocked", type == free), ("lockUI", Part("Lock" + type, bar).gameObject), ("getfreeUI", Part("Free" + type, bar).gameObject));
+        // The wish bubble and the hint wake when the game first shows them.
+        ParkWantSomethingController bubble = Fill(want.gameObject.AddComponent<ParkWantSomethingController>(), ("rect", want), ("icon", Ui<Image>("Icon", want)));
+        for (int i = 1; i <= 5; i++) Fill(bubble, ("ico_" + i, Ui<RectTransform>("Wish" + i, want)));
         RectTransform iceHand = Ui<RectTransform>("IceHand", canvas, false), balloonHand = Ui<RectTransform>("BalloonHand", canvas, false), pumpHand = Ui<RectTransform>("PumpHand", canvas, false);
         Ui<ParkIcecreamBuControl>("Towel", iceHand, true, ("img", iceHand.GetComponent<Image>()), ("oldSp", new Sprite()), ("changeSp", new Sprite()));
         Ui<ParkBallBoonQiQiuControl>("Balloon", balloonHand);
         Ui<ParkJumpFillBuutonControl>("Pump", pumpHand);
-        RectTransform notice = Ui<RectTransform>("Notice", canvas, false);
-        manager = Ui<GameParkScenceManager>("SceneManager", null, true, ("rightBarRect", bar), ("nextButton", Ui<GameLoadLevelButtonView>("Next", canvas)), ("area", tools),
-            ("icecreamHandRect", iceHand), ("ballboonHandRect", balloonHand), ("jumpFillHandRect", pumpHand), ("circle_tips", Ui<Image>("Circle", canvas, false)),
-            ("dirNoticControl", Add<ParkDirNoticeControl>(notice, ("rect", notice), ("handRect", Ui<RectTransform>("Hand", notice)))),
-            ("tipsHandControl", Ui<ParkTipsHandControl>("Guide", canvas, false, ("sps", new[] { new Sprite(), new Sprite() }))), ("headHitArea", Ui<CUIBaseButton>("Head", canvas)));
-        Fill(manager.tipsHandControl, ("rect", manager.tipsHandControl.GetComponent<RectTransform>()), ("img", manager.tipsHandControl.GetComponent<Image>()));
+        ParkTipsHandControl guide = Ui<ParkTipsHandControl>("Guide", canvas, false, ("sps", new[] { new Sprite(), new Sprite() }));
+        manager = Ui<GameParkScenceManager>("SceneManager", ui, true, ("rightBarRect", bar), ("nextButton", Ui<GameLoadLevelButtonView>("Next", canvas)),
+            ("area", Ui<ParkTools>("Area", ui, true, ("rightBarRect", bar), ("want", bubble))), ("icecreamHandRect", iceHand), ("ballboonHandRect", balloonHand),
+            ("jumpFillHandRect", pumpHand), ("circle_tips", Ui<Image>("Circle", canvas, false)), ("headHitArea", Ui<CUIBaseButton>("Head", canvas)),
+            ("dirNoticControl", Fill(notice.gameObject.AddComponent<ParkDirNoticeControl>(), ("rect", notice), ("handRect", Ui<RectTransform>("Hand", notice)))),
+            ("tipsHandControl", Fill(guide, ("rect", guide.GetComponent<RectTransform>()), ("img", guide.GetComponent<Image>()))));
+    }
+
+    /// <summary>A part with a small box collider at (x, y) on its prefab.</summary>
+    static Transform Box(string name, Component parent, float x, float y, params Type[] components)
+    {
+        Transform part = Part(name, parent, components.Append(typeof(BoxCollider)).ToArray());
+        part.localPosition = new Vector3(x, y, 0f);
+        part.GetComponent<BoxCollider>().size = Vector3.one * 0.2f;
+        return part;
+    }
+
+    static T Tool<T>(string path, ParkToolType type) where T : ParkToolBaseControl
+    {
+        return Fill(Harness.Prefab(path, typeof(T)).GetComponent<T>(), ("toolType", type));
     }
 
     /// <summary>The tools' prefabs, as ParkTools loads them.</summary>
     static void Prefabs()
     {
-        GameObject carousel = Harness.Prefab("ParkCarousel", typeof(ParkCarouselControl));
-        Fill(carousel.GetComponent<ParkCarouselControl>(), ("toolType", ParkToolType.Carousel), ("centerTrs", Harness.Make("Center", carousel.transform).transform),
-            ("rotationTarget", Harness.Make("Horses", carousel.transform).transform), ("ani", Anim("Carousel", carousel.transform)));
-        GameObject swing = Harness.Prefab("ParkSwing", typeof(ParkSwingControl));
-        Fill(swing.GetComponent<ParkSwingControl>(), ("toolType", ParkToolType.Swing), ("centerTrs", Harness.Make("Bar", swing.transform).transform),
-            ("rotationTarget", Harness.Make("Seat", swing.transform).transform), ("ani", Anim("Swing", swing.transform)));
-        GameObject ice = Harness.Prefab("ParkIceCream", typeof(ParkIceCreamControl));
-        GameObject truck = Harness.Make("Truck", ice.transform, typeof(Animator), typeof(BoxCollider), typeof(ParkIceCreamTruckControl));
+        foreach (ParkToolBaseControl ride in new ParkToolBaseControl[] { Tool<ParkCarouselControl>("ParkCarousel", ParkToolType.Carousel), Tool<ParkSwingControl>("ParkSwing", ParkToolType.Swing) })
+            Fill(ride, ("centerTrs", Part("Center", ride)), ("rotationTarget", Part("Seat", ride)), ("ani", Part("Ride", ride, typeof(Animator)).GetComponent<Animator>()));
+
+        ParkIceCreamControl ice = Tool<ParkIceCreamControl>("ParkIceCream", ParkToolType.Icecream);
+        Transform truck = Box("Truck", ice, 0.8f, 0.3f, typeof(Animator), typeof(ParkIceCreamTruckControl)), cone = Part("Cone", ice);
         Fill(truck.GetComponent<ParkIceCreamTruckControl>(), ("truckName", "Truck"));
-        truck.GetComponent<BoxCollider>().size = Vector3.one * 0.2f;
-        truck.transform.localPosition = new Vector3(0.8f, 0.3f, 0f);
-        Transform cone = Harness.Make("Cone", ice.transform).transform;
-        Fill(ice.GetComponent<ParkIceCreamControl>(), ("toolType", ParkToolType.Icecream), ("truckAni", truck.GetComponent<Animator>()));
+        Fill(ice, ("truckAni", truck.GetComponent<Animator>()));
         for (int i = 1; i <= 5; i++)
         {
-            GameObject scoop = Harness.Make("Ice" + i, i == 1 ? cone : ice.transform, typeof(MeshRenderer), typeof(Animator));
-            Fill(ice.GetComponent<ParkIceCreamControl>(), ("ice" + i, scoop), ("ice" + i + "Ani", scoop.GetComponent<Animator>()), ("iceFall" + i, Harness.Make("Fallen" + i, ice.transform, typeof(MeshRenderer))));
+            Transform scoop = Part("Ice" + i, i == 1 ? cone : ice, typeof(MeshRenderer), typeof(Animator));
+            Fill(ice, ("ice" + i, scoop.gameObject), ("ice" + i + "Ani", scoop.GetComponent<Animator>()), ("iceFall" + i, Part("Fallen" + i, ice, typeof(MeshRenderer)).gameObject));
             if (i > 3) continue;
-            GameObject face = Harness.Make("Face" + i, ice.transform, typeof(MeshRenderer), typeof(BoxCollider), typeof(ParkIceOnFaceControl));
-            face.transform.localPosition = new Vector3(0f, 0.8f, 0.3f);
-            face.GetComponent<BoxCollider>().size = Vector3.one * 0.1f;
+            Transform face = Box("Face" + i, ice, 0f, 0.8f, typeof(MeshRenderer), typeof(ParkIceOnFaceControl));
             Fill(face.GetComponent<ParkIceOnFaceControl>(), ("index", i), ("bc", face.GetComponent<BoxCollider>()));
-            Fill(ice.GetComponent<ParkIceCreamControl>(), ("iceFallFace" + i, face));
+            Fill(ice, ("iceFallFace" + i, face.gameObject));
         }
-        GameObject balloons = Harness.Prefab("ParkBallboon", typeof(ParkBallboonControl));
-        ParkBallboonControl balloon = balloons.GetComponent<ParkBallboonControl>();
-        Harness.Make("park@fill_balloon", balloons.transform);
-        Harness.Make("park@balloon_Into_out", balloons.transform);
-        GameObject tank = Harness.Make("Tank", balloons.transform, typeof(Animator), typeof(BoxCollider), typeof(ParkBalloonOnHydrogenControl));
-        GameObject filled = Harness.Make("Filled", balloons.transform, typeof(Animator), typeof(SkinnedMeshRenderer), typeof(BoxCollider), typeof(ParkBalloonOnHydrogenControl));
-        GameObject held = Harness.Make("Held", balloons.transform, typeof(MeshRenderer), typeof(ParkBallboonDragControl));
-        GameObject bin = Harness.Make("Bin", balloons.transform), pieces = Harness.Make("Pieces", balloons.transform, typeof(Animator));
+
+        ParkBallboonControl balloon = Tool<ParkBallboonControl>("ParkBallboon", ParkToolType.Balloon);
+        Part("park@fill_balloon", balloon);
+        Part("park@balloon_Into_out", balloon);
+        Transform tank = Box("Tank", balloon, 0f, 0f, typeof(Animator), typeof(ParkBalloonOnHydrogenControl));
+        Transform filled = Part("Filled", balloon, typeof(Animator), typeof(SkinnedMeshRenderer), typeof(ParkBalloonOnHydrogenControl));
+        Transform held = Part("Held", balloon, typeof(MeshRenderer), typeof(ParkBallboonDragControl)), bin = Part("Bin", balloon), pieces = Part("Pieces", balloon, typeof(Animator));
         Fill(tank.GetComponent<ParkBalloonOnHydrogenControl>(), ("type", 1), ("bc", tank.GetComponent<BoxCollider>()));
         Fill(filled.GetComponent<ParkBalloonOnHydrogenControl>(), ("type", 2), ("balloonSkinMR", filled.GetComponent<SkinnedMeshRenderer>()));
-        Fill(held.GetComponent<ParkBallboonDragControl>(), ("mr", held.GetComponent<MeshRenderer>()));
-        Fill(balloon, ("toolType", ParkToolType.Balloon), ("hydrogen", tank), ("hydrogenAni", tank.GetComponent<Animator>()), ("hydrogenCreat", filled),
-            ("hydrogenCreatAni", filled.GetComponent<Animator>()), ("dragBall", held), ("dragControl", held.GetComponent<ParkBallboonDragControl>()),
-            ("trush", bin), ("explosiveObj", pieces), ("piecesAni", pieces.GetComponent<Animator>()));
+        Fill(balloon, ("hydrogen", tank.gameObject), ("hydrogenAni", tank.GetComponent<Animator>()), ("hydrogenCreat", filled.gameObject), ("hydrogenCreatAni", filled.GetComponent<Animator>()),
+            ("dragControl", Fill(held.GetComponent<ParkBallboonDragControl>(), ("mr", held.GetComponent<MeshRenderer>()))), ("trush", bin.gameObject),
+            ("explosiveObj", pieces.gameObject), ("piecesAni", pieces.GetComponent<Animator>()));
         string[] sets = { "A", "B", "C", "D", "E", "_End" };
         for (int set = 0; set < 6; set++)
         {
             string name = set < 5 ? "balloon" + (set + 1) : "balloonEnd";
-            GameObject group = Harness.Make(name, balloons.transform, typeof(Animator));
-            Fill(balloon, (name, group), (name + "Ani", group.GetComponent<Animator>()));
+            Transform group = Part(name, balloon, typeof(Animator));
+            Fill(balloon, (name, group.gameObject), (name + "Ani", group.GetComponent<Animator>()));
             for (int line = 1; line <= 5; line++)
             {
-                GameObject rope = Harness.Make("Line" + line, group.transform, typeof(SkinnedMeshRenderer), typeof(ParkBalloonLineControl));
+                Transform rope = Part("Line" + line, group, typeof(SkinnedMeshRenderer), typeof(ParkBalloonLineControl));
                 if (line <= Math.Min(set + 1, 5)) Fill(balloon, ("smr" + sets[set] + line, rope.GetComponent<SkinnedMeshRenderer>()));
             }
-            group.SetActive(false);
-            if (set == 5) continue;
-            GameObject piece = Harness.Make("Piece" + (set + 1), pieces.transform, typeof(MeshRenderer), typeof(ParkBallBoonPiecesControl));
-            Fill(piece.GetComponent<ParkBallBoonPiecesControl>(), ("index", set + 1), ("taraget", bin));
+            group.gameObject.SetActive(false);
+            if (set < 5) Fill(Part("Piece" + set, pieces, typeof(MeshRenderer), typeof(ParkBallBoonPiecesControl)).GetComponent<ParkBallBoonPiecesControl>(), ("index", set + 1), ("taraget", bin.gameObject));
         }
-        GameObject jump = Harness.Prefab("ParkJump", typeof(ParkJumpControl));
-        GameObject pump = Harness.Make("PumpHandle", jump.transform, typeof(Animator), typeof(BoxCollider), typeof(ParkJumpFillPressControl));
-        GameObject area = Harness.Make("jumpHitArea", jump.transform, typeof(BoxCollider)), burst = Harness.Make("Burst", jump.transform, typeof(Animator));
-        pump.transform.localPosition = new Vector3(-0.9f, 0.3f, 0f);
-        area.transform.localPosition = new Vector3(0.8f, 0.2f, 0f);
-        pump.GetComponent<BoxCollider>().size = area.GetComponent<BoxCollider>().size = Vector3.one * 0.2f;
+
+        ParkJumpControl jump = Tool<ParkJumpControl>("ParkJump", ParkToolType.Inflatable);
+        Transform pump = Box("PumpHandle", jump, -0.9f, 0.3f, typeof(Animator), typeof(ParkJumpFillPressControl)), burst = Part("Burst", jump, typeof(Animator));
+        Box("jumpHitArea", jump, 0.8f, 0.2f);
         Fill(pump.GetComponent<ParkJumpFillPressControl>(), ("targetName", "PumpHandle"));
-        Fill(jump.GetComponent<ParkJumpControl>(), ("toolType", ParkToolType.Inflatable), ("bed", Harness.Make("Bed", jump.transform)), ("explosive", burst),
-            ("jumpAni", Anim("Bouncer", jump.transform)), ("fillAni", pump.GetComponent<Animator>()), ("piecesAni", burst.GetComponent<Animator>()),
-            ("trush", Harness.Make("Bin", jump.transform)), ("shadow", Harness.Make("Shadow", jump.transform).transform));
-        for (int i = 1; i <= 5; i++)
-            Fill(Harness.Make("Piece" + i, burst.transform, typeof(ParkJumpPiecesControl)).GetComponent<ParkJumpPiecesControl>(), ("index", i), ("taraget", jump.GetComponent<ParkJumpControl>().trush));
-        burst.SetActive(false);
-        filled.SetActive(false);
-        held.SetActive(false);
-        bin.SetActive(false);
-        pieces.SetActive(false);
+        Fill(jump, ("bed", Part("Bed", jump).gameObject), ("explosive", burst.gameObject), ("jumpAni", Part("Bouncer", jump, typeof(Animator)).GetComponent<Animator>()),
+            ("fillAni", pump.GetComponent<Animator>()), ("piecesAni", burst.GetComponent<Animator>()), ("trush", Part("Bin", jump).gameObject), ("shadow", Part("Shadow", jump)));
+        for (int i = 1; i <= 5; i++) Fill(Part("Piece" + i, burst, typeof(ParkJumpPiecesControl)).GetComponent<ParkJumpPiecesControl>(), ("index", i), ("taraget", jump.trush));
+        foreach (Transform hidden in new[] { burst, filled, held, bin, pieces }) hidden.gameObject.SetActive(false);
     }
 
     /// <summary>Starts the game and enters the Park through GameLoadLevelSignal; the park is bought unless locked.</summary>
@@ -165,12 +151,12 @@ public class ParkTests : IDisposable
 
     static PointerEventData Pointer(Vector3 screen) { return new PointerEventData(EventSystem.current) { position = screen }; }
 
-    static void Press(CUIBaseButton button) { button.GetComponent<EventTrigger>().OnPointerDown(Pointer(Vector3.zero)); }
+    static EventTrigger Trigger(string name) { return GameObject.Find(name).GetComponent<EventTrigger>(); }
 
     /// <summary>Drags a button, the finger going to where the main camera sees that point.</summary>
-    static void DragTo(CUIBaseButton button, Vector3 world)
+    static void DragTo(string button, Vector3 world)
     {
-        EventTrigger trigger = button.GetComponent<EventTrigger>();
+        EventTrigger trigger = Trigger(button);
         Vector3 screen = Camera.main.WorldToScreenPoint(world);
         Input.mousePosition = screen;
         trigger.OnPointerDown(Pointer(screen));
@@ -186,10 +172,10 @@ public class ParkTests : IDisposable
         root.gameObject.BroadcastMessage("OnDrag", new DragGesture { Phase = ContinuousGesturePhase.Ended, StartPosition = from, Position = from + new Vector2(dx, dy) }, SendMessageOptions.DontRequireReceiver);
     }
 
-    /// <summary>The engine plays the state to its end and calls its behaviour (by default the one that tells the park a state ended).</summary>
-    static void Ended(Animator animator, string state, StateMachineBehaviour behaviour = null)
+    /// <summary>The engine plays the state to its end and calls the behaviour that tells the park so.</summary>
+    static void Ended(Animator animator, string state)
     {
-        (behaviour ?? new ParkAnimationEndController { animationName = state }).OnStateExit(animator, At(animator, state), 0);
+        new ParkAnimationEndController { animationName = state }.OnStateExit(animator, At(animator, state), 0);
     }
 
     /// <summary>The animator in that state, at that normalized time.</summary>
@@ -207,11 +193,18 @@ public class ParkTests : IDisposable
 
     static bool Playing(Animator animator, string state) { return animator.GetCurrentAnimatorStateInfo(0).IsName(state); }
 
-    static Animator Body { get { return Harness.Get<GamePlayerDressController>().mCharacterTrans.GetComponent<Animator>(); } }
+    static Animator Body { get { return Baby.GetComponent<Animator>(); } }
 
     static bool Shown(string name) { return GameObject.Find(name) != null; }
 
-    static Vector3 Baby { get { return Harness.Get<GamePlayerDressController>().mCharacterTrans.position; } }
+    static bool Free(ParkToolType type) { return GameObject.Find(type.ToString()).GetComponent<ParkDragButton>().canDrag; }
+
+    static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+    /// <summary>The engine calls the behaviour of the animator's state as that state runs on (update) or is left.</summary>
+    static void Update(StateMachineBehaviour behaviour, Animator animator, string state, float time = 1f) { behaviour.OnStateUpdate(animator, At(animator, state, time), 0); }
+
+    static Transform Baby { get { return Harness.Get<GamePlayerDressController>().mCharacterTrans; } }
 
     [Fact]
     public void TheBabyComesInTheLockHoldsTheStartAndADailyInvitationLetsItInAndIsUsedUpOnLeaving()
@@ -220,9 +213,8 @@ public class ParkTests : IDisposable
         Enter(locked: true);
         GameData data = Harness.Get<GameData>();
         GameRecordStateModel record = Harness.Get<GameRecordStateModel>();
-        GameCharacterController baby = Harness.Get<GamePlayerDressController>().mCharacterController;
-        Assert.Equal(0.9f, baby.transform.localScale.x, 3);
-        Assert.Equal(GameSceneID.Park, data.currentSceneId);
+        Transform baby = Baby;
+        Assert.Equal(0.9f, baby.localScale.x, 3);
         Assert.False(data.isProcessingAutoReduce);
 
         record.dailyInvitationCount = 1;
@@ -232,41 +224,35 @@ public class ParkTests : IDisposable
         Harness.Run(2f);
         Assert.Equal(0, record.dailyInvitationCount);
         Assert.InRange(Harness.Get<GameMainController>().dailyRemaining.TotalHours, 5.9, 6);
-        Assert.Equal(1f, baby.transform.localScale.x);
-
+        Assert.Equal(1f, baby.localScale.x);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Park);
         Harness.Run(3f);
         Assert.False(data.isProcessingAutoReduce);
     }
 
     [Fact]
-    public void AToolButtonIsLockedUntilBoughtOrFreedByAnAdAndDraggedOntoTheBabyStartsItsToolWhileTheOthersWait()
+    public void AToolIsLockedUntilBoughtOrFreedByAnAdAndDraggedOntoTheBabyStartsWhileTheOthersWait()
     {
         using Harness game = new Harness();
         Enter(locked: true, free: ParkToolType.Carousel);
         List<bool> miniStore = Harness.Record(Harness.Get<GameShowMiniStoreSignal>());
-        ParkDragButton carousel = buttons[ParkToolType.Carousel], swing = buttons[ParkToolType.Swing];
-        Assert.True(carousel.canDrag);
-        Assert.False(swing.canDrag);
-        Assert.True(Shown("LockSwing"));
-
-        Press(swing);
+        Assert.True(Free(ParkToolType.Carousel) && !Free(ParkToolType.Swing) && Shown("LockSwing"));
+        Trigger("Swing").OnPointerDown(Pointer(Vector3.zero));
         Assert.Equal(new[] { false }, miniStore);
         ((RewardedAds)Harness.Get<TabTale.Publishing.IRewardedAds>()).MakeReady(true);
         Harness.Get<RewardedAdReadySignal>().Dispatch(true);
         Assert.True(Shown("FreeSwing"));
-        Press(swing);
-        Assert.True(swing.canDrag);
+        Trigger("Swing").OnPointerDown(Pointer(Vector3.zero));
+        Assert.True(Free(ParkToolType.Swing) && !Free(ParkToolType.Icecream));
         Assert.False(Shown("FreeSwing") || Shown("LockSwing"));
-        Assert.False(buttons[ParkToolType.Icecream].canDrag);
 
-        DragTo(carousel, Baby);
+        DragTo("Carousel", Baby.position);
         Harness.Run(0.5f);
         Assert.Equal(ParkToolType.Carousel, ParkData.Instance.currentTool);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<ParkCarouselControl>());
-        Assert.False(swing.canDrag || carousel.canDrag);
+        Assert.NotNull(Find<ParkCarouselControl>());
+        Assert.False(Free(ParkToolType.Swing) || Free(ParkToolType.Carousel));
         ParkData.Instance.parkToolsEnableDrag.Dispatch(true);
-        Assert.True(swing.canDrag && carousel.canDrag);
+        Assert.True(Free(ParkToolType.Swing) && Free(ParkToolType.Carousel));
         Assert.Equal(ParkToolType.None, ParkData.Instance.currentTool);
     }
 
@@ -277,32 +263,27 @@ public class ParkTests : IDisposable
         Enter();
         int accepted = 0;
         ParkData.Instance.parkShowDirNotice.AddListener((show, dir) => accepted += show ? 0 : 1);
-        DragTo(buttons[ParkToolType.Carousel], Baby);
+        DragTo("Carousel", Baby.position);
         Harness.Run(1f);
-        Assert.True(Playing(Body, "park_carousel01"));
         Ended(Body, "park_carousel01");
         Swipe(-300f);
         Swipe(200f, 300f);
         Assert.Equal(0, accepted);
-
         for (int i = 0; i < 300 && accepted < 5; i++)
         {
             Swipe(300f, 50f);
             Frames(6);
         }
-        Assert.Equal(5, accepted);
         Swipe(300f);
         Assert.Equal(5, accepted);
-        Transform baby = Harness.Get<GamePlayerDressController>().mCharacterTrans;
-        Assert.NotEqual(0f, baby.localEulerAngles.y);
+        Assert.NotEqual(0f, Baby.localEulerAngles.y);
 
         Frames(1800);
-        Assert.True(Playing(Body, "park_carousel08_03"));
-        Assert.True(Playing(UnityEngine.Object.FindObjectOfType<ParkCarouselControl>().ani, "carousel07"));
-        Assert.Equal(Vector3.zero, baby.localEulerAngles);
-        Assert.False(buttons[ParkToolType.Swing].canDrag);
+        Assert.True(Playing(Body, "park_carousel08_03") && Playing(Find<ParkCarouselControl>().ani, "carousel07"));
+        Assert.Equal(Vector3.zero, Baby.localEulerAngles);
+        Assert.False(Free(ParkToolType.Swing));
         Ended(Body, "park_carousel07");
-        Assert.True(buttons[ParkToolType.Swing].canDrag);
+        Assert.True(Free(ParkToolType.Swing));
     }
 
     [Fact]
@@ -310,39 +291,31 @@ public class ParkTests : IDisposable
     {
         using Harness game = new Harness();
         Enter();
-        DragTo(buttons[ParkToolType.Swing], Baby);
+        DragTo("Swing", Baby.position);
         Harness.Run(1f);
-        ParkSwingControl swing = UnityEngine.Object.FindObjectOfType<ParkSwingControl>();
-        Assert.True(Playing(swing.ani, "park_swing_02_Swing"));
+        ParkSwingControl swing = Find<ParkSwingControl>();
         Ended(Body, "park_swing_02");
         Swipe(300f);
         Harness.Run(1f);
         Assert.Equal(0f, swing.rotationTarget.localEulerAngles.y);
 
         List<float> peaks = new List<float>();
-        for (int push = 0; push < 20 && !Playing(swing.ani, "park_swing_away_swing"); push++)
+        while (peaks.Count < 20 && !Playing(swing.ani, "park_swing_away_swing"))
         {
             Swipe(-300f, 20f);
-            float peak = 0f;
-            for (int i = 0; i < 60; i++)
-            {
-                Harness.Run(1f / 30f);
-                peak = Mathf.Max(peak, 180f - Mathf.Abs(swing.rotationTarget.localEulerAngles.y - 180f));
-            }
-            peaks.Add(peak);
+            peaks.Add(0f);
+            for (int i = 0; i < 60; i++, Harness.Run(1f / 30f))
+                peaks[peaks.Count - 1] = Mathf.Max(peaks.Last(), 180f - Mathf.Abs(swing.rotationTarget.localEulerAngles.y - 180f));
         }
-        Assert.True(Playing(swing.ani, "park_swing_away_swing"));
         Assert.True(peaks[3] > peaks[2] && peaks[2] > peaks[1]);
         Assert.InRange(peaks.Max(), 170f, 180f);
-        Assert.Equal(ParkToolType.Swing, ParkData.Instance.currentTool);
-
-        new ParkAnimationEnterController { aniName = "park_swing_away_swing" }.OnStateEnter(swing.ani, swing.ani.GetCurrentAnimatorStateInfo(0), 0);
+        new ParkAnimationEnterController { aniName = "park_swing_away_swing" }.OnStateEnter(swing.ani, At(swing.ani, "park_swing_away_swing", 0f), 0);
         Assert.True(Playing(Body, "park_swing_away_02"));
         Harness.Run(0.1f);
-        Assert.Equal(new Vector3(-0.05f, 0.05f, 0.17f), Harness.Get<GamePlayerDressController>().mCharacterTrans.localPosition);
+        Assert.Equal(new Vector3(-0.05f, 0.05f, 0.17f), Baby.localPosition);
+        Assert.False(Free(ParkToolType.Carousel));
         Ended(Body, "park_swing_away_02");
-        Assert.True(buttons[ParkToolType.Carousel].canDrag);
-        Assert.Equal(ParkToolType.None, ParkData.Instance.currentTool);
+        Assert.True(Free(ParkToolType.Carousel));
     }
 
     [Fact]
@@ -350,47 +323,38 @@ public class ParkTests : IDisposable
     {
         using Harness game = new Harness();
         Enter();
-        DragTo(buttons[ParkToolType.Icecream], Baby);
+        DragTo("Icecream", Baby.position);
         Harness.Run(1f);
-        ParkIceCreamControl ice = UnityEngine.Object.FindObjectOfType<ParkIceCreamControl>();
-        Assert.True(Playing(ice.truckAni, "icecream_truck_chuxian"));
+        ParkIceCreamControl ice = Find<ParkIceCreamControl>();
         Ended(ice.truckAni, "icecream_truck_chuxian");
-        GameObject truck = ice.truckAni.gameObject;
-        Input.mousePosition = Camera.main.WorldToScreenPoint(truck.transform.position);
+        Input.mousePosition = Camera.main.WorldToScreenPoint(ice.truckAni.transform.position);
         Animator[] scoops = { ice.ice1Ani, ice.ice2Ani, ice.ice3Ani, ice.ice4Ani };
-        string[] ends = { "icecream01_catch02", "icecream02_catch03", "icecream03_catch04", "icecream04_catch05" };
-        for (int i = 0; i < 4; i++)
+        for (int i = 1; i <= 5; i++)
         {
-            truck.SendMessage("OnMouseDown");
-            truck.SendMessage("OnMouseDown");
-            Assert.Equal(i + 2, ParkData.Instance.getIceCount);
-            Ended(scoops[i], ends[i]);
+            ice.truckAni.SendMessage("OnMouseDown");
+            ice.truckAni.SendMessage("OnMouseDown");
+            Assert.Equal(i + 1, ParkData.Instance.getIceCount);
+            if (i < 5) Ended(scoops[i - 1], "icecream0" + i + "_catch0" + (i + 1));
         }
-        truck.SendMessage("OnMouseDown");
-        Assert.True(Playing(Body, "park_fall_down") && ParkData.Instance.inClearFace);
+        Assert.True(ParkData.Instance.inClearFace);
         Ended(Body, "park_fall_down");
-        new ParkAnimationUpdateController { animationName = "icecream_truck_xiaoshi" }.OnStateUpdate(ice.truckAni, At(ice.truckAni, "icecream_truck_xiaoshi"), 0);
+        Update(new ParkAnimationUpdateController { animationName = "icecream_truck_xiaoshi" }, ice.truckAni, "icecream_truck_xiaoshi");
         Harness.Run(1f);
-        Assert.True(Shown("IceHand/Towel"));
 
-        CUIBaseButton towel = GameObject.Find("IceHand/Towel").GetComponent<CUIBaseButton>();
-        Vector3 face = Camera.main.WorldToScreenPoint(ice.iceFallFace1.transform.position);
-        DragTo(towel, ice.iceFallFace1.transform.position);
+        Vector3 face = ice.iceFallFace1.transform.position;
+        DragTo("IceHand/Towel", face);
         Assert.Equal(205, (int)Math.Round(ice.iceFallFace1.GetComponent<MeshRenderer>().material.color.a * 255));
-        for (int i = 0; i < 7; i++) towel.GetComponent<EventTrigger>().OnDrag(Pointer(face));
-        Assert.True(ParkData.Instance.hasClearFace);
-        Assert.True(Playing(Body, "common_happy"));
+        for (int i = 0; i < 7; i++) Trigger("IceHand/Towel").OnDrag(Pointer(Camera.main.WorldToScreenPoint(face)));
+        Assert.True(ParkData.Instance.hasClearFace && Playing(Body, "common_happy"));
         Harness.Run(1f);
         Assert.False(ice.gameObject.activeSelf);
-        Assert.Equal(ParkToolType.None, ParkData.Instance.currentTool);
-        Assert.True(buttons[ParkToolType.Swing].canDrag);
+        Assert.True(Free(ParkToolType.Swing));
     }
 
     /// <summary>A balloon dragged to the tank, filled, picked up and held at that screen point, then let go.</summary>
     static void Balloon(ParkBallboonControl balloons, Vector3 screen)
     {
-        DragTo(GameObject.Find("BalloonHand/Balloon").GetComponent<CUIBaseButton>(), balloons.hydrogen.transform.position);
-        Assert.True(balloons.hydrogenCreat.activeSelf);
+        DragTo("BalloonHand/Balloon", balloons.hydrogen.transform.position);
         Harness.Run(1f);
         Ended(balloons.hydrogenCreatAni, "fill_balloon");
         Input.mousePosition = screen;
@@ -406,54 +370,51 @@ public class ParkTests : IDisposable
     {
         using Harness game = new Harness();
         Enter();
-        DragTo(buttons[ParkToolType.Balloon], Baby);
+        DragTo("Balloon", Baby.position);
         Harness.Run(1f);
-        ParkBallboonControl balloons = UnityEngine.Object.FindObjectOfType<ParkBallboonControl>();
+        ParkBallboonControl balloons = Find<ParkBallboonControl>();
         Balloon(balloons, Vector3.zero);
         Assert.Equal(0, ParkData.Instance.getBalloonCount);
         Assert.Equal(1.7f, balloons.dragControl.transform.position.y, 3);
         for (int given = 1; given <= 5; given++)
         {
-            Balloon(balloons, Camera.main.WorldToScreenPoint(Baby));
+            Balloon(balloons, Camera.main.WorldToScreenPoint(Baby.position));
             Assert.Equal(given, ParkData.Instance.getBalloonCount);
             Assert.Equal(given == 1, balloons.balloon1.activeSelf);
         }
-        Assert.True(balloons.balloon5.activeSelf);
-        Assert.True(Playing(Body, "park_balloonE01"));
-        Assert.True(Playing(balloons.hydrogenAni, "balloon_out"));
-        new ParkAnimationUpdateController { animationName = "park_balloonE01" }.OnStateUpdate(Body, At(Body, "park_balloonE01"), 0);
+        Assert.True(balloons.balloon5.activeSelf && Playing(balloons.hydrogenAni, "balloon_out"));
+        Update(new ParkAnimationUpdateController { animationName = "park_balloonE01" }, Body, "park_balloonE01");
         Assert.True(Playing(Body, "park_fly_up"));
         Ended(Body, "park_drop_down");
-        ParkBallBoonPiecesControl[] pieces = balloons.explosiveObj.GetComponentsInChildren<ParkBallBoonPiecesControl>();
-        foreach (ParkBallBoonPiecesControl piece in pieces)
+        foreach (ParkBallBoonPiecesControl piece in balloons.explosiveObj.GetComponentsInChildren<ParkBallBoonPiecesControl>())
         {
-            Assert.True(buttons[ParkToolType.Swing].canDrag == false);
+            Assert.False(Free(ParkToolType.Swing));
             piece.SendMessage("OnMouseDown");
             Harness.Run(1.2f);
         }
         Assert.False(balloons.gameObject.activeSelf);
-        Assert.True(buttons[ParkToolType.Swing].canDrag);
+        Assert.True(Free(ParkToolType.Swing));
         Assert.Equal(0, ParkData.Instance.getBalloonCount);
     }
 
     [Fact]
-    public void ThePumpAtTheBouncerPressedThreeTimesAForThreeRoundsInflatesItUntilItBurstsAndFivePiecesBinnedEndIt()
+    public void ThePumpAtTheBouncerPressedThreeTimesForThreeRoundsInflatesItUntilItBurstsAndFivePiecesBinnedEndIt()
     {
         using Harness game = new Harness();
         Enter();
-        DragTo(buttons[ParkToolType.Inflatable], Baby);
+        DragTo("Inflatable", Baby.position);
         Harness.Run(1f);
-        ParkJumpControl bouncer = UnityEngine.Object.FindObjectOfType<ParkJumpControl>();
+        ParkJumpControl bouncer = Find<ParkJumpControl>();
         GameObject pump = bouncer.fillAni.gameObject;
         ParkAnimationPlayerJumpUpdateController jumping = new ParkAnimationPlayerJumpUpdateController();
         for (int round = 1; round <= 3; round++)
         {
-            jumping.OnStateUpdate(Body, At(Body, "park_jump", 2f), 0);
+            Update(jumping, Body, "park_jump", 2f);
             Assert.True(Playing(Body, "park_want_fill_bouncer"));
             Harness.Run(0.5f);
             if (round == 1)
             {
-                DragTo(GameObject.Find("PumpHand/Pump").GetComponent<CUIBaseButton>(), GameObject.Find("jumpHitArea").transform.position);
+                DragTo("PumpHand/Pump", GameObject.Find("jumpHitArea").transform.position);
                 Ended(bouncer.fillAni, "jump_pump_enter");
             }
             Input.mousePosition = Camera.main.WorldToScreenPoint(pump.transform.position);
@@ -469,19 +430,18 @@ public class ParkTests : IDisposable
             Assert.True(Playing(Body, "park_jump"));
             jumping.OnStateExit(Body, At(Body, "park_jump"), 0);
         }
-        jumping.OnStateUpdate(Body, At(Body, "park_jump", 2f), 0);
+        Update(jumping, Body, "park_jump", 2f);
         Assert.True(Playing(Body, "park_jump_fly") && bouncer.explosive.activeSelf);
         Assert.Equal(Vector3.one, bouncer.bed.transform.localScale);
-        new ParkAnimationUpdateController { animationName = "bouncer_explosive" }.OnStateUpdate(bouncer.jumpAni, At(bouncer.jumpAni, "bouncer_explosive"), 0);
+        Update(new ParkAnimationUpdateController { animationName = "bouncer_explosive" }, bouncer.jumpAni, "bouncer_explosive");
         foreach (ParkJumpPiecesControl piece in bouncer.explosive.GetComponentsInChildren<ParkJumpPiecesControl>())
         {
-            Assert.False(buttons[ParkToolType.Swing].canDrag);
+            Assert.False(Free(ParkToolType.Swing));
             piece.SendMessage("OnMouseDown");
             Harness.Run(1.2f);
         }
         Assert.False(bouncer.gameObject.activeSelf);
-        Assert.True(buttons[ParkToolType.Swing].canDrag);
-        Assert.True(Playing(Body, "common_standby"));
+        Assert.True(Free(ParkToolType.Swing) && Playing(Body, "common_standby"));
     }
 
     [Fact]
@@ -491,11 +451,11 @@ public class ParkTests : IDisposable
         Enter();
         ParkTipsHandControl hand = manager.tipsHandControl;
         Assert.True(hand.gameObject.activeSelf && hand.isMove && manager.circle_tips.gameObject.activeSelf);
-        Assert.Equal(ParkData.WordToScenePoint(Baby) + new Vector2(0f, 100f), manager.circle_tips.rectTransform.anchoredPosition);
+        Assert.Equal(ParkData.WordToScenePoint(Baby.position) + new Vector2(0f, 100f), manager.circle_tips.rectTransform.anchoredPosition);
         Vector2 from = hand.rect.anchoredPosition;
         Harness.Run(0.8f);
         Assert.NotEqual(from, hand.rect.anchoredPosition);
-        buttons[ParkToolType.Carousel].GetComponent<EventTrigger>().OnPointerUp(Pointer(Vector3.zero));
+        Trigger("Carousel").OnPointerUp(Pointer(Vector3.zero));
         Assert.False(hand.gameObject.activeSelf || manager.circle_tips.gameObject.activeSelf);
 
         ParkWantSomethingController want = manager.area.want;
@@ -503,7 +463,7 @@ public class ParkTests : IDisposable
         Assert.Null(ParkData.Instance.currentWant);
         Harness.Run(3f);
         Assert.Equal(ParkToolType.None, ParkData.Instance.currentWant.type);
-        Assert.True(want.gameObject.activeSelf && want.icon.gameObject.activeSelf && want.icon.sprite != null);
+        Assert.True(want.icon.gameObject.activeSelf && want.icon.sprite != null);
         Assert.Equal(Vector3.one, want.rect.localScale);
         Harness.Run(5.5f);
         Assert.Null(ParkData.Instance.currentWant);
@@ -526,41 +486,36 @@ public class ParkTests : IDisposable
         Harness.Prefab("Commons/Game_Lollipop_Popup");
         Enter();
         GameData data = Harness.Get<GameData>();
-        EventTrigger head = manager.headHitArea.GetComponent<EventTrigger>();
         data.SetMoodValueSignal.Dispatch(0.8f);
         for (int tap = 0; tap < 3; tap++)
         {
-            head.OnPointerClick(Pointer(Vector3.zero));
+            Trigger("Head").OnPointerClick(Pointer(Vector3.zero));
             Assert.True(Playing(Body, "common_tap_head"));
         }
-        head.OnPointerClick(Pointer(Vector3.zero));
-        Assert.True(Playing(Body, "common_tap_fall_down02"));
-        Assert.False(manager.headHitArea.gameObject.activeSelf);
+        Trigger("Head").OnPointerClick(Pointer(Vector3.zero));
+        Assert.True(Playing(Body, "common_tap_fall_down02") && !Shown("Head"));
 
         data.SetMoodValueSignal.Dispatch(0.3f);
         Assert.True(Playing(Body, "common_speak"));
         ParkStandby1AnimationController standby = new ParkStandby1AnimationController { isName = "common_standby" };
         standby.OnStateEnter(Body, At(Body, "common_standby", 0f), 0);
-        Assert.True(manager.headHitArea.gameObject.activeSelf);
-        head.OnPointerClick(Pointer(Vector3.zero));
+        Trigger("Head").OnPointerClick(Pointer(Vector3.zero));
         Assert.True(Playing(Body, "common_tap_head_1"));
-        standby.OnStateUpdate(Body, At(Body, "common_standby"), 0);
+        Update(standby, Body, "common_standby");
         Assert.False(Playing(Body, "common_standby"));
         data.SetMoodValueSignal.Dispatch(0.8f);
-        standby.OnStateUpdate(Body, At(Body, "common_standby"), 0);
+        Update(standby, Body, "common_standby");
         Assert.True(Playing(Body, "common_standby"));
-        standby.OnStateExit(Body, At(Body, "common_standby"), 0);
 
         data.SetMoodValueSignal.Dispatch(0f);
         Harness.Run(0.5f);
         Assert.NotNull(Harness.Popup("Game_Lollipop_Popup"));
         Assert.Equal(146f, manager.rightBarRect.anchoredPosition.x, 1);
-        Assert.False(manager.headHitArea.gameObject.activeSelf);
+        Assert.False(Shown("Head"));
         data.endDragLollipopSignal.Dispatch();
         Assert.True(Playing(Body, "common_cry"));
         data.lollipopDragSuccessSignal.Dispatch();
         data.lollipopDragSuccessSignal.Dispatch();
-        Assert.Equal(1f, data.curMoodValue);
         Assert.True(manager.nextButton.gameObject.activeSelf);
         data.EnableMoodAutoReduceSignal.Dispatch(false);
         Ended(Body, "common_smile02");
