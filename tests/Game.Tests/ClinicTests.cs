@@ -52,7 +52,7 @@ public class ClinicTests
         foreach (string part in parts.Split(' '))
         {
             GameObject go = Ui(s, name + "." + part);
-            Type type = typeof(T).GetField(part, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.FieldType ?? typeof(Transform);
+            Type type = typeof(T).GetField(part, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FieldType;
             Harness.Set(tool, part, type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type));
         }
         foreach ((string field, object value) in fields) Harness.Set(tool, field, value);
