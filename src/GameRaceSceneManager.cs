@@ -1203,7 +1203,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		mUIManager.setProgress(BooProgressType.Me, calculateProgress(mCharacterRootTrans), mCurTrackType);
 		for (int i = 0; i < mAIPlayers.Length; i++)
 		{
-			mUIManager.setProgress((BooProgressType)(i == 0 ? BooProgressType.Molly : BooProgressType.Tallenor),
+			mUIManager.setProgress((BooProgressType)(i == 0 ? BooProgressType.LeftType : BooProgressType.RightType),
 			                       calculateProgress(mAIPlayers[i].transform),
 			                       TrackType.CenterTrack);
 		}

@@ -76,6 +76,21 @@ namespace TabTale.Zenmenia
             }
         }
 
+        /// <summary>
+        /// Dresses the character in a random role's cloth of each category of the design dresses
+        /// (every role lists its categories in the same order). The second flag has no use here.
+        /// </summary>
+        public void RandomCharacterDress(bool pIsRecord, bool pIsRecordData)
+        {
+            GameCharacterTypes[] pRoles = (GameCharacterTypes[])Enum.GetValues(typeof(GameCharacterTypes));
+            int pCount = gameData.GameDesignDressInfos(pRoles[0]).Length;
+            for (int i = 0; i < pCount; i++)
+            {
+                GameCharacterTypes pRole = pRoles[UnityEngine.Random.Range(0, pRoles.Length)];
+                RequestNewClothByDesign(gameData.GameDesignDressInfos(pRole)[i], pIsRecord);
+            }
+        }
+
         public void ClearDressupStatusRef()
         {
             mDressupStatusRef.Clear();

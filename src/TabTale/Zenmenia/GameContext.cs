@@ -46,6 +46,7 @@ namespace TabTale.Zenmenia
             injectionBinder.Bind<IRateUsService>().To<RateUsService>().ToSingleton();
             injectionBinder.Bind<RateUsStateModel>().ToSingleton();
             injectionBinder.Bind<IAppInfo>().To<AppInfo>().ToSingleton();
+            injectionBinder.Bind<IBackButtonService>().To<BackButtonService>().ToSingleton();
             injectionBinder.Bind<GeneralParameterConfigModel>().ToSingleton();
 
             injectionBinder.Bind<RequestRestoreSignal>().ToSingleton();
