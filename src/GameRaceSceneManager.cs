@@ -1273,6 +1273,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		case GameButtonID.Race_PauseClose:
 		case GameButtonID.Race_PauseContinue:
 			// After the pause panel hides, the ready countdown runs again before play resumes.
+			isPauseShow = false;
 			mUIManager.OnPropHideCallBackOnce = mUIManager.ShowReadyUI;
 			mUIManager.HidePauseUI();
 			break;

@@ -50,6 +50,7 @@ public class RaceTests
     {
         GameRaceTrackBarrierCollierControl row = Asset(name, typeof(GameRaceTrackBarrierCollierControl)).GetComponent<GameRaceTrackBarrierCollierControl>();
         row.mLineObjs = lanes.Select((id, i) => Obstacle(id + "_" + i, row.transform, id).gameObject).ToArray();
+        foreach (GameObject handrail in row.mLineObjs.Where(o => o.name.StartsWith("Handrail"))) handrail.AddComponent<Animation>().clip = new AnimationClip { name = "fall" };
         return row;
     }
 
@@ -70,7 +71,9 @@ public class RaceTests
             rolling.clip = AudioClip.Create("rolling", 1, 1, 44100, false, false);
             rolling.loop = true;
         }
-        Harness.Set(bicycle.GetComponent<GameRaceCarView>(), "mCandyEffect", Harness.Make("candy_effect", bicycle.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+        ParticleSystem sparkle = Harness.Make("candy_effect", bicycle.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        sparkle.playOnAwake = false;
+        Harness.Set(bicycle.GetComponent<GameRaceCarView>(), "mCandyEffect", sparkle);
         Harness.Make("Speed_line_001", bicycle.transform, typeof(MeshRenderer), typeof(GameRaceSpeedLineController)).GetComponent<GameRaceSpeedLineController>().mStoredColrs = new[] { Color.white };
         GameRaceTrackBarrierCollierControl guide = Asset("Guide", typeof(GameRaceTrackBarrierCollierControl)).GetComponent<GameRaceTrackBarrierCollierControl>();
         guide.mLineObjs = new GameObject[0];
@@ -105,7 +108,7 @@ public class RaceTests
             foreach (FieldInfo f in typeof(GameRaceSceneUIControl).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(race.ui, Harness.Make(f.Name, canvas, typeof(RectTransform)));
+                if (f.FieldType == typeof(GameObject)) f.SetValue(race.ui, Harness.Make(f.Name, canvas, typeof(RectTransform), typeof(Image)));
                 else if (typeof(Graphic).IsAssignableFrom(f.FieldType)) f.SetValue(race.ui, Harness.Make(f.Name, canvas, typeof(RectTransform), f.FieldType).GetComponent(f.FieldType));
             }
             Harness.Set(race.ui, "mReadyTextureList", Enumerable.Range(0, 4).Select(i => new Texture2D(8, 8, TextureFormat.ARGB32, false)).ToArray());
@@ -233,5 +236,332 @@ public class RaceTests
         Assert.True(Speed(race) > 1f);
         Assert.All(race.ais, ai => Assert.True(ai.transform.localPosition.z > 0.5f));
         Assert.True(race.manager.CarRolling.isPlaying);
+    }
+
+    [Fact]
+    public void ASidewaysDragChangesToAFreeLaneAndAnUpwardDragJumps()
+    {
+        using Harness game = new Harness();
+        Race race = Run(game);
+        Transform rider = race.rider.transform;
+
+        Drag(race, 80, 10);
+        Harness.Run(0.5f);
+        Assert.Equal(0.6f, rider.localPosition.x, 2);
+        Drag(race, 80, 0);
+        Harness.Run(0.5f);
+        Assert.Equal(0.6f, rider.localPosition.x, 2);
+
+        // A bridge stands in the middle lane: a rider on the ground only bounces off it.
+        GameRaceObstacle bridge = Obstacle("Bridge", null, GameObstacleId.Bridge);
+        bridge.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.4f, 1000);
+        Harness.Run(0.1f);
+        Drag(race, -80, 0);
+        Harness.Run(0.5f);
+        Assert.Equal(0.6f, rider.localPosition.x, 2);
+
+        Drag(race, 10, 80);
+        Harness.Run(0.3f);
+        Assert.True(rider.localPosition.y > 0.4f);
+        Harness.Run(0.5f);
+        Assert.Equal(0f, rider.localPosition.y);
+        Assert.True(Speed(race) > 1f);
+    }
+
+    static bool Playing(Component thing, string state) { return thing.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
+
+    [Fact]
+    public void ACandyCountsAndFillsTheMeterABananaOrABarrierSlowsTheRiderDownForAWhile()
+    {
+        using Harness game = new Harness();
+        Race race = Run(game);
+        Transform bicycle = race.rider.transform.Find("race@car(Clone)");
+
+        GameRaceObstacle candy = Find(GameObstacleId.Candy);
+        Meet(race, candy);
+        Harness.Run(0.1f);
+        Assert.True(candy == null);
+        Assert.Equal("1", race.Ui<Text>("mGetcoinNumber").text);
+        Assert.Equal(1 / 30f, race.Ui<Image>("AeratedImage").fillAmount, 5);
+        Assert.True(bicycle.Find("candy_effect").GetComponent<ParticleSystem>().isPlaying);
+
+        Meet(race, Find(GameObstacleId.Banana));
+        Assert.True(Playing(race.rider, "race_crash_banana_skin") && Playing(bicycle, "race_crash_banana_skin"));
+        Harness.Run(1.5f);
+        Assert.True(Speed(race) < 0.1f);
+        Harness.Run(1f);
+        Assert.True(Speed(race) > 1f);
+
+        GameRaceObstacle barrier = Find(GameObstacleId.Handrail);
+        Meet(race, barrier);
+        Assert.True(Playing(race.rider, "race_barricade"));
+        Assert.Equal("fall", barrier.GetComponent<Animation>().lastPlayedClip.name);
+        Harness.Run(1.5f);
+        Assert.True(Speed(race) < 0.1f);
+        Harness.Run(1f);
+        Assert.True(Speed(race) > 1f);
+    }
+
+    [Fact]
+    public void ARocketFillsTheMeterAndTheFullMeterRaisesTheTopSpeedUntilItDrains()
+    {
+        using Harness game = new Harness();
+        Race race = Run(game);
+        Image meter = race.Ui<Image>("AeratedImage");
+        GameRaceSpeedLineController lines = race.rider.GetComponentInChildren<GameRaceSpeedLineController>();
+        Harness.Run(2f);
+        Assert.InRange(Speed(race), 5f, 6.01f);
+
+        Meet(race, Find(GameObstacleId.Rocket));
+        Harness.Run(0.6f);
+        Assert.InRange(meter.fillAmount, 0.95f, 1f);
+        Assert.True(race.ui.mAeratedEffect.gameObject.activeSelf && lines.mIsUvShouldChange);
+        Harness.Run(1.5f);
+        Assert.True(Speed(race) > 7.5f);
+        Assert.True(race.manager.CarRollingMax.isPlaying && !race.manager.CarRolling.isPlaying);
+
+        Harness.Run(3.5f);
+        Assert.Equal(0f, meter.fillAmount);
+        Assert.False(race.ui.mAeratedEffect.gameObject.activeSelf || lines.mIsUvShouldChange);
+        Harness.Run(2f);
+        Assert.InRange(Speed(race), 5f, 6.01f);
+        Assert.True(race.manager.CarRolling.isPlaying);
+    }
+
+    [Fact]
+    public void InTheFirstRaceEachGuideStopsTheRiderUntilItsSwipeAndATapClosesTheGiftForGood()
+    {
+        using Harness game = new Harness();
+        Race race = Run(game, firstRace: true);
+        Transform rider = race.rider.transform;
+        (GameObstacleId id, string shown, float dx, float dy)[] guides =
+        {
+            (GameObstacleId.Guide_left, "Guide_Left", -80, 0),
+            (GameObstacleId.Guide_right, "Guide_Right", 80, 0),
+            (GameObstacleId.Guide_up, "Guide_Top", 0, 80),
+        };
+        foreach ((GameObstacleId id, string shown, float dx, float dy) in guides)
+        {
+            Meet(race, Find(id));
+            Harness.Run(0.2f);
+            Assert.True(race.guide.Find(shown).gameObject.activeSelf);
+            Drag(race, -dx, -dy);
+            Drag(race, dy, dx);
+            Assert.Equal(0f, Speed(race));
+            Drag(race, dx, dy);
+            Assert.False(race.guide.Find(shown).gameObject.activeSelf);
+            Assert.True(Speed(race) > 0.1f);
+        }
+        Assert.Equal(0f, rider.localPosition.x, 2);
+        Assert.All(race.ais, ai => Assert.Equal(0f, ai.transform.localPosition.z));
+
+        Meet(race, Find(GameObstacleId.Guide_finish));
+        Harness.Run(0.2f);
+        Assert.True(race.guide.Find("Guide_Gift").gameObject.activeSelf);
+        Drag(race, 80, 0);
+        Assert.Equal(0f, Speed(race));
+        race.root.gameObject.BroadcastMessage("OnTap", new TapGesture(), SendMessageOptions.DontRequireReceiver);
+        Harness.Run(0.5f);
+        Assert.False(race.guide.gameObject.activeSelf);
+        Assert.False(Harness.Get<GameRecordStateModel>().firstEnterScene(GameSceneID.Race));
+        Harness.Run(1f);
+        Assert.True(Speed(race) > 1f);
+        Assert.All(race.ais, ai => Assert.True(ai.transform.localPosition.z > 1f));
+    }
+
+    [Fact]
+    public void OpponentsRunHopObstaclesBumpTheRiderAndStopAfterTheFinish()
+    {
+        using Harness game = new Harness();
+        Race race = Enter(game);
+        GameRaceAIPlayerController left = race.ais.First(a => a.AIPlayer.name == "tallenor"), right = race.ais.First(a => a != left);
+        Obstacle("Banana", null, GameObstacleId.Banana).transform.position = new Vector3(-0.6f, 0, 1.5f);
+        Click(GameButtonID.Race_ChooseEasy);
+        Harness.Run(4f);
+        float top = 0;
+        for (int i = 0; i < 15; i++)
+        {
+            Harness.Run(0.03f);
+            top = Mathf.Max(top, left.AIPlayer.transform.localPosition.y);
+        }
+        Assert.True(top > 0.3f);
+
+        // Boosted, the rider gets ahead of both; an opponent that runs into it from behind stops.
+        Meet(race, Find(GameObstacleId.Rocket));
+        Harness.Run(2.5f);
+        Assert.All(race.ais, ai => Assert.True(ai.transform.position.z < race.rider.transform.position.z));
+        Assert.All(race.ais, ai => Assert.True(ai.transform.position.z > 6f));
+        Meet(race, left);
+        float z = left.transform.position.z;
+        Harness.Run(0.2f);
+        Assert.Equal(z, left.transform.position.z);
+        Harness.Run(0.5f);
+        Assert.True(left.transform.position.z > z);
+
+        // An opponent ahead that the rider runs into stops the rider.
+        right.transform.position = race.rider.transform.position + Vector3.forward;
+        Harness.Run(0.1f);
+        Assert.True(Speed(race) > 6f);
+        Meet(race, right);
+        Assert.True(Speed(race) < 2f);
+
+        right.SendMessage("OnTriggerEnter", race.finish.GetComponent<Collider>());
+        Harness.Run(2f);
+        z = right.transform.position.z;
+        Harness.Run(0.5f);
+        Assert.Equal(z, right.transform.position.z);
+        Assert.True(left.RealSpeed > 1f);
+    }
+
+    [Fact]
+    public void ThePauseButtonTheBackKeyAndComingBackToTheAppStopTimeUntilTheCountdownAfterContinue()
+    {
+        using Harness game = new Harness();
+        Race race = Run(game);
+        GameObject panel = race.Ui<GameObject>("mPausePanel");
+        BackButtonService back = (BackButtonService)Harness.Get<IBackButtonService>();
+
+        race.ui.transform.Find("Anchor_TopLeft/Image_PauseButton").GetComponent<GameCommonIdButtonView>().OnPointerClick(null);
+        Harness.Run(0.5f);
+        Assert.True(panel.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(0f, Speed(race));
+        Click(GameButtonID.Race_PauseContinue);
+        Harness.Run(0.5f);
+        Assert.False(panel.activeSelf);
+        Assert.True(race.Ui<RawImage>("mReadyImage").gameObject.activeSelf);
+        Assert.Equal(0f, Speed(race));
+        Harness.Run(4f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Speed(race) > 1f);
+
+        Assert.True(back.Press());
+        Harness.Run(0.5f);
+        Assert.True(panel.activeSelf);
+        Assert.Equal(0f, Speed(race));
+        back.Press();
+        Harness.Run(4.5f);
+        Assert.False(panel.activeSelf);
+        Assert.True(Speed(race) > 1f);
+
+        EngineLoop.SendToAll("OnApplicationPause", true);
+        EngineLoop.SendToAll("OnApplicationPause", false);
+        Harness.Run(0.5f);
+        Assert.True(panel.activeSelf);
+        Assert.Equal(0f, Speed(race));
+        Click(GameButtonID.Race_PauseHome);
+        Harness.Run(2f);
+        Assert.Equal("Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void AWinUnlocksHardAndTheAwardPanelCountsTheScoreThatBeatsTheRecord()
+    {
+        using Harness game = new Harness();
+        Race race = Run(game, ready: () => Harness.Get<GameRecordStateModel>().easyRecord = 100);
+        GameRecordStateModel record = Harness.Get<GameRecordStateModel>();
+        Meet(race, Find(GameObstacleId.Candy));
+        Meet(race, Find(GameObstacleId.Rocket));
+        Harness.Run(3f);
+
+        Meet(race, race.finish.transform);
+        Harness.Run(4.5f);
+        Assert.True(record.CanShowHard);
+        Assert.True(Playing(race.rider, "race_finish"));
+        Assert.True(race.rider.GetComponent<Animator>().GetBool("Win"));
+        Assert.NotNull(race.ui.transform.Find("effect/CongratulationParticleParent(Clone)"));
+        Assert.False(race.Ui<GameObject>("mGetAwardPanel").activeSelf);
+        Harness.Run(1f);
+        Assert.True(race.Ui<GameObject>("mGetAwardPanel").activeSelf);
+        Assert.Equal("youwin_titlebar", race.Ui<GameObject>("mFinishTitleBG").GetComponent<Image>().sprite.name);
+        Assert.Equal("tips_no_01", race.Ui<GameObject>("mFinishGold").GetComponent<Image>().sprite.name);
+        Assert.True(race.ui.transform.Find("Anchor_TopLeft/Image_HomeButton").gameObject.activeSelf);
+
+        Harness.Run(9f);
+        Assert.Equal("1", race.Ui<Text>("mFinishCondyText").text);
+        Assert.Equal("00:03", race.Ui<Text>("mFinishTimeText").text);
+        Assert.Equal(record.easyRecord.ToString(), race.Ui<Text>("mFinishRecordNum").text);
+        Assert.True(record.easyRecord > 100);
+        Assert.True(race.Ui<GameObject>("mNewRecord").activeSelf);
+    }
+
+    [Fact]
+    public void AfterAWinHardCanBeChosenALossRanksLastAndKeepsAHigherRecordAndHomeLeaves()
+    {
+        using Harness game = new Harness();
+        Race race = Enter(game, ready: () =>
+        {
+            Harness.Get<GameRecordStateModel>().CanShowHard = true;
+            Harness.Get<GameRecordStateModel>().hardRecord = 1000000;
+        });
+        Assert.False(race.Ui<GameObject>("mEasyTipHand").activeSelf);
+        Click(GameButtonID.Race_ChooseHard);
+        Harness.Run(4.5f);
+        Assert.True(race.manager.transform.parent.Find("HardBarriersGround").gameObject.activeSelf);
+        Assert.False(race.manager.transform.parent.Find("BarriersGround").gameObject.activeSelf);
+
+        Meet(race, Find(GameObstacleId.Banana));
+        Harness.Run(2.5f);
+        Meet(race, race.finish.transform);
+        Harness.Run(15f);
+        Assert.Equal("nicetry_titlebar", race.Ui<GameObject>("mFinishTitleBG").GetComponent<Image>().sprite.name);
+        Assert.Equal("tips_no_03", race.Ui<GameObject>("mFinishGold").GetComponent<Image>().sprite.name);
+        Assert.False(race.rider.GetComponent<Animator>().GetBool("Win"));
+        Assert.Equal(1000000, Harness.Get<GameRecordStateModel>().hardRecord);
+        Assert.Equal(0, Harness.Get<GameRecordStateModel>().easyRecord);
+        Assert.False(race.Ui<GameObject>("mNewRecord").activeSelf);
+
+        Click(GameButtonID.Race_ResultHome);
+        Harness.Run(2f);
+        Assert.Equal("Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(race.rider.GetComponent<Rigidbody>() == null);
+        Assert.Null(race.rider.transform.Find("race@car(Clone)"));
+    }
+
+    /// <summary>The award panel of a race finished after two seconds.</summary>
+    static Race Finished(Harness game, Action ready = null)
+    {
+        Race race = Run(game, ready: ready);
+        Harness.Run(1.5f);
+        Meet(race, race.finish.transform);
+        Harness.Run(5.5f);
+        return race;
+    }
+
+    [Fact]
+    public void ReplayStartsTheRaceAgainAtOnceWhenNoAdsIsOwned()
+    {
+        using Harness game = new Harness();
+        Race race = Finished(game, () => Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.NoAds), 1));
+        GameRaceSceneManager first = race.manager;
+        Assert.Equal(Color.white, race.Ui<Image>("mRePlayBtn").color);
+
+        Click(GameButtonID.Race_ResultReplay);
+        Harness.Run(2f);
+        Assert.True(first == null);
+        Assert.NotNull(race.manager);
+        Assert.True(race.Ui<GameObject>("mChoosePanel").activeSelf);
+        Assert.NotNull(race.rider.transform.Find("race@car(Clone)"));
+    }
+
+    [Fact]
+    public void WithoutAPurchaseReplayWaitsForARewardedAdAndIsRefusedWhenNoneIsReady()
+    {
+        using Harness game = new Harness();
+        Race race = Finished(game);
+        GameRaceSceneManager first = race.manager;
+        Assert.NotEqual(Color.white, race.Ui<Image>("mRePlayBtn").color);
+        Click(GameButtonID.Race_ResultReplay);
+        Harness.Run(2f);
+        Assert.True(first != null);
+
+        ((RewardedAds)Harness.Get<TabTale.Publishing.IRewardedAds>()).MakeReady(true);
+        Harness.Get<RequestRefreshButtonRvSignal>().Dispatch();
+        Assert.Equal(Color.white, race.Ui<Image>("mRePlayBtn").color);
+        Click(GameButtonID.Race_ResultReplay);
+        Harness.Run(2f);
+        Assert.True(first == null);
+        Assert.True(race.Ui<GameObject>("mChoosePanel").activeSelf);
     }
 }
