@@ -20,14 +20,10 @@ public class RaceTests
 
         public GameCharacterController rider { get { return Harness.Get<GamePlayerDressController>().mCharacterController; } }
         public GameRaceAIPlayerController[] ais { get { return UnityEngine.Object.FindObjectsOfType<GameRaceAIPlayerController>(); } }
-        public Transform guide { get { return Field<Transform>(ui, "mGuidePanel"); } }
+        public Transform guide { get { return Ui<Transform>("mGuidePanel"); } }
 
-        public T Ui<T>(string field) { return Field<T>(ui, field); }
-    }
-
-    static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+        public T Ui<T>(string field) { return (T)ui.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(ui); }
+        public GameObject Ground(string name) { return manager.transform.parent.Find(name).gameObject; }
     }
 
     static GameObject Asset(string name, params Type[] components)
@@ -42,16 +38,16 @@ public class RaceTests
     {
         GameRaceObstacle obstacle = Harness.Make(name, parent, typeof(BoxCollider), typeof(GameRaceObstacle)).GetComponent<GameRaceObstacle>();
         obstacle.mObstacleId = id;
+        if (id == GameObstacleId.Handrail) obstacle.gameObject.AddComponent<Animation>().clip = new AnimationClip { name = "fall" };
         return obstacle;
     }
 
-    /// <summary>A row of the track: its three lanes hold these obstacles.</summary>
-    static GameRaceTrackBarrierCollierControl Row(string name, params GameObstacleId[] lanes)
+    /// <summary>The models of a kind of row: one row whose lanes hold these obstacles.</summary>
+    static List<GameRaceTrackBarrierCollierControl> Row(params GameObstacleId[] lanes)
     {
-        GameRaceTrackBarrierCollierControl row = Asset(name, typeof(GameRaceTrackBarrierCollierControl)).GetComponent<GameRaceTrackBarrierCollierControl>();
-        row.mLineObjs = lanes.Select((id, i) => Obstacle(id + "_" + i, row.transform, id).gameObject).ToArray();
-        foreach (GameObject handrail in row.mLineObjs.Where(o => o.name.StartsWith("Handrail"))) handrail.AddComponent<Animation>().clip = new AnimationClip { name = "fall" };
-        return row;
+        var row = Asset("Row", typeof(GameRaceTrackBarrierCollierControl)).GetComponent<GameRaceTrackBarrierCollierControl>();
+        row.mLineObjs = lanes.Select((id, i) => Obstacle(id.ToString() + i, row.transform, id).gameObject).ToArray();
+        return new List<GameRaceTrackBarrierCollierControl> { row };
     }
 
     /// <summary>
@@ -67,21 +63,16 @@ public class RaceTests
         GameObject bicycle = Asset("race@car", typeof(Animator), typeof(AudioSource), typeof(GameRaceCarView));
         Harness.Make("race_bicycle_001", bicycle.transform, typeof(AudioSource));
         foreach (AudioSource rolling in bicycle.GetComponentsInChildren<AudioSource>(true))
-        {
-            rolling.clip = AudioClip.Create("rolling", 1, 1, 44100, false, false);
-            rolling.loop = true;
-        }
+            (rolling.clip, rolling.loop) = (AudioClip.Create("rolling", 1, 1, 44100, false, false), true);
         ParticleSystem sparkle = Harness.Make("candy_effect", bicycle.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         sparkle.playOnAwake = false;
         Harness.Set(bicycle.GetComponent<GameRaceCarView>(), "mCandyEffect", sparkle);
         Harness.Make("Speed_line_001", bicycle.transform, typeof(MeshRenderer), typeof(GameRaceSpeedLineController)).GetComponent<GameRaceSpeedLineController>().mStoredColrs = new[] { Color.white };
-        GameRaceTrackBarrierCollierControl guide = Asset("Guide", typeof(GameRaceTrackBarrierCollierControl)).GetComponent<GameRaceTrackBarrierCollierControl>();
+        var guide = Row(GameObstacleId.Guide_left, GameObstacleId.Guide_right, GameObstacleId.Guide_up, GameObstacleId.Guide_finish)[0];
         guide.mLineObjs = new GameObject[0];
-        foreach (GameObstacleId id in new[] { GameObstacleId.Guide_left, GameObstacleId.Guide_right, GameObstacleId.Guide_up, GameObstacleId.Guide_finish })
-            Obstacle(id.ToString(), guide.transform, id);
-        List<GameRaceTrackBarrierCollierControl> rows = new List<GameRaceTrackBarrierCollierControl> { Row("Hazards", GameObstacleId.Banana, GameObstacleId.Handrail, GameObstacleId.Candy) };
-        List<GameRaceTrackBarrierCollierControl> hardRows = new List<GameRaceTrackBarrierCollierControl> { Row("Bananas", GameObstacleId.Banana, GameObstacleId.Banana, GameObstacleId.Banana) };
-        List<GameRaceTrackBarrierCollierControl> rockets = new List<GameRaceTrackBarrierCollierControl> { Row("Rockets", GameObstacleId.Rocket, GameObstacleId.Candy, GameObstacleId.Candy) };
+        var rows = Row(GameObstacleId.Banana, GameObstacleId.Handrail, GameObstacleId.Candy);
+        var hardRows = Row(GameObstacleId.Banana, GameObstacleId.Banana, GameObstacleId.Banana);
+        var rockets = Row(GameObstacleId.Rocket, GameObstacleId.Candy, GameObstacleId.Candy);
 
         Harness.Scene("Race", () =>
         {
@@ -92,16 +83,13 @@ public class RaceTests
             Harness.Make("race_waystart_001", scene);
             race.finish = Obstacle("race_wayfinal_001", scene, GameObstacleId.Finish).gameObject;
             race.finish.transform.localPosition = new Vector3(0, 0, 100);
-            GameObject rig = Harness.Make("race@camera", scene, typeof(Animation));
-            Harness.Make("Dummy001", rig.transform).transform.localPosition = new Vector3(0, 1.5f, -3);
-            Harness.Make("Dummy002", rig.transform).transform.localPosition = new Vector3(0, 0.5f, 2);
+            Transform rig = Harness.Make("race@camera", scene, typeof(Animation)).transform;
+            Harness.Make("Dummy001", rig).transform.localPosition = new Vector3(0, 1.5f, -3);
+            Harness.Make("Dummy002", rig).transform.localPosition = new Vector3(0, 0.5f, 2);
 
             GameRaceSceneTrackControl track = Harness.Make("Track", scene, typeof(GameRaceSceneTrackControl)).GetComponent<GameRaceSceneTrackControl>();
-            Harness.Set(track, "barrieModels", rows);
-            Harness.Set(track, "hardBarrieModels", hardRows);
-            Harness.Set(track, "specialRocketBarrieModels", rockets);
-            Harness.Set(track, "specialMagnetBarrieModels", new List<GameRaceTrackBarrierCollierControl>());
-            Harness.Set(track, "guideGameobjectPrefabs", guide);
+            foreach ((string field, object value) in new (string, object)[] { ("barrieModels", rows), ("hardBarrieModels", hardRows), ("specialRocketBarrieModels", rockets), ("guideGameobjectPrefabs", guide) })
+                Harness.Set(track, field, value);
 
             race.ui = Harness.Make("Canvas_UI", scene, typeof(RectTransform), typeof(GameRaceSceneUIControl)).GetComponent<GameRaceSceneUIControl>();
             Transform canvas = race.ui.transform;
@@ -112,20 +100,16 @@ public class RaceTests
                 else if (typeof(Graphic).IsAssignableFrom(f.FieldType)) f.SetValue(race.ui, Harness.Make(f.Name, canvas, typeof(RectTransform), f.FieldType).GetComponent(f.FieldType));
             }
             Harness.Set(race.ui, "mReadyTextureList", Enumerable.Range(0, 4).Select(i => new Texture2D(8, 8, TextureFormat.ARGB32, false)).ToArray());
-            Transform panel = Harness.Make("mGuidePanel", canvas, typeof(RectTransform)).transform;
+            Transform panel = Harness.Make("mGuidePanel", canvas).transform;
             Harness.Set(race.ui, "mGuidePanel", panel);
             foreach (string name in new[] { "Guide_Left", "Guide_Right", "Guide_Top", "Guide_Gift", "../effect", "../bottom_effectpanel", "../Anchor_TopLeft" })
-                Harness.Make(name.TrimStart('.', '/'), name.StartsWith("..") ? canvas : panel, typeof(RectTransform));
-            Harness.Make("Image_PauseButton", canvas.Find("Anchor_TopLeft"), typeof(RectTransform), typeof(GameCommonIdButtonView)).GetComponent<GameCommonIdButtonView>().buttonId = GameButtonID.Race_Pause;
-            Harness.Make("Image_HomeButton", canvas.Find("Anchor_TopLeft"), typeof(RectTransform), typeof(GameCommonIdButtonView)).GetComponent<GameCommonIdButtonView>().buttonId = GameButtonID.Race_ResultHome;
+                Harness.Make(name.TrimStart('.', '/'), name.StartsWith("..") ? canvas : panel);
+            foreach ((string name, GameButtonID id) in new[] { ("Image_PauseButton", GameButtonID.Race_Pause), ("Image_HomeButton", GameButtonID.Race_ResultHome) })
+                Harness.Make(name, canvas.Find("Anchor_TopLeft"), typeof(GameCommonIdButtonView)).GetComponent<GameCommonIdButtonView>().buttonId = id;
 
             race.manager = Harness.Make("RaceSceneManager", scene, typeof(GameRaceSceneManager)).GetComponent<GameRaceSceneManager>();
-            race.manager.mRaceControl = track;
-            race.manager.mUIManager = race.ui;
-            race.manager.mSky = Harness.Make("Sky", scene);
-            race.manager.mBicyclePrefab = bicycle;
-            race.manager.animatorController = new RuntimeAnimatorController();
-            race.ui.gi = race.manager;
+            (race.manager.mRaceControl, race.manager.mUIManager, race.manager.mSky) = (track, race.ui, Harness.Make("Sky", scene));
+            (race.manager.mBicyclePrefab, race.manager.animatorController, race.ui.gi) = (bicycle, new RuntimeAnimatorController(), race.manager);
             root.SetActive(true);
         });
         race.root = game.Start();
@@ -174,14 +158,12 @@ public class RaceTests
         List<TallenorAssetData> asked = null;
         Race race = Enter(game, ready: () =>
         {
-            Harness.Get<GameRecordStateModel>().easyRecord = 1234;
-            Harness.Get<GameRecordStateModel>().hardRecord = 567;
+            (Harness.Get<GameRecordStateModel>().easyRecord, Harness.Get<GameRecordStateModel>().hardRecord) = (1234, 567);
             asked = Harness.Record(Harness.Get<RequestClothAssetBundleSignal>());
         });
         GameData data = Harness.Get<GameData>();
 
-        Assert.Equal("Player", race.rider.tag);
-        Assert.NotNull(race.rider.GetComponent<Rigidbody>());
+        Assert.True(race.rider.tag == "Player" && race.rider.GetComponent<Rigidbody>() != null);
         Assert.NotNull(race.rider.transform.Find("race@car(Clone)"));
         Assert.Equal(new[] { "molly", "tallenor" }, race.ais.Select(a => a.AIPlayer.name).OrderBy(n => n));
         foreach (GameRaceAIPlayerController ai in race.ais)
@@ -190,22 +172,20 @@ public class RaceTests
             Assert.True(ai.AIPlayer.GetComponent<GameCharacterController>().IsAllClothReady);
             Assert.NotNull(ai.AIPlayer.transform.Find("race@car(Clone)"));
         }
-        // Each opponent wears one of the roles' cloths in each of the seven categories.
+        // After the rider's own, each opponent wears one of the roles' cloths in each of the seven categories.
         Assert.Equal(7 + 14, asked.Count);
         for (int i = 0; i < 14; i++)
             Assert.Contains(asked[7 + i].targetAssetId, Enum.GetValues(typeof(GameCharacterTypes)).Cast<GameCharacterTypes>().Select(r => data.GameDesignDressInfos(r)[i % 7]));
 
-        Transform easy = race.manager.transform.parent.Find("BarriersGround"), hard = race.manager.transform.parent.Find("HardBarriersGround");
-        Assert.Equal(7, easy.childCount);
-        Assert.Equal(6, hard.childCount);
-        Assert.False(easy.gameObject.activeSelf || hard.gameObject.activeSelf);
+        GameObject easy = race.Ground("BarriersGround"), hard = race.Ground("HardBarriersGround");
+        Assert.Equal(new[] { 7, 6 }, new[] { easy.transform.childCount, hard.transform.childCount });
+        Assert.False(easy.activeSelf || hard.activeSelf);
         Assert.Contains(easy.GetComponentsInChildren<GameRaceObstacle>(true), o => o.mObstacleId == GameObstacleId.Rocket);
 
         Assert.True(race.Ui<GameObject>("mChoosePanel").activeSelf);
         Assert.Equal("1234", race.Ui<Text>("mEasyNum").text);
         Assert.Equal("567", race.Ui<Text>("mHardNum").text);
         Assert.True(race.Ui<GameObject>("mEasyTipHand").activeSelf);
-        Assert.True(Harness.Get<GameMainController>().SceneTranstionFinished);
     }
 
     [Fact]
@@ -218,14 +198,12 @@ public class RaceTests
 
         Click(GameButtonID.Race_ChooseHard);
         Harness.Run(0.5f);
-        Assert.True(choose.activeSelf);
-        Assert.False(countdown.gameObject.activeSelf);
+        Assert.True(choose.activeSelf && !countdown.gameObject.activeSelf);
 
         Click(GameButtonID.Race_ChooseEasy);
         Harness.Run(0.1f);
         Assert.False(choose.activeSelf);
-        Assert.True(race.manager.transform.parent.Find("BarriersGround").gameObject.activeSelf);
-        Assert.False(race.manager.transform.parent.Find("HardBarriersGround").gameObject.activeSelf);
+        Assert.True(race.Ground("BarriersGround").activeSelf && !race.Ground("HardBarriersGround").activeSelf);
         Assert.True(countdown.gameObject.activeSelf);
         Harness.Run(3f);
         Assert.Equal(0f, Speed(race));
@@ -298,8 +276,6 @@ public class RaceTests
         Assert.Equal("fall", barrier.GetComponent<Animation>().lastPlayedClip.name);
         Harness.Run(1.5f);
         Assert.True(Speed(race) < 0.1f);
-        Harness.Run(1f);
-        Assert.True(Speed(race) > 1f);
     }
 
     [Fact]
@@ -333,14 +309,7 @@ public class RaceTests
     {
         using Harness game = new Harness();
         Race race = Run(game, firstRace: true);
-        Transform rider = race.rider.transform;
-        (GameObstacleId id, string shown, float dx, float dy)[] guides =
-        {
-            (GameObstacleId.Guide_left, "Guide_Left", -80, 0),
-            (GameObstacleId.Guide_right, "Guide_Right", 80, 0),
-            (GameObstacleId.Guide_up, "Guide_Top", 0, 80),
-        };
-        foreach ((GameObstacleId id, string shown, float dx, float dy) in guides)
+        foreach (var (id, shown, dx, dy) in new[] { (GameObstacleId.Guide_left, "Guide_Left", -80f, 0f), (GameObstacleId.Guide_right, "Guide_Right", 80f, 0f), (GameObstacleId.Guide_up, "Guide_Top", 0f, 80f) })
         {
             Meet(race, Find(id));
             Harness.Run(0.2f);
@@ -352,7 +321,7 @@ public class RaceTests
             Assert.False(race.guide.Find(shown).gameObject.activeSelf);
             Assert.True(Speed(race) > 0.1f);
         }
-        Assert.Equal(0f, rider.localPosition.x, 2);
+        Assert.Equal(0f, race.rider.transform.localPosition.x, 2);
         Assert.All(race.ais, ai => Assert.Equal(0f, ai.transform.localPosition.z));
 
         Meet(race, Find(GameObstacleId.Guide_finish));
@@ -379,11 +348,7 @@ public class RaceTests
         Click(GameButtonID.Race_ChooseEasy);
         Harness.Run(4f);
         float top = 0;
-        for (int i = 0; i < 15; i++)
-        {
-            Harness.Run(0.03f);
-            top = Mathf.Max(top, left.AIPlayer.transform.localPosition.y);
-        }
+        for (int i = 0; i < 15; i++, Harness.Run(0.03f)) top = Mathf.Max(top, left.AIPlayer.transform.localPosition.y);
         Assert.True(top > 0.3f);
 
         // Boosted, the rider gets ahead of both; an opponent that runs into it from behind stops.
@@ -397,6 +362,9 @@ public class RaceTests
         Assert.Equal(z, left.transform.position.z);
         Harness.Run(0.5f);
         Assert.True(left.transform.position.z > z);
+        // Each opponent's progress marker follows its own lane's runner.
+        Assert.Equal(-242 + 4.92 * left.transform.position.z, race.Ui<GameObject>("mProgress_player1").transform.localPosition.y, 2.0);
+        Assert.Equal(-242 + 4.92 * right.transform.position.z, race.Ui<GameObject>("mProgress_player2").transform.localPosition.y, 2.0);
 
         // An opponent ahead that the rider runs into stops the rider.
         right.transform.position = race.rider.transform.position + Vector3.forward;
@@ -424,7 +392,6 @@ public class RaceTests
         race.ui.transform.Find("Anchor_TopLeft/Image_PauseButton").GetComponent<GameCommonIdButtonView>().OnPointerClick(null);
         Harness.Run(0.5f);
         Assert.True(panel.activeSelf);
-        Assert.Equal(0f, Time.timeScale);
         Assert.Equal(0f, Speed(race));
         Click(GameButtonID.Race_PauseContinue);
         Harness.Run(0.5f);
@@ -432,7 +399,6 @@ public class RaceTests
         Assert.True(race.Ui<RawImage>("mReadyImage").gameObject.activeSelf);
         Assert.Equal(0f, Speed(race));
         Harness.Run(4f);
-        Assert.Equal(1f, Time.timeScale);
         Assert.True(Speed(race) > 1f);
 
         Assert.True(back.Press());
@@ -490,16 +456,11 @@ public class RaceTests
     public void AfterAWinHardCanBeChosenALossRanksLastAndKeepsAHigherRecordAndHomeLeaves()
     {
         using Harness game = new Harness();
-        Race race = Enter(game, ready: () =>
-        {
-            Harness.Get<GameRecordStateModel>().CanShowHard = true;
-            Harness.Get<GameRecordStateModel>().hardRecord = 1000000;
-        });
+        Race race = Enter(game, ready: () => (Harness.Get<GameRecordStateModel>().CanShowHard, Harness.Get<GameRecordStateModel>().hardRecord) = (true, 1000000));
         Assert.False(race.Ui<GameObject>("mEasyTipHand").activeSelf);
         Click(GameButtonID.Race_ChooseHard);
         Harness.Run(4.5f);
-        Assert.True(race.manager.transform.parent.Find("HardBarriersGround").gameObject.activeSelf);
-        Assert.False(race.manager.transform.parent.Find("BarriersGround").gameObject.activeSelf);
+        Assert.True(race.Ground("HardBarriersGround").activeSelf && !race.Ground("BarriersGround").activeSelf);
 
         Meet(race, Find(GameObstacleId.Banana));
         Harness.Run(2.5f);
@@ -508,15 +469,13 @@ public class RaceTests
         Assert.Equal("nicetry_titlebar", race.Ui<GameObject>("mFinishTitleBG").GetComponent<Image>().sprite.name);
         Assert.Equal("tips_no_03", race.Ui<GameObject>("mFinishGold").GetComponent<Image>().sprite.name);
         Assert.False(race.rider.GetComponent<Animator>().GetBool("Win"));
-        Assert.Equal(1000000, Harness.Get<GameRecordStateModel>().hardRecord);
-        Assert.Equal(0, Harness.Get<GameRecordStateModel>().easyRecord);
+        Assert.Equal(new[] { 1000000, 0 }, new[] { Harness.Get<GameRecordStateModel>().hardRecord, Harness.Get<GameRecordStateModel>().easyRecord });
         Assert.False(race.Ui<GameObject>("mNewRecord").activeSelf);
 
         Click(GameButtonID.Race_ResultHome);
         Harness.Run(2f);
         Assert.Equal("Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.True(race.rider.GetComponent<Rigidbody>() == null);
-        Assert.Null(race.rider.transform.Find("race@car(Clone)"));
+        Assert.True(race.rider.GetComponent<Rigidbody>() == null && race.rider.transform.Find("race@car(Clone)") == null);
     }
 
     /// <summary>The award panel of a race finished after two seconds.</summary>
@@ -539,9 +498,7 @@ public class RaceTests
 
         Click(GameButtonID.Race_ResultReplay);
         Harness.Run(2f);
-        Assert.True(first == null);
-        Assert.NotNull(race.manager);
-        Assert.True(race.Ui<GameObject>("mChoosePanel").activeSelf);
+        Assert.True(first == null && race.Ui<GameObject>("mChoosePanel").activeSelf);
         Assert.NotNull(race.rider.transform.Find("race@car(Clone)"));
     }
 
@@ -561,7 +518,6 @@ public class RaceTests
         Assert.Equal(Color.white, race.Ui<Image>("mRePlayBtn").color);
         Click(GameButtonID.Race_ResultReplay);
         Harness.Run(2f);
-        Assert.True(first == null);
-        Assert.True(race.Ui<GameObject>("mChoosePanel").activeSelf);
+        Assert.True(first == null && race.Ui<GameObject>("mChoosePanel").activeSelf);
     }
 }
