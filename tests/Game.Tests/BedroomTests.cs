@@ -123,9 +123,7 @@ public class BedroomTests : IDisposable
         return room;
     }
 
-    static PointerEventData Pointer(Vector3 p) { return new PointerEventData(EventSystem.current) { position = p }; }
-
-    static void Click(Component button) { button.GetComponent<EventTrigger>().OnPointerClick(Pointer(Vector3.zero)); }
+    static void Click(Component button) { button.GetComponent<EventTrigger>().OnPointerClick(Harness.Pointer(Vector3.zero)); }
 
     /// <summary>Drags a tool over the baby and lets go, with UnityEngine.Random seeded so that the baby's draw comes out as asked.</summary>
     static void Drop(Room room, BedRoomToolType type, BedRoomBabyIsLike draw = BedRoomBabyIsLike.None)
@@ -134,8 +132,8 @@ public class BedroomTests : IDisposable
         EventTrigger trigger = button.GetComponent<EventTrigger>();
         Vector3 baby = Camera.main.WorldToScreenPoint(room.baby.transform.position);
         Input.mousePosition = baby;
-        trigger.OnPointerDown(Pointer(baby));
-        trigger.OnBeginDrag(Pointer(baby));
+        trigger.OnPointerDown(Harness.Pointer(baby));
+        trigger.OnBeginDrag(Harness.Pointer(baby));
         for (int seed = 0; draw != BedRoomBabyIsLike.None; seed++)
         {
             UnityEngine.Random.InitState(seed);
@@ -146,9 +144,9 @@ public class BedroomTests : IDisposable
             UnityEngine.Random.InitState(seed);
             break;
         }
-        trigger.OnDrag(Pointer(baby));
-        trigger.OnPointerUp(Pointer(baby));
-        trigger.OnEndDrag(Pointer(baby));
+        trigger.OnDrag(Harness.Pointer(baby));
+        trigger.OnPointerUp(Harness.Pointer(baby));
+        trigger.OnEndDrag(Harness.Pointer(baby));
         Harness.Run(0.5f);
     }
 
@@ -490,12 +488,12 @@ public class BedroomTests : IDisposable
         Vector2 from = ParkData.WordToScenePointForUI(GameObject.Find("Camera_UI").GetComponent<Camera>(), bear.transform.position) + new Vector2(50f, -25f);
         Vector2 to = ParkData.WordToScenePoint(room.baby.transform.position) + new Vector2(0f, 100f);
 
-        bear.OnPointerDown(Pointer(Vector3.zero));
+        bear.OnPointerDown(Harness.Pointer(Vector3.zero));
         Assert.Equal(from, room.hand.rect.anchoredPosition);
         Assert.Equal(to, room.circle.GetComponent<RectTransform>().anchoredPosition);
         Harness.Run(1f);
         Assert.InRange(Vector2.Distance(room.hand.rect.anchoredPosition, to), 0.01f, Vector2.Distance(from, to) - 0.01f);
-        bear.OnPointerUp(Pointer(Vector3.zero));
+        bear.OnPointerUp(Harness.Pointer(Vector3.zero));
         Assert.False(room.hand.gameObject.activeSelf || room.circle.gameObject.activeSelf);
     }
 

@@ -33,16 +33,9 @@ public class FeedTests
         return Harness.Get<GameData>();
     }
 
-    static void Set(object target, params (string, object)[] fields)
-    {
-        foreach ((string field, object value) in fields) Harness.Set(target, field, value);
-    }
-
     static Transform Find(string name) { return GameObject.Find(name)?.transform; }
 
     static Vector2 Ui(Vector3 world) { return Find("Camera_UI").GetComponent<Camera>().WorldToScreenPoint(world); }
-
-    static PointerEventData Ptr(Vector2 screen) { return new PointerEventData(EventSystem.current) { position = screen }; }
 
     /// <summary>Where a world point of the open game's model is on the screen.</summary>
     static Vector2 OnModel(string game, Vector3 world) { return Find(game).GetComponentInChildren<Camera>().WorldToScreenPoint(world); }
@@ -54,14 +47,14 @@ public class FeedTests
     /// <summary>Presses a drag view, drags it to a screen point a frame later and lets it go there.</summary>
     static void DragTo(TallenorUIDragView view, Vector2 screen, bool release = true)
     {
-        view.OnPointerDown(Ptr(Ui(view.transform.position)));
-        view.OnBeginDrag(Ptr(screen));
+        view.OnPointerDown(Harness.Pointer(Ui(view.transform.position)));
+        view.OnBeginDrag(Harness.Pointer(screen));
         Harness.Run(0.05f);
-        view.OnDrag(Ptr(screen));
+        view.OnDrag(Harness.Pointer(screen));
         Harness.Run(0.1f);
         if (!release) return;
-        view.OnEndDrag(Ptr(screen));
-        view.OnPointerUp(Ptr(screen));
+        view.OnEndDrag(Harness.Pointer(screen));
+        view.OnPointerUp(Harness.Pointer(screen));
     }
 
     static void Ok() { Harness.Get<GameCommonNameButtonSignal>().Dispatch("Feed_Game_OK"); }
@@ -90,7 +83,7 @@ public class FeedTests
         GameObject model = Harness.Make("Model", view.transform);
         Harness.Make("ModelCamera", model.transform, typeof(Camera));
         GameObject rect = Harness.Make("ViewRect", view.transform);
-        Set(view, ("scaleParent", Harness.Make("Scale", view.transform)), ("modelParent", model), ("viewRectPointTrans", rect), ("bottomLeftAnchor", rect));
+        Harness.Set(view, ("scaleParent", Harness.Make("Scale", view.transform)), ("modelParent", model), ("viewRectPointTrans", rect), ("bottomLeftAnchor", rect));
         return view;
     }
 
@@ -110,7 +103,7 @@ public class FeedTests
     {
         Transform food = Harness.Make("Food", view.transform).transform;
         Animation[] parts = { Part("First", food), Part("Second", food), Part("Shape", food, 0.5f), Part("Fly", food) };
-        Set(view, ("firstPartModelAnim", parts[0]), ("secondPartModelAnim", parts[1]), ("shapeModelAnims", new[] { parts[2] }),
+        Harness.Set(view, ("firstPartModelAnim", parts[0]), ("secondPartModelAnim", parts[1]), ("shapeModelAnims", new[] { parts[2] }),
             ("flyIntoAnim", parts[3]), ("shapeFlyAwayAnims", new[] { Part("FlyAway", food) }));
         return parts;
     }
@@ -125,9 +118,9 @@ public class FeedTests
         T item = Harness.Make("Item", Harness.Make("Slot", bar).transform, typeof(RectTransform), typeof(Image), typeof(T)).GetComponent<T>();
         Transform check = Harness.Make("Check", top.transform).transform;
         check.position = new Vector3(2f, 1f, 0f);
-        Set(item, ("checkTrans", check), ("getfreeUI", Harness.Make("Free", item.transform)), ("lockUI", Harness.Make("Lock", item.transform)),
+        Harness.Set(item, ("checkTrans", check), ("getfreeUI", Harness.Make("Free", item.transform)), ("lockUI", Harness.Make("Lock", item.transform)),
             ("neverLocked", true), ("foodType", Enum.Parse<FeedFoodType>(food)), ("moveParent", top.transform), ("checkLimitLenght", 0.1f));
-        Set(item, itemFields);
+        Harness.Set(item, itemFields);
         return item;
     }
 
@@ -174,14 +167,14 @@ public class FeedTests
         Transform slot = Find("Slot");
 
         Assert.True(locked.activeSelf);
-        button.OnPointerDown(Ptr(Ui(slot.position)));
+        button.OnPointerDown(Harness.Pointer(Ui(slot.position)));
         Assert.Equal(new[] { false }, miniStore);
         Assert.Empty(started);
 
         ((RewardedAds)Harness.Get<TabTale.Publishing.IRewardedAds>()).MakeReady(true);
         Harness.Get<RequestRefreshButtonRvSignal>().Dispatch();
         Assert.True(free.activeSelf);
-        button.OnPointerDown(Ptr(Ui(slot.position)));
+        button.OnPointerDown(Harness.Pointer(Ui(slot.position)));
         Assert.Equal(1, main.GetFeedFoodNumByType(FeedFoodType.Apple));
         Assert.False(free.activeSelf || locked.activeSelf);
 
@@ -208,7 +201,7 @@ public class FeedTests
         SliceParts(apple);
         Transform point = Harness.Make("Point", apple.transform).transform;
         point.position = new Vector3(30f, 172f, -124f) + Quaternion.Euler(50f, 0f, 0f) * new Vector3(0f, 0f, 300f);
-        Set(apple, ("knifeModel", Part("Knife", apple.transform, x: 40f).gameObject), ("checkPointTrans", point), ("pLimitZ", 300f));
+        Harness.Set(apple, ("knifeModel", Part("Knife", apple.transform, x: 40f).gameObject), ("checkPointTrans", point), ("pLimitZ", 300f));
         TopUI<FeedMiniGameDragItemView>("Apple");
         GameData data = EnterFeed(game);
         List<FeedFoodType> over = Harness.Record(data.FeedMiniGameOverSignal);
@@ -321,12 +314,12 @@ public class FeedTests
     {
         using Harness game = new Harness();
         FeedMilkPopupView milk = Game3D<FeedMilkPopupView>("Milk");
-        Set(milk, ("foodModel", Harness.Make("Bottle", Harness.Make("Holder", milk.transform).transform)),
+        Harness.Set(milk, ("foodModel", Harness.Make("Bottle", Harness.Make("Holder", milk.transform).transform)),
             ("feederAnim", Harness.Make("Feeder", milk.transform, typeof(Animation)).GetComponent<Animation>()));
         FeedMiniGameDragFeederView powder = TopUI<FeedMiniGameDragFeederView>("Milk");
         Image fill = Harness.Make("Fill", Harness.Make("FillBar", powder.transform.root).transform, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
         fill.fillAmount = 0f;
-        Set(powder, ("fillAmountImage", fill), ("feederModel", Harness.Make("Powder", powder.transform)));
+        Harness.Set(powder, ("fillAmountImage", fill), ("feederModel", Harness.Make("Powder", powder.transform)));
         GameData data = EnterFeed(game);
         List<FeedFoodType> over = Harness.Record(data.FeedMiniGameOverSignal);
         Open(FeedFoodType.Milk);
@@ -363,8 +356,8 @@ public class FeedTests
         Assert.Equal(Vector3.one, hand.localScale);
 
         FeedMiniGameDragModelView topping = Item<FeedMiniGameDragModelView>();
-        topping.OnPointerDown(Ptr(Ui(topping.transform.position)));
-        topping.OnPointerUp(Ptr(Ui(topping.transform.position)));
+        topping.OnPointerDown(Harness.Pointer(Ui(topping.transform.position)));
+        topping.OnPointerUp(Harness.Pointer(Ui(topping.transform.position)));
         Assert.Equal(Vector3.zero, hand.localScale);
         Ok();
         Harness.Run(0.1f);
@@ -390,7 +383,7 @@ public class FeedTests
         clean.allRightPos = new List<Vector3> { new Vector3(300f, 0f, 0f) };
         clean.toolParent = Harness.Make("ToolSlot", clean.transform);
         FeedCleanScreenToolView cloth = Harness.Make("Cloth", clean.toolParent.transform, typeof(FeedCleanScreenToolView)).GetComponent<FeedCleanScreenToolView>();
-        Set(cloth, ("allCheckRawIamges", clean.allFoodImages), ("triggerTrans", Harness.Make("Tip", cloth.transform).transform), ("moveParent", clean.transform));
+        Harness.Set(cloth, ("allCheckRawIamges", clean.allFoodImages), ("triggerTrans", Harness.Make("Tip", cloth.transform).transform), ("moveParent", clean.transform));
         Texture2D splat = new Texture2D(20, 20, TextureFormat.ARGB32, false);
         splat.SetPixels(Enumerable.Repeat(Color.white, 400).ToArray());
         EngineLoop.RegisterResource("milk_01", splat);
@@ -416,12 +409,12 @@ public class FeedTests
         Harness.Run(0.5f);
         FeedCleanScreenToolView tool = Find("Cloth").GetComponent<FeedCleanScreenToolView>();
         RawImage[] splats = Enumerable.Range(0, 3).Select(i => Find("Splat" + i).GetComponent<RawImage>()).ToArray();
-        tool.OnPointerDown(Ptr(Ui(tool.transform.position)));
-        tool.OnBeginDrag(Ptr(Ui(splats[0].transform.position)));
+        tool.OnPointerDown(Harness.Pointer(Ui(tool.transform.position)));
+        tool.OnBeginDrag(Harness.Pointer(Ui(splats[0].transform.position)));
         for (int i = 0; i < 3; i++)
         {
             Assert.Equal(1, closed);
-            tool.OnDrag(Ptr(Ui(splats[i].transform.position)));
+            tool.OnDrag(Harness.Pointer(Ui(splats[i].transform.position)));
             Assert.All(((Texture2D)splats[i].texture).GetPixels32(), p => Assert.Equal(0, p.a));
         }
         Harness.Run(0.5f);
@@ -453,25 +446,25 @@ public class FeedTests
         handle = Find("Handle").GetComponent<LollipopDragUIView>();
         Transform slot = handle.transform.parent;
         Transform[] points = data.lollipopPathPoints.ToArray();
-        Action<Vector3> drag = world => handle.OnDrag(Ptr(Ui(world)));
+        Action<Vector3> drag = world => handle.OnDrag(Harness.Pointer(Ui(world)));
 
-        handle.OnBeginDrag(Ptr(Ui(handle.transform.position)));
+        handle.OnBeginDrag(Harness.Pointer(Ui(handle.transform.position)));
         drag(points[0].position);
         Harness.Run(0.05f);
         Assert.Equal(Vector3.zero, points[0].localScale);
         Assert.Equal("1.16", handle.GetComponent<AudioSource>().lastOneShot.name);
-        handle.OnEndDrag(Ptr(Ui(points[0].position)));
+        handle.OnEndDrag(Harness.Pointer(Ui(points[0].position)));
         Assert.Equal(Vector3.one, points[0].localScale);
         Assert.Same(slot, handle.transform.parent);
 
-        handle.OnBeginDrag(Ptr(Ui(handle.transform.position)));
+        handle.OnBeginDrag(Harness.Pointer(Ui(handle.transform.position)));
         drag(points[0].position);
         drag(points[0].position + new Vector3(0f, 3f, 0f));
         Assert.Equal(Vector3.one, points[0].localScale);
         Assert.Same(slot, handle.transform.parent);
         Assert.Empty(anims);
 
-        handle.OnBeginDrag(Ptr(Ui(handle.transform.position)));
+        handle.OnBeginDrag(Harness.Pointer(Ui(handle.transform.position)));
         foreach (Transform point in points) drag(point.position);
         Assert.Equal(new[] { "EatLolipop" }, anims);
         Harness.Run(0.2f);

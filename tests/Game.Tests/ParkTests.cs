@@ -26,15 +26,9 @@ public class ParkTests : IDisposable
     {
         GameObject go = Harness.Make(name, parent.transform, typeof(RectTransform), typeof(Image));
         go.SetActive(false);
-        T c = Fill(go.GetComponent<T>() ?? go.AddComponent<T>(), fields);
+        T c = Harness.Set(go.GetComponent<T>() ?? go.AddComponent<T>(), fields);
         go.SetActive(active);
         return c;
-    }
-
-    static T Fill<T>(T target, params (string, object)[] fields)
-    {
-        foreach ((string field, object value) in fields) Harness.Set(target, field, value);
-        return target;
     }
 
     static Transform Part(string name, Component parent, params Type[] components) { return Harness.Make(name, parent.transform, components).transform; }
@@ -51,8 +45,8 @@ public class ParkTests : IDisposable
         foreach (ParkToolType type in Enum.GetValues(typeof(ParkToolType)).Cast<ParkToolType>().Skip(1))
             Ui<ParkDragButton>(type.ToString(), bar, true, ("toolType", type), ("neverLocked", type == free), ("lockUI", Part("Lock" + type, bar).gameObject), ("getfreeUI", Part("Free" + type, bar).gameObject));
         // The wish bubble and the hint wake when the game first shows them.
-        ParkWantSomethingController bubble = Fill(want.gameObject.AddComponent<ParkWantSomethingController>(), ("rect", want), ("icon", Ui<Image>("Icon", want)));
-        for (int i = 1; i <= 5; i++) Fill(bubble, ("ico_" + i, Ui<RectTransform>("Wish" + i, want)));
+        ParkWantSomethingController bubble = Harness.Set(want.gameObject.AddComponent<ParkWantSomethingController>(), ("rect", want), ("icon", Ui<Image>("Icon", want)));
+        for (int i = 1; i <= 5; i++) Harness.Set(bubble, ("ico_" + i, Ui<RectTransform>("Wish" + i, want)));
         RectTransform iceHand = Ui<RectTransform>("IceHand", canvas, false), balloonHand = Ui<RectTransform>("BalloonHand", canvas, false), pumpHand = Ui<RectTransform>("PumpHand", canvas, false);
         Ui<ParkIcecreamBuControl>("Towel", iceHand, true, ("img", iceHand.GetComponent<Image>()), ("oldSp", new Sprite()), ("changeSp", new Sprite()));
         Ui<ParkBallBoonQiQiuControl>("Balloon", balloonHand);
@@ -61,8 +55,8 @@ public class ParkTests : IDisposable
         manager = Ui<GameParkScenceManager>("SceneManager", ui, true, ("rightBarRect", bar), ("nextButton", Ui<GameLoadLevelButtonView>("Next", canvas)),
             ("area", Ui<ParkTools>("Area", ui, true, ("rightBarRect", bar), ("want", bubble))), ("icecreamHandRect", iceHand), ("ballboonHandRect", balloonHand),
             ("jumpFillHandRect", pumpHand), ("circle_tips", Ui<Image>("Circle", canvas, false)), ("headHitArea", Ui<CUIBaseButton>("Head", canvas)),
-            ("dirNoticControl", Fill(notice.gameObject.AddComponent<ParkDirNoticeControl>(), ("rect", notice), ("handRect", Ui<RectTransform>("Hand", notice)))),
-            ("tipsHandControl", Fill(guide, ("rect", guide.GetComponent<RectTransform>()), ("img", guide.GetComponent<Image>()))));
+            ("dirNoticControl", Harness.Set(notice.gameObject.AddComponent<ParkDirNoticeControl>(), ("rect", notice), ("handRect", Ui<RectTransform>("Hand", notice)))),
+            ("tipsHandControl", Harness.Set(guide, ("rect", guide.GetComponent<RectTransform>()), ("img", guide.GetComponent<Image>()))));
     }
 
     /// <summary>A part with a small box collider at (x, y) on its prefab.</summary>
@@ -76,27 +70,27 @@ public class ParkTests : IDisposable
 
     static T Tool<T>(string path, ParkToolType type) where T : ParkToolBaseControl
     {
-        return Fill(Harness.Prefab(path, typeof(T)).GetComponent<T>(), ("toolType", type));
+        return Harness.Set(Harness.Prefab(path, typeof(T)).GetComponent<T>(), ("toolType", type));
     }
 
     /// <summary>The tools' prefabs, as ParkTools loads them.</summary>
     static void Prefabs()
     {
         foreach (ParkToolBaseControl ride in new ParkToolBaseControl[] { Tool<ParkCarouselControl>("ParkCarousel", ParkToolType.Carousel), Tool<ParkSwingControl>("ParkSwing", ParkToolType.Swing) })
-            Fill(ride, ("centerTrs", Part("Center", ride)), ("rotationTarget", Part("Seat", ride)), ("ani", Part("Ride", ride, typeof(Animator)).GetComponent<Animator>()));
+            Harness.Set(ride, ("centerTrs", Part("Center", ride)), ("rotationTarget", Part("Seat", ride)), ("ani", Part("Ride", ride, typeof(Animator)).GetComponent<Animator>()));
 
         ParkIceCreamControl ice = Tool<ParkIceCreamControl>("ParkIceCream", ParkToolType.Icecream);
         Transform truck = Box("Truck", ice, 0.8f, 0.3f, typeof(Animator), typeof(ParkIceCreamTruckControl)), cone = Part("Cone", ice);
-        Fill(truck.GetComponent<ParkIceCreamTruckControl>(), ("truckName", "Truck"));
-        Fill(ice, ("truckAni", truck.GetComponent<Animator>()));
+        Harness.Set(truck.GetComponent<ParkIceCreamTruckControl>(), ("truckName", "Truck"));
+        Harness.Set(ice, ("truckAni", truck.GetComponent<Animator>()));
         for (int i = 1; i <= 5; i++)
         {
             Transform scoop = Part("Ice" + i, i == 1 ? cone : ice, typeof(MeshRenderer), typeof(Animator));
-            Fill(ice, ("ice" + i, scoop.gameObject), ("ice" + i + "Ani", scoop.GetComponent<Animator>()), ("iceFall" + i, Part("Fallen" + i, ice, typeof(MeshRenderer)).gameObject));
+            Harness.Set(ice, ("ice" + i, scoop.gameObject), ("ice" + i + "Ani", scoop.GetComponent<Animator>()), ("iceFall" + i, Part("Fallen" + i, ice, typeof(MeshRenderer)).gameObject));
             if (i > 3) continue;
             Transform face = Box("Face" + i, ice, 0f, 0.8f, typeof(MeshRenderer), typeof(ParkIceOnFaceControl));
-            Fill(face.GetComponent<ParkIceOnFaceControl>(), ("index", i), ("bc", face.GetComponent<BoxCollider>()));
-            Fill(ice, ("iceFallFace" + i, face.gameObject));
+            Harness.Set(face.GetComponent<ParkIceOnFaceControl>(), ("index", i), ("bc", face.GetComponent<BoxCollider>()));
+            Harness.Set(ice, ("iceFallFace" + i, face.gameObject));
         }
 
         ParkBallboonControl balloon = Tool<ParkBallboonControl>("ParkBallboon", ParkToolType.Balloon);
@@ -105,33 +99,33 @@ public class ParkTests : IDisposable
         Transform tank = Box("Tank", balloon, 0f, 0f, typeof(Animator), typeof(ParkBalloonOnHydrogenControl));
         Transform filled = Part("Filled", balloon, typeof(Animator), typeof(SkinnedMeshRenderer), typeof(ParkBalloonOnHydrogenControl));
         Transform held = Part("Held", balloon, typeof(MeshRenderer), typeof(ParkBallboonDragControl)), bin = Part("Bin", balloon), pieces = Part("Pieces", balloon, typeof(Animator));
-        Fill(tank.GetComponent<ParkBalloonOnHydrogenControl>(), ("type", 1), ("bc", tank.GetComponent<BoxCollider>()));
-        Fill(filled.GetComponent<ParkBalloonOnHydrogenControl>(), ("type", 2), ("balloonSkinMR", filled.GetComponent<SkinnedMeshRenderer>()));
-        Fill(balloon, ("hydrogen", tank.gameObject), ("hydrogenAni", tank.GetComponent<Animator>()), ("hydrogenCreat", filled.gameObject), ("hydrogenCreatAni", filled.GetComponent<Animator>()),
-            ("dragControl", Fill(held.GetComponent<ParkBallboonDragControl>(), ("mr", held.GetComponent<MeshRenderer>()))), ("trush", bin.gameObject),
+        Harness.Set(tank.GetComponent<ParkBalloonOnHydrogenControl>(), ("type", 1), ("bc", tank.GetComponent<BoxCollider>()));
+        Harness.Set(filled.GetComponent<ParkBalloonOnHydrogenControl>(), ("type", 2), ("balloonSkinMR", filled.GetComponent<SkinnedMeshRenderer>()));
+        Harness.Set(balloon, ("hydrogen", tank.gameObject), ("hydrogenAni", tank.GetComponent<Animator>()), ("hydrogenCreat", filled.gameObject), ("hydrogenCreatAni", filled.GetComponent<Animator>()),
+            ("dragControl", Harness.Set(held.GetComponent<ParkBallboonDragControl>(), ("mr", held.GetComponent<MeshRenderer>()))), ("trush", bin.gameObject),
             ("explosiveObj", pieces.gameObject), ("piecesAni", pieces.GetComponent<Animator>()));
         string[] sets = { "A", "B", "C", "D", "E", "_End" };
         for (int set = 0; set < 6; set++)
         {
             string name = set < 5 ? "balloon" + (set + 1) : "balloonEnd";
             Transform group = Part(name, balloon, typeof(Animator));
-            Fill(balloon, (name, group.gameObject), (name + "Ani", group.GetComponent<Animator>()));
+            Harness.Set(balloon, (name, group.gameObject), (name + "Ani", group.GetComponent<Animator>()));
             for (int line = 1; line <= 5; line++)
             {
                 Transform rope = Part("Line" + line, group, typeof(SkinnedMeshRenderer), typeof(ParkBalloonLineControl));
-                if (line <= Math.Min(set + 1, 5)) Fill(balloon, ("smr" + sets[set] + line, rope.GetComponent<SkinnedMeshRenderer>()));
+                if (line <= Math.Min(set + 1, 5)) Harness.Set(balloon, ("smr" + sets[set] + line, rope.GetComponent<SkinnedMeshRenderer>()));
             }
             group.gameObject.SetActive(false);
-            if (set < 5) Fill(Part("Piece" + set, pieces, typeof(MeshRenderer), typeof(ParkBallBoonPiecesControl)).GetComponent<ParkBallBoonPiecesControl>(), ("index", set + 1), ("taraget", bin.gameObject));
+            if (set < 5) Harness.Set(Part("Piece" + set, pieces, typeof(MeshRenderer), typeof(ParkBallBoonPiecesControl)).GetComponent<ParkBallBoonPiecesControl>(), ("index", set + 1), ("taraget", bin.gameObject));
         }
 
         ParkJumpControl jump = Tool<ParkJumpControl>("ParkJump", ParkToolType.Inflatable);
         Transform pump = Box("PumpHandle", jump, -0.9f, 0.3f, typeof(Animator), typeof(ParkJumpFillPressControl)), burst = Part("Burst", jump, typeof(Animator));
         Box("jumpHitArea", jump, 0.8f, 0.2f);
-        Fill(pump.GetComponent<ParkJumpFillPressControl>(), ("targetName", "PumpHandle"));
-        Fill(jump, ("bed", Part("Bed", jump).gameObject), ("explosive", burst.gameObject), ("jumpAni", Part("Bouncer", jump, typeof(Animator)).GetComponent<Animator>()),
+        Harness.Set(pump.GetComponent<ParkJumpFillPressControl>(), ("targetName", "PumpHandle"));
+        Harness.Set(jump, ("bed", Part("Bed", jump).gameObject), ("explosive", burst.gameObject), ("jumpAni", Part("Bouncer", jump, typeof(Animator)).GetComponent<Animator>()),
             ("fillAni", pump.GetComponent<Animator>()), ("piecesAni", burst.GetComponent<Animator>()), ("trush", Part("Bin", jump).gameObject), ("shadow", Part("Shadow", jump)));
-        for (int i = 1; i <= 5; i++) Fill(Part("Piece" + i, burst, typeof(ParkJumpPiecesControl)).GetComponent<ParkJumpPiecesControl>(), ("index", i), ("taraget", jump.trush));
+        for (int i = 1; i <= 5; i++) Harness.Set(Part("Piece" + i, burst, typeof(ParkJumpPiecesControl)).GetComponent<ParkJumpPiecesControl>(), ("index", i), ("taraget", jump.trush));
         foreach (Transform hidden in new[] { burst, filled, held, bin, pieces }) hidden.gameObject.SetActive(false);
     }
 
@@ -149,8 +143,6 @@ public class ParkTests : IDisposable
         Harness.Run(3f);
     }
 
-    static PointerEventData Pointer(Vector3 screen) { return new PointerEventData(EventSystem.current) { position = screen }; }
-
     static EventTrigger Trigger(string name) { return GameObject.Find(name).GetComponent<EventTrigger>(); }
 
     /// <summary>Drags a button, the finger going to where the main camera sees that point.</summary>
@@ -159,9 +151,9 @@ public class ParkTests : IDisposable
         EventTrigger trigger = Trigger(button);
         Vector3 screen = Camera.main.WorldToScreenPoint(world);
         Input.mousePosition = screen;
-        trigger.OnPointerDown(Pointer(screen));
-        trigger.OnBeginDrag(Pointer(screen));
-        trigger.OnDrag(Pointer(screen));
+        trigger.OnPointerDown(Harness.Pointer(screen));
+        trigger.OnBeginDrag(Harness.Pointer(screen));
+        trigger.OnDrag(Harness.Pointer(screen));
     }
 
     /// <summary>A finger drawn across the screen by dx, dy, as FingerGestures tells the root.</summary>
@@ -237,12 +229,12 @@ public class ParkTests : IDisposable
         Enter(locked: true, free: ParkToolType.Carousel);
         List<bool> miniStore = Harness.Record(Harness.Get<GameShowMiniStoreSignal>());
         Assert.True(Free(ParkToolType.Carousel) && !Free(ParkToolType.Swing) && Shown("LockSwing"));
-        Trigger("Swing").OnPointerDown(Pointer(Vector3.zero));
+        Trigger("Swing").OnPointerDown(Harness.Pointer(Vector3.zero));
         Assert.Equal(new[] { false }, miniStore);
         ((RewardedAds)Harness.Get<TabTale.Publishing.IRewardedAds>()).MakeReady(true);
         Harness.Get<RewardedAdReadySignal>().Dispatch(true);
         Assert.True(Shown("FreeSwing"));
-        Trigger("Swing").OnPointerDown(Pointer(Vector3.zero));
+        Trigger("Swing").OnPointerDown(Harness.Pointer(Vector3.zero));
         Assert.True(Free(ParkToolType.Swing) && !Free(ParkToolType.Icecream));
         Assert.False(Shown("FreeSwing") || Shown("LockSwing"));
 
@@ -344,7 +336,7 @@ public class ParkTests : IDisposable
         Vector3 face = ice.iceFallFace1.transform.position;
         DragTo("IceHand/Towel", face);
         Assert.Equal(205, (int)Math.Round(ice.iceFallFace1.GetComponent<MeshRenderer>().material.color.a * 255));
-        for (int i = 0; i < 7; i++) Trigger("IceHand/Towel").OnDrag(Pointer(Camera.main.WorldToScreenPoint(face)));
+        for (int i = 0; i < 7; i++) Trigger("IceHand/Towel").OnDrag(Harness.Pointer(Camera.main.WorldToScreenPoint(face)));
         Assert.True(ParkData.Instance.hasClearFace && Playing(Body, "common_happy"));
         Harness.Run(1f);
         Assert.False(ice.gameObject.activeSelf);
@@ -455,7 +447,7 @@ public class ParkTests : IDisposable
         Vector2 from = hand.rect.anchoredPosition;
         Harness.Run(0.8f);
         Assert.NotEqual(from, hand.rect.anchoredPosition);
-        Trigger("Carousel").OnPointerUp(Pointer(Vector3.zero));
+        Trigger("Carousel").OnPointerUp(Harness.Pointer(Vector3.zero));
         Assert.False(hand.gameObject.activeSelf || manager.circle_tips.gameObject.activeSelf);
 
         ParkWantSomethingController want = manager.area.want;
@@ -489,17 +481,17 @@ public class ParkTests : IDisposable
         data.SetMoodValueSignal.Dispatch(0.8f);
         for (int tap = 0; tap < 3; tap++)
         {
-            Trigger("Head").OnPointerClick(Pointer(Vector3.zero));
+            Trigger("Head").OnPointerClick(Harness.Pointer(Vector3.zero));
             Assert.True(Playing(Body, "common_tap_head"));
         }
-        Trigger("Head").OnPointerClick(Pointer(Vector3.zero));
+        Trigger("Head").OnPointerClick(Harness.Pointer(Vector3.zero));
         Assert.True(Playing(Body, "common_tap_fall_down02") && !Shown("Head"));
 
         data.SetMoodValueSignal.Dispatch(0.3f);
         Assert.True(Playing(Body, "common_speak"));
         ParkStandby1AnimationController standby = new ParkStandby1AnimationController { isName = "common_standby" };
         standby.OnStateEnter(Body, At(Body, "common_standby", 0f), 0);
-        Trigger("Head").OnPointerClick(Pointer(Vector3.zero));
+        Trigger("Head").OnPointerClick(Harness.Pointer(Vector3.zero));
         Assert.True(Playing(Body, "common_tap_head_1"));
         Update(standby, Body, "common_standby");
         Assert.False(Playing(Body, "common_standby"));
