@@ -460,7 +460,7 @@ public class BedRoomTools : GameView {
 
 	public  ParticleSystem milkParticle;
 
-	private void CreateUIPopup(string pPath,GameObject pParent)
+	public static void CreateUIPopup(string pPath,GameObject pParent)
 	{
 		GameObject uiPref = Resources.Load<GameObject>(pPath);
 

@@ -3,7 +3,8 @@ using TabTale.Zenmenia;
 
 /// <summary>
 /// The Feed scene's manager: it sets the current scene and, when a food is dropped on the baby,
-/// opens that food's game and its top bar under the scene's dialog parents.
+/// opens that food's game and its top bar under the scene's dialog parents,
+/// as the bedroom's tools open the milk game.
 /// </summary>
 public class GameFeedSceneManager : GameSceneManagerBase
 {
@@ -25,17 +26,7 @@ public class GameFeedSceneManager : GameSceneManagerBase
 
     private void ProcessStartFeedGameEvent(FeedFoodType pFoodType)
     {
-        CreateUIPopup("Kitchen/Feed_Game_" + pFoodType, dialogUIParent);
-        CreateUIPopup("Kitchen/Feed_Game_" + pFoodType + "_TopUI", dialogTopUIParent);
-    }
-
-    private void CreateUIPopup(string pPath, GameObject pParent)
-    {
-        GameObject uiPref = Resources.Load<GameObject>(pPath);
-        GameObject popup = Instantiate(uiPref, pParent.transform);
-        popup.name = uiPref.name;
-        RectTransform rect = popup.GetComponent<RectTransform>();
-        rect.offsetMin = Vector2.zero;
-        rect.offsetMax = Vector2.zero;
+        BedRoomTools.CreateUIPopup("Kitchen/Feed_Game_" + pFoodType, dialogUIParent);
+        BedRoomTools.CreateUIPopup("Kitchen/Feed_Game_" + pFoodType + "_TopUI", dialogTopUIParent);
     }
 }
