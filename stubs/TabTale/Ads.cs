@@ -96,12 +96,15 @@ namespace TabTale
         [Inject] public RequestRewardedAdsSignal requestSignal { get; set; }
         [Inject] public RewardedAdResultSignal resultSignal { get; set; }
         [Inject] public RewardedAdClosedSignal closedSignal { get; set; }
+        [Inject] public RewardedAdReadySignal readySignal { get; set; }
 
-        /// <summary>For a test's own call only: one ad is ready, and it ends rewarded or not.</summary>
+        /// <summary>For a test's own call only: one ad is ready (announced as loaded), and it ends
+        /// rewarded or not.</summary>
         public void MakeReady(bool rewarded)
         {
             m_Ready = true;
             m_Rewarded = rewarded;
+            readySignal.Dispatch(true);
         }
 
         public bool IsAdReady() { return m_Ready; }

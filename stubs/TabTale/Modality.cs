@@ -1,6 +1,6 @@
 // Stand-in for the SDK's modality manager: Add instantiates the popup prefab at the handle's
 // Resources path under the "DialogCanvas" object (its views register with the context at once, as
-// they wake), and AppModalView.Close destroys the popup and raises the handle's CloseCompleteEvent.
+// they wake, with the popup's AppModalView already on it), and AppModalView.Close destroys the popup and raises the handle's CloseCompleteEvent.
 using System;
 using UnityEngine;
 
@@ -48,10 +48,16 @@ namespace TabTale
         {
             GameObject prefab = Resources.Load<GameObject>(handle.PrefabPath);
             GameObject canvas = GameObject.Find("DialogCanvas");
+            // The clone wakes only once it holds its AppModalView, so a view that closes its popup
+            // while waking finds it.
+            bool active = prefab.activeSelf;
+            prefab.SetActive(false);
             GameObject popup = UnityEngine.Object.Instantiate(prefab, canvas == null ? null : canvas.transform);
+            prefab.SetActive(active);
             handle.Parent = popup;
             AppModalView view = popup.GetComponent<AppModalView>() ?? popup.AddComponent<AppModalView>();
             view.m_Handle = handle;
+            popup.SetActive(active);
             return handle;
         }
     }

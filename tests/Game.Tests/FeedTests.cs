@@ -172,7 +172,6 @@ public class FeedTests
         Assert.Empty(started);
 
         ((RewardedAds)Harness.Get<TabTale.Publishing.IRewardedAds>()).MakeReady(true);
-        Harness.Get<RequestRefreshButtonRvSignal>().Dispatch();
         Assert.True(free.activeSelf);
         button.OnPointerDown(Harness.Pointer(Ui(slot.position)));
         Assert.Equal(1, main.GetFeedFoodNumByType(FeedFoodType.Apple));

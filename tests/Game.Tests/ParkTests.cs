@@ -129,15 +129,15 @@ public class ParkTests : IDisposable
         foreach (Transform hidden in new[] { burst, filled, held, bin, pieces }) hidden.gameObject.SetActive(false);
     }
 
-    /// <summary>Starts the game and enters the Park through GameLoadLevelSignal; the park is bought unless locked.</summary>
-    void Enter(bool locked = false, ParkToolType free = ParkToolType.None)
+    /// <summary>Starts the game and enters the Park through GameLoadLevelSignal; the park is bought unless locked, the daily invitation due an hour on or past.</summary>
+    void Enter(bool locked = false, ParkToolType free = ParkToolType.None, bool due = false)
     {
         this.free = free;
         Harness.Scene("Park", Build);
         Prefabs();
         root = new GameObject("GameRoot").AddComponent<GameRoot>();
         Harness.Run(2f);
-        Harness.Get<GameRecordStateModel>().nextDailyTime = DateTime.Now.AddHours(1);
+        Harness.Get<GameRecordStateModel>().nextDailyTime = DateTime.Now.AddHours(due ? -1 : 1);
         if (!locked) Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.Park), 1);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Park);
         Harness.Run(3f);
@@ -223,6 +223,30 @@ public class ParkTests : IDisposable
     }
 
     [Fact]
+    public void AfterADueInvitationLetTheBabyInParkBoughtInTheMiniStoreFreesTheTools()
+    {
+        using Harness game = new Harness();
+        GameObject mask = Harness.Prefab("Commons/Game_SceneLock_Popup", typeof(RectTransform), typeof(GameSceneLockMaskView));
+        Harness.Set(mask.GetComponent<GameSceneLockMaskView>(), "timeText", Part("Time", Part("Countdown", mask.transform, typeof(RectTransform)), typeof(RectTransform), typeof(Text)).GetComponent<Text>());
+        GameObject store = Harness.Prefab("Commons/Game_MiniStore_Popup", typeof(RectTransform), typeof(GameStorePopupView));
+        Transform content = Part("Content", store.transform, typeof(RectTransform));
+        Harness.Set(store.GetComponent<GameStorePopupView>(), "scaleParent", content.gameObject);
+        Harness.Set(Part("Park", content, typeof(RectTransform), typeof(GameBuyButtonView)).GetComponent<GameBuyButtonView>(), ("targetProductId", GameProductId.Park), ("storeType", StoreType.Mini), ("price", Part("Price", content, typeof(Text)).GetComponent<Text>()));
+        Enter(locked: true, due: true);
+        Assert.Null(Harness.Popup("Game_SceneLock_Popup"));
+        Assert.Equal(1, Harness.Get<GameRecordStateModel>().dailyInvitationCount);
+        Assert.False(Free(ParkToolType.Swing));
+
+        Trigger("Swing").OnPointerDown(Harness.Pointer(Vector3.zero));
+        Harness.Run(0.6f);
+        ((BillingService)Harness.Get<IBillingService>()).SucceedNextPurchase();
+        Harness.Popup("Game_MiniStore_Popup").Find("Content/Park").GetComponent<GameBuyButtonView>().OnPointerClick(null);
+        Harness.Run(0.6f);
+        Assert.Null(Harness.Popup("Game_MiniStore_Popup"));
+        Assert.True(Free(ParkToolType.Swing) && Free(ParkToolType.Icecream));
+    }
+
+    [Fact]
     public void AToolIsLockedUntilBoughtOrFreedByAnAdAndDraggedOntoTheBabyStartsWhileTheOthersWait()
     {
         using Harness game = new Harness();
@@ -232,7 +256,6 @@ public class ParkTests : IDisposable
         Trigger("Swing").OnPointerDown(Harness.Pointer(Vector3.zero));
         Assert.Equal(new[] { false }, miniStore);
         ((RewardedAds)Harness.Get<TabTale.Publishing.IRewardedAds>()).MakeReady(true);
-        Harness.Get<RewardedAdReadySignal>().Dispatch(true);
         Assert.True(Shown("FreeSwing"));
         Trigger("Swing").OnPointerDown(Harness.Pointer(Vector3.zero));
         Assert.True(Free(ParkToolType.Swing) && !Free(ParkToolType.Icecream));

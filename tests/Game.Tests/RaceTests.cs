@@ -514,7 +514,6 @@ public class RaceTests
         Assert.True(first != null);
 
         ((RewardedAds)Harness.Get<TabTale.Publishing.IRewardedAds>()).MakeReady(true);
-        Harness.Get<RequestRefreshButtonRvSignal>().Dispatch();
         Assert.Equal(Color.white, race.Ui<Image>("mRePlayBtn").color);
         Click(GameButtonID.Race_ResultReplay);
         Harness.Run(2f);

@@ -53,12 +53,19 @@ namespace TabTale.Zenmenia
         {
             if (pShow && mLockMaskHandle == null && mainController.getCurSceneLock)
             {
-                mLockMaskHandle = modalityManager.Add(new AppModalHandle(LockMaskPrefab, IModalMaskType.NonMasked), true);
-                mLockMaskHandle.CloseCompleteEvent += pHandle => mLockMaskHandle = null;
+                // Listened to before it opens: a mask that closes itself while opening leaves no handle.
+                AppModalHandle handle = new AppModalHandle(LockMaskPrefab, IModalMaskType.NonMasked);
+                mLockMaskHandle = handle;
+                handle.CloseCompleteEvent += pHandle => mLockMaskHandle = null;
+                modalityManager.Add(handle, true);
             }
             else if (!pShow && mLockMaskHandle != null)
             {
-                mLockMaskHandle.Parent.GetComponent<AppModalView>().Close();
+                // A handle whose popup has already gone is dropped, not closed again.
+                if (mLockMaskHandle.Parent == null)
+                    mLockMaskHandle = null;
+                else
+                    mLockMaskHandle.Parent.GetComponent<AppModalView>().Close();
             }
         }
     }
