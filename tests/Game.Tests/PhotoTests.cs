@@ -10,7 +10,7 @@ using Xunit;
 
 public class PhotoTests
 {
-    /// <summary>Starts the game and enters the photo studio, whose scene holds what build makes under its canvas.</summary>
+    /// <summary>Starts the game, owns the studio and enters it; its scene holds the scene manager and what build makes under its canvas.</summary>
     static Harness Studio(Action<Transform> build)
     {
         Harness game = new Harness();
@@ -21,8 +21,10 @@ public class PhotoTests
             scaler.referenceResolution = new Vector2(1366, 768);
             scaler.matchWidthOrHeight = 1;
             build(scaler.transform);
+            Harness.Make("SceneManager", null, typeof(GamePhotoStudioSceneManager));
         });
         game.Start();
+        Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.Photobooth), 1);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.PhotoStudio);
         Harness.Run(2f);
         return game;
@@ -46,20 +48,30 @@ public class PhotoTests
 
     static Texture Shown(Component view) { return view.GetComponent<RawImage>().texture; }
 
+    static GamePhotoStudioSceneManager Manager { get { return UnityEngine.Object.FindObjectOfType<GamePhotoStudioSceneManager>(); } }
+
+    /// <summary>A finger drawn across the screen by dx, as FingerGestures tells the root.</summary>
+    static void Drag(ContinuousGesturePhase phase, float dx)
+    {
+        Vector2 from = new Vector2(600f, 300f);
+        GameObject.Find("GameRoot").BroadcastMessage("OnDrag", new DragGesture { Phase = phase, StartPosition = from, Position = from + new Vector2(dx, 0f) }, SendMessageOptions.DontRequireReceiver);
+    }
+
     static Texture Bg(int number) { return Resources.Load<Texture2D>("PhotoStudio/photo_bg_0" + number); }
 
     [Fact]
-    public void TheChosenKindShowsItsSlotsAndASwipePastTheThresholdMovesOneSlotWhileAShortOneSpringsBack()
+    public void OnEntryThePicturesShowADragPastTheThresholdMovesOneSlotAShortOneSpringsBackAndTheKindIsChosen()
     {
         GamePhotoBgImageView[] slots = null;
-        using Harness game = Studio(canvas => slots = Enumerable.Range(0, 3).Select(i => Background<GamePhotoBgImageView>(canvas, "selfBgIndex", i)).ToArray());
-        EngineLoop.RegisterResource("PhotoStudio/photo_bg_02", new Texture2D(1000, 1000, TextureFormat.RGB24, false));
-        PhotoInitBgImageByTypeSignal init = Harness.Get<PhotoInitBgImageByTypeSignal>();
-        PhotoStudioBgImageMoveSignal move = Harness.Get<PhotoStudioBgImageMoveSignal>();
+        using Harness game = Studio(canvas =>
+        {
+            slots = Enumerable.Range(0, 3).Select(i => Background<GamePhotoBgImageView>(canvas, "selfBgIndex", i)).ToArray();
+            foreach ((int number, int w) in new[] { (2, 1000), (3, 1000), (6, 2000) })
+                EngineLoop.RegisterResource("PhotoStudio/photo_bg_0" + number, new Texture2D(w, 1000, TextureFormat.RGB24, false));
+        });
         GameData data = Harness.Get<GameData>();
         float width = CanvasRect().width, x = Mathf.Round(width);
 
-        init.Dispatch(PhotoBgType.ImageBg, false);
         Assert.Equal(new[] { -x, 0, x }, Xs(slots));
         Assert.All(slots, s => Assert.Equal(0f, s.transform.localPosition.y));
         Assert.Equal(new[] { Bg(1), Bg(2), Bg(3) }, slots.Select(Shown));
@@ -67,24 +79,28 @@ public class PhotoTests
         Assert.Equal(1, data.PhotoStudioCenterImageIndex);
 
         // A swipe to the right brings the previous background in; the first one's previous is the last.
-        move.Dispatch(new Vector3(500, 0, 0), false);
-        move.Dispatch(new Vector3(500, 0, 0), true);
+        Drag(ContinuousGesturePhase.Started, 0f);
+        Drag(ContinuousGesturePhase.Updated, 500f);
+        Drag(ContinuousGesturePhase.Ended, 500f);
         Harness.Run(2f);
         Assert.Equal(new[] { 0, x, -x }, Xs(slots));
         Assert.Same(Bg(6), Shown(slots[2]));
+        // The wide picture after a square one is cut at its sides only.
+        Assert.Equal(new Rect((1 - width / CanvasRect().height / 2) / 2, 0, width / CanvasRect().height / 2, 1), slots[2].GetComponent<RawImage>().uvRect);
         Assert.Equal(0, data.PhotoStudioCenterImageIndex);
 
-        move.Dispatch(new Vector3(-300, 0, 0), false);
+        Drag(ContinuousGesturePhase.Started, 0f);
+        Drag(ContinuousGesturePhase.Updated, -300f);
         Assert.Equal(-300f, slots[0].transform.localPosition.x);
-        move.Dispatch(new Vector3(-300, 0, 0), true);
+        Drag(ContinuousGesturePhase.Ended, -300f);
         Harness.Run(2f);
         Assert.Equal(new[] { 0, x, -x }, Xs(slots));
         Assert.Equal(0, data.PhotoStudioCenterImageIndex);
 
         // Another kind parks the strip; coming back puts the slots around the kept centre.
-        init.Dispatch(PhotoBgType.RealBg_BackCamera, false);
+        Manager.ChooseBgType((int)PhotoBgType.RealBg_BackCamera);
         Assert.All(slots, s => Assert.Equal(1000f, s.transform.localPosition.y));
-        init.Dispatch(PhotoBgType.ImageBg, true);
+        Manager.ChooseBgType((int)PhotoBgType.ImageBg);
         Assert.Equal(new[] { Bg(1), Bg(2), Bg(6) }, slots.Select(Shown));
         Assert.All(slots, s => Assert.Equal(0f, s.transform.localPosition.y));
     }
@@ -100,10 +116,9 @@ public class PhotoTests
             front = Background<GamePhotoRealBgImageView>(canvas, "selfBgType", PhotoBgType.RealBg_FrontCamera);
         });
         Application.platform = RuntimePlatform.IPhonePlayer;
-        PhotoInitBgImageByTypeSignal init = Harness.Get<PhotoInitBgImageByTypeSignal>();
         Rect screen = CanvasRect();
 
-        init.Dispatch(PhotoBgType.RealBg_FrontCamera, false);
+        Manager.ChooseBgType((int)PhotoBgType.RealBg_FrontCamera);
         WebCamTexture camera = (WebCamTexture)Shown(front);
         Assert.Equal("Front Camera", camera.deviceName);
         Assert.True(camera.isPlaying);
@@ -119,7 +134,7 @@ public class PhotoTests
         Assert.Equal(new Vector3(-1, 1, 1), front.transform.localScale);
         Assert.Equal(screen.size + new Vector2(2, 2), front.GetComponent<RectTransform>().rect.size);
 
-        init.Dispatch(PhotoBgType.RealBg_BackCamera, false);
+        Manager.ChooseBgType((int)PhotoBgType.RealBg_BackCamera);
         Assert.False(camera.isPlaying);
         Assert.Equal("Back Camera", ((WebCamTexture)Shown(back)).deviceName);
         Assert.Equal(1000f, front.transform.localPosition.y);
@@ -127,7 +142,7 @@ public class PhotoTests
     }
 
     [Fact]
-    public void APhotoPlaysTheShutterFitsTheScreenIsSavedAsAPngAndClosingResumesTime()
+    public void APhotoPlaysTheShutterFitsTheScreenIsKeptInTheAlbumAndClosingResumesTime()
     {
         using Harness game = Studio(canvas => { });
         GameObject prefab = Harness.Prefab("PhotoStudio/PhotoStudio_Photo", typeof(RectTransform));
@@ -147,8 +162,7 @@ public class PhotoTests
         List<string> saved = Harness.Record(Harness.Get<PhotoAlbumSaveImageSignal>());
 
         // The shutter button pauses time while the photo shows.
-        plugins.PauseTimeWhenTakeScreenShot = true;
-        Harness.Get<IModalityManager>().Add(new AppModalHandle("PhotoStudio/PhotoStudio_Photo", IModalMaskType.Masked), true);
+        Manager.TakePhoto();
         Harness.Run(0.6f);
         view = Harness.Popup("PhotoStudio_Photo").GetComponent<PhotoStudioPhotoPrefabView>();
         Assert.Equal(0f, Time.timeScale);
@@ -166,6 +180,10 @@ public class PhotoTests
         string path = Assert.Single(saved);
         Assert.Equal(Application.temporaryCachePath, Path.GetDirectoryName(path));
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(path).Take(4));
+        GameData data = Harness.Get<GameData>();
+        string kept = Assert.Single(Directory.GetFiles(data.PhotoAlbumPath));
+        Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(kept));
+        Assert.Equal((AssetCategoryType.Photo_AlbumImage, kept, 7), (data.listPhotoImageData.Last().targetCategoryType, data.listPhotoImageData.Last().targetIconPaths[0], data.listPhotoImageData.Count));
 
         view.prefabViewDisAppear();
         Harness.Run(0.6f);
@@ -173,5 +191,10 @@ public class PhotoTests
         Assert.Equal(1f, Time.timeScale);
         Assert.False(plugins.PauseTimeWhenTakeScreenShot);
         Assert.Equal(new[] { true, false }, paused);
+
+        // The album outlives the run.
+        EngineLoop.Reset();
+        game.Start();
+        Assert.Equal(kept, Harness.Get<GameData>().listPhotoImageData.Last().targetIconPaths[0]);
     }
 }

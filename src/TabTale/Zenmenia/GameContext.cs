@@ -105,6 +105,7 @@ namespace TabTale.Zenmenia
             commandBinder.Bind<RequestRestoreSignal>().To<RestorePurchasesCommand>();
             commandBinder.Bind<GameShowRateUsSignal>().To<GameShowRateUsCommand>();
             commandBinder.Bind<GameForParentButtonSignal>().To<GameForParentButtonCommand>();
+            commandBinder.Bind<PhotoAlbumSaveImageSignal>().To<PhotoAlbumSaveImageCommand>();
         }
 
         public override void Launch()

@@ -1122,6 +1122,31 @@ namespace TabTale.Zenmenia
                 item.AssetsHolder.imageHolderList.Add(new TallenorAssetData.ImageHolder { imagePath = "PhotoStudio/photo_bg_" + i.ToString("00") });
                 this.listPhotoImageData.Add(item);
             }
+            // The album's kept photos follow, in the order they were saved.
+            if (System.IO.Directory.Exists(this.PhotoAlbumPath))
+            {
+                string[] pAlbumImages = System.IO.Directory.GetFiles(this.PhotoAlbumPath, "*.png");
+                Array.Sort(pAlbumImages, StringComparer.Ordinal);
+                foreach (string pAlbumImage in pAlbumImages)
+                {
+                    this.AddPhotoAlbumImage(pAlbumImage);
+                }
+            }
+        }
+
+        /// <summary>The folder the photo album keeps its photos in.</summary>
+        public string PhotoAlbumPath
+        {
+            get { return System.IO.Path.Combine(Application.persistentDataPath, "PhotoAlbum"); }
+        }
+
+        /// <summary>An album photo joins the end of the photo strip, read from its file.</summary>
+        public void AddPhotoAlbumImage(string pImagePath)
+        {
+            TallenorAssetData item = new TallenorAssetData();
+            item.targetCategoryType = AssetCategoryType.Photo_AlbumImage;
+            item.targetIconPaths = new string[] { pImagePath };
+            this.listPhotoImageData.Add(item);
         }
 
         public int PhotoStudioCenterImageIndex { get; set; }

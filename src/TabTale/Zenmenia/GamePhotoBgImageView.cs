@@ -175,7 +175,7 @@ namespace TabTale.Zenmenia
 			// Crops the texture to the view's aspect like a cover fit: the longer axis is cut and
 			// the visible band is centred.
 			bool b = (selfImage.texture.height / (float)selfImage.texture.width > imageHeight / imageWidth);
-			Rect rect = selfImage.uvRect;
+			Rect rect = new Rect(0f, 0f, 1f, 1f);
 			if (b)
 			{
 				// E.g. a 1000x1000 texture in a 1366x768 view scales to 1366 high, so uv height is
