@@ -10,6 +10,9 @@ using TabTale;
 /// </summary>
 public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoomTools
 {
+    [Inject]
+    public IModalityManager modalityManager { get; set; }
+
     [SerializeField]
     private BedRoomReadProgress progress;
 
@@ -129,6 +132,11 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
         }
 
         progress.setPer(0);
+        if (!BedRoomData.Instance.hasKnowSingPrompt && !BedRoomData.Instance.showKnowSingPrompt)
+        {
+            modalityManager.Add(new AppModalHandle("Bedroom/SingPrompt", IModalMaskType.NonMasked), true);
+            BedRoomData.Instance.showKnowSingPrompt = true;
+        }
         StartCoroutine(beginListen());
     }
 

@@ -260,36 +260,25 @@ public class BedroomTests : IDisposable
     }
 
     [Fact]
-    public void AnUnlikedTeddyIsWantedInAnotherLookAndThenItsVariantPanelOpens()
+    public void AnUnlikedTeddyIsWantedInAnotherLookThenItsVariantPanelOpensAndTheChosenOneIsPlayedWithInItsLook()
     {
         using Harness game = new Harness();
         Room room = Enter(game);
+        Transform panel = room.tools.babyBearTool.transform;
 
         Drop(room, BedRoomToolType.BabyBear, BedRoomBabyIsLike.Unlike);
         Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
         Assert.Equal(BedRoomToolType.BabyBear, BedRoomData.Instance.currentWant.type);
         Ended(room, "common_refused_things");
         Assert.Equal(Vector3.one, room.tools.want.transform.localScale);
-        Assert.False(room.tools.babyBearTool.gameObject.activeSelf);
+        Assert.False(panel.gameObject.activeSelf);
         Ended(room, "common_want _things");
-        Assert.True(room.tools.babyBearTool.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void TheVariantPanelUsesTheChosenPacifierInItsLookAndHides()
-    {
-        using Harness game = new Harness();
-        Room room = Enter(game);
-        Transform panel = room.tools.pacifierTool.transform;
-        BedRoomData.Instance.currentWant = new BedRoomWantSomething(BedRoomToolType.Pacifier, 4);
-
-        BedRoomData.Instance.bedRoomShowWantPop.Dispatch(2);
-        Harness.Run(0.5f);
-        Click(panel.Find("Pacifier_4"));
+        Assert.True(panel.gameObject.activeSelf);
+        Click(panel.Find("BabyBear_4"));
         Click(panel.Find("Close"));
         Harness.Run(0.5f);
-        Assert.True(Plays(room.baby, BedRoomData.BED_SUCK_PACIFIER));
-        Assert.Same(Resources.Load<Texture>("bedroomItemsTextures/nipple/bedroom_nipple_004"), room.Toy("bedRoomPacifier").GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.True(Plays(room.baby, BedRoomData.BED_PLAYTEDDYBEAR));
+        Assert.Same(Resources.Load<Texture>("bedroomItemsTextures/bear/bedroom_teddy_bear_004"), room.Toy("bedRoomBear").GetComponent<SkinnedMeshRenderer>().material.mainTexture);
         Assert.False(panel.gameObject.activeSelf);
     }
 
@@ -354,13 +343,32 @@ public class BedroomTests : IDisposable
     }
 
     [Fact]
-    public void ReadingAloudRecordsTheVoiceForTenSecondsThenPlaysItBackWhileTheBabyListens()
+    public void ReadingAloudShowsTheSingPromptOnceRecordsTheVoiceForTenSecondsOrUntilClosedThenPlaysItBack()
     {
         using Harness game = new Harness();
+        Harness.Prefab("Bedroom/SingPrompt", typeof(SingPromptControl));
         Room room = Enter(game);
-        BedRoomReadProgress ring = OpenBook(room);
+        OpenBook(room);
         AudioSource playback = room.drag[BedRoomToolType.Book].GetComponent<AudioSource>();
 
+        Harness.Popup("SingPrompt").GetComponent<SingPromptControl>().onCloseClick();
+        Speak(0.3f, 4f);
+        Assert.True(BedRoomData.Instance.hasKnowSingPrompt);
+        Assert.Null(Harness.Popup("SingPrompt"));
+        Harness.Popup("BedRoomReadBook").GetComponent<BedRoomReadPopTool>().closeBtnClick();
+        Speak(0.3f, 1f);
+        Assert.Null(Harness.Popup("BedRoomReadBook"));
+        Assert.Null(Harness.Popup("SingPrompt"));
+        Assert.True(playback.isPlaying);
+        Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 2f / 1.4f, 4f / 1.4f);
+        Assert.True(Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
+        // The baby listens until the playback is over.
+        Harness.Run(2f);
+        Standby(room);
+        Harness.Run(0.5f);
+
+        BedRoomReadProgress ring = OpenBook(room);
+        Assert.NotNull(Harness.Popup("SingPrompt"));
         Speak(0.05f, 2f);
         Assert.True(Microphone.GetPosition(null) > 0);
         Assert.Equal(0f, ring.img.fillAmount);
@@ -372,22 +380,6 @@ public class BedroomTests : IDisposable
         Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 9.5f / 1.4f, 10.5f / 1.4f);
         Assert.True(Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
         Assert.True(Plays(room.Toy("bedRoomBook").GetComponent<Animator>(), BedRoomData.BED_BOOK_LISTEN));
-    }
-
-    [Fact]
-    public void TheReadBookCloseButtonEndsTheReadingEarlyAndPlaysBackWhatWasSaid()
-    {
-        using Harness game = new Harness();
-        Room room = Enter(game);
-        OpenBook(room);
-
-        Speak(0.3f, 4f);
-        Harness.Popup("BedRoomReadBook").GetComponent<BedRoomReadPopTool>().closeBtnClick();
-        Speak(0.3f, 1f);
-        Assert.Null(Harness.Popup("BedRoomReadBook"));
-        Assert.True(room.drag[BedRoomToolType.Book].GetComponent<AudioSource>().isPlaying);
-        Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 2f / 1.4f, 4f / 1.4f);
-        Assert.True(Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
     }
 
     [Fact]
