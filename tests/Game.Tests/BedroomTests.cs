@@ -259,26 +259,30 @@ public class BedroomTests : IDisposable
         Assert.Equal(mood - 0.1f, data.curMoodValue, 3);
     }
 
-    [Fact]
-    public void AnUnlikedTeddyIsWantedInAnotherLookThenItsVariantPanelOpensAndTheChosenOneIsPlayedWithInItsLook()
+    [Theory]
+    [InlineData(BedRoomToolType.Pacifier)]
+    [InlineData(BedRoomToolType.BabyBear)]
+    public void AnUnlikedPacifierOrTeddyIsWantedInAnotherLookThenItsVariantPanelOpensAndTheChosenOneIsUsedInItsLook(BedRoomToolType type)
     {
         using Harness game = new Harness();
         Room room = Enter(game);
-        Transform panel = room.tools.babyBearTool.transform;
+        bool pacifier = type == BedRoomToolType.Pacifier;
+        Transform panel = pacifier ? room.tools.pacifierTool.transform : room.tools.babyBearTool.transform;
 
-        Drop(room, BedRoomToolType.BabyBear, BedRoomBabyIsLike.Unlike);
+        Drop(room, type, BedRoomBabyIsLike.Unlike);
         Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
-        Assert.Equal(BedRoomToolType.BabyBear, BedRoomData.Instance.currentWant.type);
+        Assert.Equal(type, BedRoomData.Instance.currentWant.type);
         Ended(room, "common_refused_things");
         Assert.Equal(Vector3.one, room.tools.want.transform.localScale);
         Assert.False(panel.gameObject.activeSelf);
         Ended(room, "common_want _things");
         Assert.True(panel.gameObject.activeSelf);
-        Click(panel.Find("BabyBear_4"));
+        Click(panel.Find(type + "_4"));
         Click(panel.Find("Close"));
         Harness.Run(0.5f);
-        Assert.True(Plays(room.baby, BedRoomData.BED_PLAYTEDDYBEAR));
-        Assert.Same(Resources.Load<Texture>("bedroomItemsTextures/bear/bedroom_teddy_bear_004"), room.Toy("bedRoomBear").GetComponent<SkinnedMeshRenderer>().material.mainTexture);
+        Assert.True(Plays(room.baby, pacifier ? BedRoomData.BED_SUCK_PACIFIER : BedRoomData.BED_PLAYTEDDYBEAR));
+        Renderer toy = pacifier ? room.Toy("bedRoomPacifier").GetComponent<MeshRenderer>() : room.Toy("bedRoomBear").GetComponent<SkinnedMeshRenderer>();
+        Assert.Same(Resources.Load<Texture>(pacifier ? "bedroomItemsTextures/nipple/bedroom_nipple_004" : "bedroomItemsTextures/bear/bedroom_teddy_bear_004"), toy.material.mainTexture);
         Assert.False(panel.gameObject.activeSelf);
     }
 
