@@ -100,7 +100,7 @@ public class ClinicTests
         }
     }
 
-    /// <summary>Enters the Clinic scene, built as the scene file holds it.</summary>
+    /// <summary>Owns the clinic and enters its scene, built as the scene file holds it.</summary>
     static Clinic Enter()
     {
         Clinic s = new Clinic();
@@ -146,6 +146,7 @@ public class ClinicTests
             manager.animatorController = new RuntimeAnimatorController();
             root.SetActive(true);
         });
+        Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.Doctor), 1);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Clinic);
         Harness.Run(2f);
         s.finished = Harness.Record(Harness.Get<GameData>().clinicToolFinishedSignal);

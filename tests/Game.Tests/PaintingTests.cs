@@ -226,7 +226,7 @@ public class PaintingTests
     }
 
     [Fact]
-    public void UndoAndRedoStepThroughStrokesAndFillsAndTrashClearsTheCharacterOnYes()
+    public void UndoAndRedoStepThroughStrokesAndFillsANewStrokeDropsTheUndoneStepsARepeatedFillAddsNoneAndTrashClearsOnYes()
     {
         using Harness game = new Harness();
         GameManager painting = Open(game);
@@ -235,6 +235,7 @@ public class PaintingTests
         Stroke(new Vector2(100, 100), new Vector2(200, 150), new Vector2(300, 200));
         GameObject line = Contents(0).GetChild(0).gameObject;
         Events.ToolClickEvent(Find("Bucket"));
+        Stroke(new Vector2(400, 300));
         Stroke(new Vector2(400, 300));
 
         Events.UndoClickEvent();
@@ -249,6 +250,15 @@ public class PaintingTests
         Assert.Equal((Color.green, 2), (painting.drawingAreaImage.color, painting.drawingAreaImage.sortingOrder));
         Assert.False(redo.interactable);
 
+        // A stroke after an undo drops the undone steps.
+        Events.UndoClickEvent();
+        Events.UndoClickEvent();
+        Events.ToolClickEvent(Find("Brush"));
+        Stroke(new Vector2(300, 100), new Vector2(200, 150), new Vector2(100, 200));
+        Assert.Equal(1, Contents(0).childCount);
+        Assert.False(redo.interactable);
+        line = Contents(0).GetChild(0).gameObject;
+
         Events.ShowTrashConfirmDialog();
         GameObject yes = GameObject.Find("YesButton");
         Events.TrashConfirmDialogEvent(GameObject.Find("NoButton"));
@@ -260,26 +270,6 @@ public class PaintingTests
         Assert.Equal(0, Contents(0).childCount);
         Assert.Equal(Color.white, painting.drawingAreaImage.color);
         Assert.False(undo.interactable || yes.activeSelf);
-    }
-
-    [Fact]
-    public void AStrokeAfterAnUndoDropsTheUndoneStepsAndARepeatedFillAddsNoStep()
-    {
-        using Harness game = new Harness();
-        GameManager painting = Open(game);
-        Stroke(new Vector2(100, 100), new Vector2(200, 150), new Vector2(300, 200));
-        Events.UndoClickEvent();
-        Stroke(new Vector2(300, 100), new Vector2(200, 150), new Vector2(100, 200));
-        Assert.Equal(1, Contents(0).childCount);
-        Assert.False(GameObject.Find("RedoButton").GetComponent<Button>().interactable);
-
-        Events.ToolClickEvent(Find("Bucket"));
-        Stroke(new Vector2(400, 300));
-        Stroke(new Vector2(400, 300));
-        Events.UndoClickEvent();
-        Assert.Equal(Color.white, painting.drawingAreaImage.color);
-        Events.UndoClickEvent();
-        Assert.False(Contents(0).GetChild(0).gameObject.activeSelf);
     }
 
     [Fact]

@@ -271,49 +271,32 @@ public class ParkTests : IDisposable
         Assert.Equal(ParkToolType.None, ParkData.Instance.currentTool);
     }
 
-    [Fact]
-    public void TheCarouselSpeedsUpWithUpToFiveRightSwipesThenSlowsDownAndGivesTheButtonsBack()
+    /// <summary>Drags the ride to the baby and plays the baby's opening to its end.</summary>
+    static void Board(string ride, string opening)
     {
-        using Harness game = new Harness();
-        Enter();
-        int accepted = 0;
-        ParkData.Instance.parkShowDirNotice.AddListener((show, dir) => accepted += show ? 0 : 1);
-        DragTo("Carousel", Baby.position);
+        DragTo(ride, Baby.position);
         Harness.Run(1f);
-        Ended(Body, "park_carousel01");
-        Swipe(-300f);
-        Swipe(200f, 300f);
-        Assert.Equal(0, accepted);
-        for (int i = 0; i < 300 && accepted < 5; i++)
-        {
-            Swipe(300f, 50f);
-            Frames(6);
-        }
-        Swipe(300f);
-        Assert.Equal(5, accepted);
-        Assert.NotEqual(0f, Baby.localEulerAngles.y);
+        Ended(Body, opening);
+    }
 
-        Frames(1800);
-        Assert.True(Playing(Body, "park_carousel08_03") && Playing(Find<ParkCarouselControl>().ani, "carousel07"));
-        Assert.Equal(Vector3.zero, Baby.localEulerAngles);
-        Assert.False(Free(ParkToolType.Swing));
-        Ended(Body, "park_carousel07");
-        Assert.True(Free(ParkToolType.Swing));
+    /// <summary>The ride's last state ends: only then is the other ride free again.</summary>
+    static void Leave(string last, ParkToolType other)
+    {
+        Assert.False(Free(other));
+        Ended(Body, last);
+        Assert.True(Free(other));
     }
 
     [Fact]
-    public void LeftSwipesPushTheSwingHigherAndThreeTimesAtTheTopSendTheBabyOffAndBack()
+    public void LeftSwipesPushTheSwingUntilItSendsTheBabyOffAndUpToFiveRightSwipesSpeedUpTheCarouselEachGivingTheOtherBack()
     {
         using Harness game = new Harness();
         Enter();
-        DragTo("Swing", Baby.position);
-        Harness.Run(1f);
+        Board("Swing", "park_swing_02");
         ParkSwingControl swing = Find<ParkSwingControl>();
-        Ended(Body, "park_swing_02");
         Swipe(300f);
         Harness.Run(1f);
         Assert.Equal(0f, swing.rotationTarget.localEulerAngles.y);
-
         List<float> peaks = new List<float>();
         while (peaks.Count < 20 && !Playing(swing.ani, "park_swing_away_swing"))
         {
@@ -328,9 +311,26 @@ public class ParkTests : IDisposable
         Assert.True(Playing(Body, "park_swing_away_02"));
         Harness.Run(0.1f);
         Assert.Equal(new Vector3(-0.05f, 0.05f, 0.17f), Baby.localPosition);
-        Assert.False(Free(ParkToolType.Carousel));
-        Ended(Body, "park_swing_away_02");
-        Assert.True(Free(ParkToolType.Carousel));
+        Leave("park_swing_away_02", ParkToolType.Carousel);
+
+        int accepted = 0;
+        ParkData.Instance.parkShowDirNotice.AddListener((show, dir) => accepted += show ? 0 : 1);
+        Board("Carousel", "park_carousel01");
+        Swipe(-300f);
+        Swipe(200f, 300f);
+        Assert.Equal(0, accepted);
+        for (int i = 0; i < 300 && accepted < 5; i++)
+        {
+            Swipe(300f, 50f);
+            Frames(6);
+        }
+        Swipe(300f);
+        Assert.Equal(5, accepted);
+        Assert.NotEqual(0f, Baby.localEulerAngles.y);
+        Frames(1800);
+        Assert.True(Playing(Body, "park_carousel08_03") && Playing(Find<ParkCarouselControl>().ani, "carousel07"));
+        Assert.Equal(Vector3.zero, Baby.localEulerAngles);
+        Leave("park_carousel07", ParkToolType.Swing);
     }
 
     [Fact]

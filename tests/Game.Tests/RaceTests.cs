@@ -422,7 +422,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void AWinUnlocksHardAndTheAwardPanelCountsTheScoreThatBeatsTheRecord()
+    public void AWinUnlocksHardAndCountsTheScoreThatBeatsTheRecordHomeLeavesAndAHardLossRanksLastAndKeepsAHigherRecord()
     {
         using Harness game = new Harness();
         Race race = Run(game, ready: () => Harness.Get<GameRecordStateModel>().easyRecord = 100);
@@ -450,13 +450,16 @@ public class RaceTests
         Assert.Equal(record.easyRecord.ToString(), race.Ui<Text>("mFinishRecordNum").text);
         Assert.True(record.easyRecord > 100);
         Assert.True(race.Ui<GameObject>("mNewRecord").activeSelf);
-    }
 
-    [Fact]
-    public void AfterAWinHardCanBeChosenALossRanksLastAndKeepsAHigherRecordAndHomeLeaves()
-    {
-        using Harness game = new Harness();
-        Race race = Enter(game, ready: () => (Harness.Get<GameRecordStateModel>().CanShowHard, Harness.Get<GameRecordStateModel>().hardRecord) = (true, 1000000));
+        Click(GameButtonID.Race_ResultHome);
+        Harness.Run(2f);
+        Assert.Equal("Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(race.rider.GetComponent<Rigidbody>() == null && race.rider.transform.Find("race@car(Clone)") == null);
+
+        // Back in the race after the win, hard can be chosen; a loss there keeps the higher record.
+        (record.hardRecord, int easy) = (1000000, record.easyRecord);
+        Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Race);
+        Harness.Run(2f);
         Assert.False(race.Ui<GameObject>("mEasyTipHand").activeSelf);
         Click(GameButtonID.Race_ChooseHard);
         Harness.Run(4.5f);
@@ -469,44 +472,24 @@ public class RaceTests
         Assert.Equal("nicetry_titlebar", race.Ui<GameObject>("mFinishTitleBG").GetComponent<Image>().sprite.name);
         Assert.Equal("tips_no_03", race.Ui<GameObject>("mFinishGold").GetComponent<Image>().sprite.name);
         Assert.False(race.rider.GetComponent<Animator>().GetBool("Win"));
-        Assert.Equal(new[] { 1000000, 0 }, new[] { Harness.Get<GameRecordStateModel>().hardRecord, Harness.Get<GameRecordStateModel>().easyRecord });
+        Assert.Equal(new[] { 1000000, easy }, new[] { record.hardRecord, record.easyRecord });
         Assert.False(race.Ui<GameObject>("mNewRecord").activeSelf);
-
-        Click(GameButtonID.Race_ResultHome);
-        Harness.Run(2f);
-        Assert.Equal("Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.True(race.rider.GetComponent<Rigidbody>() == null && race.rider.transform.Find("race@car(Clone)") == null);
     }
 
-    /// <summary>The award panel of a race finished after two seconds.</summary>
-    static Race Finished(Harness game, Action ready = null)
+    /// <summary>The award panel of the running race, finished after two seconds.</summary>
+    static void Finish(Race race)
     {
-        Race race = Run(game, ready: ready);
         Harness.Run(1.5f);
         Meet(race, race.finish.transform);
         Harness.Run(5.5f);
-        return race;
     }
 
     [Fact]
-    public void ReplayStartsTheRaceAgainAtOnceWhenNoAdsIsOwned()
+    public void WithoutAPurchaseReplayWaitsForARewardedAdAndIsRefusedWhenNoneIsReadyWithNoAdsOwnedItStartsAtOnce()
     {
         using Harness game = new Harness();
-        Race race = Finished(game, () => Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.NoAds), 1));
-        GameRaceSceneManager first = race.manager;
-        Assert.Equal(Color.white, race.Ui<Image>("mRePlayBtn").color);
-
-        Click(GameButtonID.Race_ResultReplay);
-        Harness.Run(2f);
-        Assert.True(first == null && race.Ui<GameObject>("mChoosePanel").activeSelf);
-        Assert.NotNull(race.rider.transform.Find("race@car(Clone)"));
-    }
-
-    [Fact]
-    public void WithoutAPurchaseReplayWaitsForARewardedAdAndIsRefusedWhenNoneIsReady()
-    {
-        using Harness game = new Harness();
-        Race race = Finished(game);
+        Race race = Run(game);
+        Finish(race);
         GameRaceSceneManager first = race.manager;
         Assert.NotEqual(Color.white, race.Ui<Image>("mRePlayBtn").color);
         Click(GameButtonID.Race_ResultReplay);
@@ -518,5 +501,17 @@ public class RaceTests
         Click(GameButtonID.Race_ResultReplay);
         Harness.Run(2f);
         Assert.True(first == null && race.Ui<GameObject>("mChoosePanel").activeSelf);
+
+        // The ad is used up: NoAds owned, the next race's replay needs none.
+        Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.NoAds), 1);
+        first = race.manager;
+        Click(GameButtonID.Race_ChooseEasy);
+        Harness.Run(4.5f);
+        Finish(race);
+        Assert.Equal(Color.white, race.Ui<Image>("mRePlayBtn").color);
+        Click(GameButtonID.Race_ResultReplay);
+        Harness.Run(2f);
+        Assert.True(first == null && race.Ui<GameObject>("mChoosePanel").activeSelf);
+        Assert.NotNull(race.rider.transform.Find("race@car(Clone)"));
     }
 }
