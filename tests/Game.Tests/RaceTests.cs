@@ -457,7 +457,7 @@ public class RaceTests
         Assert.True(race.rider.GetComponent<Rigidbody>() == null && race.rider.transform.Find("race@car(Clone)") == null);
 
         // Back in the race after the win, hard can be chosen; a loss there keeps the higher record.
-        (record.hardRecord, int easy) = (1000000, record.easyRecord);
+        (record.hardRecord, record.easyRecord) = (1000000, 0);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Race);
         Harness.Run(2f);
         Assert.False(race.Ui<GameObject>("mEasyTipHand").activeSelf);
@@ -472,7 +472,7 @@ public class RaceTests
         Assert.Equal("nicetry_titlebar", race.Ui<GameObject>("mFinishTitleBG").GetComponent<Image>().sprite.name);
         Assert.Equal("tips_no_03", race.Ui<GameObject>("mFinishGold").GetComponent<Image>().sprite.name);
         Assert.False(race.rider.GetComponent<Animator>().GetBool("Win"));
-        Assert.Equal(new[] { 1000000, easy }, new[] { record.hardRecord, record.easyRecord });
+        Assert.Equal(new[] { 1000000, 0 }, new[] { record.hardRecord, record.easyRecord });
         Assert.False(race.Ui<GameObject>("mNewRecord").activeSelf);
     }
 
