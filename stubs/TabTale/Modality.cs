@@ -1,6 +1,7 @@
 // Stand-in for the SDK's modality manager: Add instantiates the popup prefab at the handle's
 // Resources path under the "DialogCanvas" object (its views register with the context at once, as
-// they wake, with the popup's AppModalView already on it), and AppModalView.Close destroys the popup and raises the handle's CloseCompleteEvent.
+// they wake, with the popup's AppModalView already on it), and AppModalView.Close destroys the
+// popup and raises the handle's CloseCompleteEvent.
 using System;
 using UnityEngine;
 

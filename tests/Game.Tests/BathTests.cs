@@ -383,7 +383,7 @@ public class BathTests
         System.Action tap = () => { Input.SetMouseButton(0, true); Harness.Run(0.05f); Input.SetMouseButton(0, false); Harness.Run(0.05f); };
         tap();
         Assert.False(character.GetCurrentAnimatorStateInfo(0).IsName("common_tap_head"));
-        Harness.Get<InventoryStateModel>().SetQuantity(StoreData.Instance.GetProductKey(GameProductId.Bath), 1);
+        Harness.Own(GameProductId.Bath);
         tap();
         Assert.True(character.GetCurrentAnimatorStateInfo(0).IsName("common_tap_head"));
 

@@ -176,7 +176,7 @@ public class CharacterTests
         Assert.False(data.GetExistRvButtonData("Hat_003_1"));
         Assert.True(hat.mLockekObj.activeSelf);
 
-        Harness.Get<InventoryStateModel>().SetQuantity(data.GetProductBundleIdentifier(GameProductId.AllItems), 1);
+        Harness.Own(GameProductId.AllItems);
         Assert.False(Item(Cloth("Hat_005_1", AssetCategoryType.DU_Hat, 5)).mLockekObj.activeSelf);
     }
 

@@ -146,7 +146,7 @@ public class ClinicTests
             manager.animatorController = new RuntimeAnimatorController();
             root.SetActive(true);
         });
-        Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.Doctor), 1);
+        Harness.Own(GameProductId.Doctor);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Clinic);
         Harness.Run(2f);
         s.finished = Harness.Record(Harness.Get<GameData>().clinicToolFinishedSignal);

@@ -138,7 +138,7 @@ public class ParkTests : IDisposable
         root = new GameObject("GameRoot").AddComponent<GameRoot>();
         Harness.Run(2f);
         Harness.Get<GameRecordStateModel>().nextDailyTime = DateTime.Now.AddHours(due ? -1 : 1);
-        if (!locked) Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.Park), 1);
+        if (!locked) Harness.Own(GameProductId.Park);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Park);
         Harness.Run(3f);
     }
@@ -226,8 +226,7 @@ public class ParkTests : IDisposable
     public void AfterADueInvitationLetTheBabyInParkBoughtInTheMiniStoreFreesTheTools()
     {
         using Harness game = new Harness();
-        GameObject mask = Harness.Prefab("Commons/Game_SceneLock_Popup", typeof(RectTransform), typeof(GameSceneLockMaskView));
-        Harness.Set(mask.GetComponent<GameSceneLockMaskView>(), "timeText", Part("Time", Part("Countdown", mask.transform, typeof(RectTransform)), typeof(RectTransform), typeof(Text)).GetComponent<Text>());
+        Harness.LockMaskPrefab();
         GameObject store = Harness.Prefab("Commons/Game_MiniStore_Popup", typeof(RectTransform), typeof(GameStorePopupView));
         Transform content = Part("Content", store.transform, typeof(RectTransform));
         Harness.Set(store.GetComponent<GameStorePopupView>(), "scaleParent", content.gameObject);

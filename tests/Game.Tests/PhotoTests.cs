@@ -24,7 +24,7 @@ public class PhotoTests
             Harness.Make("SceneManager", null, typeof(GamePhotoStudioSceneManager));
         });
         game.Start();
-        Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.Photobooth), 1);
+        Harness.Own(GameProductId.Photobooth);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.PhotoStudio);
         Harness.Run(2f);
         return game;
@@ -86,7 +86,8 @@ public class PhotoTests
         Assert.Equal(new[] { 0, x, -x }, Xs(slots));
         Assert.Same(Bg(6), Shown(slots[2]));
         // The wide picture after a square one is cut at its sides only.
-        Assert.Equal(new Rect((1 - width / CanvasRect().height / 2) / 2, 0, width / CanvasRect().height / 2, 1), slots[2].GetComponent<RawImage>().uvRect);
+        float cut = width / CanvasRect().height / 2;
+        Assert.Equal(new Rect((1 - cut) / 2, 0, cut, 1), slots[2].GetComponent<RawImage>().uvRect);
         Assert.Equal(0, data.PhotoStudioCenterImageIndex);
 
         Drag(ContinuousGesturePhase.Started, 0f);

@@ -503,7 +503,7 @@ public class RaceTests
         Assert.True(first == null && race.Ui<GameObject>("mChoosePanel").activeSelf);
 
         // The ad is used up: NoAds owned, the next race's replay needs none.
-        Harness.Get<InventoryStateModel>().SetQuantity(Harness.Get<GameData>().GetProductBundleIdentifier(GameProductId.NoAds), 1);
+        Harness.Own(GameProductId.NoAds);
         first = race.manager;
         Click(GameButtonID.Race_ChooseEasy);
         Harness.Run(4.5f);

@@ -172,8 +172,7 @@ public class StoreTests
     public void ALockedSceneKeepsItsMaskUntilTappedAndThenOffersTheMiniStore()
     {
         using Harness game = new Harness();
-        GameObject mask = Harness.Prefab("Commons/Game_SceneLock_Popup", typeof(RectTransform), typeof(GameSceneLockMaskView));
-        Harness.Set(mask.GetComponent<GameSceneLockMaskView>(), "timeText", Ui("Time", Ui("Countdown", mask.transform).transform, typeof(Text)).GetComponent<Text>());
+        Harness.LockMaskPrefab();
         game.Start();
         List<bool> miniStores = Harness.Record(Harness.Get<GameShowMiniStoreSignal>());
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Dress);
@@ -196,8 +195,7 @@ public class StoreTests
     public void InTheParkTheDailyInvitationCountsDownAndThenUnlocksIt()
     {
         using Harness game = new Harness();
-        GameObject mask = Harness.Prefab("Commons/Game_SceneLock_Popup", typeof(RectTransform), typeof(GameSceneLockMaskView));
-        Harness.Set(mask.GetComponent<GameSceneLockMaskView>(), "timeText", Ui("Time", Ui("Countdown", mask.transform).transform, typeof(Text)).GetComponent<Text>());
+        Harness.LockMaskPrefab();
         game.Start();
         GameRecordStateModel record = Harness.Get<GameRecordStateModel>();
         record.nextDailyTime = DateTime.Now.AddHours(1);
