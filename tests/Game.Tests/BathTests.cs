@@ -60,7 +60,7 @@ public class BathTests
 
     static PointerEventData At(Vector3 world)
     {
-        return new PointerEventData(EventSystem.current) { position = Camera.main.WorldToScreenPoint(world) };
+        return Harness.Pointer(Camera.main.WorldToScreenPoint(world));
     }
 
     /// <summary>Presses the tool and drags it onto that point of the world.</summary>
@@ -210,7 +210,7 @@ public class BathTests
         Assert.Same(slot, bath.bottles.transform.parent);
         Assert.Equal(Vector3.one, Done(bath.bottles));
         Assert.NotNull(slot.Find("Stars(Clone)"));
-        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("common_smile02"));
+        Assert.True(Harness.Plays(bath.Character, "common_smile02"));
         Assert.False(bath.Character.GetBool("Pao"));
     }
 
@@ -236,7 +236,7 @@ public class BathTests
         }
         Assert.Equal(Vector3.one, Done(bath.brush));
         Assert.True(bath.Character.GetBool("Change"));
-        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("common_smile02"));
+        Assert.True(Harness.Plays(bath.Character, "common_smile02"));
     }
 
     [Fact]
@@ -261,7 +261,7 @@ public class BathTests
         for (int i = 0; i < 45; i++) bath.wiper.OnDrag(At(body));
         Assert.Equal(0f, bath.traces.getWaterAlpha());
         Assert.Equal(Vector3.one, Done(bath.wiper));
-        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("common_smile02"));
+        Assert.True(Harness.Plays(bath.Character, "common_smile02"));
     }
 
     [Fact]
@@ -274,8 +274,8 @@ public class BathTests
 
         Drop(bath.duck, Position("DuckTarget"));
         Assert.False(bath.manager.noClick);
-        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("Duck"));
-        Assert.True(bath.duck.mDuckAinmator.GetCurrentAnimatorStateInfo(0).IsName("Duck"));
+        Assert.True(Harness.Plays(bath.Character, "Duck"));
+        Assert.True(Harness.Plays(bath.duck.mDuckAinmator, "Duck"));
         Harness.Run(4.1f);
         Assert.Same(slot, bath.duck.transform.parent);
         Assert.Equal(Vector3.one, Done(bath.duck));
@@ -294,9 +294,9 @@ public class BathTests
         Assert.False(bath.goggles.hand.activeSelf);
         Assert.False(bath.manager.noClick);
         Harness.Run(0.1f);
-        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("bathroom_dive"));
+        Assert.True(Harness.Plays(bath.Character, "bathroom_dive"));
         Assert.True(bath.Character.GetBool("Three"));
-        Assert.True(GameObject.Find("bathroom@dive").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("dive"));
+        Assert.True(Harness.Plays(GameObject.Find("bathroom@dive").GetComponent<Animator>(), "dive"));
         Harness.Run(7f);
         Assert.NotNull(bath.goggles.transform.parent.Find("Stars(Clone)"));
         Assert.Equal(-65f, bath.goggles.bg.transform.localPosition.x, 3);
@@ -322,7 +322,7 @@ public class BathTests
         Assert.Equal(new[] { "refuse" }, refused);
         Assert.True(foam.isHide());
         Assert.Equal(Vector3.zero, bath.bottles.transform.localPosition);
-        Assert.True(bath.Character.GetCurrentAnimatorStateInfo(0).IsName("refuse"));
+        Assert.True(Harness.Plays(bath.Character, "refuse"));
         Assert.False(bath.manager.noClick);
         Harness.Run(0.2f);
         Assert.Equal(70f, bath.ui.UIRight.transform.localPosition.x, 3);
@@ -382,10 +382,10 @@ public class BathTests
         Input.mousePosition = Camera.main.WorldToScreenPoint(Position("Bip001 Head"));
         System.Action tap = () => { Input.SetMouseButton(0, true); Harness.Run(0.05f); Input.SetMouseButton(0, false); Harness.Run(0.05f); };
         tap();
-        Assert.False(character.GetCurrentAnimatorStateInfo(0).IsName("common_tap_head"));
+        Assert.False(Harness.Plays(character, "common_tap_head"));
         Harness.Own(GameProductId.Bath);
         tap();
-        Assert.True(character.GetCurrentAnimatorStateInfo(0).IsName("common_tap_head"));
+        Assert.True(Harness.Plays(character, "common_tap_head"));
 
         foreach (TallenorUIDragView tool in new TallenorUIDragView[] { bath.brush, bath.bottles, bath.shower, bath.wiper, bath.duck })
             tool.transform.Find("Image_Done").localScale = Vector3.one;

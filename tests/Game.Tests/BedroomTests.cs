@@ -150,33 +150,24 @@ public class BedroomTests : IDisposable
         Harness.Run(0.5f);
     }
 
-    /// <summary>The state as the engine reports it to a state machine behaviour.</summary>
-    static AnimatorStateInfo At(Animator animator, string state, float normalizedTime)
-    {
-        animator.Play(state, 0, normalizedTime);
-        return animator.GetCurrentAnimatorStateInfo(0);
-    }
-
-    static bool Plays(Animator animator, string state) { return animator.GetCurrentAnimatorStateInfo(0).IsName(state); }
-
     /// <summary>The baby's state of that name plays to its end and is left.</summary>
     static void Ended(Room room, string state)
     {
-        new BedRoomAnimationEndController { animationName = state }.OnStateExit(room.baby, At(room.baby, state, 1f), 0);
+        new BedRoomAnimationEndController { animationName = state }.OnStateExit(room.baby, Harness.StateAt(room.baby, state, 1f), 0);
         Harness.Run(0.5f);
     }
 
     /// <summary>The baby's clip is over and the animator is back in standby, whose behaviour ends the tool's turn.</summary>
     static void Standby(Room room)
     {
-        new BedRoomStandbyAnimationController().OnStateEnter(room.baby, At(room.baby, BedRoomData.COMMON_STANDBY, 0f), 0);
+        new BedRoomStandbyAnimationController().OnStateEnter(room.baby, Harness.StateAt(room.baby, BedRoomData.COMMON_STANDBY, 0f), 0);
     }
 
     /// <summary>The baby's radio-set clip reaches its end, so the radio is ready to be listened to.</summary>
     static void RadioSet(Room room)
     {
-        Assert.True(Plays(room.baby, BedRoomData.BED_RADIOSET));
-        new BedRoomAnimationOnceEndController { animationName = BedRoomData.BED_RADIOSET }.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_RADIOSET, 1f), 0);
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_RADIOSET));
+        new BedRoomAnimationOnceEndController { animationName = BedRoomData.BED_RADIOSET }.OnStateUpdate(room.baby, Harness.StateAt(room.baby, BedRoomData.BED_RADIOSET, 1f), 0);
         Harness.Run(0.5f);
     }
 
@@ -186,7 +177,7 @@ public class BedroomTests : IDisposable
         Application.platform = RuntimePlatform.Android;
         AndroidPermissionsWrapper.Instance.UserAllows = true;
         Drop(room, BedRoomToolType.Book, BedRoomBabyIsLike.Like);
-        new BedRoomListenBookStartController().OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_READBOOK, 0.9f), 0);
+        new BedRoomListenBookStartController().OnStateUpdate(room.baby, Harness.StateAt(room.baby, BedRoomData.BED_READBOOK, 0.9f), 0);
         return Harness.Popup("BedRoomReadBook").GetComponentInChildren<BedRoomReadProgress>();
     }
 
@@ -221,7 +212,7 @@ public class BedroomTests : IDisposable
             Assert.Equal(toy == "bedRoomBook", room.Toy(toy).activeSelf);
         }
         Assert.True(data.isProcessingAutoReduce);
-        Assert.True(Plays(room.pillow, BedRoomData.BED_PILLOW_GET_UP));
+        Assert.True(Harness.Plays(room.pillow, BedRoomData.BED_PILLOW_GET_UP));
         Assert.False(room.next.gameObject.activeSelf);
 
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
@@ -240,8 +231,8 @@ public class BedroomTests : IDisposable
         GameObject pacifier = room.Toy("bedRoomPacifier");
 
         Drop(room, BedRoomToolType.Pacifier, BedRoomBabyIsLike.Like);
-        Assert.True(Plays(room.baby, BedRoomData.BED_SUCK_PACIFIER));
-        Assert.True(Plays(pacifier.GetComponent<Animator>(), BedRoomData.PACIFIER));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_SUCK_PACIFIER));
+        Assert.True(Harness.Plays(pacifier.GetComponent<Animator>(), BedRoomData.PACIFIER));
         Assert.Same(Resources.Load<Texture>("bedroomItemsTextures/nipple/bedroom_nipple_003"), pacifier.GetComponent<MeshRenderer>().material.mainTexture);
         Assert.False(data.isProcessingAutoReduce);
         float mood = data.curMoodValue;
@@ -252,8 +243,8 @@ public class BedroomTests : IDisposable
         Harness.Run(0.5f);
 
         Drop(room, BedRoomToolType.BabyBear, BedRoomBabyIsLike.Throw);
-        Assert.True(Plays(room.baby, BedRoomData.BED_BABY_THROW_Bear));
-        Assert.True(Plays(room.Toy("bedRoomBear").GetComponent<Animator>(), BedRoomData.BED_THROW_BEAR));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_BABY_THROW_Bear));
+        Assert.True(Harness.Plays(room.Toy("bedRoomBear").GetComponent<Animator>(), BedRoomData.BED_THROW_BEAR));
         mood = data.curMoodValue;
         Standby(room);
         Assert.Equal(mood - 0.1f, data.curMoodValue, 3);
@@ -270,7 +261,7 @@ public class BedroomTests : IDisposable
         Transform panel = pacifier ? room.tools.pacifierTool.transform : room.tools.babyBearTool.transform;
 
         Drop(room, type, BedRoomBabyIsLike.Unlike);
-        Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
         Assert.Equal(type, BedRoomData.Instance.currentWant.type);
         Ended(room, "common_refused_things");
         Assert.Equal(Vector3.one, room.tools.want.transform.localScale);
@@ -280,7 +271,7 @@ public class BedroomTests : IDisposable
         Click(panel.Find(type + "_4"));
         Click(panel.Find("Close"));
         Harness.Run(0.5f);
-        Assert.True(Plays(room.baby, pacifier ? BedRoomData.BED_SUCK_PACIFIER : BedRoomData.BED_PLAYTEDDYBEAR));
+        Assert.True(Harness.Plays(room.baby, pacifier ? BedRoomData.BED_SUCK_PACIFIER : BedRoomData.BED_PLAYTEDDYBEAR));
         Renderer toy = pacifier ? room.Toy("bedRoomPacifier").GetComponent<MeshRenderer>() : room.Toy("bedRoomBear").GetComponent<SkinnedMeshRenderer>();
         Assert.Same(Resources.Load<Texture>(pacifier ? "bedroomItemsTextures/nipple/bedroom_nipple_004" : "bedroomItemsTextures/bear/bedroom_teddy_bear_004"), toy.material.mainTexture);
         Assert.False(panel.gameObject.activeSelf);
@@ -295,14 +286,14 @@ public class BedroomTests : IDisposable
         GameObject radio = room.Toy("bedRoomRadio");
 
         Drop(room, BedRoomToolType.Radio, BedRoomBabyIsLike.Like);
-        Assert.True(Plays(radio.GetComponent<Animator>(), BedRoomData.BED_RADIO_RISING));
+        Assert.True(Harness.Plays(radio.GetComponent<Animator>(), BedRoomData.BED_RADIO_RISING));
         RadioSet(room);
-        Assert.True(Plays(room.baby, BedRoomData.BED_LAYDOWN_0));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_LAYDOWN_0));
         Assert.True(radio.GetComponent<ParticleSystem>().isPlaying);
         Assert.StartsWith("sleep_music_0", Assert.Single(sound.Playing(SoundLayer.Main)));
         Assert.Empty(sound.Playing(SoundLayer.Music));
-        new BedRoomSleepAnimationController { aniName = BedRoomData.BED_SLEEP_0 }.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_SLEEP_0, 2f), 0);
-        Assert.True(Plays(room.baby, BedRoomData.BED_SLEEP_2));
+        new BedRoomSleepAnimationController { aniName = BedRoomData.BED_SLEEP_0 }.OnStateUpdate(room.baby, Harness.StateAt(room.baby, BedRoomData.BED_SLEEP_0, 2f), 0);
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_SLEEP_2));
         Standby(room);
         Assert.Equal(new List<string> { "activities_music" }, sound.Playing(SoundLayer.Music));
         Harness.Run(0.5f);
@@ -310,8 +301,8 @@ public class BedroomTests : IDisposable
         Drop(room, BedRoomToolType.Radio, BedRoomBabyIsLike.Throw);
         RadioSet(room);
         BedroomThrowSomthingAnimationController hit = new BedroomThrowSomthingAnimationController { animationName = BedRoomData.BED_BABY_THROW_RADIO, hitTime = 0.4f };
-        hit.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_BABY_THROW_RADIO, 0.5f), 0);
-        hit.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_BABY_THROW_RADIO, 0.6f), 0);
+        hit.OnStateUpdate(room.baby, Harness.StateAt(room.baby, BedRoomData.BED_BABY_THROW_RADIO, 0.5f), 0);
+        hit.OnStateUpdate(room.baby, Harness.StateAt(room.baby, BedRoomData.BED_BABY_THROW_RADIO, 0.6f), 0);
         Assert.Single(GameObject.Find("DialogCanvas").transform.Cast<Transform>(), t => t.name == "Feed_BreakScreen_Popup(Clone)");
     }
 
@@ -325,7 +316,7 @@ public class BedroomTests : IDisposable
 
         Drop(room, BedRoomToolType.Radio, BedRoomBabyIsLike.Unlike);
         RadioSet(room);
-        Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_RADIO));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.COMMON_REFUSED_RADIO));
         string first = Assert.Single(sound.Playing(SoundLayer.Main));
         Click(panel.Find("nextBtn"));
         string second = Assert.Single(sound.Playing(SoundLayer.Main));
@@ -341,7 +332,7 @@ public class BedroomTests : IDisposable
 
         Click(panel.Find("closeBtn"));
         Harness.Run(0.5f);
-        Assert.True(Plays(room.baby, BedRoomData.BED_LAYDOWN_0));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_LAYDOWN_0));
         Assert.Equal(second, Assert.Single(sound.Playing(SoundLayer.Main)));
         Assert.False(panel.gameObject.activeSelf);
     }
@@ -365,7 +356,7 @@ public class BedroomTests : IDisposable
         Assert.Null(Harness.Popup("SingPrompt"));
         Assert.True(playback.isPlaying);
         Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 2f / 1.4f, 4f / 1.4f);
-        Assert.True(Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
         // The baby listens until the playback is over.
         Harness.Run(2f);
         Standby(room);
@@ -382,8 +373,8 @@ public class BedroomTests : IDisposable
         Assert.Null(Harness.Popup("BedRoomReadBook"));
         Assert.True(playback.isPlaying);
         Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 9.5f / 1.4f, 10.5f / 1.4f);
-        Assert.True(Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
-        Assert.True(Plays(room.Toy("bedRoomBook").GetComponent<Animator>(), BedRoomData.BED_BOOK_LISTEN));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
+        Assert.True(Harness.Plays(room.Toy("bedRoomBook").GetComponent<Animator>(), BedRoomData.BED_BOOK_LISTEN));
     }
 
     [Fact]
@@ -395,15 +386,15 @@ public class BedroomTests : IDisposable
         List<FeedFoodType> splats = Harness.Record(data.initCleanScreenFoodSignal);
 
         Drop(room, BedRoomToolType.FeedingBottle, BedRoomBabyIsLike.Like);
-        Assert.True(Plays(room.baby, BedRoomData.BED_FEED_MILK));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_FEED_MILK));
         Assert.Equal(BedRoomData.MILK, room.Toy("bedRoomBottle").GetComponent<Animation>().lastPlayedClip.name);
         Standby(room);
         Harness.Run(0.5f);
 
         Drop(room, BedRoomToolType.FeedingBottle, BedRoomBabyIsLike.Throw);
-        Assert.True(Plays(room.baby, BedRoomData.BED_BABY_THROW_MILK));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_BABY_THROW_MILK));
         Assert.True(room.tools.milkParticle.isPlaying);
-        new BedroomThrowSomthingAnimationController { animationName = BedRoomData.BED_BABY_THROW_MILK, hitTime = 0.5f }.OnStateUpdate(room.baby, At(room.baby, BedRoomData.BED_BABY_THROW_MILK, 0.5f), 0);
+        new BedroomThrowSomthingAnimationController { animationName = BedRoomData.BED_BABY_THROW_MILK, hitTime = 0.5f }.OnStateUpdate(room.baby, Harness.StateAt(room.baby, BedRoomData.BED_BABY_THROW_MILK, 0.5f), 0);
         Assert.Equal(new[] { FeedFoodType.Milk }, splats);
         float mood = data.curMoodValue;
         Standby(room);
@@ -423,7 +414,7 @@ public class BedroomTests : IDisposable
         Transform dialogs = room.tools.dialogUIParent.transform;
 
         Drop(room, BedRoomToolType.FeedingBottle, BedRoomBabyIsLike.Unlike);
-        Assert.True(Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.COMMON_REFUSED_THINGS));
         Ended(room, "common_refused_things");
         Assert.StartsWith("kitchen_milk_powder_00", room.tools.want.icon.sprite.name);
         Assert.Empty(dialogs.Cast<Transform>());
@@ -432,7 +423,7 @@ public class BedroomTests : IDisposable
 
         Harness.Get<GameData>().FeedMiniGameOverSignal.Dispatch(FeedFoodType.Milk);
         Harness.Run(0.5f);
-        Assert.True(Plays(room.baby, BedRoomData.BED_FEED_MILK));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.BED_FEED_MILK));
         Assert.False(room.tools.want.gameObject.activeSelf);
     }
 
@@ -467,11 +458,11 @@ public class BedroomTests : IDisposable
         for (int i = 0; i < 3; i++)
         {
             Click(room.head);
-            Assert.True(Plays(room.baby, ParkData.COMMON_TAP_HEAD_1));
+            Assert.True(Harness.Plays(room.baby, ParkData.COMMON_TAP_HEAD_1));
             Harness.Run(0.2f);
         }
         Click(room.head);
-        Assert.True(Plays(room.baby, ParkData.COMMON_TAP_FALL_DOWN_1));
+        Assert.True(Harness.Plays(room.baby, ParkData.COMMON_TAP_FALL_DOWN_1));
         Assert.False(room.head.gameObject.activeSelf);
     }
 
@@ -512,7 +503,7 @@ public class BedroomTests : IDisposable
         Assert.Equal(146f, room.rightBar.localPosition.x, 1);
 
         data.playAnimSignal.Dispatch("EatLolipop");
-        Assert.True(Plays(room.baby, BedRoomData.COMMON_EAT_LOLLIPOP));
+        Assert.True(Harness.Plays(room.baby, BedRoomData.COMMON_EAT_LOLLIPOP));
         data.lollipopDragSuccessSignal.Dispatch();
         Assert.Equal(0.5f, data.curMoodValue);
         Assert.False(room.next.gameObject.activeSelf);

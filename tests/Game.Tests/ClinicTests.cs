@@ -28,7 +28,7 @@ public class ClinicTests
         public GameObject this[string name] { get { return objects[name]; } }
         public Vector3 Pos(string name) { return objects[name].transform.position; }
         public Animator Character { get { return Harness.Get<GamePlayerDressController>().mCurCharacterController.GetComponent<Animator>(); } }
-        public bool Plays(string state) { return Character.GetCurrentAnimatorStateInfo(0).IsName(state); }
+        public bool Plays(string state) { return Harness.Plays(Character, state); }
     }
 
     /// <summary>A UI object with an image under the canvas (pixels: the canvas is scaled to a hundredth).</summary>
@@ -79,7 +79,7 @@ public class ClinicTests
 
     static PointerEventData At(Camera camera, Vector3 world)
     {
-        return new PointerEventData(EventSystem.current) { position = camera.WorldToScreenPoint(world) };
+        return Harness.Pointer(camera.WorldToScreenPoint(world));
     }
 
     /// <summary>Presses the tool and drags it to that point.</summary>

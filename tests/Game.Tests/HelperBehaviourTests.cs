@@ -76,10 +76,10 @@ public class HelperBehaviourTests
         LimitLoopAnimationController limit = new LimitLoopAnimationController { nextAnimation = new[] { "common_happy" }, loopTimes = 2, loopAniName = "common_cry", random = false };
         animator.Play("common_cry", 0, 1.5f);
         limit.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("common_cry"));
+        Assert.True(Harness.Plays(animator, "common_cry"));
         animator.Play("common_cry", 0, 2f);
         limit.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("common_happy"));
+        Assert.True(Harness.Plays(animator, "common_happy"));
 
         StandByRandomAnimationController standby = new StandByRandomAnimationController();
         List<bool> headArea = Harness.Record(ParkData.Instance.showParkHitHeadArea);
@@ -88,7 +88,7 @@ public class HelperBehaviourTests
         Assert.Equal(new[] { true }, headArea);
         animator.Play("common_standby", 0, 3f);
         standby.OnStateUpdate(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-        Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("common_standby"));
+        Assert.False(Harness.Plays(animator, "common_standby"));
         Assert.Equal(0f, animator.GetCurrentAnimatorStateInfo(0).normalizedTime);
         ParkData.Instance.showParkHitHeadArea.RemoveAllListeners();
     }

@@ -5,7 +5,6 @@ using Xunit;
 
 public class MainControllerTests
 {
-    static string Key(GameProductId id) { return StoreData.Instance.GetProductKey(id); }
 
     [Fact]
     public void ScenesStayLockedUntilBoughtAndAllSixPartsGrantTheFullVersion()
@@ -21,15 +20,15 @@ public class MainControllerTests
         Assert.False(main.IsItemLocked(GameProductId.None, null));
         Assert.Equal(10, main.GetItemCount(0));
 
-        billing.SetPurchased(Key(GameProductId.Bath));
+        billing.SetPurchased(Harness.ProductKey(GameProductId.Bath));
         Assert.False(main.IsSceneLocked(GameSceneID.Bath));
-        Assert.True(inventory.HasItem(Key(GameProductId.Bath)));
+        Assert.True(inventory.HasItem(Harness.ProductKey(GameProductId.Bath)));
         Assert.False(main.IsPurchased(GameProductId.FullVersion));
 
         foreach (GameProductId part in new[] { GameProductId.Park, GameProductId.Doctor, GameProductId.Photobooth, GameProductId.AllItems, GameProductId.NoAds })
-            inventory.SetQuantity(Key(part), 1);
+            inventory.SetQuantity(Harness.ProductKey(part), 1);
         Assert.True(main.IsPurchased(GameProductId.Park));
-        Assert.True(inventory.HasItem(Key(GameProductId.FullVersion)));
+        Assert.True(inventory.HasItem(Harness.ProductKey(GameProductId.FullVersion)));
         Assert.Equal(-1, main.GetItemCount(0));
     }
 

@@ -167,14 +167,7 @@ public class ParkTests : IDisposable
     /// <summary>The engine plays the state to its end and calls the behaviour that tells the park so.</summary>
     static void Ended(Animator animator, string state)
     {
-        new ParkAnimationEndController { animationName = state }.OnStateExit(animator, At(animator, state), 0);
-    }
-
-    /// <summary>The animator in that state, at that normalized time.</summary>
-    static AnimatorStateInfo At(Animator animator, string state, float time = 1f)
-    {
-        animator.Play(state, 0, time);
-        return animator.GetCurrentAnimatorStateInfo(0);
+        new ParkAnimationEndController { animationName = state }.OnStateExit(animator, Harness.StateAt(animator, state, 1f), 0);
     }
 
     /// <summary>Frames of a phone's 60 per second: a carousel lap gives a swipe back within a few degrees.</summary>
@@ -182,8 +175,6 @@ public class ParkTests : IDisposable
     {
         for (int i = 0; i < count; i++) EngineLoop.Frame(1f / 60f);
     }
-
-    static bool Playing(Animator animator, string state) { return animator.GetCurrentAnimatorStateInfo(0).IsName(state); }
 
     static Animator Body { get { return Baby.GetComponent<Animator>(); } }
 
@@ -194,7 +185,7 @@ public class ParkTests : IDisposable
     static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
     /// <summary>The engine calls the behaviour of the animator's state as that state runs on (update) or is left.</summary>
-    static void Update(StateMachineBehaviour behaviour, Animator animator, string state, float time = 1f) { behaviour.OnStateUpdate(animator, At(animator, state, time), 0); }
+    static void Update(StateMachineBehaviour behaviour, Animator animator, string state, float time = 1f) { behaviour.OnStateUpdate(animator, Harness.StateAt(animator, state, time), 0); }
 
     static Transform Baby { get { return Harness.Get<GamePlayerDressController>().mCharacterTrans; } }
 
@@ -297,7 +288,7 @@ public class ParkTests : IDisposable
         Harness.Run(1f);
         Assert.Equal(0f, swing.rotationTarget.localEulerAngles.y);
         List<float> peaks = new List<float>();
-        while (peaks.Count < 20 && !Playing(swing.ani, "park_swing_away_swing"))
+        while (peaks.Count < 20 && !Harness.Plays(swing.ani, "park_swing_away_swing"))
         {
             Swipe(-300f, 20f);
             peaks.Add(0f);
@@ -306,8 +297,8 @@ public class ParkTests : IDisposable
         }
         Assert.True(peaks[3] > peaks[2] && peaks[2] > peaks[1]);
         Assert.InRange(peaks.Max(), 170f, 180f);
-        new ParkAnimationEnterController { aniName = "park_swing_away_swing" }.OnStateEnter(swing.ani, At(swing.ani, "park_swing_away_swing", 0f), 0);
-        Assert.True(Playing(Body, "park_swing_away_02"));
+        new ParkAnimationEnterController { aniName = "park_swing_away_swing" }.OnStateEnter(swing.ani, Harness.StateAt(swing.ani, "park_swing_away_swing", 0f), 0);
+        Assert.True(Harness.Plays(Body, "park_swing_away_02"));
         Harness.Run(0.1f);
         Assert.Equal(new Vector3(-0.05f, 0.05f, 0.17f), Baby.localPosition);
         Leave("park_swing_away_02", ParkToolType.Carousel);
@@ -327,7 +318,7 @@ public class ParkTests : IDisposable
         Assert.Equal(5, accepted);
         Assert.NotEqual(0f, Baby.localEulerAngles.y);
         Frames(1800);
-        Assert.True(Playing(Body, "park_carousel08_03") && Playing(Find<ParkCarouselControl>().ani, "carousel07"));
+        Assert.True(Harness.Plays(Body, "park_carousel08_03") && Harness.Plays(Find<ParkCarouselControl>().ani, "carousel07"));
         Assert.Equal(Vector3.zero, Baby.localEulerAngles);
         Leave("park_carousel07", ParkToolType.Swing);
     }
@@ -359,7 +350,7 @@ public class ParkTests : IDisposable
         DragTo("IceHand/Towel", face);
         Assert.Equal(205, (int)Math.Round(ice.iceFallFace1.GetComponent<MeshRenderer>().material.color.a * 255));
         for (int i = 0; i < 7; i++) Trigger("IceHand/Towel").OnDrag(Harness.Pointer(Camera.main.WorldToScreenPoint(face)));
-        Assert.True(ParkData.Instance.hasClearFace && Playing(Body, "common_happy"));
+        Assert.True(ParkData.Instance.hasClearFace && Harness.Plays(Body, "common_happy"));
         Harness.Run(1f);
         Assert.False(ice.gameObject.activeSelf);
         Assert.True(Free(ParkToolType.Swing));
@@ -396,9 +387,9 @@ public class ParkTests : IDisposable
             Assert.Equal(given, ParkData.Instance.getBalloonCount);
             Assert.Equal(given == 1, balloons.balloon1.activeSelf);
         }
-        Assert.True(balloons.balloon5.activeSelf && Playing(balloons.hydrogenAni, "balloon_out"));
+        Assert.True(balloons.balloon5.activeSelf && Harness.Plays(balloons.hydrogenAni, "balloon_out"));
         Update(new ParkAnimationUpdateController { animationName = "park_balloonE01" }, Body, "park_balloonE01");
-        Assert.True(Playing(Body, "park_fly_up"));
+        Assert.True(Harness.Plays(Body, "park_fly_up"));
         Ended(Body, "park_drop_down");
         foreach (ParkBallBoonPiecesControl piece in balloons.explosiveObj.GetComponentsInChildren<ParkBallBoonPiecesControl>())
         {
@@ -424,7 +415,7 @@ public class ParkTests : IDisposable
         for (int round = 1; round <= 3; round++)
         {
             Update(jumping, Body, "park_jump", 2f);
-            Assert.True(Playing(Body, "park_want_fill_bouncer"));
+            Assert.True(Harness.Plays(Body, "park_want_fill_bouncer"));
             Harness.Run(0.5f);
             if (round == 1)
             {
@@ -438,14 +429,14 @@ public class ParkTests : IDisposable
                 pump.SendMessage("OnMouseDown");
                 Assert.Equal(press, ParkData.Instance.jumpFillOnceTimes);
                 Harness.Run(1f);
-                new ParkAnimationJumpPumpUpdateController().OnStateExit(bouncer.fillAni, At(bouncer.fillAni, "jump_pump_press"), 0);
+                new ParkAnimationJumpPumpUpdateController().OnStateExit(bouncer.fillAni, Harness.StateAt(bouncer.fillAni, "jump_pump_press", 1f), 0);
             }
             Assert.Equal(1f + 0.15f * round, bouncer.bed.transform.localScale.x, 3);
-            Assert.True(Playing(Body, "park_jump"));
-            jumping.OnStateExit(Body, At(Body, "park_jump"), 0);
+            Assert.True(Harness.Plays(Body, "park_jump"));
+            jumping.OnStateExit(Body, Harness.StateAt(Body, "park_jump", 1f), 0);
         }
         Update(jumping, Body, "park_jump", 2f);
-        Assert.True(Playing(Body, "park_jump_fly") && bouncer.explosive.activeSelf);
+        Assert.True(Harness.Plays(Body, "park_jump_fly") && bouncer.explosive.activeSelf);
         Assert.Equal(Vector3.one, bouncer.bed.transform.localScale);
         Update(new ParkAnimationUpdateController { animationName = "bouncer_explosive" }, bouncer.jumpAni, "bouncer_explosive");
         foreach (ParkJumpPiecesControl piece in bouncer.explosive.GetComponentsInChildren<ParkJumpPiecesControl>())
@@ -455,7 +446,7 @@ public class ParkTests : IDisposable
             Harness.Run(1.2f);
         }
         Assert.False(bouncer.gameObject.activeSelf);
-        Assert.True(Free(ParkToolType.Swing) && Playing(Body, "common_standby"));
+        Assert.True(Free(ParkToolType.Swing) && Harness.Plays(Body, "common_standby"));
     }
 
     [Fact]
@@ -483,12 +474,12 @@ public class ParkTests : IDisposable
         Assert.Null(ParkData.Instance.currentWant);
         Assert.False(want.gameObject.activeSelf);
 
-        new ParkOnAnimationWantController { type = ParkToolType.Swing }.OnStateEnter(Body, At(Body, "park_want_swing", 0f), 0);
+        new ParkOnAnimationWantController { type = ParkToolType.Swing }.OnStateEnter(Body, Harness.StateAt(Body, "park_want_swing", 0f), 0);
         Assert.True(manager.dirNoticControl.gameObject.activeSelf && want.ico_4.gameObject.activeSelf);
         Assert.Equal(Vector3.one, manager.dirNoticControl.rect.localScale);
         Harness.Run(1f);
         Assert.True(manager.dirNoticControl.handRect.anchoredPosition.x < -300f);
-        new ParkOnAnimationWantController { type = ParkToolType.Carousel }.OnStateEnter(Body, At(Body, "park_carousel02", 0f), 0);
+        new ParkOnAnimationWantController { type = ParkToolType.Carousel }.OnStateEnter(Body, Harness.StateAt(Body, "park_carousel02", 0f), 0);
         Assert.Equal(new Vector3(-1f, 1f, 1f), manager.dirNoticControl.rect.localScale);
         Assert.True(want.ico_3.gameObject.activeSelf && !want.ico_4.gameObject.activeSelf);
     }
@@ -504,22 +495,22 @@ public class ParkTests : IDisposable
         for (int tap = 0; tap < 3; tap++)
         {
             Trigger("Head").OnPointerClick(Harness.Pointer(Vector3.zero));
-            Assert.True(Playing(Body, "common_tap_head"));
+            Assert.True(Harness.Plays(Body, "common_tap_head"));
         }
         Trigger("Head").OnPointerClick(Harness.Pointer(Vector3.zero));
-        Assert.True(Playing(Body, "common_tap_fall_down02") && !Shown("Head"));
+        Assert.True(Harness.Plays(Body, "common_tap_fall_down02") && !Shown("Head"));
 
         data.SetMoodValueSignal.Dispatch(0.3f);
-        Assert.True(Playing(Body, "common_speak"));
+        Assert.True(Harness.Plays(Body, "common_speak"));
         ParkStandby1AnimationController standby = new ParkStandby1AnimationController { isName = "common_standby" };
-        standby.OnStateEnter(Body, At(Body, "common_standby", 0f), 0);
+        standby.OnStateEnter(Body, Harness.StateAt(Body, "common_standby", 0f), 0);
         Trigger("Head").OnPointerClick(Harness.Pointer(Vector3.zero));
-        Assert.True(Playing(Body, "common_tap_head_1"));
+        Assert.True(Harness.Plays(Body, "common_tap_head_1"));
         Update(standby, Body, "common_standby");
-        Assert.False(Playing(Body, "common_standby"));
+        Assert.False(Harness.Plays(Body, "common_standby"));
         data.SetMoodValueSignal.Dispatch(0.8f);
         Update(standby, Body, "common_standby");
-        Assert.True(Playing(Body, "common_standby"));
+        Assert.True(Harness.Plays(Body, "common_standby"));
 
         data.SetMoodValueSignal.Dispatch(0f);
         Harness.Run(0.5f);
@@ -527,7 +518,7 @@ public class ParkTests : IDisposable
         Assert.Equal(146f, manager.rightBarRect.anchoredPosition.x, 1);
         Assert.False(Shown("Head"));
         data.endDragLollipopSignal.Dispatch();
-        Assert.True(Playing(Body, "common_cry"));
+        Assert.True(Harness.Plays(Body, "common_cry"));
         data.lollipopDragSuccessSignal.Dispatch();
         data.lollipopDragSuccessSignal.Dispatch();
         Assert.True(manager.nextButton.gameObject.activeSelf);

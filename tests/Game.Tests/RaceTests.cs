@@ -246,7 +246,7 @@ public class RaceTests
         Assert.True(Speed(race) > 1f);
     }
 
-    static bool Playing(Component thing, string state) { return thing.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
+    static bool Playing(Component thing, string state) { return Harness.Plays(thing.GetComponent<Animator>(), state); }
 
     [Fact]
     public void ACandyCountsAndFillsTheMeterABananaOrABarrierSlowsTheRiderDownForAWhile()

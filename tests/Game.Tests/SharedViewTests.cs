@@ -16,7 +16,7 @@ public class SharedViewTests
         return Harness.Make("Canvas_UI", camera.transform, typeof(RectTransform)).transform;
     }
 
-    static PointerEventData Pointer(float x, float y) { return new PointerEventData(EventSystem.current) { position = new Vector2(x, y) }; }
+    static PointerEventData Pointer(float x, float y) { return Harness.Pointer(new Vector2(x, y)); }
 
     [Fact]
     public void AButtonGrowsWhilePressedClicksAndSnapsBackAfterADrag()

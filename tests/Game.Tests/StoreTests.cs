@@ -9,7 +9,6 @@ using Xunit;
 
 public class StoreTests
 {
-    static string Key(GameProductId id) { return StoreData.Instance.GetProductKey(id); }
     static Text Label(string name) { return Harness.Make(name, null, typeof(Text)).GetComponent<Text>(); }
     static GameObject Ui(string name, Transform parent, params Type[] components) { return Harness.Make(name, parent, new[] { typeof(RectTransform) }.Concat(components).ToArray()); }
 
@@ -21,7 +20,7 @@ public class StoreTests
         BillingService billing = (BillingService)Harness.Get<IBillingService>();
         NetworkCheck network = Harness.Get<NetworkCheck>();
         InventoryStateModel inventory = Harness.Get<InventoryStateModel>();
-        billing.SetPrice(Key(GameProductId.Park), "$2.99");
+        billing.SetPrice(Harness.ProductKey(GameProductId.Park), "$2.99");
         Text price = Label("Price");
         GameBuyButtonView button = Harness.Woken<GameBuyButtonView>("Park", null, ("targetProductId", GameProductId.Park), ("price", price));
         Func<int> refreshed = Harness.Count(Harness.Get<RequestRefreshButtonRvSignal>());
@@ -32,12 +31,12 @@ public class StoreTests
         Assert.Equal(1, network.NoConnectionPopupsShown);
         network.Connected = true;
         button.OnPointerClick(null);
-        Assert.False(inventory.HasItem(Key(GameProductId.Park)));
+        Assert.False(inventory.HasItem(Harness.ProductKey(GameProductId.Park)));
 
         billing.SucceedNextPurchase();
         button.OnPointerClick(null);
-        Assert.True(inventory.HasItem(Key(GameProductId.Park)));
-        Assert.False(inventory.HasItem(Key(GameProductId.FullVersion)));
+        Assert.True(inventory.HasItem(Harness.ProductKey(GameProductId.Park)));
+        Assert.False(inventory.HasItem(Harness.ProductKey(GameProductId.FullVersion)));
         Assert.Equal("Unlocked", price.text);
         Assert.Equal(1, refreshed());
         button.OnPointerClick(null);
@@ -53,7 +52,7 @@ public class StoreTests
         BillingService billing = (BillingService)Harness.Get<IBillingService>();
         InventoryStateModel inventory = Harness.Get<InventoryStateModel>();
         foreach (GameProductId part in new[] { GameProductId.Park, GameProductId.Bath, GameProductId.Doctor, GameProductId.Photobooth, GameProductId.AllItems })
-            inventory.SetQuantity(Key(part), 1);
+            inventory.SetQuantity(Harness.ProductKey(part), 1);
         Text name = Label("Name");
         GameNoAdsButtonView noAds = Harness.Woken<GameNoAdsButtonView>("NoAds", null, ("targetProductId", GameProductId.NoAds), ("storeType", StoreType.Mini), ("price", Label("Price")), ("Name", name));
         Func<int> closed = Harness.Count(Harness.Get<StorePopupCloseSignal>());
@@ -62,11 +61,11 @@ public class StoreTests
         billing.SucceedNextPurchase();
         noAds.OnPointerClick(null);
         Assert.Equal("No Ads", name.text);
-        Assert.True(inventory.HasItem(Key(GameProductId.FullVersion)));
+        Assert.True(inventory.HasItem(Harness.ProductKey(GameProductId.FullVersion)));
 
         GameBuyButtonView mini = Harness.Woken<GameBuyButtonView>("Mini", null, ("targetProductId", GameProductId.NoAds), ("storeType", StoreType.Mini), ("price", Label("Price")));
         billing.SucceedNextPurchase();
-        inventory.SetQuantity(Key(GameProductId.NoAds), 0);
+        inventory.SetQuantity(Harness.ProductKey(GameProductId.NoAds), 0);
         mini.OnPointerClick(null);
         Assert.Equal(1, closed());
 
@@ -96,7 +95,7 @@ public class StoreTests
         Harness.Set(store.GetComponent<MainStoreManager>(), "centerPanel", Ui("Center", store.transform).GetComponent<RectTransform>());
         Harness.Set(store.GetComponent<MainStoreManager>(), "m_PosLeftBottom", Ui("Corner", store.transform));
         game.Start();
-        ((BillingService)Harness.Get<IBillingService>()).SetPurchased(Key(GameProductId.Bath));
+        ((BillingService)Harness.Get<IBillingService>()).SetPurchased(Harness.ProductKey(GameProductId.Bath));
         Func<int> prices = Harness.Count(Harness.Get<RequestUpdatePriceSignal>());
 
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Store);
@@ -107,7 +106,7 @@ public class StoreTests
         Assert.False(shown.Find("God").gameObject.activeSelf);
 
         EventTriggerClick(shown.Find("Restore"));
-        Assert.True(Harness.Get<InventoryStateModel>().HasItem(Key(GameProductId.Bath)));
+        Assert.True(Harness.Get<InventoryStateModel>().HasItem(Harness.ProductKey(GameProductId.Bath)));
         Assert.Equal(2, prices());
 
         EventTriggerClick(shown.Find("Close"));
@@ -137,7 +136,7 @@ public class StoreTests
         Harness.Run(0.1f);
         Assert.Equal(new[] { (GameProductId.Doctor, 0), (GameProductId.Doctor, 1) }, results);
         Assert.Equal(1, after);
-        Assert.Equal(2, Harness.Get<InventoryStateModel>().GetQuantity(Key(GameProductId.Doctor)));
+        Assert.Equal(2, Harness.Get<InventoryStateModel>().GetQuantity(Harness.ProductKey(GameProductId.Doctor)));
     }
 
     [Fact]
