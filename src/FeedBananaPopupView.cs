@@ -63,6 +63,8 @@ public class FeedBananaPopupView : GameView
 
     private bool miniGameFinished = false;
     private bool handledTool = false;
+    // When the idle hint is due; each start of the wait moves it for every running copy.
+    private float tipTimeCount;
     private int curPeelStepIndex = 0;
     private int curSliceStepIndex = 0;
 
@@ -221,19 +223,18 @@ public class FeedBananaPopupView : GameView
 
     /// <summary>
     /// Waits unhandleTime seconds with no input, then shows one hint hand for the current stage. A
-    /// swipe or close sets handledTool, which stops the wait. Several copies can run at once,
-    /// because every swipe starts a new one.
+    /// close sets handledTool, which stops the wait. Several copies can run at once, because every
+    /// swipe starts a new one; they share the newest deadline, so a swipe restarts the wait and
+    /// the first copy to reach it shows the hint and ends them all.
     /// </summary>
     IEnumerator ShowTipAfterUnhandleTime() 
     {
-        float timeCount = Time.time + unhandleTime;
-        // Resetting this also stops the previous instances, which leave their loops on their next
-        // check only if nothing sets it again. In practice the newest instance wins.
+        tipTimeCount = Time.time + unhandleTime;
         handledTool = false;
         bool working = false;
         while (!handledTool)
         {           
-            if (timeCount < Time.time && !working)
+            if (tipTimeCount < Time.time && !working)
             {
                 switch (foodStatus)
                 {

@@ -20,6 +20,9 @@ public class FeedCleanScreenFoodPopupView : GameView {
     public float showPosX = 100f;
     public float hidePosX = -200f;
 
+    // Runtime copies of the food textures, destroyed with the popup.
+    List<Texture2D> foodTextureCopies = new List<Texture2D>();
+
     [Inject]
     public GameData gameData { get; set; }
 
@@ -44,6 +47,10 @@ public class FeedCleanScreenFoodPopupView : GameView {
 
     protected override void OnUnRegister()
     {
+        for (int i=0; i< foodTextureCopies.Count; i++)
+        {
+            Destroy(foodTextureCopies[i]);
+        }
         for (int i=0; i< allFoodImages.Count; i++)
         {
             allFoodImages[i] = null;
@@ -102,6 +109,7 @@ public class FeedCleanScreenFoodPopupView : GameView {
             Texture2D foodTexture2d = Resources.Load<Texture2D>(allFoodTextures.GetRandomItem());
             // A runtime copy of the loaded texture is assigned.
             foodTexture2d = (Texture2D)Instantiate(foodTexture2d);
+            foodTextureCopies.Add(foodTexture2d);
             allFoodImages[i].texture = foodTexture2d;
             allFoodImages[i].SetNativeSize();
         }

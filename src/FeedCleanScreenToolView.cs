@@ -140,9 +140,9 @@ public class FeedCleanScreenToolView : TallenorUIDragView
             }
         }
         recordTriggerPos = triggerTrans.position;
-        // Completion needs exactly three cleared images; with fewer than three listed, this never
-        // fires.
-        if (finishedImages.Count == 3)
+        // Completion needs three cleared images (one drag frame may clear several); with fewer
+        // than three listed, this never fires.
+        if (finishedImages.Count >= 3)
         {
             ProcessCompleteEvent();
         }
@@ -173,8 +173,8 @@ public class FeedCleanScreenToolView : TallenorUIDragView
     {
         //将3d坐标（in world Space)转换成相对于刮刮卡板的坐标
         Vector3 tTempPos = allCheckRawIamges[pIndex].transform.InverseTransformPoint(triggerTrans.position);
-        // Needs a readable Texture2D; the pixels are edited in place, so the shared asset itself
-        // changes.
+        // Needs a readable Texture2D; the pixels are edited in place, on the runtime copy that the
+        // popup made.
         mTargetTexture = allCheckRawIamges[pIndex].texture as Texture2D;
         //若点击点距离Drawing Board太远，则认为没有点击Drawing Board,所以不绘制
         if (Mathf.Abs(tTempPos.x) > mTargetTexture.width * 0.5f + brushSize.x * 0.5f || Mathf.Abs(tTempPos.y) > mTargetTexture.height * 0.5f + brushSize.y * 0.5f)
@@ -201,14 +201,13 @@ public class FeedCleanScreenToolView : TallenorUIDragView
 
         for (int i = 0; i < pp.Length; i++)
         {
-            // Alpha is a byte here, so the threshold 100/255 (about 0.39) counts only alpha 0 as
-            // cleared.
-            if (pp[i].a < 100 * 1f / 255)
+            // Alpha is a byte here: below 100 (about 0.39) counts as cleared.
+            if (pp[i].a < 100)
             {
                 pixelNum++;
             }
         }
-        // An image counts as cleared when more than 80% of its pixels are fully transparent.
+        // An image counts as cleared when more than 80% of its pixels are mostly transparent.
         if (pixelNum / (float)pp.Length > 0.8f)
         {
             return true;

@@ -82,6 +82,7 @@ public class FeedDragButtonView : TallenorUIDragView
 	protected override void OnUnRegister()
 	{
 	    refreshRvSignal.RemoveListener(InitStatus);
+	    rewardAdResultSignal.RemoveListener(RewardResultEvent);
 		base.OnUnRegister();
 	}
 	#endregion
@@ -105,8 +106,8 @@ public class FeedDragButtonView : TallenorUIDragView
 	        if (rvIsReady)
 	        {
 	            pluginManager.LogEvent("Rewarded_Videos_Available_Clicked", "Video", "Kitchen_" + foodType);
-	            // The listener is added on every press and removed only when a result arrives, so
-	            // repeated presses can stack listeners.
+	            // The listener is added on every press (the signal keeps it once) and removed when
+	            // a result arrives or the view unregisters.
 	            rewardAdResultSignal.AddListener(RewardResultEvent);
                 requestRvSignal.Dispatch(new GameElementData(GameElementType.State, foodType.ToString()));
 	            StopDragItem();

@@ -321,18 +321,18 @@ public class FeedIcecreamPopupView : GameView
                                         allChild[i].gameObject.layer = gameData.curFeedAddFoodParent.layer;
                                     }
                                     // Above 0.56 counts as the upper part and is listed first,
-                                    // else second; the name suffix with the list count ties taps
-                                    // back to the list.
+                                    // else second; the name suffix with the copy's instance id,
+                                    // which no other topping has, ties taps back to the list.
                                     if (hit.point.y > 0.56f)
                                     {
-                                        gameData.curFeedDragModelItem.name = gameData.curFeedDragModelItem.name + "_first_" + gameData.icecreamFirstPartFoods.Count;
-                                        addModelItem.name = addModelItem.name + "_first_" + gameData.icecreamFirstPartFoods.Count;
+                                        gameData.curFeedDragModelItem.name = gameData.curFeedDragModelItem.name + "_first_" + addModelItem.GetInstanceID();
+                                        addModelItem.name = addModelItem.name + "_first_" + addModelItem.GetInstanceID();
                                         gameData.icecreamFirstPartFoods.Add(addModelItem);
                                     }
                                     else
                                     {
-                                        gameData.curFeedDragModelItem.name = gameData.curFeedDragModelItem.name + "_second_" + gameData.icecreamSecondPartFoods.Count;
-                                        addModelItem.name = addModelItem.name + "_second_" + gameData.icecreamSecondPartFoods.Count;
+                                        gameData.curFeedDragModelItem.name = gameData.curFeedDragModelItem.name + "_second_" + addModelItem.GetInstanceID();
+                                        addModelItem.name = addModelItem.name + "_second_" + addModelItem.GetInstanceID();
                                         gameData.icecreamSecondPartFoods.Add(addModelItem);
                                     }
                                     gameData.curFeedDragModelItem = null;
@@ -369,9 +369,9 @@ public class FeedIcecreamPopupView : GameView
             case 1:
                 {
                         Vector3 tLocalEulerAngles = icecreamModel.transform.localEulerAngles;
-                            // Horizontal delta turns the model around y, scaled by frame time; a
-                            // faster frame rate turns it less for the same drag.
-                            tLocalEulerAngles.y -= pDeltaPos.x * Time.deltaTime * 30;
+                            // Horizontal delta turns the model around y, one degree a pixel
+                            // whatever the frame rate.
+                            tLocalEulerAngles.y -= pDeltaPos.x;
                         icecreamModel.transform.localEulerAngles = tLocalEulerAngles;
                         gameData.stopTipRotateSignal.Dispatch(true);
                     break;

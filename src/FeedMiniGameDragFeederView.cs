@@ -155,6 +155,7 @@ public class FeedMiniGameDragFeederView : TallenorUIDragView
 		this.gameData.feedStartUseItemSignal.RemoveListener (ProcessStartUseItemEvent);
 		this.gameData.feedTipHandFinishedSignal.RemoveListener(ProcessHandTipFinishedEvent);
 		this.refreshRvSignal.RemoveListener (this.InitStatus);
+		this.rewardAdResultSignal.RemoveListener (RewardResultEvent);
 		base.OnUnRegister ();
 	}
 	#endregion
@@ -246,7 +247,8 @@ public class FeedMiniGameDragFeederView : TallenorUIDragView
 			this.gameData.hideFeedTipHandSignal.Dispatch(2);
 			if (this.rvIsReady) {
 				this.pluginManager.LogEvent ("Rewarded_Videos_Available_Clicked", "Video", "Kitchen_" + this.itemName);
-				// The listener is removed in RewardResultEvent only for the matching item key.
+				// The listener is removed in RewardResultEvent only for the matching item key, or
+				// when the view unregisters.
 				rewardAdResultSignal.AddListener (RewardResultEvent);
 				GameElementData gameElementdata = new GameElementData (GameElementType.State, this.itemName, 0);
 				requestRvSignal.Dispatch (gameElementdata);
@@ -424,7 +426,7 @@ public class FeedMiniGameDragFeederView : TallenorUIDragView
 		if (!this.isUnLocked) {
 			this.rvIsReady = this.pluginManager.IsRvReady;
 			if (this.rvIsReady) {
-				this.pluginManager.LogEvent("Rewarded_Videos_Available_Impression" , "Video" , "Kitchen_11");
+				this.pluginManager.LogEvent("Rewarded_Videos_Available_Impression" , "Video" , "Kitchen_" + this.itemName);
 			}
 			lockUI.SetActive (!rvIsReady);
 			getfreeUI.SetActive (rvIsReady);

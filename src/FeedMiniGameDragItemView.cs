@@ -88,6 +88,7 @@ public class FeedMiniGameDragItemView : TallenorUIDragView
         gameData.feedTipHandFinishedSignal.RemoveListener(ProcessHandTipFinishedEvent);
 
         refreshRvSignal.RemoveListener(InitStatus);
+        rewardAdResultSignal.RemoveListener(RewardResultEvent);
 
         base.OnUnRegister();
     }
@@ -171,8 +172,8 @@ public class FeedMiniGameDragItemView : TallenorUIDragView
             {
                 StopDragItem();
                 pluginManager.LogEvent("Rewarded_Videos_Available_Clicked", "Video", "Kitchen_" + itemName);
-                // The listener is added for each request and removed in RewardResultEvent. A
-                // request whose result never arrives leaves the listener attached.
+                // The listener is added for each request and removed in RewardResultEvent, or
+                // when the view unregisters before the result arrives.
                 rewardAdResultSignal.AddListener(RewardResultEvent);
                 requestRvSignal.Dispatch(new GameElementData(GameElementType.State, itemName, 0));
             }
@@ -316,7 +317,7 @@ public class FeedMiniGameDragItemView : TallenorUIDragView
             rvIsReady = pluginManager.IsRvReady;
 
             if (rvIsReady)
-                pluginManager.LogEvent("Rewarded_Videos_Available_Impression", "Video", "Kitchen_11");
+                pluginManager.LogEvent("Rewarded_Videos_Available_Impression", "Video", "Kitchen_" + itemName);
 
             // The lock icon and the get-free badge are mutually exclusive: the badge shows only
             // while an ad is available.

@@ -99,6 +99,7 @@ public class FeedMiniGameDragModelView : TallenorUIDragView
         gameData.stopTipRotateSignal.RemoveListener(ProcessStopTipRotateEvent);
 
         refreshRvSignal.RemoveListener(InitStatus);
+        rewardAdResultSignal.RemoveListener(RewardResultEvent);
 
         base.OnUnRegister();
     }
@@ -317,7 +318,7 @@ public class FeedMiniGameDragModelView : TallenorUIDragView
             rvIsReady = pluginManager.IsRvReady;
 
             if (rvIsReady)
-                pluginManager.LogEvent("Rewarded_Videos_Available_Impression", "Video", "Kitchen_11");
+                pluginManager.LogEvent("Rewarded_Videos_Available_Impression", "Video", "Kitchen_" + itemName);
 
             lockUI.SetActive(!rvIsReady);
             getfreeUI.SetActive(rvIsReady);

@@ -226,11 +226,10 @@ public class FeedPorridgePopupView : GameView
                                 pAddItemTrans[i].gameObject.layer = gameData.curFeedAddFoodParent.layer;
                             }
 
-                            // The shared count suffix makes every placed topping's name unique,
-                            // which lets a tap find and remove exactly that one. For example, the
-                            // third topping gets "_2".
-                            gameData.curFeedDragModelItem.name += "_" + gameData.porridgeAddFoods.Count;
-                            pNewObj.name += "_" + gameData.porridgeAddFoods.Count;
+                            // The copy's instance id as suffix makes every placed topping's name
+                            // unique, which lets a tap find and remove exactly that one.
+                            gameData.curFeedDragModelItem.name += "_" + pNewObj.GetInstanceID();
+                            pNewObj.name += "_" + pNewObj.GetInstanceID();
                             gameData.porridgeAddFoods.Add(pNewObj);
                             gameData.curFeedDragModelItem = null;
                         }
@@ -255,9 +254,9 @@ public class FeedPorridgePopupView : GameView
             case 1:
                 {
                     var pEulerAngles = foodModel.transform.parent.localEulerAngles;
-                    // Horizontal drag turns the bowl around y. The rate is 30 per unit of delta
-                    // per second, scaled by deltaTime.
-                    pEulerAngles.y -= pDeltaPos.x * Time.deltaTime * 30f;
+                    // Horizontal drag turns the bowl around y, one degree a pixel of delta,
+                    // whatever the frame rate.
+                    pEulerAngles.y -= pDeltaPos.x;
                     foodModel.transform.parent.localEulerAngles = pEulerAngles;
 
                     gameData.stopTipRotateSignal.Dispatch(true);
@@ -266,7 +265,7 @@ public class FeedPorridgePopupView : GameView
                     // Vertical drag tilts the outer parent. The clamp to 325–359 assumes
                     // localEulerAngles x stays just below 360; a tilt that wraps past 0 would be
                     // snapped back to 325.
-                    pParentEulerAngles.x = Mathf.Clamp(pParentEulerAngles.x + pDeltaPos.y * Time.deltaTime * 15f, 325, 359f);
+                    pParentEulerAngles.x = Mathf.Clamp(pParentEulerAngles.x + pDeltaPos.y * 0.5f, 325, 359f);
                     foodModel.transform.parent.parent.localEulerAngles = pParentEulerAngles;
                 }
                 break;

@@ -841,8 +841,12 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		yield return new WaitForSeconds (0.33f);
 
 
-		mIsJump = false;
-		curJumpType = JumpType.None;
+		// A jump that ended early on a bridge leaves a new jump, still rising, to end itself.
+		if (curJumpType == JumpType.Down)
+		{
+			mIsJump = false;
+			curJumpType = JumpType.None;
+		}
 	}
 
 	private void JumpYChange (float value)
@@ -1161,11 +1165,13 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 				else
 				{
 					// While falling onto a bridge, the rider snaps to its top once the tween drops
-					// below it, and the jump ends early. The coroutine clears mIsJump again later.
+					// below it, and the jump ends early: its fall tween stops, so a new jump's height
+					// is its own.
 					if (mFontPosY < mColloderPosY)
 					{
 						pPosY = mColloderPosY;
 						mIsJump =false;
+						LeanTween.cancel(mCharacterRootTrans.gameObject);
 					}
 					else
 					{

@@ -104,11 +104,11 @@ public class GameRaceSceneTrackControl : GameView
 		// The upper bound is exclusive, so rocket rows fall in 1..num-3; row 0 is never a rocket.
 		int num2 = Random.Range(1, num - 2);
 		int num3 = -1;
-		// About a 25% chance of a second rocket row, redrawn until it differs from the first.
-		if (Random.Range(0, 100) < 25)
+		// About a 25% chance of a second rocket row, redrawn until it differs from the first; with
+		// num of 4 or less the range holds one value, so there is no second rocket.
+		if (num > 4 && Random.Range(0, 100) < 25)
 		{
 			num3 = Random.Range(1, num - 2);
-			// With num of 5 or less the range holds one value and this loop never ends.
 			while (num3 == num2)
 			{
 				num3 = Random.Range(1, num - 2);
@@ -165,7 +165,7 @@ public class GameRaceSceneTrackControl : GameView
 		int num = Mathf.CeilToInt(this.mTrackLength / 16f) - 1;
 		int num2 = Random.Range(1, num - 2);
 		int num3 = -1;
-		if (Random.Range(0, 100) < 25)
+		if (num > 4 && Random.Range(0, 100) < 25)
 		{
 			num3 = Random.Range(1, num - 2);
 			while (num3 == num2)

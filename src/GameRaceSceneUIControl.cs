@@ -603,7 +603,7 @@ public class GameRaceSceneUIControl : GameView {
         LeanTween.scale(mGetAwardUI,Vector3.zero,animTime);
 
         yield return new WaitForSeconds(animTime);
-        mGetAwardUI.SetActive(false);
+        mGetAwardPanel.SetActive(false);
 
         if (OnPropHideCallBackOnce != null)
         {
@@ -802,11 +802,13 @@ public class GameRaceSceneUIControl : GameView {
     }
 
     /// <summary>
-    /// Hides the whole guide panel and fires the one-shot close callback.
+    /// Hides the whole guide panel, makes the collapsed title hint whole again and fires the
+    /// one-shot close callback.
     /// </summary>
     private void GuideCallBack()
     {
         mGuidePanel.gameObject.SetActive(false);
+        mGuideTitle.localScale = Vector3.one;
 
         if (CloseGuideCallBack != null)
         {

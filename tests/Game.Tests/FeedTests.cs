@@ -304,6 +304,16 @@ public class FeedTests
         Assert.Empty(added);
         Assert.True(stuck == null);
 
+        // Two more, the first tapped away: a third takes no name still in use, so tapping it leaves the second.
+        Vector3[] spots = { new Vector3(20f, 0f, 0f), new Vector3(-20f, 0f, 0f), new Vector3(0f, 20f, 0f) };
+        Action<Vector3> tap = at => { Gesture("OnTap", new TapGesture { Position = OnModel(popup, model.position + at) }); Harness.Run(0.1f); };
+        DragTo(topping, OnModel(popup, model.position + spots[0]));
+        DragTo(topping, OnModel(popup, model.position + spots[1]));
+        tap(spots[0]);
+        DragTo(topping, OnModel(popup, model.position + spots[2]));
+        tap(spots[2]);
+        Assert.Single(added);
+
         Ok();
         Assert.Equal(new[] { food }, over);
     }
@@ -418,6 +428,18 @@ public class FeedTests
         }
         Harness.Run(0.5f);
         Assert.Equal(2, closed);
+
+        // Played again with four splats, all under the cloth: one drag frame clears them all and the screen closes.
+        clean.allFoodImages.Add(Harness.Make("Splat3", clean.transform, typeof(RectTransform), typeof(RawImage)).GetComponent<RawImage>());
+        modality.Add(new AppModalHandle("Kitchen/Feed_CleanScreen_Popup", IModalMaskType.NonMasked), true, false).CloseCompleteEvent += h => closed++;
+        Harness.Get<GameData>().initCleanScreenFoodSignal.Dispatch(FeedFoodType.Milk);
+        Harness.Run(0.5f);
+        tool = Find("Cloth").GetComponent<FeedCleanScreenToolView>();
+        tool.OnPointerDown(Harness.Pointer(Ui(tool.transform.position)));
+        tool.OnBeginDrag(Harness.Pointer(Ui(Find("Splat3").position)));
+        tool.OnDrag(Harness.Pointer(Ui(Find("Splat3").position)));
+        Harness.Run(0.5f);
+        Assert.Equal(3, closed);
     }
 
     [Fact]

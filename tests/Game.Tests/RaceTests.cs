@@ -17,6 +17,7 @@ public class RaceTests
         public GameRaceSceneManager manager;
         public GameRaceSceneUIControl ui;
         public GameObject finish;
+        public float length = 100;
 
         public GameCharacterController rider { get { return Harness.Get<GamePlayerDressController>().mCharacterController; } }
         public GameRaceAIPlayerController[] ais { get { return UnityEngine.Object.FindObjectsOfType<GameRaceAIPlayerController>(); } }
@@ -51,7 +52,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Builds the Race scene when it loads (its track from start to finish 100 long, the rows, the
+    /// Builds the Race scene when it loads (its track from start to finish race.length long, the rows, the
     /// bicycle, the camera rig and the UI), starts the game, marks the race as entered before
     /// unless firstRace, runs ready and enters the scene.
     /// </summary>
@@ -82,7 +83,7 @@ public class RaceTests
             Harness.Make("Main Camera", scene, typeof(Camera)).tag = "MainCamera";
             Harness.Make("race_waystart_001", scene);
             race.finish = Obstacle("race_wayfinal_001", scene, GameObstacleId.Finish).gameObject;
-            race.finish.transform.localPosition = new Vector3(0, 0, 100);
+            race.finish.transform.localPosition = new Vector3(0, 0, race.length);
             Transform rig = Harness.Make("race@camera", scene, typeof(Animation)).transform;
             Harness.Make("Dummy001", rig).transform.localPosition = new Vector3(0, 1.5f, -3);
             Harness.Make("Dummy002", rig).transform.localPosition = new Vector3(0, 0.5f, 2);
@@ -186,6 +187,12 @@ public class RaceTests
         Assert.Equal("1234", race.Ui<Text>("mEasyNum").text);
         Assert.Equal("567", race.Ui<Text>("mHardNum").text);
         Assert.True(race.Ui<GameObject>("mEasyTipHand").activeSelf);
+
+        // A short track has four rows or fewer of each kind, no room for a second rocket row: the scene still loads.
+        race.length = 60;
+        UnityEngine.Random.InitState(1);
+        for (int i = 0; i < 4; i++, Harness.Run(2f)) Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Race);
+        Assert.Equal(new[] { 4, 3 }, new[] { race.Ground("BarriersGround").transform.childCount, race.Ground("HardBarriersGround").transform.childCount });
     }
 
     [Fact]

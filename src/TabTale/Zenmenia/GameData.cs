@@ -1163,7 +1163,7 @@ namespace TabTale.Zenmenia
             }
             set
             {
-                this.recordStateModel.SetFirstEnteredScene(GameSceneID.Race, false);
+                this.recordStateModel.SetFirstEnteredScene(GameSceneID.Race, value);
             }
         }
 
@@ -1210,11 +1210,11 @@ namespace TabTale.Zenmenia
                 this.mIsFirstEnterRaceScene = value;
                 if (value)
                 {
-                    PlayerPrefs.SetInt("_IsFristEnterRace", 1);
+                    PlayerPrefs.SetInt("_IsFristEnterRace", 0);
                 }
                 else
                 {
-                    PlayerPrefs.SetInt("_IsFristEnterRace", 0);
+                    PlayerPrefs.SetInt("_IsFristEnterRace", 1);
                 }
             }
         }
