@@ -30,8 +30,8 @@ public class AutoDestroySelfTool : GameView
             return;
         }
 
-        // The sound is checked against the Music layer, not Main.
-        if (soundManager.IsLayerMuted(SoundLayer.Music))
+        // The effect's sound follows the Main layer's mute.
+        if (soundManager.IsLayerMuted(SoundLayer.Main))
         {
             GetComponent<AudioSource>().Stop();
         }

@@ -34,9 +34,8 @@ public class AutoEnableUIController : GameView
     {
         yield return new WaitForSeconds(enableTime);
         pluginManager.RecordVButtonEnableFlurry();
-        // Both this object and its parent are zeroed, but only the parent is tweened back, so this
-        // object stays at zero scale.
-        transform.localScale = Vector3.zero;
+        // This object is shown at full size while its parent pops in from zero.
+        transform.localScale = Vector3.one;
         transform.parent.localScale = Vector3.zero;
         // Cancels any running tween on the parent so the pop-in is not overridden.
         LeanTween.cancel(transform.parent.gameObject);

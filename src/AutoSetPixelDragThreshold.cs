@@ -18,12 +18,12 @@ public class AutoSetPixelDragThreshold : MonoBehaviour
     private float curValue = 5;
 	void Start ()
     {
-        if (EventSystem.current == null)
+        // A device that reports no dpi keeps the event system's own threshold.
+        if (EventSystem.current == null || Screen.dpi <= 0)
         {
             return;
         }
-        // Example: 0.5 cm at 326 dpi gives 0.5 * 326 / 2.54 = 64 pixels. If Screen.dpi is 0 the
-        // result is 0, which makes any movement count as a drag.
+        // Example: 0.5 cm at 326 dpi gives 0.5 * 326 / 2.54 = 64 pixels.
         curValue = (int)((dragThresholdCM * Screen.dpi) / inchToCm);
         EventSystem.current.pixelDragThreshold = (int)((dragThresholdCM * Screen.dpi) / inchToCm);
     }

@@ -358,9 +358,9 @@ public class CUIBaseButton : GameView
 	}
 
 	protected virtual void OnEndDrag (PointerEventData eventData) {
-		// Skips snap-back once dragging has been turned off; the forced stop moves the button back
-		// itself.
-		if (!canDrag) {
+		// Skips snap-back once dragging has been turned off or is being stopped; the forced stop
+		// moves the button back itself.
+		if (!canDrag || _inStopDrag) {
 			return;
 		}
 		
@@ -375,8 +375,8 @@ public class CUIBaseButton : GameView
 	/// <param name="withAnimation">If set to <c>true</c> with animation.</param>
 	private bool _inStopDrag;
 	/// <summary>
-	/// Stops dragging at the end of the frame; backEndEnabaleDrag decides whether the next pointer
-	/// up turns dragging back on.
+	/// Stops dragging at the end of the frame; backEndEnabaleDrag, or a canDrag set before then,
+	/// decides whether the next pointer up turns dragging back on.
 	/// </summary>
 	protected virtual void stopDrag (bool withAnimation = true, bool backEndEnabaleDrag = true) {
 		if (!canDrag) {
@@ -384,6 +384,7 @@ public class CUIBaseButton : GameView
 		}
 
 		_inStopDrag = true;
+		this.backEndEnabaleDrag = backEndEnabaleDrag;
 		StartCoroutine (nextFrameStopDrag (withAnimation, backEndEnabaleDrag));
 	}
 
@@ -398,7 +399,8 @@ public class CUIBaseButton : GameView
 		OnEndDrag(null);
 		_inStopDrag = false;
 		// Clears _inStopDrag first so the setter really disables dragging, then restores the
-		// pending re-enable flag.
+		// pending re-enable flag, as a canDrag set during the wait has left it.
+		backEndEnabaleDrag = this.backEndEnabaleDrag;
 		canDrag = false;
 		this.backEndEnabaleDrag = backEndEnabaleDrag;
 		moveBackHandler (withAnimation);

@@ -146,7 +146,7 @@ public enum AssetCategoryType
 	/// <summary>
 	///Towel
 	/// </summary>
-	Spa_Towel                   = 417,
+	Spa_Towel                   = 419,
 
 	/// <summary>
 	/// For the brush

@@ -458,11 +458,14 @@ public class GameParkScenceManager : GameSceneManagerBase
     {
         // Taps count toward the fall-down only when each lands within 1 second of the previous
         // one. Three quick taps trigger it, because the count is compared after incrementing and
-        // the first tap leaves it at 0. A slow tap does not reset the count; it just doesn't add
-        // to it.
+        // the first tap leaves it at 0. A slow tap starts the count again.
         if (Time.time - this.lastHitHeadTime < 1f)
         {
             this.hasHitHeadCount++;
+        }
+        else
+        {
+            this.hasHitHeadCount = 0;
         }
         this.lastHitHeadTime = Time.time;
         if (this.hasHitHeadCount >= 3)

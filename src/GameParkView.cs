@@ -628,11 +628,16 @@ public class GameBedroomScenceManager : GameSceneManagerBase
     
     private void onHeadHitAreaHandler(CUIBaseButton btn)
     {
-        // A tap within 1 second of the previous tap adds to the streak. Because the streak starts
-        // at 0, the fall animation comes on the fourth quick tap, counting the first one.
+        // A tap within 1 second of the previous tap adds to the streak; a slower one starts a new
+        // streak. Because the streak starts at 0, the fall animation comes on the fourth quick tap,
+        // counting the first one.
         if (Time.time - lastHitHeadTime < 1)
         {
             hasHitHeadCount++;
+        }
+        else
+        {
+            hasHitHeadCount = 0;
         }
         lastHitHeadTime = Time.time;
         if (hasHitHeadCount >= 3)

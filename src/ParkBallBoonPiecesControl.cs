@@ -8,12 +8,20 @@ public	int index;
 //拖拽的目的地
 public	GameObject taraget;
 
+	// Set by the first tap, so the piece is sent to the bin once; cleared when the pieces show again.
+	bool picked;
+
+	void OnEnable(){
+		picked = false;
+	}
+
 	/// <summary>
-	/// Taps are ignored until ballboonCanGetup allows pickup.
+	/// Taps are ignored until ballboonCanGetup allows pickup, and once the piece is on its way.
 	/// </summary>
 	void OnMouseDown(){
 		//主角在拿啊不能动
-		if(!ParkData.Instance.ballboonCanGetup)return;
+		if(!ParkData.Instance.ballboonCanGetup || picked)return;
+		picked = true;
 		ParkData.Instance.parkPlaySound.Dispatch ("8.13");
 		//本工具的提示在公园退到滤镜之前消失
 		ParkData.Instance.parkShowGuide.Dispatch(false,new Vector2[]{Vector2.zero,Vector2.zero},false,false);

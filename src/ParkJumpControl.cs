@@ -100,7 +100,7 @@ public class ParkJumpControl : ParkToolBaseControl
 
     private void onParkJumpGameOverHandler()
     {
-        LeanTween.move(dressController.mCurCharacterTrans.gameObject, oldPostion, 0.1f);
+        LeanTween.moveLocal(dressController.mCurCharacterTrans.gameObject, oldPostion, 0.1f);
         ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.InflatableFill, ParkData.PARK_JUMP_PUMP_EXIT);
 
         explosive.gameObject.SetActive(true);

@@ -5,13 +5,22 @@ public class ParkJumpPiecesControl : MonoBehaviour
 
     public int index;
     public GameObject taraget;
+
+    // Set by the first tap, so the piece is sent to the bin once; cleared when the pieces show again.
+    private bool picked;
+
+    void OnEnable()
+    {
+        picked = false;
+    }
     
     void OnMouseDown()
     {
-        if (!ParkData.Instance.jumpPiecesCanGetup)
+        if (!ParkData.Instance.jumpPiecesCanGetup || picked)
         {
             return;
         }
+        picked = true;
         ParkData.Instance.parkPlaySound.Dispatch("8.13");
         //播放镜头拉近镜头效果
 

@@ -43,6 +43,7 @@ public class ParkTipsHandControl : MonoBehaviour
         times = 0;
 
         LeanTween.cancel(this.gameObject);
+        LeanTween.cancel(rect.gameObject);
 
         inMove = false;
 
@@ -57,8 +58,8 @@ public class ParkTipsHandControl : MonoBehaviour
 
         showHandMove = false;
 
-        // The tween on rect is cancelled, while OnDisable cancels tweens on this object; hiding
-        // also stops Update from advancing frames until move is called again.
+        // The tween on rect is cancelled, as OnDisable also does; hiding also stops Update from
+        // advancing frames until move is called again.
         LeanTween.cancel(rect.gameObject);
     }
 

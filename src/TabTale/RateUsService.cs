@@ -71,22 +71,22 @@ namespace TabTale
         private void CheckLastAppVersionUpdatedByService()
         {
             string currVersion = appInfoService.BundleVersion;
-            // The version is compared with its dots removed, e.g. "1.2.3" becomes 123. Int32.Parse
-            // throws if BundleVersion has any other non-digit character.
-            int currVersionToInt = Int32.Parse(currVersion.Replace(".", string.Empty));
-            int lastSavedVersionToInt;
-            // If the saved version does not parse, the out value is 0, so any current version
-            // counts as newer and the points are reset.
-            bool parsingLastVersion = Int32.TryParse(rateUsStateModel.LastUpdateVersion.Replace(".", string.Empty), out lastSavedVersionToInt);
+            // The versions are compared part by part, so "2.0" is newer than "1.2.3". new Version
+            // throws if BundleVersion is not two to four dot-separated numbers.
+            Version currVersionValue = new Version(currVersion);
+            Version lastSavedVersionValue;
+            // If the saved version does not parse, any current version counts as newer and the
+            // points are reset.
+            bool parsingLastVersion = Version.TryParse(rateUsStateModel.LastUpdateVersion, out lastSavedVersionValue);
             
             if (!parsingLastVersion)
             {
                 Debug.LogWarning("[RateUsService] Warning - Could not parse last version updated by rate us service");
             }
             
-            // Only a larger number counts as an update; an equal or lower version keeps the saved
+            // Only a later version counts as an update; an equal or earlier version keeps the saved
             // points.
-            if (currVersionToInt > lastSavedVersionToInt)
+            if (!parsingLastVersion || currVersionValue > lastSavedVersionValue)
             {
                 rateUsStateModel.LastUpdateVersion = currVersion;
                 rateUsStateModel.SatisfactionPoints = 0;

@@ -33,7 +33,7 @@ public class HelperBehaviourTests
         GameObject child = Harness.Woken<AutoEnableUIController>("Enable", holder.transform, ("enableTime", 1f)).gameObject;
 
         Harness.Run(1.1f);
-        Assert.Equal(Vector3.zero, child.transform.localScale);
+        Assert.Equal(Vector3.one, child.transform.localScale);
         Assert.InRange(holder.transform.localScale.x, 0.01f, 0.99f);
         Harness.Run(0.5f);
         Assert.Equal(1f, holder.transform.localScale.x, 2);

@@ -395,6 +395,7 @@ public class ParkTests : IDisposable
         {
             Assert.False(Free(ParkToolType.Swing));
             piece.SendMessage("OnMouseDown");
+            piece.SendMessage("OnMouseDown");
             Harness.Run(1.2f);
         }
         Assert.False(balloons.gameObject.activeSelf);
@@ -442,6 +443,7 @@ public class ParkTests : IDisposable
         foreach (ParkJumpPiecesControl piece in bouncer.explosive.GetComponentsInChildren<ParkJumpPiecesControl>())
         {
             Assert.False(Free(ParkToolType.Swing));
+            piece.SendMessage("OnMouseDown");
             piece.SendMessage("OnMouseDown");
             Harness.Run(1.2f);
         }

@@ -110,11 +110,11 @@ public class PhotoTests
     public void TheChosenCameraFillsTheScreenCroppedAndMirroredAsTheDeviceNeeds()
     {
         GamePhotoRealBgImageView front = null, back = null;
-        // The back view wakes first: a view not chosen stops the shared camera when the front one is chosen.
+        // The front view wakes first, so the back view hears the choice of the front camera after it.
         using Harness game = Studio(canvas =>
         {
-            back = Background<GamePhotoRealBgImageView>(canvas, "selfBgType", PhotoBgType.RealBg_BackCamera);
             front = Background<GamePhotoRealBgImageView>(canvas, "selfBgType", PhotoBgType.RealBg_FrontCamera);
+            back = Background<GamePhotoRealBgImageView>(canvas, "selfBgType", PhotoBgType.RealBg_BackCamera);
         });
         Application.platform = RuntimePlatform.IPhonePlayer;
         Rect screen = CanvasRect();
@@ -134,12 +134,19 @@ public class PhotoTests
         Assert.Equal(1f, uv.width);
         Assert.Equal(new Vector3(-1, 1, 1), front.transform.localScale);
         Assert.Equal(screen.size + new Vector2(2, 2), front.GetComponent<RectTransform>().rect.size);
+        // The device turned over after the crop: the feed turns with it.
+        Screen.orientation = ScreenOrientation.LandscapeRight;
+        Harness.Run(0.1f);
+        Screen.orientation = ScreenOrientation.LandscapeLeft;
+        Assert.Equal(new Vector3(1, -1, 1), front.transform.localScale);
 
         Manager.ChooseBgType((int)PhotoBgType.RealBg_BackCamera);
         Assert.False(camera.isPlaying);
         Assert.Equal("Back Camera", ((WebCamTexture)Shown(back)).deviceName);
         Assert.Equal(1000f, front.transform.localPosition.y);
         Assert.Equal(0f, back.transform.localPosition.y);
+        Manager.ChooseBgType((int)PhotoBgType.ImageBg);
+        Assert.False(((WebCamTexture)Shown(back)).isPlaying);
     }
 
     [Fact]

@@ -79,6 +79,14 @@ public class SharedViewTests
         trigger.OnPointerUp(Pointer(0, 0));
         Harness.Run(0.1f);
         Assert.True(button.canDrag);
+
+        // Dragging turned off while a stop waits stays off after the next release.
+        button.Stop();
+        button.canDrag = false;
+        Harness.Run(0.1f);
+        trigger.OnPointerUp(Pointer(0, 0));
+        Harness.Run(0.1f);
+        Assert.False(button.canDrag);
     }
 
     [Fact]

@@ -96,6 +96,7 @@ namespace TabTale.Zenmenia
             buttonSelectSignal.RemoveListener(ItemButtonSelectEvent);
             refreshRvSignal.RemoveListener(InitLoackStatus);
             gameData.refreshUISelectSignal.RemoveListener(InitButtonSelectStatus);
+            rewardAdResultSignal.RemoveListener(RewardResultEvent);
 
             base.OnUnRegister();
         }

@@ -196,7 +196,7 @@ namespace TabTale.Zenmenia
         /// </summary>
         void OnSceneLoadFinished()
         {
-            if(EventSystem.current != null)
+            if(EventSystem.current != null && Screen.dpi > 0)
                 EventSystem.current.pixelDragThreshold = (int)(0.5f * Screen.dpi / 2.54f);
 
             mainCtrl.SceneTranstionFinished = true;

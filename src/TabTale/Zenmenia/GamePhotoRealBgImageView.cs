@@ -105,9 +105,9 @@ namespace TabTale.Zenmenia
 			transform.localPosition = pos;
 			if (!isSelfType)
 			{
-				// A non-chosen view only stops the shared texture when the front camera was
-				// chosen; the chosen view stops it again before making its own.
-				if (pType == PhotoBgType.RealBg_FrontCamera && webCamTexture != null)
+				// A non-chosen view stops the shared texture only when no camera was chosen; a
+				// chosen camera view stops it itself before making its own.
+				if (pType == PhotoBgType.ImageBg && webCamTexture != null)
 				{
 					webCamTexture.Stop();
 					Destroy(webCamTexture);
@@ -178,12 +178,8 @@ namespace TabTale.Zenmenia
 					tempWebCamSize.y = webCamTexture.height;
 					webCamScaled = false;
 				}
-				else
+				else if (!webCamScaled)
 				{
-					if (webCamScaled)
-						return;
-
-
 					Rect uvRect = new Rect(0f, 0f, 1f, 1f);				
 					bool b = (webCamTexture.height / (float)webCamTexture.width > imageHeight / imageWidth);
 

@@ -647,7 +647,7 @@ namespace TabTale.Zenmenia
 
 			string[] pParaNames = new string[] {
 				clickType,
-				describeValue + "_Progress"
+				describeValue + "Progress"
 			};
 
 			string[] pParaValues = new string[] {

@@ -112,6 +112,7 @@ namespace TabTale.Zenmenia
 
             if (isClick)
                 yield break;
+            isClick = true;
             transform.GetComponent<AppModalView>().Close();
             miniStore.Dispatch(true);
         }

@@ -57,6 +57,7 @@ namespace TabTale.Zenmenia
 							// entries as targetIconPaths.
 							tallenorAssetData.targetIcons[i] = www.texture; 
 						}
+						www.Dispose();
 					}
 					else
 					{

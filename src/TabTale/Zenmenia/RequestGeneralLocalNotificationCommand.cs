@@ -21,6 +21,8 @@ namespace TabTale.Zenmenia
 			CleanLocalNotifications ();
 			RegisterNotification ();
 			InitLocalNotifications (true);
+
+			Release ();
 		}
 
 		public  void RegisterNotification ()
