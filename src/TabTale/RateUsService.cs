@@ -71,13 +71,21 @@ namespace TabTale
         private void CheckLastAppVersionUpdatedByService()
         {
             string currVersion = appInfoService.BundleVersion;
-            // The versions are compared part by part, so "2.0" is newer than "1.2.3". new Version
-            // throws if BundleVersion is not two to four dot-separated numbers.
-            Version currVersionValue = new Version(currVersion);
-            Version lastSavedVersionValue;
-            // If the saved version does not parse, any current version counts as newer and the
-            // points are reset.
-            bool parsingLastVersion = Version.TryParse(rateUsStateModel.LastUpdateVersion, out lastSavedVersionValue);
+            // The versions are compared part by part, a missing part counting as 0, so "2.0" is
+            // newer than "1.2.3". Int32.Parse throws if a part of BundleVersion is not a number.
+            string[] currVersionParts = currVersion.Split('.');
+            string[] lastSavedVersionParts = rateUsStateModel.LastUpdateVersion.Split('.');
+            int currVersionToInt = 0;
+            int lastSavedVersionToInt = 0;
+            bool parsingLastVersion = true;
+            // If a saved part does not parse, it counts as 0, so the current version counts as
+            // newer and the points are reset.
+            for (int i = 0; currVersionToInt == lastSavedVersionToInt && i < Math.Max(currVersionParts.Length, lastSavedVersionParts.Length); i++)
+            {
+                currVersionToInt = i < currVersionParts.Length ? Int32.Parse(currVersionParts[i]) : 0;
+                lastSavedVersionToInt = 0;
+                parsingLastVersion &= i >= lastSavedVersionParts.Length || Int32.TryParse(lastSavedVersionParts[i], out lastSavedVersionToInt);
+            }
             
             if (!parsingLastVersion)
             {
@@ -86,7 +94,7 @@ namespace TabTale
             
             // Only a later version counts as an update; an equal or earlier version keeps the saved
             // points.
-            if (!parsingLastVersion || currVersionValue > lastSavedVersionValue)
+            if (currVersionToInt > lastSavedVersionToInt)
             {
                 rateUsStateModel.LastUpdateVersion = currVersion;
                 rateUsStateModel.SatisfactionPoints = 0;

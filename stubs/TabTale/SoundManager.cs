@@ -58,5 +58,9 @@ namespace TabTale
         }
 
         public void UnMuteAllLayers(bool fade) { m_Muted.Clear(); }
+
+        public void MuteLayer(SoundLayer layer) { m_Muted.Add(layer); }
+
+        public void UnMuteLayer(SoundLayer layer) { m_Muted.Remove(layer); }
     }
 }

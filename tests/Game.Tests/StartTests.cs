@@ -99,9 +99,13 @@ public class StartTests
 
         LocationManager ads = (LocationManager)Harness.Get<ILocationManager>();
         ads.MakeReady();
+        SoundManager sound = Harness.Get<SoundManager>();
+        sound.MuteLayer(SoundLayer.Music);
         Harness.Get<GameLoadLevelSignal>().Dispatch(GameSceneID.Map);
         Harness.Run(2f);
         Assert.Equal(1, ads.Shown);
+        // Music off, sounds on: after the ad only the music stays muted.
+        Assert.Equal(new[] { false, true }, new[] { sound.IsLayerMuted(SoundLayer.Main), sound.IsLayerMuted(SoundLayer.Music) });
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
     }
 

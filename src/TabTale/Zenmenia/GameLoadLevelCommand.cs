@@ -131,9 +131,10 @@ namespace TabTale.Zenmenia
             if (pNeedShowInsterstital && mainCtrl.shouldShowInsterstitial && locationManager.IsReady(ApplicationLocation.SceneTransitions) && !inventoryStateModel.HasItem(pNoAdsId))
             {
                 mIsInterstitlaAdClosed = false;
-				// The music mute state is read before everything is muted, so a player who had
-				// music off keeps it off after the ad.
+				// The music and sound mute states are read before everything is muted, so a player
+				// who had music off keeps it off after the ad, and sounds that were on come back.
 				bool pAudioMuteStatus = soundManager.IsLayerMuted(SoundLayer.Music);
+				bool pSoundMuteStatus = soundManager.IsLayerMuted(SoundLayer.Main);
 				soundManager.StopSoundLayer(SoundLayer.Main);
 				soundManager.MuteAllLayers();
                 mData.muteGameMusicSignal.Dispatch(true);
@@ -148,6 +149,10 @@ namespace TabTale.Zenmenia
 				{
 	                mData.muteGameMusicSignal.Dispatch(false);
 					soundManager.UnMuteAllLayers(true);
+				}
+				else if (pSoundMuteStatus == false)
+				{
+					soundManager.UnMuteLayer(SoundLayer.Main);
 				}
             }
 
