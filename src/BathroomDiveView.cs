@@ -48,7 +48,7 @@ public class BathroomDiveView : TallenorUIDragView
 		LeanTween.moveLocalX(hand,-444 , 0.1f);
         tip.transform.localScale = Vector3.zero;
         only = true;
-        // Mood stops dropping on its own while the goggles are held.
+        // Mood stops dropping on its own while the goggles are held, and drops again on release.
         gameData.EnableMoodAutoReduceSignal.Dispatch(false);
     }
     public override void OnPointerUp(PointerEventData eventData)
@@ -60,6 +60,7 @@ public class BathroomDiveView : TallenorUIDragView
         transform.SetAsFirstSibling();
         transform.localEulerAngles = recordAngle;
 		LeanTween.moveLocalX(hand,-96 , 0.1f);
+        gameData.EnableMoodAutoReduceSignal.Dispatch(true);
     }
 
     public override void OnBeginDrag(PointerEventData eventData)
@@ -89,10 +90,11 @@ public class BathroomDiveView : TallenorUIDragView
         {
             if (item.m_GameItemID == GameItemID.Bath_Goggle)
             {
-                // The item is hidden and released at once; without the release the next drag frame
-                // could find the target again and start a second dive.
+                // The item is hidden, released and finished at once, so the next drag frame does
+                // not find the target again and start a second dive.
                 transform.GetComponent<Image>().enabled = false;
                 hand.SetActive(false);
+                isFinished = true;
                 OnPointerUp(curPointEventData);
 				StartCoroutine(playAni());
             }

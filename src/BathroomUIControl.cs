@@ -67,6 +67,20 @@ public class BathroomUIControl : GameView
 	/// </summary>
 	IEnumerator  AddImage()
 	{
+		// The splashes of the last refusal go, with the textures and sprites made for them, before
+		// new ones are made.
+		if (image1 != null)
+		{
+			foreach (Image old in new Image[] { image1, image2, image3, image4 })
+			{
+				Destroy(old.sprite.texture);
+				Destroy(old.sprite);
+			}
+			foreach (Transform old in GameObject.Find("Waters").transform)
+			{
+				Destroy(old.gameObject);
+			}
+		}
 		GameObject shui1 = Instantiate(Resources.Load("image1") as  GameObject);
 		GameObject shui2 = Instantiate(Resources.Load("image2") as  GameObject);
 		GameObject shui3 = Instantiate(Resources.Load("image3") as  GameObject);

@@ -134,6 +134,7 @@ public class BedRoomBabyBearToolButton : CUIBaseButton {
 	protected override void OnUnRegister (){
 		base.OnUnRegister ();
 		this.refreshRvSignal.RemoveListener (this.InitStatus);
+		this.rewardAdResultSignal.RemoveListener (RewardResultEvent);
 	}
 	
 	void Start(){
@@ -157,11 +158,11 @@ public class BedRoomBabyBearToolButton : CUIBaseButton {
 		}
 		string bundleIdentifier = this.gameData.GetProductBundleIdentifier (this.targetProductId);
 		this.isUnLocked = this.inventoryStateModel.HasItem (bundleIdentifier);
-		// Locked: the get-free overlay shows only while an ad is ready. The lock overlay is hidden
-		// when an ad is ready and is not touched otherwise.
+		// Locked: the get-free overlay shows only while an ad is ready, and the lock overlay only
+		// while none is.
 		if(!this.isUnLocked){
 			this.rvIsReady = this.pluginManager.IsRvReady;
-			if(this.rvIsReady && this.lockUI != null){
+			if(this.lockUI != null){
 				this.lockUI.SetActive (!this.rvIsReady);
 			}
 			if(this.getfreeUI != null){

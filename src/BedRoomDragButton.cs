@@ -76,6 +76,7 @@ public class BedRoomDragButton : CUIBaseButton {
 	{
 		base.OnUnRegister ();
 		refreshRvSignal.RemoveListener (InitStatus);
+		rewardAdResultSignal.RemoveListener (RewardResultEvent);
 	}
 
 	void Start(){
@@ -107,8 +108,8 @@ public class BedRoomDragButton : CUIBaseButton {
 		if (!isUnLocked) {
 			if (rvIsReady) {
 				pluginManager.LogEvent ("Rewarded_Videos_Available_Clicked", "Video", "Bedroom_" + toolType.ToString ());
-				// The listener is added per request and removed in RewardResultEvent, so each tap
-				// waiting on a video holds one subscription.
+				// The listener is added per request and removed in RewardResultEvent or when the
+				// button goes, so each tap waiting on a video holds one subscription.
 				rewardAdResultSignal.AddListener (RewardResultEvent);
 				requestRvSignal.Dispatch (new GameElementData (GameElementType.State, toolType.ToString (), 0));
 			} else {

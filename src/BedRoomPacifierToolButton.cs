@@ -95,6 +95,7 @@ public class BedRoomPacifierToolButton : CUIBaseButton {
 	{
 		base.OnUnRegister ();
 		refreshRvSignal.RemoveListener (InitStatus);
+		rewardAdResultSignal.RemoveListener (RewardResultEvent);
 	}
 
 	void Start(){

@@ -505,6 +505,7 @@ public class BedRoomTools : GameView {
 			}
 		} else {
 			if (BedRoomData.Instance.currentUseToolType != BedRoomToolType.None) {
+				randomWantShowTime = 0;
 				inShowRandomWant = false;
 				return;
 			}

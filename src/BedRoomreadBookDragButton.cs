@@ -26,8 +26,7 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 	{
 		base.OnDisable ();
 		BedRoomData.Instance.bedRoomReadBookState.RemoveListener (onReadBookStateHandler);
-		// Stopping by name only ends coroutines started by name; InitMicp is started with an
-		// IEnumerator.
+		// InitMicp is started by name, so stopping it by name ends it.
 		StopCoroutine ("InitMicp");
 	}
 
@@ -46,7 +45,7 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 	}
 
 	private void startMicp(){
-		StartCoroutine (InitMicp ());
+		StartCoroutine ("InitMicp");
 	}
 
 	private void stopMicp(){
@@ -54,8 +53,8 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 	}
 	private bool hasInit;
 	/// <summary>
-	/// Waits for the controller's authorization, asks for record audio once per session, then waits
-	/// for both grants before wiring callbacks and recording.
+	/// Waits for the controller's authorization, asks for record audio once per session or while
+	/// no grant is held, then waits for both grants before wiring callbacks and recording.
 	/// </summary>
 	IEnumerator InitMicp ()
 	{
@@ -65,7 +64,7 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 			yield return new WaitForEndOfFrame ();
 		}
 
-		if (!BedRoomData.Instance.androidHasKnowSingPrompt) {
+		if (!BedRoomData.Instance.androidHasKnowSingPrompt || !androidHasAuthorizationMicrophone) {
 			androidHasAuthorizationMicrophone = false;
 			StartCoroutine (pluginManager.RequestPremission ("android.permission.RECORD_AUDIO", GameLocalization.Get ("txt_permission_rationale_use_record_audio"), (bool passed) => {
 				BedRoomData.Instance.androidHasKnowSingPrompt = true;
@@ -75,8 +74,8 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 			}));
 		}
 
-		// If the prompt was already shown this session, the flag stays false and this loop waits
-		// until a grant sets it.
+		// The request is made again while this button holds no grant, even when the prompt was
+		// already shown this session; this loop waits for its answer.
 		while (!androidHasAuthorizationMicrophone) {
 			yield return new WaitForEndOfFrame ();
 		}

@@ -85,9 +85,12 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 		Destroy (mBathroomFoam);
 		mHitPrefab = null;
 		Destroy (mHit);	
-		// tWaterTraces is assigned only in InitCharacter, so this expects that coroutine to have
-		// reached the water-traces step.
-		tWaterTraces.reset();
+		// tWaterTraces is assigned only in InitCharacter; a scene left before that step has no
+		// traces to reset.
+		if (tWaterTraces != null)
+		{
+			tWaterTraces.reset();
+		}
 		
 		base.OnUnRegister();
 	}

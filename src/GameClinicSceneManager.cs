@@ -181,7 +181,7 @@ public class GameClinicSceneManager : GameSceneManagerBase
 
 					// The pose only starts near the end of an Idle cycle, so the loop is not cut
 					// off partway through.
-					if (characterAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.9f
+					if (characterAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime % 1 > 0.9f
 						&& UnityEngine.Random.value < 0.3f)
 					{
 						animDuration = Time.time + UnityEngine.Random.Range(4.0f, 8f);
@@ -426,11 +426,11 @@ public class GameClinicSceneManager : GameSceneManagerBase
 		// 自动收放工具
 		if (firstPartToolsFinishedNum == 4)
 		{
-			ProcessNameButtonClick("clinic_arraw_down");
+			ProcessNameButtonClick("clinic_arraw_up");
 		}
 		else if (secondPartToolsFinishedNum == 4)
 		{
-			ProcessNameButtonClick("clinic_arraw_up");
+			ProcessNameButtonClick("clinic_arraw_down");
 		}
 
 		// 得到棒棒糖

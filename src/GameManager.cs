@@ -329,10 +329,12 @@ public class GameManager : GameView
         {
             if (contents != null)
             {
-                // This always cleans the entry at currentCharacterIndex, once per non-null entry.
+                // This always cleans the entry at currentCharacterIndex, once per non-null entry;
+                // every entry's contents go with the list cleared below.
                 CleanCurrentCharacterScreen();
                 contents.gameObject.SetActive(false);
                 drawingAreaImage.gameObject.SetActive(false);
+                Destroy(contents.gameObject);
             }
         }
         

@@ -90,6 +90,8 @@ public class GamePaintingPopView : GameView
         {
             ScrollRect scrollRect = go_grid.GetComponentInParent<ScrollRect>();
             rect.SetHeight(700);
+            // Placed by the same rule, so a taller set's offset does not stay.
+            rect.localPosition = Vector3.down * rect.GetHeight() * 1.5f;
         }
 
         if (pItemsCount > 0)

@@ -161,6 +161,15 @@ public class MicrophoneController : MonoBehaviour
 		}
 
 		yield return new WaitForSeconds(0.01f);
+		// Reading ended before a voice was heard: there is nothing to replay, so the microphone
+		// is let go and the polling ends.
+		if (stopRecod && !isRecordingMic)
+		{
+			Microphone.End(null);
+			mIsCanRecord = false;
+			stopRecod = false;
+			yield break;
+		}
 		int currentPosition = Microphone.GetPosition(null);
 		// Samples since the last read; this is negative when the looping buffer wraps, and that
 		// chunk is skipped.
@@ -240,7 +249,8 @@ public class MicrophoneController : MonoBehaviour
 		}
 		
 		lastReadPositio = currentPosition;
-		// Starts a new coroutine to poll again instead of looping, ending after the replay.
+		// Starts a new coroutine to poll again instead of looping, ending after the replay or after
+		// a stop that came before any voice.
 		StartCoroutine(getMicData());
     }
 
@@ -325,6 +335,7 @@ public class MicrophoneController : MonoBehaviour
         
 		if(microphoneClip != null) 
 		{
+			Microphone.End(null);
 			Destroy(microphoneClip);
 			microphoneClip = null;
 		}

@@ -147,9 +147,9 @@ public class UIEvents : TabTale.GameView
 
 		if(tool.useAsToolContent)
 		{
-			gameManager.currentToolContent=tool.GetComponent<ToolContent>();
-			// The eraser's own content is remembered before the previous tool is replaced.
+			// The content in use before the eraser is remembered, then the eraser's own replaces it.
 			mFontEraserToolContent=gameManager.currentToolContent;
+			gameManager.currentToolContent=tool.GetComponent<ToolContent>();
 			
 		}
 		

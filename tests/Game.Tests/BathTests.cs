@@ -258,7 +258,13 @@ public class BathTests
         for (int i = 0; i < 49; i++) bath.wiper.OnDrag(At(body));
         bath.wiper.OnDrag(At(new Vector3(0, -4, 0)));
         Assert.Equal(0.5f, bath.traces.getWaterAlpha(), 3);
-        for (int i = 0; i < 45; i++) bath.wiper.OnDrag(At(body));
+        // Let go twice with water left, a little the second time: the third press wipes it off.
+        bath.wiper.OnPointerUp(At(body));
+        Drop(bath.wiper, body);
+        for (int i = 0; i < 45 && bath.traces.getWaterAlpha() >= 0.1f; i++) bath.wiper.OnDrag(At(body));
+        bath.wiper.OnPointerUp(At(body));
+        Assert.Equal(Vector3.zero, Done(bath.wiper));
+        Drop(bath.wiper, body);
         Assert.Equal(0f, bath.traces.getWaterAlpha());
         Assert.Equal(Vector3.one, Done(bath.wiper));
         Assert.True(Harness.Plays(bath.Character, "common_smile02"));
@@ -288,8 +294,14 @@ public class BathTests
         using Harness game = new Harness();
         game.Start();
         Bath bath = Enter();
+        List<bool> mood = Harness.Record(Harness.Get<GameData>().EnableMoodAutoReduceSignal);
+        bath.goggles.OnPointerDown(At(Vector3.zero));
+        bath.goggles.OnPointerUp(At(Vector3.zero));
+        Assert.Equal(new[] { false, true }, mood);
 
         Drop(bath.goggles, Position("GoggleTarget"));
+        // A further drag frame over the target starts no second dive.
+        bath.goggles.OnDrag(At(Position("GoggleTarget")));
         Assert.False(bath.goggles.GetComponent<Image>().enabled);
         Assert.False(bath.goggles.hand.activeSelf);
         Assert.False(bath.manager.noClick);
@@ -298,7 +310,7 @@ public class BathTests
         Assert.True(bath.Character.GetBool("Three"));
         Assert.True(Harness.Plays(GameObject.Find("bathroom@dive").GetComponent<Animator>(), "dive"));
         Harness.Run(7f);
-        Assert.NotNull(bath.goggles.transform.parent.Find("Stars(Clone)"));
+        Assert.Single(bath.goggles.transform.parent.Cast<Transform>(), t => t.name == "Stars(Clone)");
         Assert.Equal(-65f, bath.goggles.bg.transform.localPosition.x, 3);
         Assert.True(bath.manager.noClick);
     }
@@ -335,6 +347,11 @@ public class BathTests
         Assert.True(bath.ui.UIHand.transform.Find("Image").gameObject.activeSelf);
         Assert.Equal(-74f, bath.ui.UIHand.transform.localPosition.x, 3);
         Assert.True(bath.manager.noClick);
+
+        // The next refusal's splashes take the place of the last ones.
+        Drop(bath.bottles, foam.transform.position);
+        Harness.Run(7f);
+        Assert.Equal(4, waters.childCount);
     }
 
     [Fact]

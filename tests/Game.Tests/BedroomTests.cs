@@ -53,12 +53,13 @@ public class BedroomTests : IDisposable
         return view;
     }
 
-    /// <summary>A hidden pacifier or teddy panel: five variant buttons and a close button.</summary>
+    /// <summary>A hidden pacifier or teddy panel: five variant buttons, the fifth locked, and a close button.</summary>
     static TTool Panel<TTool, TButton>(Transform parent, BedRoomToolType type) where TTool : MonoBehaviour where TButton : CUIBaseButton
     {
         TTool tool = Add<TTool>(type + "Tool", parent, false, ("rect", typeof(RectTransform)), ("toolType", type));
         BedRoomPacifierSelect select = Add<BedRoomPacifierSelect>("Select", tool.transform, true, ("rect", typeof(RectTransform)), ("img", typeof(Image)));
-        for (int i = 1; i <= 5; i++) Add<TButton>(type + "_" + i, tool.transform, true, ("selectImg", select), ("index", i), ("neverLocked", true));
+        for (int i = 1; i <= 5; i++) Add<TButton>(type + "_" + i, tool.transform, true, ("selectImg", select), ("index", i), ("neverLocked", i < 5),
+            ("lockUI", Harness.Make("Lock" + i, tool.transform)), ("getfreeUI", Harness.Make("Free" + i, tool.transform)));
         Harness.Set(tool, "closeBtn", Add<CUIBaseButton>("Close", tool.transform, true));
         return tool;
     }
@@ -268,6 +269,11 @@ public class BedroomTests : IDisposable
         Assert.False(panel.gameObject.activeSelf);
         Ended(room, "common_want _things");
         Assert.True(panel.gameObject.activeSelf);
+        // The locked look offers a ready ad, and is locked again when the ad brings nothing.
+        ((RewardedAds)Harness.Get<TabTale.Publishing.IRewardedAds>()).MakeReady(false);
+        Assert.True(panel.Find("Free5").gameObject.activeSelf && !panel.Find("Lock5").gameObject.activeSelf);
+        Click(panel.Find(type + "_5"));
+        Assert.True(panel.Find("Lock5").gameObject.activeSelf && !panel.Find("Free5").gameObject.activeSelf);
         Click(panel.Find(type + "_4"));
         Click(panel.Find("Close"));
         Harness.Run(0.5f);
@@ -342,7 +348,27 @@ public class BedroomTests : IDisposable
     {
         using Harness game = new Harness();
         Harness.Prefab("Bedroom/SingPrompt", typeof(SingPromptControl));
+        GameUIAlertViewContentAdjuster alert = Harness.Prefab("Commons/ShowAlertViewUIPrefab", typeof(GameUIAlertViewContentAdjuster)).GetComponent<GameUIAlertViewContentAdjuster>();
+        foreach (string field in new[] { "titleText", "messageText", "buttonOneText", "buttonTwoText" })
+            Harness.Set(alert, field, Harness.Make(field, alert.transform, typeof(Text)).GetComponent<Text>());
+        alert.buttonTwo = Harness.Make("ShowAlertViewTwo", alert.transform, typeof(GameCommonNameButtonView));
+        Harness.Make("ShowAlertViewOne", alert.transform, typeof(GameCommonNameButtonView));
         Room room = Enter(game);
+        // Read with the microphone denied, then allowed through the alert's settings only after the book
+        // is closed, then allowed but read quietly: each leaves nothing recording once the book is closed.
+        for (int i = 0; i < 3; i++)
+        {
+            OpenBook(room);
+            AndroidPermissionsWrapper.Instance.UserAllows = i > 0;
+            Harness.Popup("SingPrompt").GetComponent<SingPromptControl>().onCloseClick();
+            Speak(0.05f, 2f);
+            Harness.Popup("BedRoomReadBook").GetComponent<BedRoomReadPopTool>().closeBtnClick();
+            if (i == 1) Harness.Popup("ShowAlertViewUIPrefab").Find("ShowAlertViewOne").GetComponent<GameCommonNameButtonView>().OnPointerClick(null);
+            Speak(0.05f, 1f);
+            Assert.Equal(0, Microphone.GetPosition(null));
+            Standby(room);
+            Harness.Run(0.5f);
+        }
         OpenBook(room);
         AudioSource playback = room.drag[BedRoomToolType.Book].GetComponent<AudioSource>();
 

@@ -416,6 +416,8 @@ public class ClinicTests
         // No view is the plaster tool: its report stands for it.
         ClinicToolType[] tools = { ClinicToolType.Echometer, ClinicToolType.Medicine, ClinicToolType.Injection, ClinicToolType.Plast,
             ClinicToolType.Thermometer, ClinicToolType.Spray, ClinicToolType.Clip, ClinicToolType.Xray };
+        // The second part's tools are used first, with the tray showing them.
+        Click(clinic, "clinic_arraw_up");
 
         for (int i = 0; i < 7; i++)
         {
@@ -441,7 +443,7 @@ public class ClinicTests
                 Assert.True(clinic.Plays("Idle"));
             }
             // The second part's four done, the tray shows the first part.
-            Assert.Equal(i >= 3 ? 560f : 0f, clinic["ToolsUI"].transform.localPosition.y, 3);
+            Assert.Equal(i >= 3 ? 0f : 560f, clinic["ToolsUI"].transform.localPosition.y, 3);
         }
 
         clinic.Character.Play("Idle", 0, 0);

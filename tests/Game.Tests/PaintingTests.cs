@@ -308,6 +308,7 @@ public class PaintingTests
         Transform grid = GameObject.Find("Gride - Category_Icons").transform;
         GamePaintingCategoryView bucketTab = GameObject.Find("PaintingCategory_Bucket").GetComponent<GamePaintingCategoryView>();
         GamePaintingCategoryView brushTab = GameObject.Find("PaintingCategory_Brush").GetComponent<GamePaintingCategoryView>();
+        grid.GetComponent<GridLayoutGroup>().cellSize = new Vector2(50, 50);
 
         foreach ((string tab, int count) in new[] { ("Brush", 24), ("Bucket", 24), ("Sticker", 12) })
         {
@@ -318,6 +319,8 @@ public class PaintingTests
             Assert.True(grid.GetChild(0).Find("Select").gameObject.activeSelf);
             Assert.False(grid.GetChild(1).Find("Select").gameObject.activeSelf);
         }
+        // The short sticker set is placed for its own height, not left where the taller set was.
+        Assert.Equal(-700f * 1.5f, grid.localPosition.y, 3);
         Assert.Same(bucketTab.mNormalSpr, bucketTab.GetComponent<Image>().sprite);
         Assert.Same(brushTab.mNormalSpr, brushTab.GetComponent<Image>().sprite);
         GameObject.Find("PaintingCategory_Bucket").GetComponent<GamePaintingCategoryView>().OnPointerClick(null);

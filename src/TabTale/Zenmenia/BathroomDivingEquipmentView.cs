@@ -45,8 +45,9 @@ namespace TabTale.Zenmenia
             aniC = GameObject.Find("bathCharacter").GetComponent<Animator>();
 			soundManager.PlaySound(CustomSoundMapping.Map.CategoryButtonClick,SoundLayer.Main);
             justOne = false;
-			// With almost no water left the item counts as finished, so dragging does no wiping.
-			if(m_WaterTracesCtrl.getWaterAlpha() < 0.1f){
+			// With the water wiped off to nothing the item counts as finished, so dragging does no
+			// wiping; a little water left is wiped off by the next drag over the body.
+			if(m_WaterTracesCtrl.getWaterAlpha() <= 0f){
 				isFinished = true;
 			}
 			else{
