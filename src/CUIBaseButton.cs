@@ -385,10 +385,10 @@ public class CUIBaseButton : GameView
 
 		_inStopDrag = true;
 		this.backEndEnabaleDrag = backEndEnabaleDrag;
-		StartCoroutine (nextFrameStopDrag (withAnimation, backEndEnabaleDrag));
+		StartCoroutine (nextFrameStopDrag (withAnimation));
 	}
 
-	private IEnumerator nextFrameStopDrag (bool withAnimation, bool backEndEnabaleDrag) {
+	private IEnumerator nextFrameStopDrag (bool withAnimation) {
 		yield return new WaitForEndOfFrame ();
 		// If the object was deactivated before the frame ended, the stop is dropped and
 		// _inStopDrag stays true until OnEnable.
@@ -400,7 +400,7 @@ public class CUIBaseButton : GameView
 		_inStopDrag = false;
 		// Clears _inStopDrag first so the setter really disables dragging, then restores the
 		// pending re-enable flag, as a canDrag set during the wait has left it.
-		backEndEnabaleDrag = this.backEndEnabaleDrag;
+		bool backEndEnabaleDrag = this.backEndEnabaleDrag;
 		canDrag = false;
 		this.backEndEnabaleDrag = backEndEnabaleDrag;
 		moveBackHandler (withAnimation);

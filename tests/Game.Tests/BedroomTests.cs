@@ -348,11 +348,7 @@ public class BedroomTests : IDisposable
     {
         using Harness game = new Harness();
         Harness.Prefab("Bedroom/SingPrompt", typeof(SingPromptControl));
-        GameUIAlertViewContentAdjuster alert = Harness.Prefab("Commons/ShowAlertViewUIPrefab", typeof(GameUIAlertViewContentAdjuster)).GetComponent<GameUIAlertViewContentAdjuster>();
-        foreach (string field in new[] { "titleText", "messageText", "buttonOneText", "buttonTwoText" })
-            Harness.Set(alert, field, Harness.Make(field, alert.transform, typeof(Text)).GetComponent<Text>());
-        alert.buttonTwo = Harness.Make("ShowAlertViewTwo", alert.transform, typeof(GameCommonNameButtonView));
-        Harness.Make("ShowAlertViewOne", alert.transform, typeof(GameCommonNameButtonView));
+        Harness.AlertPrefab();
         Room room = Enter(game);
         // Read with the microphone denied, then allowed through the alert's settings only after the book
         // is closed, then allowed but read quietly: each leaves nothing recording once the book is closed.

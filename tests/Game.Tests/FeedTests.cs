@@ -434,10 +434,7 @@ public class FeedTests
         modality.Add(new AppModalHandle("Kitchen/Feed_CleanScreen_Popup", IModalMaskType.NonMasked), true, false).CloseCompleteEvent += h => closed++;
         Harness.Get<GameData>().initCleanScreenFoodSignal.Dispatch(FeedFoodType.Milk);
         Harness.Run(0.5f);
-        tool = Find("Cloth").GetComponent<FeedCleanScreenToolView>();
-        tool.OnPointerDown(Harness.Pointer(Ui(tool.transform.position)));
-        tool.OnBeginDrag(Harness.Pointer(Ui(Find("Splat3").position)));
-        tool.OnDrag(Harness.Pointer(Ui(Find("Splat3").position)));
+        DragTo(Find("Cloth").GetComponent<FeedCleanScreenToolView>(), Ui(Find("Splat3").position), false);
         Harness.Run(0.5f);
         Assert.Equal(3, closed);
     }

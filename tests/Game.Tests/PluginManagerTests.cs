@@ -62,12 +62,7 @@ public class PluginManagerTests
     {
         using Harness game = new Harness();
         Application.platform = RuntimePlatform.Android;
-        GameObject alert = Harness.Prefab("Commons/ShowAlertViewUIPrefab", typeof(GameUIAlertViewContentAdjuster));
-        GameUIAlertViewContentAdjuster adjuster = alert.GetComponent<GameUIAlertViewContentAdjuster>();
-        foreach (string field in new[] { "titleText", "messageText", "buttonOneText", "buttonTwoText" })
-            Harness.Set(adjuster, field, Harness.Make(field, alert.transform, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-        GameObject no = Harness.Make("ShowAlertViewTwo", alert.transform, typeof(GameCommonNameButtonView));
-        adjuster.buttonTwo = no;
+        Harness.AlertPrefab();
         game.Start();
         GamePluginManager plugins = Harness.Get<GamePluginManager>();
         AndroidPermissionsWrapper device = AndroidPermissionsWrapper.Instance;
