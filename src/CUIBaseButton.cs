@@ -242,9 +242,12 @@ public class CUIBaseButton : GameView
 
 	protected override void OnDisable () {
 		base.OnDisable ();
-		// Stops running tweens and restores the start transform, so a button disabled mid-drag or
-		// mid-scale comes back in its rest pose.
+		// Stops running tweens and restores the start parent and transform, so a button disabled
+		// mid-drag or mid-scale comes back in its rest pose.
 		LeanTween.cancel (gameObject);
+		if (moveParent != null && transform.parent == moveParent) {
+			transform.SetParent (recordParent);
+		}
 		transform.localScale = initRectScal;
 		rect.anchoredPosition = initRectPos;
 		transform.localEulerAngles = initRectRotation;

@@ -231,6 +231,12 @@ public class BathTests
         {
             Assert.Equal(Vector3.zero, Done(bath.brush));
             Harness.Run(0.55f);
+            // The last two are taken on new presses, each drawing from the pool again.
+            if (i < 2)
+            {
+                bath.brush.OnPointerUp(At(head));
+                bath.brush.OnPointerDown(At(head));
+            }
             bath.brush.OnDrag(At(head));
             Assert.Equal(i, left());
         }

@@ -408,6 +408,9 @@ public class ParkTests : IDisposable
     {
         using Harness game = new Harness();
         Enter();
+        // The character's root raised off the origin: the baby still comes back to its own start.
+        Baby.parent.localPosition = Vector3.up * 0.05f;
+        Vector3 start = Baby.localPosition;
         DragTo("Inflatable", Baby.position);
         Harness.Run(1f);
         ParkJumpControl bouncer = Find<ParkJumpControl>();
@@ -448,6 +451,7 @@ public class ParkTests : IDisposable
             Harness.Run(1.2f);
         }
         Assert.False(bouncer.gameObject.activeSelf);
+        Assert.Equal(0f, Vector3.Distance(start, Baby.localPosition), 3);
         Assert.True(Free(ParkToolType.Swing) && Harness.Plays(Body, "common_standby"));
     }
 
