@@ -40,13 +40,13 @@ public class BedRoomTools : GameView {
 	protected override void OnRegister()
 	{
 		base.OnRegister();
-		gameData.MoodBedSignal.AddListener(onMoodBedHandler);
+		gameData.MoodBadSignal.AddListener(onMoodBedHandler);
 	}
 
 	protected override void OnUnRegister()
 	{
 		base.OnUnRegister();
-		gameData.MoodBedSignal.RemoveListener(onMoodBedHandler);
+		gameData.MoodBadSignal.RemoveListener(onMoodBedHandler);
 	}
 
 	protected override void OnEnable () {

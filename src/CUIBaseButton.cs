@@ -52,7 +52,7 @@ public class CUIBaseButton : GameView
 					trigger.triggers.Add(entry_PointerDown);
 					trigger.triggers.Add(entry_PointerUp);
 				} else {
-					creatClickTrigger ();
+					createClickTrigger ();
 				}
 			} else {
 				if (entry_PointerClick != null) {
@@ -70,7 +70,7 @@ public class CUIBaseButton : GameView
 	[SerializeField]
 	private bool _canDrag;
 	/// <summary>
-	/// While a delayed stop is pending, the requested value is only stored in backEndEnabaleDrag
+	/// While a delayed stop is pending, the requested value is only stored in backEndEnableDrag
 	/// and is applied on the next pointer up.
 	/// </summary>
 	public bool canDrag { 
@@ -79,11 +79,11 @@ public class CUIBaseButton : GameView
 		} 
 		set { 
 			if (_inStopDrag) {
-				backEndEnabaleDrag = value;
+				backEndEnableDrag = value;
 				return;
 			}
 
-			backEndEnabaleDrag = false;
+			backEndEnableDrag = false;
 			if (value == _canDrag) {
 				return;
 			}
@@ -101,7 +101,7 @@ public class CUIBaseButton : GameView
 					trigger.triggers.Add(entry_Drag);
 					trigger.triggers.Add(entry_EndDrag);
 				} else {
-					creatDragTrigger ();
+					createDragTrigger ();
 				}
 			} else {
 				if (entry_BeginDrag != null) {
@@ -182,13 +182,13 @@ public class CUIBaseButton : GameView
 		entry = null;
 	}
 	
-	private void creatClickTrigger () {
+	private void createClickTrigger () {
 		addTrigger(EventTriggerType.PointerClick, _OnButtonClick);
 		addTrigger(EventTriggerType.PointerDown, _OnButtonDown);
 		addTrigger(EventTriggerType.PointerUp, _OnButtonUp);
 	}
 	
-	private void creatDragTrigger () {
+	private void createDragTrigger () {
 		addTrigger(EventTriggerType.BeginDrag, _OnBeginDrag);
 		addTrigger(EventTriggerType.Drag, _OnDrag);
 		addTrigger(EventTriggerType.EndDrag, _OnEndDrag);
@@ -197,7 +197,7 @@ public class CUIBaseButton : GameView
 	#region ========================基本运行方法============================
 
 	protected Vector3 initRectPos;
-	protected Vector3 initRectScal;
+	protected Vector3 initRectScale;
 	protected Vector3 initRectRotation;
 	
 	protected Camera uiCamera;
@@ -211,17 +211,17 @@ public class CUIBaseButton : GameView
 		// they come from the layout as it is at Awake.
 		recordParent = (RectTransform) transform.parent;
 		initRectPos = rect.anchoredPosition;
-		initRectScal = transform.localScale;
+		initRectScale = transform.localScale;
 		initRectRotation = transform.localEulerAngles;
 
 		// The entry null checks stop a second set of entries from being created if a setter has
 		// already built them.
 		if (canClick && entry_PointerClick == null) {
-			creatClickTrigger();
+			createClickTrigger();
 		}
 
 		if (canDrag && entry_BeginDrag == null) {
-			creatDragTrigger();
+			createDragTrigger();
 		}
 	}
 
@@ -248,7 +248,7 @@ public class CUIBaseButton : GameView
 		if (moveParent != null && transform.parent == moveParent) {
 			transform.SetParent (recordParent);
 		}
-		transform.localScale = initRectScal;
+		transform.localScale = initRectScale;
 		rect.anchoredPosition = initRectPos;
 		transform.localEulerAngles = initRectRotation;
 	}
@@ -329,7 +329,7 @@ public class CUIBaseButton : GameView
 
 	protected virtual void OnButtonUp (PointerEventData eventData) {
 		if (handleScale) {
-			LeanTween.scale (gameObject, initRectScal, baseAniTime).setEase (LeanTweenType.easeOutBack);
+			LeanTween.scale (gameObject, initRectScale, baseAniTime).setEase (LeanTweenType.easeOutBack);
 		}
 
 		// Waits until the end of the frame, after any stop-drag coroutine has run, before applying
@@ -339,8 +339,8 @@ public class CUIBaseButton : GameView
 
 	private IEnumerator nextFrameReEnableDrag () {
 		yield return new WaitForEndOfFrame ();
-		if (backEndEnabaleDrag) {
-			backEndEnabaleDrag = false;
+		if (backEndEnableDrag) {
+			backEndEnableDrag = false;
             canDrag = true;
             
             StopCoroutine(nextFrameReEnableDrag());
@@ -378,16 +378,16 @@ public class CUIBaseButton : GameView
 	/// <param name="withAnimation">If set to <c>true</c> with animation.</param>
 	private bool _inStopDrag;
 	/// <summary>
-	/// Stops dragging at the end of the frame; backEndEnabaleDrag, or a canDrag set before then,
+	/// Stops dragging at the end of the frame; backEndEnableDrag, or a canDrag set before then,
 	/// decides whether the next pointer up turns dragging back on.
 	/// </summary>
-	protected virtual void stopDrag (bool withAnimation = true, bool backEndEnabaleDrag = true) {
+	protected virtual void stopDrag (bool withAnimation = true, bool backEndEnableDrag = true) {
 		if (!canDrag) {
 			return;
 		}
 
 		_inStopDrag = true;
-		this.backEndEnabaleDrag = backEndEnabaleDrag;
+		this.backEndEnableDrag = backEndEnableDrag;
 		StartCoroutine (nextFrameStopDrag (withAnimation));
 	}
 
@@ -403,15 +403,15 @@ public class CUIBaseButton : GameView
 		_inStopDrag = false;
 		// Clears _inStopDrag first so the setter really disables dragging, then restores the
 		// pending re-enable flag, as a canDrag set during the wait has left it.
-		bool backEndEnabaleDrag = this.backEndEnabaleDrag;
+		bool backEndEnableDrag = this.backEndEnableDrag;
 		canDrag = false;
-		this.backEndEnabaleDrag = backEndEnabaleDrag;
+		this.backEndEnableDrag = backEndEnableDrag;
 		moveBackHandler (withAnimation);
 	}
 	#endregion
 
 
-	private bool backEndEnabaleDrag;
+	private bool backEndEnableDrag;
 	private void moveBackHandler (bool withAnimation = true) {
 		if (transform.parent != recordParent) {
 			transform.SetParent (recordParent);
@@ -429,7 +429,7 @@ public class CUIBaseButton : GameView
 		}
 
 		if (handleScale) {
-			LeanTween.scale (gameObject, initRectScal, baseAniTime).setEase (LeanTweenType.easeInBack);
+			LeanTween.scale (gameObject, initRectScale, baseAniTime).setEase (LeanTweenType.easeInBack);
 		}
 	}
 

@@ -63,7 +63,7 @@ public class FeedApplePopupView : GameView
 		base.OnRegister ();
         nameButtonSignal.AddListener(ProcessNameButtonClick);
         gameData.useShapeItemSignal.AddListener(ProcessUseShapeItemEvent);
-        gameData.begeinUseShapeItemSignal.AddListener(ProcessBeginUseShapeItemEvent);
+        gameData.beginUseShapeItemSignal.AddListener(ProcessBeginUseShapeItemEvent);
         gameData.feedTipHandFinishedSignal.AddListener(ProcessHandTipFinishedEvent);
         modelCamera = modelParent.GetComponentInChildren<Camera> ();
         modelCamera.transform.localPosition = new Vector3(30f, 172f, -124f);
@@ -97,7 +97,7 @@ public class FeedApplePopupView : GameView
         modelParent = null;
         clickModelButton = null;
         gameData.feedTipHandFinishedSignal.RemoveListener(ProcessHandTipFinishedEvent);
-        gameData.begeinUseShapeItemSignal.RemoveListener(ProcessBeginUseShapeItemEvent);
+        gameData.beginUseShapeItemSignal.RemoveListener(ProcessBeginUseShapeItemEvent);
         gameData.useShapeItemSignal.RemoveListener(ProcessUseShapeItemEvent);
         nameButtonSignal.RemoveListener(ProcessNameButtonClick);
         dragGestureSignal.RemoveListener(ProcessDragGesture);

@@ -82,7 +82,7 @@ public class FeedBananaPopupView : GameView
 
         nameButtonSignal.AddListener(ProcessNameButtonClick);		
         gameData.useShapeItemSignal.AddListener(ProcessUseShapeItemEvent);
-        gameData.begeinUseShapeItemSignal.AddListener(ProcessBeginUseShapeItemEvent);
+        gameData.beginUseShapeItemSignal.AddListener(ProcessBeginUseShapeItemEvent);
         gameData.feedTipHandFinishedSignal.AddListener(ProcessHandTipFinishedEvent);
 
         //init 3D model
@@ -128,7 +128,7 @@ public class FeedBananaPopupView : GameView
         clickModelButton = null;
 
         gameData.feedTipHandFinishedSignal.RemoveListener(ProcessHandTipFinishedEvent);
-        gameData.begeinUseShapeItemSignal.RemoveListener(ProcessBeginUseShapeItemEvent);
+        gameData.beginUseShapeItemSignal.RemoveListener(ProcessBeginUseShapeItemEvent);
         gameData.useShapeItemSignal.RemoveListener(ProcessUseShapeItemEvent);
         nameButtonSignal.RemoveListener(ProcessNameButtonClick);
         // The swipe listener is added in AppearPopupView and re-added after peeling, not in

@@ -209,7 +209,7 @@ public class FeedMiniGameDragItemView : TallenorUIDragView
 
         transform.SetParent(moveParent);
 
-        gameData.begeinUseShapeItemSignal.Dispatch(foodType, itemIndex);
+        gameData.beginUseShapeItemSignal.Dispatch(foodType, itemIndex);
     }
 
     public override void OnDrag(PointerEventData eventData)

@@ -136,7 +136,7 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 		}
 		
 		
-		mainCharacterController = dressController.CreateNewCharaterTrans("bathCharacter", DressPersonType.tallenor, 0);
+		mainCharacterController = dressController.CreateNewCharacterTrans("bathCharacter", DressPersonType.tallenor, 0);
 		recordScale = mainCharacterController.mCharacterTrans.localScale;
 		mainCharacterController.mCharacterTrans.localPosition = new Vector3 (0, 0.2f,  0.2f );
 		mainCharacterController.mCharacterTrans.localScale = Vector3.one;
@@ -193,7 +193,7 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 	
 		// The scene start signal is sent only after the transition ends; the drag views fill their
 		// foam lists on that signal.
-		while (!mainController.SceneTranstionFinished)
+		while (!mainController.SceneTransitionFinished)
 		{
 			yield return new WaitForEndOfFrame();
 		}

@@ -233,7 +233,7 @@ public class GameClinicSceneManager : GameSceneManagerBase
 		// 显示工具要更换的角色
 		dressController.ShowOrHideCharacters(true);
 
-		mainCharacterController = dressController.CreateNewCharaterTrans("TempClinicCharacter", DressPersonType.tallenor);
+		mainCharacterController = dressController.CreateNewCharacterTrans("TempClinicCharacter", DressPersonType.tallenor);
 
 		// 目前每个场景角色大小略有不同
 		recordScale = mainCharacterController.mCharacterTrans.localScale;
@@ -254,7 +254,7 @@ public class GameClinicSceneManager : GameSceneManagerBase
 
 		// The tutorial and the bubble timer wait for the scene transition, so they do not start
 		// while the screen is still changing.
-		while (!mainController.SceneTranstionFinished)
+		while (!mainController.SceneTransitionFinished)
 		{
 			yield return new WaitForEndOfFrame();
 		}

@@ -58,7 +58,7 @@ public class GameParkScenceManager : GameSceneManagerBase
     {
         base.OnRegister();  
         this.gameData.playAnimSignal.AddListener( this.ProcessPlayAnimEvent );
-        this.gameData.MoodBedSignal.AddListener(this.onMoodBedHandler);
+        this.gameData.MoodBadSignal.AddListener(this.onMoodBedHandler);
         this.gameData.MoodGoodSignal.AddListener(this.onMoodGoodHandler);
         this.gameData.lollipopDragSuccessSignal.AddListener(this.onLollipopDragSuccessHandler);
         this.gameData.moodValueBelowHalfSignal.AddListener(this.onMoodValueBelowHalfSignalHandler);
@@ -87,7 +87,7 @@ public class GameParkScenceManager : GameSceneManagerBase
     {
         Input.multiTouchEnabled = this.allMultiTouch;
         this.gameData.playAnimSignal.RemoveListener(ProcessPlayAnimEvent);
-        this.gameData.MoodBedSignal.RemoveListener(this.onMoodBedHandler);
+        this.gameData.MoodBadSignal.RemoveListener(this.onMoodBedHandler);
         this.gameData.MoodGoodSignal.RemoveListener(this.onMoodGoodHandler);
         this.gameData.lollipopDragSuccessSignal.RemoveListener(this.onLollipopDragSuccessHandler);
         this.gameData.moodValueBelowHalfSignal.RemoveListener(this.onMoodValueBelowHalfSignalHandler);
@@ -128,7 +128,7 @@ public class GameParkScenceManager : GameSceneManagerBase
         this.area.transform.localEulerAngles =  this.mainCharacterController.mCharacterTrans.localEulerAngles;
         this.area.transform.localPosition =  this.mainCharacterController.mCharacterTrans.localPosition;
         ParkData.Instance.playerShadowToggle.Dispatch(true);
-        while (!this.mainController.SceneTranstionFinished)
+        while (!this.mainController.SceneTransitionFinished)
         {
             yield return new WaitForEndOfFrame();
         }

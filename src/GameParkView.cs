@@ -94,7 +94,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
     {
         base.OnRegister();
         gameData.playAnimSignal.AddListener(ProcessPlayAnimEvent);
-        gameData.MoodBedSignal.AddListener(onMoodBedHandler);
+        gameData.MoodBadSignal.AddListener(onMoodBedHandler);
         gameData.MoodGoodSignal.AddListener(onMoodGoodHandler);
         gameData.lollipopDragSuccessSignal.AddListener(onLollipopDragSuccessHandler);
         gameData.moodValueBelowHalfSignal.AddListener(onMoodValueBelowHalfSignalHandler);
@@ -145,7 +145,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         Input.multiTouchEnabled = allMultiTouch;
         
         gameData.playAnimSignal.RemoveListener(ProcessPlayAnimEvent);
-        gameData.MoodBedSignal.RemoveListener(onMoodBedHandler);
+        gameData.MoodBadSignal.RemoveListener(onMoodBedHandler);
         gameData.MoodGoodSignal.RemoveListener(onMoodGoodHandler);
         gameData.lollipopDragSuccessSignal.RemoveListener(onLollipopDragSuccessHandler);
         gameData.moodValueBelowHalfSignal.RemoveListener(onMoodValueBelowHalfSignalHandler);
@@ -187,7 +187,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
 			recordStatus = dressController.mCharacterTrans.gameObject.activeSelf;
 			dressController.mCharacterTrans.gameObject.SetActive(false);
 		}
-		mainCharacterController = dressController.CreateNewCharaterTrans("bathCharacter", DressPersonType.tallenor, 0);
+		mainCharacterController = dressController.CreateNewCharacterTrans("bathCharacter", DressPersonType.tallenor, 0);
         // The original scale is kept so PlayEnd can put it back after the 1.15 enlargement below.
         recordScale = mainCharacterController.mCharacterTrans.localScale;
         mainCharacterController.mCharacterTrans.localScale = Vector3.one * 1.15f;
@@ -261,7 +261,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         delayLoadLevelSignal.Dispatch(false);
 
         // Mood must not start draining while the transition is still on screen.
-        while (!mainController.SceneTranstionFinished)
+        while (!mainController.SceneTransitionFinished)
         {
             yield return new WaitForEndOfFrame();
         }

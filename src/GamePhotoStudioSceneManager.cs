@@ -36,7 +36,7 @@ public class GamePhotoStudioSceneManager : GameSceneManagerBase
     private IEnumerator ShowBackgrounds()
     {
         // The strip's slots are all in once the scene's transition has ended.
-        while (!mainController.SceneTranstionFinished)
+        while (!mainController.SceneTransitionFinished)
         {
             yield return new WaitForEndOfFrame();
         }

@@ -52,7 +52,7 @@ public class GameRaceAIPlayerController : GameView
 
     void Update()
     {
-        if (m_GameData.mNeedGuide) {
+        if (m_GameData.needGuide) {
             return;
         }
         switch (mCurStatus)

@@ -288,7 +288,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		m_MainCamera.LookAt(cameraAnimTarget.transform.position);
 
 		// The choose panel waits until the scene transition has finished.
-		while (!mainController.SceneTranstionFinished) {
+		while (!mainController.SceneTransitionFinished) {
 			yield return new WaitForEndOfFrame();
 		}
 
@@ -345,7 +345,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 						newMatItem.SetFloat ("_Brightness", 5f);
 					}
 					newMatItem.SetFloat("_Dist", 10);
-					newMatItem.SetVector("_QOffset", m_GameData.OfferSet);
+					newMatItem.SetVector("_QOffset", m_GameData.Offset);
 				}
 
 				bool isDiscolorMat = render.materials[i].HasProperty ("_Discolor");
@@ -385,7 +385,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 			var pX = TrackWidth*(2*i - 1);
 
 			var aiplayername = i==0?"tallenor":"molly";
-			var roleTemp = dressController.CreateNewCharaterTrans(aiplayername, DressPersonType.tallenor, i).gameObject;
+			var roleTemp = dressController.CreateNewCharacterTrans(aiplayername, DressPersonType.tallenor, i).gameObject;
 			var pAIController = roleTemp.transform.parent.gameObject.AddComponent<GameRaceAIPlayerController>();
 
 			roleTemp.transform.position = new Vector3(pX, 0, 0);
@@ -411,7 +411,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 			}
 			// Each AI gets a speed between 5.9 and 6.6, against the player's normal cap of 6.
 			pAIController.init(roleTemp, tBicycle, UnityEngine.Random.Range(5.9f, 6.6f));
-			pAIController.initDress(m_GameData.OfferSet);
+			pAIController.initDress(m_GameData.Offset);
 		}
 
 		yield return new WaitForEndOfFrame();
@@ -473,7 +473,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 
 	private void OnApplicationPause(bool paused)
 	{
-		if (this.mCurRaceProgress != RaceProgress.Race || m_GameData.mNeedGuide) return;
+		if (this.mCurRaceProgress != RaceProgress.Race || m_GameData.needGuide) return;
 		// When the app returns to the foreground mid-race, the pause panel is shown, except during
 		// the tutorial.
 		if (!paused)
@@ -717,7 +717,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 					
 				} else {
 					// Free steering stays blocked until the final guide prompt is closed.
-					if (m_GameData.mNeedGuide) {
+					if (m_GameData.needGuide) {
 						return;
 					}
 
@@ -780,7 +780,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		{
 			mUIManager.showCloseGuideTitle();
 			mUIManager.CloseGuideCallBack = delegate {
-				m_GameData.mNeedGuide = false;
+				m_GameData.needGuide = false;
 				isGuideTitle = false;
 				CarRolling.Play();
 				mIsLimitSpeed = false;
@@ -970,7 +970,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		{
 			return;
 		}
-		float offr_X = m_GameData.OfferSet.x;
+		float offr_X = m_GameData.Offset.x;
 		// The curved-world offset sways sideways at 0.0008 per second and is clamped to ±0.003.
 		// The direction flips every 6 s. changeDirInl starts at 0, so the first call flips moveDir
 		// to -1.
@@ -995,13 +995,13 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	
 	private void UpdateValueCallBack(float value)
 	{
-		m_GameData.OfferSet.x = value;
+		m_GameData.Offset.x = value;
 		
 		// Every material listed here gets the new offset. showFinishAnim empties the list, which
 		// freezes the sway at the finish.
 		foreach(var temp in m_GameData.needChangeWithTimeList)
 		{
-			temp.SetVector("_QOffset", m_GameData.OfferSet);
+			temp.SetVector("_QOffset", m_GameData.Offset);
 		}
 	}
 

@@ -124,7 +124,7 @@ public class GameRaceSceneTrackControl : GameView
 		{
 			GameObject gameObject;
 			float x = 0f;
-			if (i == 0 && this.mData.mNeedGuide)
+			if (i == 0 && this.mData.needGuide)
 			{
 				// When the guide is needed, row 0 is always the tutorial obstacle, placed at z =
 				// 5.
@@ -181,7 +181,7 @@ public class GameRaceSceneTrackControl : GameView
 		{
 			GameObject gameObject;
 			float x = 0f;
-			if (i == 0 && this.mData.mNeedGuide)
+			if (i == 0 && this.mData.needGuide)
 			{
 				gameObject = CCTool.AddChild(this.hardbarrierground, this.guideGameobjectPrefabs.gameObject);
 				gameObject.transform.localPosition = new Vector3(x, 0f, 5f);

@@ -23,7 +23,7 @@ public class GameSceneManagerBase : GameView
     /// <summary>
     /// Non-null while the lollipop popup is open, which blocks opening a second one.
     /// </summary>
-    private IModalHandle curImodalHandle = null;
+    private IModalHandle curModalHandle = null;
 
     [Inject]
     public GameData gameData { get; set; }
@@ -144,7 +144,7 @@ public class GameSceneManagerBase : GameView
     IEnumerator StartSceneDurationFlurry()
     {
         // Polled once per frame. No entry is recorded until the flag is set.
-        while (!mainController.SceneTranstionFinished)
+        while (!mainController.SceneTransitionFinished)
         {
             yield return new WaitForEndOfFrame();
         }
@@ -183,10 +183,10 @@ public class GameSceneManagerBase : GameView
     /// </summary>
     private void StartLollipopGameEvent()
     {
-        if (curImodalHandle != null)
+        if (curModalHandle != null)
             return;
-        curImodalHandle = modalityManager.Add(new AppModalHandle("Commons/Game_Lollipop_Popup", IModalMaskType.NonMasked),true);
-        curImodalHandle.CloseCompleteEvent += EndLollipopGame;
+        curModalHandle = modalityManager.Add(new AppModalHandle("Commons/Game_Lollipop_Popup", IModalMaskType.NonMasked),true);
+        curModalHandle.CloseCompleteEvent += EndLollipopGame;
     }
 
     /// <summary>
@@ -194,11 +194,11 @@ public class GameSceneManagerBase : GameView
     /// </summary>
     void EndLollipopGame(IModalHandle pModalHandle)
     {
-        if (curImodalHandle != null)
+        if (curModalHandle != null)
         {
-            curImodalHandle.CloseCompleteEvent -= EndLollipopGame;
+            curModalHandle.CloseCompleteEvent -= EndLollipopGame;
         }
-        curImodalHandle = null;
+        curModalHandle = null;
     }
 
     protected void EnterNextScene(GameSceneID ID)

@@ -16,7 +16,7 @@ public class GameTeachTipController : GameView
     [Inject]
     public GameCommonNameButtonSignal nameButtonSignal { get; set; }
     [Inject]
-    public GameLoadLevelSignal loadLevelSigna { get; set; }
+    public GameLoadLevelSignal loadLevelSignal { get; set; }
     [Inject]
     public GameRecordStateModel recordStateModel { get; set; }
     [Inject]

@@ -16,9 +16,9 @@ public class TestScale : MonoBehaviour {
 
         // Size still missing to fill the canvas, split by pivot. Parent 1080 wide, self 800, pivot
         // 0.5: offsetMin.x drops 140 and offsetMax.x rises 140, giving 1080.
-        Vector2 pivot = pSize - size;
-        selfRectTrans.offsetMin = selfRectTrans.offsetMin - new Vector2(pivot.x * selfRectTrans.pivot.x, pivot.y * selfRectTrans.pivot.y);
-        selfRectTrans.offsetMax = selfRectTrans.offsetMax + new Vector2(pivot.x * (1f - selfRectTrans.pivot.x), pivot.y * (1f - selfRectTrans.pivot.y));
+        Vector2 missingSize = pSize - size;
+        selfRectTrans.offsetMin = selfRectTrans.offsetMin - new Vector2(missingSize.x * selfRectTrans.pivot.x, missingSize.y * selfRectTrans.pivot.y);
+        selfRectTrans.offsetMax = selfRectTrans.offsetMax + new Vector2(missingSize.x * (1f - selfRectTrans.pivot.x), missingSize.y * (1f - selfRectTrans.pivot.y));
     }
 
     void OnGUI() {

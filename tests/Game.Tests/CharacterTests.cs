@@ -56,8 +56,8 @@ public class CharacterTests
         Harness.Run(0.5f);
         Assert.True(main.IsAllClothReady);
 
-        GameCharacterController bath = dress.CreateNewCharaterTrans("bathCharacter", DressPersonType.tallenor, 0);
-        GameCharacterController clinic = dress.CreateNewCharaterTrans("TempClinicCharacter", DressPersonType.tallenor);
+        GameCharacterController bath = dress.CreateNewCharacterTrans("bathCharacter", DressPersonType.tallenor, 0);
+        GameCharacterController clinic = dress.CreateNewCharacterTrans("TempClinicCharacter", DressPersonType.tallenor);
         Assert.Equal("bathCharacter", bath.selfCharacterName);
         Assert.Equal("TempClinicCharacter", clinic.mCharacterTrans.name);
         Assert.Same(clinic, dress.mCurCharacterController);
@@ -84,7 +84,7 @@ public class CharacterTests
         using Harness game = new Harness();
         game.Start();
         GamePlayerDressController dress = Harness.Get<GamePlayerDressController>();
-        GameCharacterController baby = dress.CreateNewCharaterTrans("baby", DressPersonType.tallenor);
+        GameCharacterController baby = dress.CreateNewCharacterTrans("baby", DressPersonType.tallenor);
         List<TallenorAssetData> asked = Harness.Record(Harness.Get<RequestClothAssetBundleSignal>());
         List<TallenorAssetData> answered = Harness.Record(Harness.Get<ResultClothAssetBundleSignal>());
         int retained = Retained();
@@ -109,8 +109,8 @@ public class CharacterTests
         using Harness game = new Harness();
         game.Start();
         GamePlayerDressController dress = Harness.Get<GamePlayerDressController>();
-        GameCharacterController first = dress.CreateNewCharaterTrans("first", DressPersonType.tallenor);
-        GameCharacterController second = dress.CreateNewCharaterTrans("second", DressPersonType.tallenor);
+        GameCharacterController first = dress.CreateNewCharacterTrans("first", DressPersonType.tallenor);
+        GameCharacterController second = dress.CreateNewCharacterTrans("second", DressPersonType.tallenor);
 
         first.RequestNewClothByDesign("Hat_009_1", true);
         second.RequestNewClothByDesign("Hat_009_1", false);
@@ -185,7 +185,7 @@ public class CharacterTests
     {
         using Harness game = new Harness();
         game.Start();
-        GameCharacterController baby = Harness.Get<GamePlayerDressController>().CreateNewCharaterTrans("baby", DressPersonType.tallenor);
+        GameCharacterController baby = Harness.Get<GamePlayerDressController>().CreateNewCharacterTrans("baby", DressPersonType.tallenor);
         GameObject head = Harness.Make("Head_002_1", baby.transform, typeof(SkinnedMeshRenderer), typeof(MegaMorph));
         GameObject eye = Harness.Make("EyeColor_001_1", baby.transform, typeof(MegaMorph));
         SkinnedMeshRenderer body = Harness.Make("Body_002_1", baby.transform, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();

@@ -454,7 +454,7 @@ public class FeedTests
         Harness.Set(handle, "moveParent", manager.transform);
         Prefab<Animation>("kitchen@lollipop").clip = new AnimationClip { length = 0.5f };
         GameData data = EnterFeed(game);
-        Transform baby = Harness.Get<GamePlayerDressController>().CreateNewCharaterTrans("baby", DressPersonType.tallenor).transform;
+        Transform baby = Harness.Get<GamePlayerDressController>().CreateNewCharacterTrans("baby", DressPersonType.tallenor).transform;
         foreach (string bone in new[] { "Bone001", "Bone001(mirrored)", "Neck" }) Harness.Make(bone, baby);
         Harness.Make("Bip001 Head", baby.Find("Neck"));
         List<string> anims = Harness.Record(data.playAnimSignal);

@@ -181,7 +181,7 @@ public class SharedViewTests
         game.Start();
         GameData data = Harness.Get<GameData>();
         Assert.Equal(0.5f, data.curMoodValue);
-        System.Func<int> good = Harness.Count(data.MoodGoodSignal), bad = Harness.Count(data.MoodBedSignal);
+        System.Func<int> good = Harness.Count(data.MoodGoodSignal), bad = Harness.Count(data.MoodBadSignal);
         System.Func<int> below = Harness.Count(data.moodValueBelowHalfSignal), upon = Harness.Count(data.moodValueUponHalfSignal);
 
         data.EnableMoodAutoReduceSignal.Dispatch(true);

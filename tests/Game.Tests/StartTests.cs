@@ -20,15 +20,15 @@ public class StartTests
         GameRecordStateModel record = Harness.Get<GameRecordStateModel>();
         GameMainController main = Harness.Get<GameMainController>();
         Assert.True(Harness.Get<GameData>().AppIsNewInstalled);
-        Assert.False(main.shouldShowInsterstitial);
+        Assert.False(main.shouldShowInterstitial);
         Assert.Equal((int)GameCharacterTypes.Ada, record.GetCharacterRecordIndex);
         Assert.Equal(4, record.GetCharacterRecordDataList.Count);
         Assert.True(coverBuilt);
         Assert.Equal("CoverPage", SceneManager.GetActiveScene().name);
-        Assert.True(main.SceneTranstionFinished);
+        Assert.True(main.SceneTransitionFinished);
 
         Harness.Run(180f);
-        Assert.True(main.shouldShowInsterstitial);
+        Assert.True(main.shouldShowInterstitial);
     }
 
     [Fact]
@@ -46,7 +46,7 @@ public class StartTests
 
         GameData data = Harness.Get<GameData>();
         Assert.False(data.AppIsNewInstalled);
-        Assert.True(Harness.Get<GameMainController>().shouldShowInsterstitial);
+        Assert.True(Harness.Get<GameMainController>().shouldShowInterstitial);
         Assert.Equal(GameCharacterTypes.Kelly, data.curRole);
         Assert.Equal(new List<string> { "Hat_009_1" }, data.GetCharacterDressRecord(GameCharacterTypes.Kelly));
         List<string> written = Harness.Get<GameRecordStateModel>().GetCharacterRecordDataList;
@@ -81,7 +81,7 @@ public class StartTests
         GameData data = Harness.Get<GameData>();
         Assert.Equal(GameSceneID.Map, data.currentSceneId);
         Assert.Equal(GameSceneID.CoverPage, data.lastSceneId);
-        Assert.True(Harness.Get<GameMainController>().SceneTranstionFinished);
+        Assert.True(Harness.Get<GameMainController>().SceneTransitionFinished);
     }
 
     [Fact]

@@ -19,7 +19,7 @@ namespace TabTale.Zenmenia
             return mMasterProperty;
         }
 
-        public string randromDeputyProperty()
+        public string randomDeputyProperty()
         {
             return mDeputyProperties[UnityEngine.Random.Range(0, mDeputyProperties.Length)];
         }

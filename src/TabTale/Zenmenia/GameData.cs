@@ -43,7 +43,7 @@ namespace TabTale.Zenmenia
         public Signal<bool> muteGameMusicSignal;
         public Signal<bool> pauseGameSignal;
         public Signal playGameMusicSignal;
-        public Signal MoodBedSignal;
+        public Signal MoodBadSignal;
         public Signal MoodGoodSignal;
         public Signal<float> SetMoodValueSignal;
         public Signal<float> StartMoodReduceSignal;
@@ -76,7 +76,7 @@ namespace TabTale.Zenmenia
         /// Static, so recorded makeup choices are shared by every GameData instance and are not
         /// reset when a new instance is built.
         /// </summary>
-        private static Dictionary<AssetCategoryType, TallenorAssetData> listRecordMakupItemData = new Dictionary<AssetCategoryType, TallenorAssetData>();
+        private static Dictionary<AssetCategoryType, TallenorAssetData> dicRecordMakeupItemData = new Dictionary<AssetCategoryType, TallenorAssetData>();
         public string lastPaintingData { get; set; }
         private List<string> listRvGetButtonDatas;
         private List<GamePaintItemID> listRvGetPaintItemData;
@@ -91,7 +91,7 @@ namespace TabTale.Zenmenia
         public Signal FeedMiniGameCompleteSignal;
         public Signal showFeedGameTopUISignal;
         public Signal<FeedFoodType, int> useShapeItemSignal;
-        public Signal<FeedFoodType, int> begeinUseShapeItemSignal;
+        public Signal<FeedFoodType, int> beginUseShapeItemSignal;
         public Signal<bool> enableUIShieldSignal;
         public bool isUsingShapeItem { get; set; }
         public float curMilkAddPowderTime { get; set; }
@@ -126,7 +126,7 @@ namespace TabTale.Zenmenia
         public List<ClinicToolType> clinicToolFinishedList;
         public Signal<bool> clinicToolInUseSignal;
         public List<TallenorAssetData> listPhotoImageData;
-        public Vector4 OfferSet;
+        public Vector4 Offset;
         public List<Material> needChangeWithTimeList;
         private RaceDifficulty mDifficulty;
         private bool mIsFirstEnterRaceScene;
@@ -153,7 +153,7 @@ namespace TabTale.Zenmenia
             this.muteGameMusicSignal = new Signal<bool>();
             this.pauseGameSignal = new Signal<bool>();
             this.playGameMusicSignal = new Signal();
-            this.MoodBedSignal = new Signal();
+            this.MoodBadSignal = new Signal();
             this.MoodGoodSignal = new Signal();
             this.SetMoodValueSignal = new Signal<float>();
             this.StartMoodReduceSignal = new Signal<float>();
@@ -177,7 +177,7 @@ namespace TabTale.Zenmenia
             this.FeedMiniGameCompleteSignal = new Signal();
             this.showFeedGameTopUISignal = new Signal();
             this.useShapeItemSignal = new Signal<FeedFoodType, int>();
-            this.begeinUseShapeItemSignal = new Signal<FeedFoodType, int>();
+            this.beginUseShapeItemSignal = new Signal<FeedFoodType, int>();
             this.enableUIShieldSignal = new Signal<bool>();
             this.feedDragModelItemSignal = new Signal<int, Vector3>();
             this.icecreamFirstPartFoods = new List<GameObject>();
@@ -499,15 +499,15 @@ namespace TabTale.Zenmenia
         /// Picks one dress code uniformly from all entries. Its master property is taken directly,
         /// and its deputy property is chosen by the code's own random method.
         /// </summary>
-        public void RandromPropertys()
+        public void RandomProperties()
         {
             int index = UnityEngine.Random.Range(0, this.mDressCodes.Length);
             this.mCurMasterProperty = this.mDressCodes[index].getMasterProperty();
-            this.mCurDeputyProperty = this.mDressCodes[index].randromDeputyProperty();
+            this.mCurDeputyProperty = this.mDressCodes[index].randomDeputyProperty();
         }
 
         /// <summary>
-        /// Throws if RandromPropertys has not been called yet, because mCurMasterProperty is still
+        /// Throws if RandomProperties has not been called yet, because mCurMasterProperty is still
         /// null. The key is the lower-cased property, for example "AttheOffice" becomes
         /// "txt_dress_style_attheoffice".
         /// </summary>
@@ -520,7 +520,7 @@ namespace TabTale.Zenmenia
         }
 
         /// <summary>
-        /// Same rule as CurMasterProperty: it needs RandromPropertys first, and it lower-cases the
+        /// Same rule as CurMasterProperty: it needs RandomProperties first, and it lower-cases the
         /// deputy property into the localization key.
         /// </summary>
         public string CurDeputyProperty
@@ -533,7 +533,7 @@ namespace TabTale.Zenmenia
 
         /// <summary>
         /// Raw property names without localization, for comparing against DressCode data. They are
-        /// null until RandromPropertys runs.
+        /// null until RandomProperties runs.
         /// </summary>
         public string CurDefaultMasterProperty
         {
@@ -597,22 +597,22 @@ namespace TabTale.Zenmenia
             {
                 return this.mCurRole.ToString();
             }
-            GameCharacterTypes bella = GameCharacterTypes.Ada;
+            GameCharacterTypes role = GameCharacterTypes.Ada;
             // The loop keeps drawing until the role differs from both the value 0 and the current
             // role. Range(1, 5) with int arguments excludes the upper bound, so each draw is 1 to
             // 4. Because the current role is excluded, the loop ends only if at least one other
             // value in 1 to 4 exists.
-            while (((int)bella == 0) || (bella == this.mCurRole))
+            while (((int)role == 0) || (role == this.mCurRole))
             {
-                bella = (GameCharacterTypes)UnityEngine.Random.Range(1, 5);
+                role = (GameCharacterTypes)UnityEngine.Random.Range(1, 5);
             }
-            return bella.ToString();
+            return role.ToString();
         }
 
         private void InitRoleData()
         {
             this.InitDesignDressData();
-            this.InitDesignfaceliftFata();
+            this.InitDesignFaceliftData();
             this.InitDesignColorInfos();
             this.InitMegaMapping();
             // Must stay last. It copies every entry of mGameDesignDressInfos into the records, so
@@ -675,7 +675,7 @@ namespace TabTale.Zenmenia
             return new Dictionary<RoleMegaTypes, float[]>();
         }
 
-        private void InitDesignfaceliftFata()
+        private void InitDesignFaceliftData()
         {
             this.mGameDesignFaceliftInfos = new Dictionary<GameCharacterTypes, Dictionary<RoleMegaTypes, float[]>>();
             Dictionary<RoleMegaTypes, float[]> dictionary = null;
@@ -880,8 +880,8 @@ namespace TabTale.Zenmenia
             item.categoryPrefabName = "Dressup/Dressup_Category_Shirt";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Top };
-            item.itemGrideCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGrideSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
+            item.itemGridSpace = (Vector2.up * 20f);
             item.cameraPos = new Vector3(-0.15f, 0.49f, 1.3f);
             item.characterPos = new Vector3(0f, 0f, 0f);
             item.canChangeColor = false;
@@ -893,8 +893,8 @@ namespace TabTale.Zenmenia
             item.categoryPrefabName = "Dressup/Dressup_Category_Pants";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Bottom };
-            item.itemGrideCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGrideSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
+            item.itemGridSpace = (Vector2.up * 20f);
             item.cameraPos = new Vector3(-0.15f, 0.49f, 1.3f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;
@@ -906,8 +906,8 @@ namespace TabTale.Zenmenia
             item.categoryPrefabName = "Dressup/Dressup_Category_Bib";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Bib };
-            item.itemGrideCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGrideSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
+            item.itemGridSpace = (Vector2.up * 20f);
             item.cameraPos = new Vector3(-0.15f, 0.42f, 1f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;
@@ -921,8 +921,8 @@ namespace TabTale.Zenmenia
             // A single tab can cover several asset categories. This one groups glasses, ornaments
             // and hats.
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Glasser, AssetCategoryType.DU_Ornament, AssetCategoryType.DU_Hat };
-            item.itemGrideCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGrideSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
+            item.itemGridSpace = (Vector2.up * 20f);
             item.cameraPos = new Vector3(-0.15f, 0.42f, 1f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;
@@ -933,8 +933,8 @@ namespace TabTale.Zenmenia
             item.categoryPrefabName = "Dressup/Dressup_Category_Shoes";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Shoes };
-            item.itemGrideCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGrideSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
+            item.itemGridSpace = (Vector2.up * 20f);
             item.cameraPos = new Vector3(-0.15f, 0.49f, 1.3f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;
@@ -946,8 +946,8 @@ namespace TabTale.Zenmenia
             item.categoryPrefabName = "Dressup/Dressup_Category_Costumes";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Suit };
-            item.itemGrideCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGrideSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
+            item.itemGridSpace = (Vector2.up * 20f);
             item.cameraPos = new Vector3(-0.15f, 0.49f, 1.3f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;
@@ -977,23 +977,23 @@ namespace TabTale.Zenmenia
         /// Keeps at most one entry per category. A second call for the same type replaces the
         /// earlier data.
         /// </summary>
-        public void AddRecordMakupItemData(AssetCategoryType pType, TallenorAssetData pData)
+        public void AddRecordMakeupItemData(AssetCategoryType pType, TallenorAssetData pData)
         {
-            if (listRecordMakupItemData.ContainsKey(pType))
+            if (dicRecordMakeupItemData.ContainsKey(pType))
             {
-                listRecordMakupItemData.Remove(pType);
+                dicRecordMakeupItemData.Remove(pType);
             }
-            listRecordMakupItemData.Add(pType, pData);
+            dicRecordMakeupItemData.Add(pType, pData);
         }
 
         /// <summary>
         /// pData is not consulted. Any entry for pType is removed, whatever data it holds.
         /// </summary>
-        public void RemoveRecordMakupItemData(AssetCategoryType pType, TallenorAssetData pData)
+        public void RemoveRecordMakeupItemData(AssetCategoryType pType, TallenorAssetData pData)
         {
-            if (listRecordMakupItemData.ContainsKey(pType))
+            if (dicRecordMakeupItemData.ContainsKey(pType))
             {
-                listRecordMakupItemData.Remove(pType);
+                dicRecordMakeupItemData.Remove(pType);
             }
         }
 
@@ -1155,7 +1155,7 @@ namespace TabTale.Zenmenia
         /// Reads the injected model, so it must not be used before injection, which happens after
         /// the constructor.
         /// </summary>
-        public bool mNeedGuide
+        public bool needGuide
         {
             get
             {
@@ -1174,7 +1174,7 @@ namespace TabTale.Zenmenia
         private void initRaceAnimsInfo()
         {
             this.needChangeWithTimeList = new List<Material>();
-            this.OfferSet = new Vector4(0f, -0.36f, 0f, 0f);
+            this.Offset = new Vector4(0f, -0.36f, 0f, 0f);
             this.Difficulty = RaceDifficulty.Easy;
         }
 

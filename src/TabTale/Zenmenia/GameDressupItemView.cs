@@ -79,10 +79,10 @@ namespace TabTale.Zenmenia
 
             dressupItemInitSignal.AddListener(Init);
             buttonSelectSignal.AddListener(ItemButtonSelectEvent);
-            refreshRvSignal.AddListener(InitLoackStatus);
+            refreshRvSignal.AddListener(InitLockStatus);
             gameData.refreshUISelectSignal.AddListener(InitButtonSelectStatus);
 
-            // Both badges start hidden until InitLoackStatus decides which one applies.
+            // Both badges start hidden until InitLockStatus decides which one applies.
             mLockekObj.SetActive(false);
             mGetFreeObj.SetActive(false);
             mSelectObj.SetActive(mIsSelect);
@@ -94,7 +94,7 @@ namespace TabTale.Zenmenia
             dressupItemInitSignal.RemoveListener(Init);
 
             buttonSelectSignal.RemoveListener(ItemButtonSelectEvent);
-            refreshRvSignal.RemoveListener(InitLoackStatus);
+            refreshRvSignal.RemoveListener(InitLockStatus);
             gameData.refreshUISelectSignal.RemoveListener(InitButtonSelectStatus);
             rewardAdResultSignal.RemoveListener(RewardResultEvent);
 
@@ -153,7 +153,7 @@ namespace TabTale.Zenmenia
             Debug.LogWarning(transform.name + " - " + clothAssetData.targetAssetId + " -- " + clothAssetData.targetIndex);
 
             InitIcon();
-            InitLoackStatus();
+            InitLockStatus();
 
             // Avoid triggering Init again due to signal is recyclable
             dressupItemInitSignal.RemoveListener(Init);
@@ -187,9 +187,9 @@ namespace TabTale.Zenmenia
                 else
                 {
                     Sprite targetSp = new Sprite();
-                    Texture2D tempTexsture = Resources.Load(path, typeof(Texture2D)) as Texture2D;
+                    Texture2D tempTexture = Resources.Load(path, typeof(Texture2D)) as Texture2D;
 
-                    targetSp = Sprite.Create(tempTexsture, new Rect(0, 0, tempTexsture.width, tempTexsture.height), Vector2.zero);
+                    targetSp = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), Vector2.zero);
 
                     mTargetImage.sprite = targetSp;
 
@@ -214,7 +214,7 @@ namespace TabTale.Zenmenia
             mSelectObj.SetActive(mIsSelect);
         }
 
-        void InitLoackStatus()
+        void InitLockStatus()
         {
             // Always-unlocked buttons skip the lookup and never show either badge.
             if (isNeverLock)

@@ -19,7 +19,7 @@ namespace TabTale.Zenmenia
 		[Inject] public GameMainController mainCtrl { get; set; }
 		[Inject] public GameSceneID targetSceneId{ get; set; }
         [Inject] public GameDelayLoadLevelSignal delaySignal { get; set; }
-        [Inject] public GameLoadLevelFinishedSignal fishedSignal { get; set; }
+        [Inject] public GameLoadLevelFinishedSignal finishedSignal { get; set; }
         [Inject] public RequestInterstitialSignal requestInterstitialSignal { get; set; }
         [Inject] public LocationClosedSignal interstitialAdResultSignal { get; set; }
         [Inject] public InventoryStateModel inventoryStateModel { get; set; }
@@ -29,7 +29,7 @@ namespace TabTale.Zenmenia
 		[Inject] public GameShowNormalStoreSignal showNormalStoreSignal { get; set; }
 
         private string targetSceneName;
-        private bool mIsInterstitlaAdClosed = false;
+        private bool mIsInterstitialAdClosed = false;
 
         private bool delayLoadLevel = false;
 
@@ -40,16 +40,16 @@ namespace TabTale.Zenmenia
 		{
             // Works as a lock: a tap during a running transition is dropped. The flag is set back
             // to true only in OnSceneLoadFinished or in the Store branch.
-            if (!mainCtrl.SceneTranstionFinished) return;
+            if (!mainCtrl.SceneTransitionFinished) return;
             
-                mainCtrl.SceneTranstionFinished = false;
+                mainCtrl.SceneTransitionFinished = false;
                 
                 Debug.LogWarning("Scene ID = " + targetSceneId);
 
 			if(targetSceneId == GameSceneID.Store)
 			{
 				showNormalStoreSignal.Dispatch();
-				mainCtrl.SceneTranstionFinished = true;
+				mainCtrl.SceneTransitionFinished = true;
 				return;
 			}
 
@@ -83,7 +83,7 @@ namespace TabTale.Zenmenia
             
 				// The coroutine yields before any ad can be shown, so this listener is in place
 				// before the ad can close.
-				interstitialAdResultSignal.AddListener(OnInterstitialAdResutl);
+				interstitialAdResultSignal.AddListener(OnInterstitialAdResult);
 		}
 
         IEnumerator LoadNewSceneProcess()
@@ -120,17 +120,17 @@ namespace TabTale.Zenmenia
             yield return new WaitForEndOfFrame();
 
             string pNoAdsId = StoreData.Instance.GetProductKey(GameProductId.NoAds);
-            bool pNeedShowInsterstital = false;
+            bool pNeedShowInterstitial = false;
             // No ad is shown on the first load, when there is no previous scene.
             if (mData.lastSceneId != GameSceneID.None)
             {
-                pNeedShowInsterstital = true;
+                pNeedShowInterstitial = true;
             }
             // An ad needs all of these: a previous scene, the new-install grace period over, an ad
             // ready for SceneTransitions, and no NoAds purchase.
-            if (pNeedShowInsterstital && mainCtrl.shouldShowInsterstitial && locationManager.IsReady(ApplicationLocation.SceneTransitions) && !inventoryStateModel.HasItem(pNoAdsId))
+            if (pNeedShowInterstitial && mainCtrl.shouldShowInterstitial && locationManager.IsReady(ApplicationLocation.SceneTransitions) && !inventoryStateModel.HasItem(pNoAdsId))
             {
-                mIsInterstitlaAdClosed = false;
+                mIsInterstitialAdClosed = false;
 				// The music and sound mute states are read before everything is muted, so a player
 				// who had music off keeps it off after the ad, and sounds that were on come back.
 				bool pAudioMuteStatus = soundManager.IsLayerMuted(SoundLayer.Music);
@@ -141,7 +141,7 @@ namespace TabTale.Zenmenia
                 locationManager.Show(ApplicationLocation.SceneTransitions);
 
                 // Waits for an Interstitial or SceneTransitions close result, with no timeout.
-                while (!mIsInterstitlaAdClosed)
+                while (!mIsInterstitialAdClosed)
                 {
                     yield return new WaitForEndOfFrame();
                 }
@@ -189,14 +189,14 @@ namespace TabTale.Zenmenia
             OnSceneLoadFinished();
         }
 
-        void OnInterstitialAdResutl(LocationResult pLocationResult)
+        void OnInterstitialAdResult(LocationResult pLocationResult)
         {
             if (pLocationResult.location == ApplicationLocation.Interstitial || pLocationResult.location == ApplicationLocation.SceneTransitions)
-                mIsInterstitlaAdClosed = true;
+                mIsInterstitialAdClosed = true;
         }
 
         /// <summary>
-        /// SceneTranstionFinished is set to true before fishedSignal is dispatched, so a handler of
+        /// SceneTransitionFinished is set to true before finishedSignal is dispatched, so a handler of
         /// that signal can start another load.
         /// </summary>
         void OnSceneLoadFinished()
@@ -204,12 +204,12 @@ namespace TabTale.Zenmenia
             if(EventSystem.current != null && Screen.dpi > 0)
                 EventSystem.current.pixelDragThreshold = (int)(0.5f * Screen.dpi / 2.54f);
 
-            mainCtrl.SceneTranstionFinished = true;
+            mainCtrl.SceneTransitionFinished = true;
             delaySignal.RemoveListener(OnFinishedLoadSignalEvent);
 
-            interstitialAdResultSignal.RemoveListener(OnInterstitialAdResutl);
+            interstitialAdResultSignal.RemoveListener(OnInterstitialAdResult);
 
-            fishedSignal.Dispatch();
+            finishedSignal.Dispatch();
 
             lockMaskSignal.Dispatch(true);
 

@@ -25,7 +25,7 @@ namespace TabTale.Zenmenia
         [Inject] public GameData gameData { get; set; }
         [Inject] public InventoryStateModel inventoryStateModel { get; set; }
         [Inject] public RequestRestoreSignal requestRestoreSignal { get; set; }
-        [Inject] public PurchasesRestoredSignal purchaseRestoredSingal { get; set; }
+        [Inject] public PurchasesRestoredSignal purchaseRestoredSignal { get; set; }
         [Inject] public NetworkCheck networkCheck { get; set; }
         [Inject] public IBillingService billingService { get; set; }
         [Inject] public ItemConfigModel itemConfigModel { get; set; }
@@ -74,11 +74,11 @@ namespace TabTale.Zenmenia
             Debug.LogWarning("Is App New Installed ? " + gameData.AppIsNewInstalled + " Current Version : " + gameRecord.AppVersion);
 
             // New installs get no interstitials for their first three minutes of play.
-            shouldShowInsterstitial = true;
+            shouldShowInterstitial = true;
             if (gameData.AppIsNewInstalled)
             {
-                shouldShowInsterstitial = false;
-                StartCoroutine(LimitInsterstitialShow());
+                shouldShowInterstitial = false;
+                StartCoroutine(LimitInterstitialShow());
             } 
 
             // A negative stored index means no character has been chosen yet. In that case the
@@ -94,10 +94,10 @@ namespace TabTale.Zenmenia
 
             // Saved records are merged only for character types already in GetCharacterDic.
             // Records for other types are dropped.
-            List<string> mList = gameRecord.GetCharacterRecordDataList;
-            for (int i = 0; i < mList.Count; i++)
+            List<string> pRecordList = gameRecord.GetCharacterRecordDataList;
+            for (int i = 0; i < pRecordList.Count; i++)
             {
-                TallenorCharacterRecordData pRecordData = LitJson.JsonMapper.ToObject<TallenorCharacterRecordData>(mList[i]);
+                TallenorCharacterRecordData pRecordData = LitJson.JsonMapper.ToObject<TallenorCharacterRecordData>(pRecordList[i]);
 
                 if (gameData.GetCharacterDic.Keys.Contains(pRecordData.selfCharacterType))
                 {
@@ -107,19 +107,19 @@ namespace TabTale.Zenmenia
 
             // Writes the merged dictionary back. Records for unknown types leave storage, and
             // every known type gets an entry.
-            List<string> mlist2 = new List<string>();
+            List<string> pMergedList = new List<string>();
             foreach (KeyValuePair<GameCharacterTypes, TallenorCharacterRecordData> item in gameData.GetCharacterDic)
             {
-                mlist2.Add(item.Value.ToJsonString());
+                pMergedList.Add(item.Value.ToJsonString());
             }
-            gameRecord.GetCharacterRecordDataList = mlist2;
+            gameRecord.GetCharacterRecordDataList = pMergedList;
 
             // The restore runs only on Android. On other platforms the coroutine ends at once.
             StartCoroutine(StartRestoreProcess());
 
             AllowUiTouch = true;
             // Opens the transition lock that GameLoadLevelButtonCommand checks before loading.
-            SceneTranstionFinished = true;
+            SceneTransitionFinished = true;
 
         }
     
@@ -127,13 +127,13 @@ namespace TabTale.Zenmenia
         {
             billerInitDoneSignal.RemoveListener(OnBillerInitDoneEvent);
 
-            purchaseRestoredSingal.RemoveListener(OnRestoreEvent);
+            purchaseRestoredSignal.RemoveListener(OnRestoreEvent);
 
             base.OnUnRegister();
         }
 
         public bool AllowUiTouch { get; set; }
-        public bool SceneTranstionFinished { get; set; }
+        public bool SceneTransitionFinished { get; set; }
         /// <summary>
         /// Ignored while an indicator is already showing. The text is stored, but only the style
         /// and the spinner are sent to Handheld.
@@ -205,16 +205,16 @@ namespace TabTale.Zenmenia
                 {
                     pCheckFull = true;
                 }
-                foreach(string pString in gameData.GetGameProductIdsDic.Values)
+                foreach(string pProductId in gameData.GetGameProductIdsDic.Values)
                 {
-                    bool pTemp = pCheckFull || billingService.IsPurchased(pString);
+                    bool pTemp = pCheckFull || billingService.IsPurchased(pProductId);
                     if (pTemp)
                     {
-                        inventoryStateModel.SetQuantity(pString, 1);
+                        inventoryStateModel.SetQuantity(pProductId, 1);
                     }
                 }
             }
-            purchaseRestoredSingal.RemoveListener(OnRestoreEvent);
+            purchaseRestoredSignal.RemoveListener(OnRestoreEvent);
         }
 
         void OnBillerInitDoneEvent(BillerErrors pErrors)
@@ -441,9 +441,9 @@ namespace TabTale.Zenmenia
             Debug.LogWarning("GameMainController - > 111");
         }
 
-        public bool shouldShowInsterstitial { get; set; }
+        public bool shouldShowInterstitial { get; set; }
 
-        IEnumerator LimitInsterstitialShow()
+        IEnumerator LimitInterstitialShow()
         {
             // 3 * 60 = 180 seconds of Time.time, which does not advance while timeScale is 0.
             float pLimitTime = Time.time + 3 * 60;
@@ -452,7 +452,7 @@ namespace TabTale.Zenmenia
                 yield return new WaitForEndOfFrame(); ;
             }
 
-            shouldShowInsterstitial = true;
+            shouldShowInterstitial = true;
         } 
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace TabTale.Zenmenia
         /// Park stays unlocked while any daily invitations remain, whatever was purchased.
         /// Otherwise only the local inventory is checked, not billing.
         /// </summary>
-        public bool GetProdectIsLocked(GameProductId pId)
+        public bool GetProductIsLocked(GameProductId pId)
         {
             if (pId == GameProductId.Park)
             {
@@ -547,16 +547,16 @@ namespace TabTale.Zenmenia
             switch (pId)
             {
                 case GameSceneID.Park:
-                    pResult = GetProdectIsLocked(GameProductId.Park);
+                    pResult = GetProductIsLocked(GameProductId.Park);
                     break;
                 case GameSceneID.Clinic:
-                    pResult = GetProdectIsLocked(GameProductId.Doctor);
+                    pResult = GetProductIsLocked(GameProductId.Doctor);
                     break;
                 case GameSceneID.PhotoStudio:
-                    pResult = GetProdectIsLocked(GameProductId.Photobooth);
+                    pResult = GetProductIsLocked(GameProductId.Photobooth);
                     break;
                 case GameSceneID.Bath:
-                    pResult = GetProdectIsLocked(GameProductId.Bath);
+                    pResult = GetProductIsLocked(GameProductId.Bath);
                     break;
                 case GameSceneID.Animation:
                 case GameSceneID.CoverPage:
@@ -623,9 +623,9 @@ namespace TabTale.Zenmenia
 
             if (gameRecord.HasIntKey(pKey))
             {
-                int pHloadNum = gameRecord.GetInt(pKey);
+                int pHoldNum = gameRecord.GetInt(pKey);
                 // The clamp keeps the total at 0 or above. For example, 3 stored plus -5 gives 0.
-                pNum = Mathf.Clamp(pHloadNum + pNum, 0, int.MaxValue);
+                pNum = Mathf.Clamp(pHoldNum + pNum, 0, int.MaxValue);
             }
 
             gameRecord.SetInt(pKey, pNum);

@@ -90,7 +90,7 @@ namespace TabTale.Zenmenia
 
             if (pOld > 0f && pNew <= 0f)
             {
-                gameData.MoodBedSignal.Dispatch();
+                gameData.MoodBadSignal.Dispatch();
             }
             else if (pOld < 1f && pNew >= 1f)
             {

@@ -38,7 +38,7 @@ namespace TabTale.Zenmenia
         {
             if (mCharacterController == null)
             {
-                mCharacterController = CreateNewCharaterTrans(MainCharacterName, DressPersonType.tallenor);
+                mCharacterController = CreateNewCharacterTrans(MainCharacterName, DressPersonType.tallenor);
                 mCharacterController.mCharacterRootTrans.SetParent(transform, false);
                 mCharacterTrans = mCharacterController.mCharacterTrans;
                 mCharacterRootTrans = mCharacterController.mCharacterRootTrans;
@@ -58,7 +58,7 @@ namespace TabTale.Zenmenia
         /// <summary>
         /// A new undressed character of that name in the scene; it becomes the current one.
         /// </summary>
-        public GameCharacterController CreateNewCharaterTrans(string pName, DressPersonType pPersonType, int pIndex = 0)
+        public GameCharacterController CreateNewCharacterTrans(string pName, DressPersonType pPersonType, int pIndex = 0)
         {
             GameObject pRoot = new GameObject(pName + "Root");
             GameObject pCharacter = new GameObject(pName, typeof(Animator), typeof(CapsuleCollider));

@@ -16,7 +16,7 @@ namespace TabTale.Zenmenia
         /// <summary>
         /// Counts finished download coroutines. The result is sent when it reaches 2.
         /// </summary>
-        private int downloadMessionFinishNum;
+        private int downloadMissionFinishNum;
 
         [Inject]
         public TallenorAssetData clothAssetData { get; set; }
@@ -155,9 +155,9 @@ namespace TabTale.Zenmenia
         /// </summary>
         private void OnDownloadFinished()
         {
-            downloadMessionFinishNum++;
+            downloadMissionFinishNum++;
 
-            if (downloadMessionFinishNum < 2)
+            if (downloadMissionFinishNum < 2)
                 return;
 
             resultBundleSignal.Dispatch(clothAssetData);

@@ -12,8 +12,8 @@ namespace TabTale.Zenmenia
         public string categoryPrefabName;
         public string itemPrefabName;
         public AssetCategoryType[] assetCategoryTypes;
-        public Vector2 itemGrideCellVec;
-        public Vector2 itemGrideSpace;
+        public Vector2 itemGridCellVec;
+        public Vector2 itemGridSpace;
         public Vector3 cameraPos;
         public Vector3 characterPos;
         public bool canChangeColor;
