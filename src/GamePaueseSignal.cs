@@ -1,12 +1,8 @@
 using strange.extensions.signal.impl;
 
 /// <summary>
-/// Raised with no arguments; the pause signal's class name is spelled "Paue" and must be referenced
-/// as written.
+/// Raised with no arguments to announce that the race pauses.
 /// </summary>
 public class GamePaueseSignal : Signal
 {
-	public GamePaueseSignal()
-	{
-	}
 }

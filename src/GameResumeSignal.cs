@@ -5,7 +5,4 @@ using strange.extensions.signal.impl;
 /// </summary>
 public class GameResumeSignal : Signal
 {
-	public GameResumeSignal()
-	{
-	}
 }
