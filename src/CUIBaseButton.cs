@@ -132,8 +132,7 @@ public class CUIBaseButton : GameView
 	private EventTrigger trigger {
 		get {
 			if (_trigger == null) {
-                GameObject gameobject = transform.gameObject;
-                _trigger = gameobject.GetComponent<EventTrigger>();
+                _trigger = transform.gameObject.GetComponent<EventTrigger>();
 				if (_trigger == null) {
 					_trigger = transform.gameObject.AddComponent<EventTrigger> ();
 				}
@@ -174,12 +173,8 @@ public class CUIBaseButton : GameView
 		
 		entry.eventID = type;
 		entry.callback = new EventTrigger.TriggerEvent();
-		UnityEngine.Events.UnityAction<BaseEventData> call = new UnityEngine.Events.UnityAction<BaseEventData>(action);
-        (entry.callback as UnityEngine.Events.UnityEvent<BaseEventData>).AddListener(call);
+		entry.callback.AddListener(action);
 		trigger.triggers.Add (entry);
-
-		// Clearing the local has no effect on the stored entry field or the trigger list.
-		entry = null;
 	}
 	
 	private void createClickTrigger () {

@@ -46,9 +46,7 @@ public class StandByRandomAnimationController : StateMachineBehaviour {
 		
 		if(stateInfo.IsName("common_standby" )  && stateInfo.normalizedTime >= loopTimes )
 		{
-			int indes = posList.Length;
-			
-			animator.Play(posList[UnityEngine.Random.Range(0,indes)],0,0);
+			animator.Play(posList[UnityEngine.Random.Range(0,posList.Length)],0,0);
 		}
 	}
 }

@@ -15,7 +15,6 @@ namespace TabTale.Zenmenia
     /// </summary>
     public class GameData
     {
-        // Fields
         private EnteySceneClickType mClickEnteySceneType;
         private Dictionary<string, string> dicCharacterAnimAudio;
         public bool delayEndScene { get; set; }
@@ -133,7 +132,6 @@ namespace TabTale.Zenmenia
         [Inject]
         public GameRecordStateModel recordStateModel { get; set; }
 
-        // Methods
         public GameData()
         {
             this.processTeachStepSignal = new Signal<TeachStep>();
@@ -385,16 +383,11 @@ namespace TabTale.Zenmenia
         /// </summary>
         public string GetSceneName(GameSceneID pTargetSceneId)
         {
-            string str = this.targetSceneName.ContainsKey(pTargetSceneId) ? this.targetSceneName[pTargetSceneId] : string.Empty;
-            return str;
+            return this.targetSceneName.ContainsKey(pTargetSceneId) ? this.targetSceneName[pTargetSceneId] : string.Empty;
         }
 
-        /// <summary>
-        /// The data variable is read here but not used below.
-        /// </summary>
         private void InitProductsData()
         {
-            StoreData data = StoreData.Instance;
             this.dicGameProductIds = new Dictionary<GameProductId, string>();
             this.dicGameProductIds.Add(GameProductId.AllItems, "com.zenmenia.babyboss.allitems");
             this.dicGameProductIds.Add(GameProductId.Park, "com.zenmenia.babyboss.park");
@@ -478,10 +471,7 @@ namespace TabTale.Zenmenia
         /// </summary>
         public void AddProductPrice(GameProductId productId, string productPrice)
         {
-            if (this.dicGameProductPrices.ContainsKey(productId))
-            {
-            }
-            else
+            if (!this.dicGameProductPrices.ContainsKey(productId))
             {
                 this.dicGameProductPrices.Add(productId, productPrice);
             }
@@ -678,9 +668,7 @@ namespace TabTale.Zenmenia
         private void InitDesignFaceliftData()
         {
             this.mGameDesignFaceliftInfos = new Dictionary<GameCharacterTypes, Dictionary<RoleMegaTypes, float[]>>();
-            Dictionary<RoleMegaTypes, float[]> dictionary = null;
-
-            dictionary = new Dictionary<RoleMegaTypes, float[]>();
+            Dictionary<RoleMegaTypes, float[]> dictionary = new Dictionary<RoleMegaTypes, float[]>();
             // A new float[3] is all zeros, so Ada's four parts start with every weight at 0. The
             // other roles set 100 in exactly one of the three slots.
             dictionary.Add(RoleMegaTypes.Head, new float[3]);
@@ -745,9 +733,7 @@ namespace TabTale.Zenmenia
             this.mGameDesignColorInfosByColor.Add(GameCharacterTypes.Kelly, Color.green);
             this.mGameDesignColorInfosByColor.Add(GameCharacterTypes.Regina, Color.blue);
             this.mGameDesignColorInfosByTexture = new Dictionary<GameCharacterTypes, Dictionary<RoleMegaTypes, string>>();
-            Dictionary<RoleMegaTypes, string> dictionary = null;
-
-            dictionary = new Dictionary<RoleMegaTypes, string>();
+            Dictionary<RoleMegaTypes, string> dictionary = new Dictionary<RoleMegaTypes, string>();
             dictionary.Add(RoleMegaTypes.Body, "Skin/body_000");
             dictionary.Add(RoleMegaTypes.Head, "Skin/head_000");
             this.mGameDesignColorInfosByTexture.Add(GameCharacterTypes.Ada, dictionary);
@@ -838,12 +824,11 @@ namespace TabTale.Zenmenia
         /// </summary>
         public List<string> GetCharacterDressRecord(GameCharacterTypes pCharacterType)
         {
-            List<string> list = new List<string>();
             if (this.recordCharacterDic.ContainsKey(pCharacterType))
             {
                 return this.recordCharacterDic[pCharacterType].clothRecordList;
             }
-            return list;
+            return new List<string>();
         }
 
         public Dictionary<GameCharacterTypes, TallenorCharacterRecordData> GetCharacterDic
@@ -871,17 +856,15 @@ namespace TabTale.Zenmenia
             this.listRvGetButtonDatas = new List<string>();
             this.listRvGetPaintItemData = new List<GamePaintItemID>();
             this.mSceneUIBigCategoryGroup = new List<TallenorUICategoryData>();
-            // This first instance is replaced on the next line before it is used.
-            TallenorUICategoryData item = new TallenorUICategoryData();
 
-            item = new TallenorUICategoryData();
+            TallenorUICategoryData item = new TallenorUICategoryData();
             item.targetSceneId = GameSceneID.Dress;
             item.categoryName = "DU_Shirt";
             item.categoryPrefabName = "Dressup/Dressup_Category_Shirt";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Top };
-            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGridSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new Vector2(132f, 140f);
+            item.itemGridSpace = Vector2.up * 20f;
             item.cameraPos = new Vector3(-0.15f, 0.49f, 1.3f);
             item.characterPos = new Vector3(0f, 0f, 0f);
             item.canChangeColor = false;
@@ -893,8 +876,8 @@ namespace TabTale.Zenmenia
             item.categoryPrefabName = "Dressup/Dressup_Category_Pants";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Bottom };
-            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGridSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new Vector2(132f, 140f);
+            item.itemGridSpace = Vector2.up * 20f;
             item.cameraPos = new Vector3(-0.15f, 0.49f, 1.3f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;
@@ -906,8 +889,8 @@ namespace TabTale.Zenmenia
             item.categoryPrefabName = "Dressup/Dressup_Category_Bib";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Bib };
-            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGridSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new Vector2(132f, 140f);
+            item.itemGridSpace = Vector2.up * 20f;
             item.cameraPos = new Vector3(-0.15f, 0.42f, 1f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;
@@ -921,8 +904,8 @@ namespace TabTale.Zenmenia
             // A single tab can cover several asset categories. This one groups glasses, ornaments
             // and hats.
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Glasser, AssetCategoryType.DU_Ornament, AssetCategoryType.DU_Hat };
-            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGridSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new Vector2(132f, 140f);
+            item.itemGridSpace = Vector2.up * 20f;
             item.cameraPos = new Vector3(-0.15f, 0.42f, 1f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;
@@ -933,8 +916,8 @@ namespace TabTale.Zenmenia
             item.categoryPrefabName = "Dressup/Dressup_Category_Shoes";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Shoes };
-            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGridSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new Vector2(132f, 140f);
+            item.itemGridSpace = Vector2.up * 20f;
             item.cameraPos = new Vector3(-0.15f, 0.49f, 1.3f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;
@@ -946,8 +929,8 @@ namespace TabTale.Zenmenia
             item.categoryPrefabName = "Dressup/Dressup_Category_Costumes";
             item.itemPrefabName = "Dressup/Dressup_Item_button";
             item.assetCategoryTypes = new AssetCategoryType[] { AssetCategoryType.DU_Suit };
-            item.itemGridCellVec = new UnityEngine.Vector2(132f, 140f);
-            item.itemGridSpace = (Vector2.up * 20f);
+            item.itemGridCellVec = new Vector2(132f, 140f);
+            item.itemGridSpace = Vector2.up * 20f;
             item.cameraPos = new Vector3(-0.15f, 0.49f, 1.3f);
             item.characterPos = Vector3.zero;
             item.canChangeColor = false;

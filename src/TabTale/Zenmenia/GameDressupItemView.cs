@@ -161,11 +161,7 @@ namespace TabTale.Zenmenia
 
         void InitIcon()
         {
-            if (clothAssetData.targetCategoryType == AssetCategoryType.DU_Bib)
-            {
-
-            }
-            else
+            if (clothAssetData.targetCategoryType != AssetCategoryType.DU_Bib)
             {
                 // The null check comes after the category check above, so a null asset data would
                 // already have thrown there.
@@ -186,10 +182,9 @@ namespace TabTale.Zenmenia
                 }
                 else
                 {
-                    Sprite targetSp = new Sprite();
                     Texture2D tempTexture = Resources.Load(path, typeof(Texture2D)) as Texture2D;
 
-                    targetSp = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), Vector2.zero);
+                    Sprite targetSp = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), Vector2.zero);
 
                     mTargetImage.sprite = targetSp;
 
@@ -210,7 +205,7 @@ namespace TabTale.Zenmenia
             TallenorAssetData tempAssetData = dressController.mCurCharacterController.GetDressupStatusRef(clothAssetData.targetCategoryType);
 
             // An empty slot in this category means nothing is selected.
-            mIsSelect = (tempAssetData == null) ? false : (dressController.mCurCharacterController.GetDressupStatusRef(clothAssetData.targetCategoryType).targetAssetId == clothAssetData.targetAssetId);
+            mIsSelect = tempAssetData != null && tempAssetData.targetAssetId == clothAssetData.targetAssetId;
             mSelectObj.SetActive(mIsSelect);
         }
 
@@ -232,7 +227,7 @@ namespace TabTale.Zenmenia
             {
                 // Every item whose index modulo 3 is 2 never offers a rewarded ad, so indexes 2,
                 // 5, 8 stay locked and show the lock badge instead.
-                mIsRvReady = (clothAssetData.targetIndex % 3 == 2) ? false : pluginManager.IsRvReady;
+                mIsRvReady = clothAssetData.targetIndex % 3 != 2 && pluginManager.IsRvReady;
 
 
                 if (mIsRvReady)

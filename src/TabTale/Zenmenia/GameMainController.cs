@@ -207,8 +207,7 @@ namespace TabTale.Zenmenia
                 }
                 foreach(string pProductId in gameData.GetGameProductIdsDic.Values)
                 {
-                    bool pTemp = pCheckFull || billingService.IsPurchased(pProductId);
-                    if (pTemp)
+                    if (pCheckFull || billingService.IsPurchased(pProductId))
                     {
                         inventoryStateModel.SetQuantity(pProductId, 1);
                     }
@@ -377,13 +376,11 @@ namespace TabTale.Zenmenia
 
         public int GetItemCount(GameItemID ID)
         {
-            int result = 10;
-
             if (IsPurchased(GameProductId.AllItems))
             {
-                return result = -1;
+                return -1;
             }
-            return result;
+            return 10;
         }
 
         /// <summary>
@@ -449,7 +446,7 @@ namespace TabTale.Zenmenia
             float pLimitTime = Time.time + 3 * 60;
             while (pLimitTime > Time.time)
             {
-                yield return new WaitForEndOfFrame(); ;
+                yield return new WaitForEndOfFrame();
             }
 
             shouldShowInterstitial = true;

@@ -70,7 +70,7 @@ namespace TabTale.Zenmenia
 
                     for (int j = 0; j < pAllModels.Length; j++)
                     {
-                        var pModelObj = GameObject.Instantiate(pAllModels[j]) as GameObject;
+                        var pModelObj = GameObject.Instantiate(pAllModels[j]);
                         var pAllSMRsArray = pModelObj.GetComponentsInChildren<SkinnedMeshRenderer>();
 
                         foreach (var pSMR in pAllSMRsArray)

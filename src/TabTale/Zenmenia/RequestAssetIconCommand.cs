@@ -35,9 +35,7 @@ namespace TabTale.Zenmenia
 				{
 					if(tallenorAssetData.targetCategoryType == AssetCategoryType.Photo_AlbumImage)
 					{
-						var pHeadString = Application.platform == RuntimePlatform.Android ? "file://" : "file://";
-
-						var pIconPath = pHeadString + tallenorAssetData.targetIconPaths[i];
+						var pIconPath = "file://" + tallenorAssetData.targetIconPaths[i];
 
 						Debug.LogWarning("RequestAssetIconCommand {"+pIconPath + " : " + pIconPath+"}");
 
