@@ -40,13 +40,13 @@ public class BedRoomTools : GameView {
 	protected override void OnRegister()
 	{
 		base.OnRegister();
-		gameData.MoodBadSignal.AddListener(onMoodBedHandler);
+		gameData.MoodBadSignal.AddListener(onMoodBadHandler);
 	}
 
 	protected override void OnUnRegister()
 	{
 		base.OnUnRegister();
-		gameData.MoodBadSignal.RemoveListener(onMoodBedHandler);
+		gameData.MoodBadSignal.RemoveListener(onMoodBadHandler);
 	}
 
 	protected override void OnEnable () {
@@ -67,7 +67,7 @@ public class BedRoomTools : GameView {
 		BedRoomData.Instance.toggleBedroomWant.AddListener (onToggleBedroomWant);
 	}
 
-	void onMoodBedHandler ()
+	void onMoodBadHandler ()
 	{
 		if (want != null) {
 			want.setCurrentWant (null);

@@ -58,7 +58,7 @@ public class GameParkScenceManager : GameSceneManagerBase
     {
         base.OnRegister();  
         this.gameData.playAnimSignal.AddListener( this.ProcessPlayAnimEvent );
-        this.gameData.MoodBadSignal.AddListener(this.onMoodBedHandler);
+        this.gameData.MoodBadSignal.AddListener(this.onMoodBadHandler);
         this.gameData.MoodGoodSignal.AddListener(this.onMoodGoodHandler);
         this.gameData.lollipopDragSuccessSignal.AddListener(this.onLollipopDragSuccessHandler);
         this.gameData.moodValueBelowHalfSignal.AddListener(this.onMoodValueBelowHalfSignalHandler);
@@ -87,7 +87,7 @@ public class GameParkScenceManager : GameSceneManagerBase
     {
         Input.multiTouchEnabled = this.allMultiTouch;
         this.gameData.playAnimSignal.RemoveListener(ProcessPlayAnimEvent);
-        this.gameData.MoodBadSignal.RemoveListener(this.onMoodBedHandler);
+        this.gameData.MoodBadSignal.RemoveListener(this.onMoodBadHandler);
         this.gameData.MoodGoodSignal.RemoveListener(this.onMoodGoodHandler);
         this.gameData.lollipopDragSuccessSignal.RemoveListener(this.onLollipopDragSuccessHandler);
         this.gameData.moodValueBelowHalfSignal.RemoveListener(this.onMoodValueBelowHalfSignalHandler);
@@ -223,7 +223,7 @@ public class GameParkScenceManager : GameSceneManagerBase
         } 
     }
 
-    private void onMoodBedHandler()
+    private void onMoodBadHandler()
     {
         // The guide is hidden twice, before and after the lollipop game starts. The points are
         // ignored when isShow is false.

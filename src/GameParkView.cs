@@ -94,7 +94,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
     {
         base.OnRegister();
         gameData.playAnimSignal.AddListener(ProcessPlayAnimEvent);
-        gameData.MoodBadSignal.AddListener(onMoodBedHandler);
+        gameData.MoodBadSignal.AddListener(onMoodBadHandler);
         gameData.MoodGoodSignal.AddListener(onMoodGoodHandler);
         gameData.lollipopDragSuccessSignal.AddListener(onLollipopDragSuccessHandler);
         gameData.moodValueBelowHalfSignal.AddListener(onMoodValueBelowHalfSignalHandler);
@@ -145,7 +145,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         Input.multiTouchEnabled = allMultiTouch;
         
         gameData.playAnimSignal.RemoveListener(ProcessPlayAnimEvent);
-        gameData.MoodBadSignal.RemoveListener(onMoodBedHandler);
+        gameData.MoodBadSignal.RemoveListener(onMoodBadHandler);
         gameData.MoodGoodSignal.RemoveListener(onMoodGoodHandler);
         gameData.lollipopDragSuccessSignal.RemoveListener(onLollipopDragSuccessHandler);
         gameData.moodValueBelowHalfSignal.RemoveListener(onMoodValueBelowHalfSignalHandler);
@@ -327,7 +327,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         }
     }
 
-    private void onMoodBedHandler()
+    private void onMoodBadHandler()
     {
         hideRightUIBar();
         gameData.startLollipopGameSignal.Dispatch();
