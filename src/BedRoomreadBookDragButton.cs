@@ -66,7 +66,7 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 
 		if (!BedRoomData.Instance.androidHasKnowSingPrompt || !androidHasAuthorizationMicrophone) {
 			androidHasAuthorizationMicrophone = false;
-			StartCoroutine (pluginManager.RequestPremission ("android.permission.RECORD_AUDIO", GameLocalization.Get ("txt_permission_rationale_use_record_audio"), (bool passed) => {
+			StartCoroutine (pluginManager.RequestPermission ("android.permission.RECORD_AUDIO", GameLocalization.Get ("txt_permission_rationale_use_record_audio"), (bool passed) => {
 				BedRoomData.Instance.androidHasKnowSingPrompt = true;
 				androidHasAuthorizationMicrophone = passed;
 

@@ -21,11 +21,11 @@ public class GameStorePopupView : GameView {
 
     protected override void OnRegister() {
         base.OnRegister();
-        storePopupCloseSignal.AddListener(popupViewDisAppear);
+        storePopupCloseSignal.AddListener(popupViewDisappear);
     }
 
     protected override void OnUnRegister() {
-        storePopupCloseSignal.RemoveListener(popupViewDisAppear);
+        storePopupCloseSignal.RemoveListener(popupViewDisappear);
         base.OnUnRegister();
     }
 
@@ -48,7 +48,7 @@ public class GameStorePopupView : GameView {
     /// Also runs when storePopupCloseSignal is dispatched, so any sender of that signal closes this
     /// popup.
     /// </summary>
-    public void popupViewDisAppear() {
+    public void popupViewDisappear() {
         if (gameData.currentSceneId == GameSceneID.Map
             || gameData.currentSceneId == GameSceneID.CoverPage) {
             LeanTween.scale(mAniStartPosObj, Vector3.zero, 0.5f).setEase(LeanTweenType.easeInBack).setOnComplete(ClosePopupView);
@@ -61,7 +61,7 @@ public class GameStorePopupView : GameView {
         GetComponent<AppModalView>().Close();
         // The listener is removed before dispatching, so the signal this view sends does not start
         // a second close animation on itself.
-        storePopupCloseSignal.RemoveListener(popupViewDisAppear);
+        storePopupCloseSignal.RemoveListener(popupViewDisappear);
         storePopupCloseSignal.Dispatch();
         lockMaskSignal.Dispatch(false);
     }

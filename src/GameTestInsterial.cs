@@ -5,8 +5,8 @@ using TabTale.Publishing;
 
 public class GameTestInsterial : GameView {
     [Inject] public ILocationManager locationManager { get; set; }
-    [Inject] public LocationClosedSignal locationClosedSingal { get; set; }
-    [Inject] public RequestInterstitialSignal requestInsterstitialSignal { get; set; }
+    [Inject] public LocationClosedSignal locationClosedSignal { get; set; }
+    [Inject] public RequestInterstitialSignal requestInterstitialSignal { get; set; }
 
     private Text targetText = null;
     private bool isReady = false;
@@ -14,11 +14,11 @@ public class GameTestInsterial : GameView {
     protected override void OnRegister() {
         base.OnRegister();
         targetText = transform.GetComponentInChildren<Text>();
-        locationClosedSingal.AddListener(LocationClosedEvent);
+        locationClosedSignal.AddListener(LocationClosedEvent);
     }
 
     protected override void OnUnRegister() {
-        locationClosedSingal.RemoveListener(LocationClosedEvent);
+        locationClosedSignal.RemoveListener(LocationClosedEvent);
         base.OnUnRegister();
     }
 
@@ -28,10 +28,10 @@ public class GameTestInsterial : GameView {
     /// </summary>
     void Update() {
         if (!isReady)
-            LoactionReadyEvent();
+            LocationReadyEvent();
     }
 
-    private void LoactionReadyEvent() {
+    private void LocationReadyEvent() {
         isReady = locationManager.IsReady(ApplicationLocation.SceneTransitions);
         targetText.text = isReady ? "Loaded" : "NotLoaded";
     }
@@ -49,7 +49,7 @@ public class GameTestInsterial : GameView {
     public void OnButtonClick() {
         // Clicks before the ad is ready do nothing.
         if (isReady) {
-            requestInsterstitialSignal.Dispatch();
+            requestInterstitialSignal.Dispatch();
         }
     }
 }

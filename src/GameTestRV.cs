@@ -17,11 +17,11 @@ public class GameTestRV : GameView {
     protected override void OnRegister() {
         base.OnRegister();
         targetText = transform.GetComponentInChildren<Text>();
-        rvCloseSignal.AddListener(RVCloseEvnet);
+        rvCloseSignal.AddListener(RVCloseEvent);
     }
 
     protected override void OnUnRegister() {
-        rvCloseSignal.RemoveListener(RVCloseEvnet);
+        rvCloseSignal.RemoveListener(RVCloseEvent);
         base.OnUnRegister();
     }
 
@@ -38,7 +38,7 @@ public class GameTestRV : GameView {
         targetText.text = isReady ? "Ready" : "NotReady";
     }
 
-    private void RVCloseEvnet(bool pStatus) {
+    private void RVCloseEvent(bool pStatus) {
         // Any close, rewarded or not, clears the flag so polling resumes.
         isReady = false;
     }

@@ -13,7 +13,7 @@ public class MainStoreManager : CCPopupView {
 
     [Inject] public InventoryStateModel m_Inventory { get; set; }
 
-    [Inject] public ProducteItemClickSingle m_ProducteClickSingle { get; set; }
+    [Inject] public ProducteItemClickSingle m_ProductClickSignal { get; set; }
     [Inject] public PurchasesRestoredSignal m_RestoredSignal { get; set; }
 
     [Inject] public IAPConfigModel m_IAPConfigModel { get; set; }
@@ -35,7 +35,7 @@ public class MainStoreManager : CCPopupView {
     private Vector3 StartPos;
 
     protected override void AddListeners() {
-        m_ProducteClickSingle.AddListener(OnProductClick);
+        m_ProductClickSignal.AddListener(OnProductClick);
         m_RestoredSignal.AddListener(OnRestoreEvent);
         // Handlers are assigned, not added, so each registration replaces the previous handler and
         // RemoveListeners clears them.
@@ -46,7 +46,7 @@ public class MainStoreManager : CCPopupView {
         base.AddListeners();
     }
     protected override void RemoveListeners() {
-        m_ProducteClickSingle.RemoveListener(OnProductClick);
+        m_ProductClickSignal.RemoveListener(OnProductClick);
         m_RestoredSignal.RemoveListener(OnRestoreEvent);
         closeButton.onClick = null;
         restoreButton.onClick = null;

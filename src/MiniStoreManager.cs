@@ -18,7 +18,7 @@ public class MiniStoreManager : GameView {
 
     [Inject] public GameData gameData { get; set; }
     [Inject] public GameMainController m_MainControl { get; set; }
-    [Inject] public ProducteItemClickSingle m_ProducteClickSingle { get; set; }
+    [Inject] public ProducteItemClickSingle m_ProductClickSignal { get; set; }
 
     protected override void AddListeners() {
         base.AddListeners();

@@ -33,8 +33,8 @@ public class SceneLockManager : GameView {
         if (m_TimeCountDown == null)
             yield break;
 
-        Text mCountDownText = m_TimeCountDown.GetComponentInChildren<Text>();
-        if (mCountDownText == null) {
+        Text countDownText = m_TimeCountDown.GetComponentInChildren<Text>();
+        if (countDownText == null) {
             // Without a Text child there is nothing to show, so the countdown object is hidden.
             m_TimeCountDown.SetActive(false);
             yield break;

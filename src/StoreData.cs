@@ -13,11 +13,11 @@ public class StoreConfigData
 
 	public string keyName;
 
-	public StoreConfigData(string _id, string _name, bool _IsNOAds = false)
+	public StoreConfigData(string _id, string _name, bool _isNoAds = false)
 	{
 		id = _id;
 		name = _name;
-		noAdsIap = _IsNOAds;
+		noAdsIap = _isNoAds;
 	}
 
 	public string GetDBIAPData()
@@ -78,8 +78,8 @@ public class StoreData{
 		StoreConfigData bath = new StoreConfigData("com.zenmenia.babyboss.bath", "bath");
 		m_ConfigData.Add(GameProductId.Bath, bath);
 
-		StoreConfigData docter = new StoreConfigData("com.zenmenia.babyboss.doctor", "doctor");
-		m_ConfigData.Add(GameProductId.Doctor, docter);
+		StoreConfigData doctor = new StoreConfigData("com.zenmenia.babyboss.doctor", "doctor");
+		m_ConfigData.Add(GameProductId.Doctor, doctor);
 
 		StoreConfigData photobooth = new StoreConfigData("com.zenmenia.babyboss.photobooth", "photobooth");
 		m_ConfigData.Add(GameProductId.Photobooth, photobooth);

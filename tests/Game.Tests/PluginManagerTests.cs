@@ -68,13 +68,13 @@ public class PluginManagerTests
         AndroidPermissionsWrapper device = AndroidPermissionsWrapper.Instance;
 
         bool? granted = null;
-        plugins.StartCoroutine(plugins.RequestPremission(GamePluginManager.PERMISSION_CAMERA, "why", ok => granted = ok));
+        plugins.StartCoroutine(plugins.RequestPermission(GamePluginManager.PERMISSION_CAMERA, "why", ok => granted = ok));
         Harness.Run(0.1f);
         Assert.False(granted);
         Assert.Equal(1, Harness.Get<GameRecordStateModel>().PermissionRequestFlag);
 
         granted = null;
-        plugins.StartCoroutine(plugins.RequestPremission(GamePluginManager.PERMISSION_CAMERA, "why", ok => granted = ok));
+        plugins.StartCoroutine(plugins.RequestPermission(GamePluginManager.PERMISSION_CAMERA, "why", ok => granted = ok));
         Harness.Run(0.1f);
         GameObject shown = GameObject.Find("DialogCanvas").transform.GetChild(0).gameObject;
         Assert.Equal("why", shown.GetComponent<GameUIAlertViewContentAdjuster>().messageText.text);
@@ -84,7 +84,7 @@ public class PluginManagerTests
         Assert.False(granted);
 
         device.UserAllows = true;
-        plugins.StartCoroutine(plugins.RequestPremission(GamePluginManager.PERMISSION_RECORD_AUDIO, "why", ok => granted = ok));
+        plugins.StartCoroutine(plugins.RequestPermission(GamePluginManager.PERMISSION_RECORD_AUDIO, "why", ok => granted = ok));
         Harness.Run(0.1f);
         Assert.True(granted);
         Assert.Equal(5, Harness.Get<GameRecordStateModel>().PermissionRequestFlag);

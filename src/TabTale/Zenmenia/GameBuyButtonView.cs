@@ -175,13 +175,13 @@ namespace TabTale.Zenmenia{
 			// 개별 구매시
 			if (targetProductId != GameProductId.FullVersion) {
 				// full_version bundle이 purchase 되지 않았지만 모든 item이 구입상태인지 확인.(buyItemButton 고려)
-				var allItemBundleLocal = gameData.GetProductBundleIdentifier (GameProductId.FullVersion);
+				var fullBundleLocal = gameData.GetProductBundleIdentifier (GameProductId.FullVersion);
 
 				var allSetUnlock = true;
 
 				// check every Item get and purchase
 				foreach (var bundleID in gameData.GetGameProductIdsDic.Values) {
-					if (bundleID == allItemBundleLocal)
+					if (bundleID == fullBundleLocal)
 						continue;
 
 					if (!inventoryStateModel.HasItem (bundleID) 
@@ -193,7 +193,7 @@ namespace TabTale.Zenmenia{
 
 				// all sets unlock then all set purchased
 				if (allSetUnlock) {
-					inventoryStateModel.SetQuantity (allItemBundleLocal, 1);
+					inventoryStateModel.SetQuantity (fullBundleLocal, 1);
 				}
 
 			} 

@@ -14,7 +14,7 @@ namespace TabTale.Zenmenia
 		{ get; set; }
 
 		[Inject]
-		public IAnalyticsService flurryAnalystics
+		public IAnalyticsService flurryAnalytics
 		{ get; set; }
 
 		[Inject]
@@ -394,21 +394,21 @@ namespace TabTale.Zenmenia
 		{
 			Dictionary<string, object> pParam = new Dictionary<string, object>();
 			Debug.LogWarning("LogEvent: -> {" + pEventName + " : <, >}");
-			flurryAnalystics.LogEvent(pEventName, pParam, false);
+			flurryAnalytics.LogEvent(pEventName, pParam, false);
 		}
 
 		public void LogStartEvent(string pEventName)
 		{
 			Dictionary<string, object> pParam = new Dictionary<string, object>();
 			Debug.LogWarning("LogStartEvent: -> {" + pEventName + " : <, >}");
-			flurryAnalystics.LogEvent(pEventName, pParam, true);
+			flurryAnalytics.LogEvent(pEventName, pParam, true);
 		}
 
 		public void LogEndEvent(string pEventName)
 		{
 			Dictionary<string, object> pParam = new Dictionary<string, object>();
 			Debug.LogWarning("LogEndEvent: -> {" + pEventName + " : <, >}");
-			flurryAnalystics.EndLogEvent(pEventName, pParam);
+			flurryAnalytics.EndLogEvent(pEventName, pParam);
 		}
 
 		public void LogEvent(string pEventName, string pParaName, string pParaValue)
@@ -417,7 +417,7 @@ namespace TabTale.Zenmenia
 			// A null pParaName makes Dictionary.Add throw.
 			pParam.Add(pParaName, pParaValue);
 			Debug.LogWarning("LogEvent: -> {" + pEventName + " : <" + pParaName + ", " + pParaValue + ">}");
-			flurryAnalystics.LogEvent(pEventName, pParam, false);
+			flurryAnalytics.LogEvent(pEventName, pParam, false);
 		}
 
 		public void LogStartEvent(string pEventName, string pParaName, string pParaValue)
@@ -425,7 +425,7 @@ namespace TabTale.Zenmenia
 			Dictionary<string, object> pParam = new Dictionary<string, object>();
 			pParam.Add(pParaName, pParaValue);
 			Debug.LogWarning("LogStartEvent: -> {" + pEventName + " : <" + pParaName + ", " + pParaValue + ">}");
-			flurryAnalystics.LogEvent(pEventName, pParam, true);
+			flurryAnalytics.LogEvent(pEventName, pParam, true);
 		}
 
 		public void LogEndEvent(string pEventName, string pParaName, string pParaValue)
@@ -433,10 +433,10 @@ namespace TabTale.Zenmenia
 			Dictionary<string, object> pParam = new Dictionary<string, object>();
 			pParam.Add(pParaName, pParaValue);
 			Debug.LogWarning("LogEndEvent: -> {" + pEventName + " : <" + pParaName + ", " + pParaValue + ">}");
-			flurryAnalystics.EndLogEvent(pEventName, pParam);
+			flurryAnalytics.EndLogEvent(pEventName, pParam);
 		}
 
-		public void logEvent(string pEventName, string[] pParaNames, string[] pParaValues)
+		public void LogEvent(string pEventName, string[] pParaNames, string[] pParaValues)
 		{
 			Dictionary<string, object> pParam = new Dictionary<string, object>();
 			// pParaValues must be at least as long as pParaNames, and repeated names make
@@ -446,18 +446,18 @@ namespace TabTale.Zenmenia
 				pParam.Add(pParaNames[i], pParaValues[i]);
 				Debug.LogWarning("LogEndEvent: -> {" + pEventName + " : <" + pParaNames[i] + ", " + pParaValues[i] + ">}");
 			}
-			flurryAnalystics.LogEvent(pEventName, pParam, false);
+			flurryAnalytics.LogEvent(pEventName, pParam, false);
 		}
 
 		#region FlurryData statistics
 
-		private const float recorDuration = 60.0f;
+		private const float recordDuration = 60.0f;
 
 		private void InitRecordTime()
 		{
 			// Every OnRegister counts as one session, and the minute counter starts 60 seconds
 			// after it.
-			timeRecord = Time.time + recorDuration;
+			timeRecord = Time.time + recordDuration;
 			recordStateModel.totalSessionNum++;
 		}
 
@@ -468,7 +468,7 @@ namespace TabTale.Zenmenia
 			// seconds of play adds 2.
 			if (timeRecord < Time.time)
 			{
-				timeRecord = Time.time + recorDuration;
+				timeRecord = Time.time + recordDuration;
 				recordStateModel.totalTime++;
 			}
 		}
@@ -530,7 +530,7 @@ namespace TabTale.Zenmenia
 				GetFlurryStringBySceneId(gameData.currentSceneId, false) + "_" + pStoreName
 			};
 
-			logEvent("On_Purchase", pParaNames, pParaValues);
+			LogEvent("On_Purchase", pParaNames, pParaValues);
 		}
 
 		public void CommonButtonClickRecord(string pEventName, string[] pParameterNames, string[] pParameterValues, bool pNeedSceneId)
@@ -655,7 +655,7 @@ namespace TabTale.Zenmenia
 				gameData.clickNumVbutton.ToString()
 			};
 
-			logEvent("Scene_Entry", pParaNames, pParaValues);
+			LogEvent("Scene_Entry", pParaNames, pParaValues);
 		}
 
 
@@ -714,7 +714,7 @@ namespace TabTale.Zenmenia
 				gameData.clickNumVbutton.ToString()
 			};
 
-			logEvent("App_Closed", pParaNames, pParaValues);
+			LogEvent("App_Closed", pParaNames, pParaValues);
 		}
 
 		public void StartCurSceneDurationFlurry(bool pLock, GameSceneID pId = 0)
@@ -765,9 +765,9 @@ namespace TabTale.Zenmenia
 			}
 			else
 			{
-				int _time = recordStateModel.GetInt(_key);
-				_time++;
-				recordStateModel.SetInt(_key, _time);
+				int _count = recordStateModel.GetInt(_key);
+				_count++;
+				recordStateModel.SetInt(_key, _count);
 			}
 
 			string pValue = pLock ? "_entry_locked" : "_entry_unlocked";
@@ -784,7 +784,7 @@ namespace TabTale.Zenmenia
 				recordStateModel.GetInt(_key).ToString()
 			};
 
-			logEvent(pSceneName + pValue, pParaNames, pParaValues);
+			LogEvent(pSceneName + pValue, pParaNames, pParaValues);
 		}
 
 		public void RecordSceneEntryTimesFlurry(bool pLock, GameSceneID pSceneId)
@@ -836,7 +836,7 @@ namespace TabTale.Zenmenia
 				recordStateModel.totalTime.ToString()
 			};
 
-			logEvent(getStoreFlurryName(pStoreType), pParaNames, pParaValues);
+			LogEvent(getStoreFlurryName(pStoreType), pParaNames, pParaValues);
 		}
 
 		public void RecordSceneEntryProgressFlurry(string pFunnelType)
@@ -952,7 +952,7 @@ namespace TabTale.Zenmenia
 		[Inject]
 		public IModalityManager modalityManager{ get; set;}
 		[Inject]
-		public GameCommonNameButtonSignal namebuttonSignal { get; set; }
+		public GameCommonNameButtonSignal nameButtonSignal { get; set; }
 
 		// Permission Request flags, profile to save those flags
 		private Dictionary<string, int> mPermissionFlagsMapping;
@@ -983,10 +983,10 @@ namespace TabTale.Zenmenia
 			return mPermissionFlagsMapping;
 		}
 
-		public IEnumerator RequestPremission(string pPermission, string pRequestRationale, Action<bool> pEndAction)
+		public IEnumerator RequestPermission(string pPermission, string pRequestRationale, Action<bool> pEndAction)
 		{
 			bool granted = false;
-			Debug.LogWarning("RequestPremission: [" + pPermission + "] " + pRequestRationale);
+			Debug.LogWarning("RequestPermission: [" + pPermission + "] " + pRequestRationale);
 			// The return value is ignored, but the call makes sure mPermissionFlagsMapping is
 			// built before it is used below.
 			getPermissionFlagMapping();
@@ -1006,19 +1006,19 @@ namespace TabTale.Zenmenia
 				}
 				else if (wrapper.ShouldShowRequestPermissionRationale(pPermission))
 				{
-					Debug.Log("RequestPremission: ShouldShowRequestPermissionRationale -> true");
+					Debug.Log("RequestPermission: ShouldShowRequestPermissionRationale -> true");
 					shouldShowRationale = true;
 				}
 				else if ((recordStateModel.PermissionRequestFlag & mPermissionFlagsMapping[pPermission]) != 0)
 				{
 					shouldShowRationale = true;
 					shouldRequested = false;
-					Debug.Log("RequestPremission: already request");
+					Debug.Log("RequestPermission: already request");
 				}
 
 				if (shouldShowRationale)
 				{
-					Debug.Log("RequestPremission: show request rationale");
+					Debug.Log("RequestPermission: show request rationale");
 					string title = GameLocalization.Get("txt_prompt_title_info");
 					string okButton = GameLocalization.Get("txt_prompt_button_ok");
 					string cancelButton = string.Empty;
@@ -1039,12 +1039,12 @@ namespace TabTale.Zenmenia
 					// still runs, so the final result comes from the OS dialog or callback.
 					if (!shouldRequested && clickOK)
 					{
-						Debug.Log("RequestPremission: OpenAppSettings start");
+						Debug.Log("RequestPermission: OpenAppSettings start");
 						OpenAppSettings();
 						yield return new WaitForEndOfFrame();
 						yield return new WaitForEndOfFrame();
 						shouldRequested = true;
-						Debug.Log("RequestPremission: OpenAppSettings end");
+						Debug.Log("RequestPermission: OpenAppSettings end");
 					}
 				}
 
@@ -1053,14 +1053,14 @@ namespace TabTale.Zenmenia
 					// The bit is set before asking, so a later call that gets no rationale from
 					// the OS falls into the settings branch.
 					recordStateModel.PermissionRequestFlag |= mPermissionFlagsMapping[pPermission];
-					Debug.Log("RequestPremission: request start");
+					Debug.Log("RequestPermission: request start");
 					bool processing = true;
 
 					Action<string[], bool[]> requestResultEvent = delegate(string[] permissions, bool[] grants)
 					{
 						for (int i = 0; i < permissions.Length; i++)
 						{
-							Debug.Log("RequestPremission: [" + permissions[i] + "]<->[" + pPermission + "]: " + grants[i]);
+							Debug.Log("RequestPermission: [" + permissions[i] + "]<->[" + pPermission + "]: " + grants[i]);
 							// Only the entry matching pPermission is read. If the callback does
 							// not contain it, granted stays false.
 							if (string.Equals(permissions[i], pPermission))
@@ -1094,7 +1094,7 @@ namespace TabTale.Zenmenia
 					// Unsubscribes after every request so that handlers do not pile up on the
 					// shared wrapper.
 					wrapper.OnRequestPermissionsResultEvent -= requestResultEvent;
-					Debug.Log("RequestPremission: request end -> granted: " + granted);
+					Debug.Log("RequestPermission: request end -> granted: " + granted);
 				}
 			}
 
@@ -1110,7 +1110,7 @@ namespace TabTale.Zenmenia
 			clickOne = false;
 			bool onlyOneButton = string.IsNullOrEmpty(pButtonTwo);
 			processing = true;
-			namebuttonSignal.AddListener(clickEvent);
+			nameButtonSignal.AddListener(clickEvent);
 			IModalHandle handle = modalityManager.Add(new AppModalHandle("Commons/ShowAlertViewUIPrefab", IModalMaskType.NonMasked), true, false);
 			GameUIAlertViewContentAdjuster adjuster = handle.Parent.GetComponentInChildren<GameUIAlertViewContentAdjuster>();
 			adjuster.UpdateContent(pTitle, pMessage, pButtonOne, pButtonTwo);
@@ -1122,7 +1122,7 @@ namespace TabTale.Zenmenia
 				yield return null;
 			}
 
-			namebuttonSignal.RemoveListener(clickEvent);
+			nameButtonSignal.RemoveListener(clickEvent);
 
 			if (pEndAction != null)
 			{
@@ -1155,8 +1155,8 @@ namespace TabTale.Zenmenia
 
 			// get package uri
 			string packageName = joActivity.Call<string>("getPackageName");
-			AndroidJavaClass jsUri = new AndroidJavaClass("android.net.Uri");
-			AndroidJavaObject joUri = jsUri.CallStatic<AndroidJavaObject>("parse", "package:" + packageName);
+			AndroidJavaClass jcUri = new AndroidJavaClass("android.net.Uri");
+			AndroidJavaObject joUri = jcUri.CallStatic<AndroidJavaObject>("parse", "package:" + packageName);
 
 			// send intent
 			AndroidJavaObject joIntent = new AndroidJavaObject("android.content.Intent", actionStr, joUri);

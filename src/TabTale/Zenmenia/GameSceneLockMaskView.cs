@@ -20,7 +20,7 @@ namespace TabTale.Zenmenia
         bool isClick;
 
         [Inject]
-        public GameShowMiniStoreSignal miniStore {
+        public GameShowMiniStoreSignal showMiniStoreSignal {
             get;
             set;
         }
@@ -90,7 +90,7 @@ namespace TabTale.Zenmenia
 
             soundManager.PlaySound(CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main, false);
             transform.GetComponent<AppModalView>().Close();
-            miniStore.Dispatch(true);
+            showMiniStoreSignal.Dispatch(true);
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace TabTale.Zenmenia
                 yield break;
             isClick = true;
             transform.GetComponent<AppModalView>().Close();
-            miniStore.Dispatch(true);
+            showMiniStoreSignal.Dispatch(true);
         }
 
 		/// <summary>

@@ -15,7 +15,7 @@ namespace TabTale.Zenmenia
         [Inject]
         public IRateUsService rateUsService { get; set; }
         [Inject]
-        public RateUsCloseSignal rateUsClosesignal { get; set; }
+        public RateUsCloseSignal rateUsCloseSignal { get; set; }
 
 		/// <summary>
 		/// Shows the popup unless it is set to never show. In that case the close signal is
@@ -32,7 +32,7 @@ namespace TabTale.Zenmenia
                 modalityManager.Add(new AppModalHandle(mTargetPrefabName, IModalMaskType.NonMasked), true);
             }
             else {
-                rateUsClosesignal.Dispatch();
+                rateUsCloseSignal.Dispatch();
             }
 		}
 	}

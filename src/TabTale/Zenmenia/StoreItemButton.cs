@@ -17,7 +17,7 @@ namespace TabTale.Zenmenia
         [Inject]
         public ResultPurchaseProductSignal resultPurchaseSignal { get; set; }
         [Inject]
-        public ProducteItemClickSingle producteItemClickSignal { get; set; }
+        public ProducteItemClickSingle productItemClickSignal { get; set; }
 
         protected override void OnRegister()
         {
@@ -33,7 +33,7 @@ namespace TabTale.Zenmenia
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            producteItemClickSignal.Dispatch(StoreData.Instance.GetProductKey(ProductID));
+            productItemClickSignal.Dispatch(StoreData.Instance.GetProductKey(ProductID));
             requestPurchaseSignal.Dispatch(ProductID);
         }
 
