@@ -68,12 +68,12 @@ public class InvitationPopView : GameView
         {
             case GameButtonID.Invitation_Close:
                 {
-                    soundManager.PlaySound(new System.Collections.Generic.List<string>() { "1.01" }, SoundLayer.Main);
+                    soundManager.PlaySound(CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main);
                     break;
                 }
             case GameButtonID.Invitation_GoNow:
                 {
-                    soundManager.PlaySound(new System.Collections.Generic.List<string>() { "1.01" }, SoundLayer.Main);
+                    soundManager.PlaySound(CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main);
                     StartCoroutine(DisappearViewGoPark());
                 }
                 break;

@@ -53,7 +53,5 @@ public class MiniStoreManager : GameView {
         m_Designer.SetActive(false);
         m_Sport.SetActive(false);
         m_Casual.SetActive(false);
-
-        GameSceneID scene = gameData.currentSceneId;
     }
 }

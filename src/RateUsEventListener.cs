@@ -1,6 +1,6 @@
 using UnityEngine;
-using System.Collections.Generic;
 using TabTale;
+using TabTale.Zenmenia;
 
 /// <summary>
 /// Button callbacks for the rate-us popup. All three play the click sound and dispatch the same
@@ -20,19 +20,19 @@ public class RateUsEventListener : GameView {
 
     public void RateUsClose()
     {
-        soundManager.PlaySound(new List<string> { "1.01" }, SoundLayer.Main);
+        soundManager.PlaySound(CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main);
         rateUsClose.Dispatch();
     }
 
     public void RateUsLater()
     {
-        soundManager.PlaySound(new List<string> { "1.01" }, SoundLayer.Main);
+        soundManager.PlaySound(CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main);
         rateUsClose.Dispatch();
     }
 
     public void RateUsNow()
     {
-        soundManager.PlaySound(new List<string> { "1.01" }, SoundLayer.Main);
+        soundManager.PlaySound(CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main);
         rateUsClose.Dispatch();
     }
 }

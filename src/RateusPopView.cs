@@ -38,19 +38,19 @@ public class RateusPopView : TallenorUIPopupView
 		{
 		case GameButtonID.RateUs_Close:
             {
-                soundManager.PlaySound(new System.Collections.Generic.List<string>{"1.01"}, SoundLayer.Main);
+                soundManager.PlaySound(CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main);
                 CloseRateusPopup();
                 break;
             }
 		case GameButtonID.RateUs_Later:
             {
-                soundManager.PlaySound(new System.Collections.Generic.List<string>{"1.01"}, SoundLayer.Main);
+                soundManager.PlaySound(CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main);
                 CloseRateusPopup();
                 break;
             }
 		case GameButtonID.RateUs_RateNow:
             {
-                soundManager.PlaySound(new System.Collections.Generic.List<string>{"1.01"}, SoundLayer.Main);
+                soundManager.PlaySound(CustomSoundMapping.Map.CommonButtonClick, SoundLayer.Main);
                 CloseRateusPopup();
                 break;
             }

@@ -68,7 +68,7 @@ public class StoreData{
 
 	protected void InitInfo()
 	{
-		StoreConfigData fullversion = new StoreConfigData("com.zenmenia.babyboss.fullversion", "fullversion"); // andorid product.id
+		StoreConfigData fullversion = new StoreConfigData("com.zenmenia.babyboss.fullversion", "fullversion"); // android product.id
 		fullversion.noAdsIap = true;
 		m_ConfigData.Add(GameProductId.FullVersion, fullversion);
 

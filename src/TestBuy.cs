@@ -15,9 +15,8 @@ public class TestBuy : IStoreListener
 	{
 		testBuy = new TestBuy();
 		var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-		var product = builder;
 		// The same id is registered for both stores, so each store must use this exact product id.
-		product.AddProduct(fullversionId, ProductType.NonConsumable,new IDs
+		builder.AddProduct(fullversionId, ProductType.NonConsumable,new IDs
 		                                  { 
 			{fullversionId, "GooglePlay" },
 			{fullversionId, "AppleAppStore"}

@@ -261,7 +261,7 @@ namespace TabTale.Zenmenia{
 
 			if(!IsConsumableItem() && hasItem)
 			{
-				price.text = GameLocalization.Get("txt_store_product_unlocked");;
+				price.text = GameLocalization.Get("txt_store_product_unlocked");
 				return true;
 			}
 

@@ -56,7 +56,6 @@ namespace TabTale.Zenmenia{
 					return;
 				}
 
-				var fullIAP = iapConfigModel.GetConfig (fullId); 
 				flagText.text = "Reset";
 				recordModel.IsGodOrReset = 1;
 

@@ -120,16 +120,14 @@ namespace TabTale.Zenmenia
 		public string GetTexturePersistentDataPath(string pTextureName)
 		{
 			// For example, "photo" gives persistentDataPath + "/photo.png".
-			string _filePath = Application.persistentDataPath + "/" + pTextureName + ".png";
-			return _filePath;
+			return Application.persistentDataPath + "/" + pTextureName + ".png";
 		}
 
 		public IEnumerator ProcessDownloadImage(string pImagePath, Action<Texture2D> pImageCallBack)
 		{
-			string pHeaderPath = Application.platform == RuntimePlatform.IPhonePlayer ? "file://" : "file://";
 			// pImagePath must be an absolute file path, since it is appended straight to the
 			// scheme.
-			pImagePath = pHeaderPath + pImagePath;
+			pImagePath = "file://" + pImagePath;
 			Texture2D pPreViewTexture = null;
 			using (WWW www = new WWW(pImagePath))
 			{

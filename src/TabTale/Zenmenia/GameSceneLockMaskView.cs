@@ -133,7 +133,7 @@ namespace TabTale.Zenmenia
 
 			// Locked only while Park is locked and time is left; either condition failing opens
 			// the overlay at once.
-			bool isLocked = mainController.GetSceneIsLocked (GameSceneID.Park) && mainController.dailyRemaining.TotalSeconds > 0;;
+			bool isLocked = mainController.GetSceneIsLocked (GameSceneID.Park) && mainController.dailyRemaining.TotalSeconds > 0;
 
 			if (!isLocked) {
 				// Blocks any pending timed store opening from closing the overlay again.
@@ -155,7 +155,7 @@ namespace TabTale.Zenmenia
 				yield return new WaitForSeconds(1);
 				timeText.text = GetRemainingTimeString();
 
-				isLocked = mainController.GetSceneIsLocked (GameSceneID.Park) && mainController.dailyRemaining.TotalSeconds > 0;;
+				isLocked = mainController.GetSceneIsLocked (GameSceneID.Park) && mainController.dailyRemaining.TotalSeconds > 0;
 			}
 			// Same counting and logging as the immediate unlock, but the overlay closes half a
 			// second later.
@@ -175,8 +175,7 @@ namespace TabTale.Zenmenia
 		/// Hours is the 0-23 part of the span, and days are not shown. 1h 5m 9s reads "01:05:09".
 		/// </summary>
 		string GetRemainingTimeString(){
-			string remainingTimeString= string.Format("{0:D2}:{1:D2}:{2:D2}",mainController.dailyRemaining.Hours,mainController.dailyRemaining.Minutes,mainController.dailyRemaining.Seconds );
-			return remainingTimeString;
+			return string.Format("{0:D2}:{1:D2}:{2:D2}",mainController.dailyRemaining.Hours,mainController.dailyRemaining.Minutes,mainController.dailyRemaining.Seconds );
 
 		}
 

@@ -6,10 +6,6 @@ namespace TabTale.Zenmenia
 	{
 		private string mTargetPrefabName = "Commons/RateusPrefab";
 
-		public GameShowRateUsCommand ()
-		{
-		}
-
         [Inject]
         public IModalityManager modalityManager { get; set; }
         [Inject]

@@ -7,9 +7,6 @@ namespace TabTale.Zenmenia
 	/// </summary>
 	public class GameShowRateUsSignal : Signal
 	{
-		public GameShowRateUsSignal ()
-		{
-		}
 	}
 
 }

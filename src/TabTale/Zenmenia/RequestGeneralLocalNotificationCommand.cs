@@ -7,10 +7,6 @@ namespace TabTale.Zenmenia
 {
 	public class RequestGeneralLocalNotificationCommand : Command
 	{
-		public RequestGeneralLocalNotificationCommand ()
-		{
-		}
-		
 		/// <summary>
 		/// Old notifications are cleared before new ones are registered and scheduled.
 		/// </summary>
