@@ -112,11 +112,11 @@ public class BathroomDiveView : TallenorUIDragView
 	/// </summary>
 	private IEnumerator playAni(){
 		Animator aniC = GameObject.Find("bathCharacter").GetComponent<Animator> ();
-		Animator anic = GameObject.Find("bathroom@dive").GetComponent<Animator>();
+		Animator diveAnimator = GameObject.Find("bathroom@dive").GetComponent<Animator>();
         click.noClick = false;
 		yield return new WaitForEndOfFrame();
 		aniC.Play ("bathroom_dive");
-		anic.Play ("dive");
+		diveAnimator.Play ("dive");
 		aniC.SetBool("Three",true);
 		LeanTween.moveLocalX(diving,-200 , 1);
 		yield return new WaitForSeconds (6f);

@@ -22,38 +22,38 @@ public class BathroomUIControl : GameView
 	public GameObject UIHand;
 	public Image shua;
 	public GameBathroomSceneManager click;
-	private float random1;
+	private float reactionValue;
 	/// <summary>
 	/// True only while no reaction sequence is running.
 	/// </summary>
-	private bool one = true;
+	private bool reactionReady = true;
 
 	[Inject]
 	public TabTale.Zenmenia.GameData gameData { get; set; }
 	
 	protected override void OnRegister()
 	{
-		gameData.playRefuseAni.AddListener(diveWater);
+		gameData.playRefuseAni.AddListener(onPlayRefuseAni);
 	}
 	
 	protected override void OnUnRegister()
 	{
-		gameData.playRefuseAni.RemoveListener(diveWater);
+		gameData.playRefuseAni.RemoveListener(onPlayRefuseAni);
 	}
 
 	/// <summary>
 	/// Calls during a running sequence are ignored, and clicks stay blocked until AddImage clears
 	/// the guard.
 	/// </summary>
-	void diveWater(string name)
+	void onPlayRefuseAni(string name)
 	{
-		if (one)
+		if (reactionReady)
 		{
-			one = false;
+			reactionReady = false;
 			click.noClick = false;
 			// The same value feeds the animator's RCT parameter and picks the wait in AddImage.
-			random1 = UnityEngine.Random.value;
-			GameObject.Find("bathCharacter").GetComponent<Animator>().SetFloat("RCT", random1);
+			reactionValue = UnityEngine.Random.value;
+			GameObject.Find("bathCharacter").GetComponent<Animator>().SetFloat("RCT", reactionValue);
 			GameObject.Find("bathCharacter").GetComponent<Animator>().Play(name, 0, 0f);
 			LeanTween.moveLocalX(UIRight, 70f, 0.1f);
 			StartCoroutine(AddImage());
@@ -62,7 +62,7 @@ public class BathroomUIControl : GameView
 
 	
 	/// <summary>
-	/// With random1 at 0.7, the last splash starts 2.5 + 1.6 + 0.5 + 0.4 + 0.4 = 5.4 s after the
+	/// With reactionValue at 0.7, the last splash starts 2.5 + 1.6 + 0.5 + 0.4 + 0.4 = 5.4 s after the
 	/// call.
 	/// </summary>
 	IEnumerator  AddImage()
@@ -81,28 +81,28 @@ public class BathroomUIControl : GameView
 				Destroy(old.gameObject);
 			}
 		}
-		GameObject shui1 = Instantiate(Resources.Load("image1") as  GameObject);
-		GameObject shui2 = Instantiate(Resources.Load("image2") as  GameObject);
-		GameObject shui3 = Instantiate(Resources.Load("image3") as  GameObject);
-		GameObject shui4 = Instantiate(Resources.Load("image4") as  GameObject);
-		GameObject shui_parent = GameObject.Find("Waters");
-		shui1.transform.SetParent(shui_parent.transform);
-		shui2.transform.SetParent(shui_parent.transform);
-		shui3.transform.SetParent(shui_parent.transform);
-		shui4.transform.SetParent(shui_parent.transform);
-		shui1.transform.localPosition = Vector3.zero;
-		shui2.transform.localPosition = Vector3.zero;
-		shui3.transform.localPosition = Vector3.zero;
-		shui4.transform.localPosition = Vector3.zero;
+		GameObject water1 = Instantiate(Resources.Load("image1") as  GameObject);
+		GameObject water2 = Instantiate(Resources.Load("image2") as  GameObject);
+		GameObject water3 = Instantiate(Resources.Load("image3") as  GameObject);
+		GameObject water4 = Instantiate(Resources.Load("image4") as  GameObject);
+		GameObject watersParent = GameObject.Find("Waters");
+		water1.transform.SetParent(watersParent.transform);
+		water2.transform.SetParent(watersParent.transform);
+		water3.transform.SetParent(watersParent.transform);
+		water4.transform.SetParent(watersParent.transform);
+		water1.transform.localPosition = Vector3.zero;
+		water2.transform.localPosition = Vector3.zero;
+		water3.transform.localPosition = Vector3.zero;
+		water4.transform.localPosition = Vector3.zero;
 		// Zero scale hides each splash until its tween grows it to full size.
-		shui1.transform.localScale = Vector3.zero;
-		shui2.transform.localScale = Vector3.zero;
-		shui3.transform.localScale = Vector3.zero;
-		shui4.transform.localScale = Vector3.zero;
-		image1 = shui1.transform.GetComponentInChildren<Image>();
-		image2 = shui2.transform.GetComponentInChildren<Image>();
-		image3 = shui3.transform.GetComponentInChildren<Image>();
-		image4 = shui4.transform.GetComponentInChildren<Image>();
+		water1.transform.localScale = Vector3.zero;
+		water2.transform.localScale = Vector3.zero;
+		water3.transform.localScale = Vector3.zero;
+		water4.transform.localScale = Vector3.zero;
+		image1 = water1.transform.GetComponentInChildren<Image>();
+		image2 = water2.transform.GetComponentInChildren<Image>();
+		image3 = water3.transform.GetComponentInChildren<Image>();
+		image4 = water4.transform.GetComponentInChildren<Image>();
 		imageColor1 = (Texture2D) image1.mainTexture;
 		imageColor2 = (Texture2D) image2.mainTexture;
 		imageColor3 = (Texture2D) image3.mainTexture;
@@ -139,7 +139,7 @@ public class BathroomUIControl : GameView
 		image2.sprite = spriteImage2;
 		image3.sprite = spriteImage3;
 		image4.sprite = spriteImage4;
-		if (random1 >0.5f)
+		if (reactionValue >0.5f)
 		{
 			yield return new WaitForSeconds(2.5f);
 		}
@@ -149,18 +149,18 @@ public class BathroomUIControl : GameView
 		}
 		GameObject.Find("laber").GetComponent<ParticleSystem>().Play();
 		yield return new WaitForSeconds(1.6f);
-		LeanTween.scale(shui1, Vector3.one,0.2f);
+		LeanTween.scale(water1, Vector3.one,0.2f);
 		yield return new WaitForSeconds(0.5f);
-		LeanTween.scale(shui2, Vector3.one, 0.2f);
+		LeanTween.scale(water2, Vector3.one, 0.2f);
 		yield return new WaitForSeconds(0.4f);
-		LeanTween.scale(shui3, Vector3.one, 0.2f);
+		LeanTween.scale(water3, Vector3.one, 0.2f);
 		yield return new WaitForSeconds(0.4f);
-		LeanTween.scale(shui4, Vector3.one, 0.2f);
+		LeanTween.scale(water4, Vector3.one, 0.2f);
 		shua.enabled = true;
 		UIHand.transform.FindChild("Image").gameObject.SetActive(true);
 		LeanTween.moveLocalX(UIHand, -74f, 1f);
 		// The guard and clicks are re-armed only after the last tween has started.
-		one = true;
+		reactionReady = true;
 		click.noClick = true;
 	}
 }

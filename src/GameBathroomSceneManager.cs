@@ -64,8 +64,8 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 		m_WaterTracesCtrl =FindObjectOfType<BathroomWaterTracesControl> ();
 		spray = GameObject.Find("spray").GetComponent<ParticleSystem>();
 		wan.transform.localScale = Vector3.zero;
-		shangdia = true;
-		chu = true;
+		waitingAllFive = true;
+		waitingFirstThree = true;
 		
 
 	}
@@ -163,22 +163,22 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 		mHit = Instantiate(mHitPrefab);
 
 		// Finds the bone by name across the whole scene, so only one "Bip001 Head" may be active.
-		GameObject leaf_Parent = GameObject.Find ("Bip001 Head");
+		GameObject headBone = GameObject.Find ("Bip001 Head");
 		//绑定头骨
-		mBathroomLeaf.transform.parent = leaf_Parent.transform;
+		mBathroomLeaf.transform.parent = headBone.transform;
 		mBathroomLeaf.transform.localPosition = Vector3.zero;
 		mBathroomLeaf.transform.localEulerAngles = Vector3.zero;
 
 
 		//绑定头骨
-		mBathroomFoam.transform.parent = leaf_Parent.transform;
+		mBathroomFoam.transform.parent = headBone.transform;
 		mBathroomFoam.transform.localPosition = new Vector3(-0.1f,-0.2f,0.46f);
 		mBathroomFoam.transform.localEulerAngles = new Vector3(-90.0f,0,0);
 
 
 
 		//绑定头骨
-		mHit.transform.parent = leaf_Parent.transform;
+		mHit.transform.parent = headBone.transform;
 		mHit.transform.localPosition = Vector3.zero;
 		mHit.transform.localEulerAngles = Vector3.zero;
 
@@ -255,7 +255,7 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 	private UnityEngine.ParticleSystem spray;
 	int firstPartToolsFinishedNum;
 	int secondPartToolsFinishedNum;
-	private float deTime;
+	private float refreshTimer;
 	public UnityEngine.GameObject first;
 	public UnityEngine.GameObject second;
 	public UnityEngine.GameObject third;
@@ -269,8 +269,8 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 	public UnityEngine.GameObject wan;
 	public UnityEngine.ParticleSystem EX;
 	public bool noClick = true;
-	private bool shangdia = true;
-	private bool chu = true;
+	private bool waitingAllFive = true;
+	private bool waitingFirstThree = true;
 	private BathroomWaterTracesControl tWaterTraces;
 
 
@@ -278,8 +278,8 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 	{
 		// Plays the text animation once, when all five objects reach full scale. This is an exact
 		// Vector3 comparison, so a tween must finish at exactly Vector3.one.
-		if (shangdia && first.transform.localScale == Vector3.one && second.transform.localScale == Vector3.one && third.transform.localScale == Vector3.one&& fourth.transform.localScale == Vector3.one&& fifth.transform.localScale == Vector3.one) {
-			shangdia = false;
+		if (waitingAllFive && first.transform.localScale == Vector3.one && second.transform.localScale == Vector3.one && third.transform.localScale == Vector3.one&& fourth.transform.localScale == Vector3.one&& fifth.transform.localScale == Vector3.one) {
+			waitingAllFive = false;
 			StartCoroutine (playAni());
 
 				
@@ -300,23 +300,23 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 
 		// Once the first three objects are at full scale, slides the panels in and shows the drag
 		// hint one time.
-		if (chu && first.transform.localScale == Vector3.one && second.transform.localScale == Vector3.one && third.transform.localScale == Vector3.one) {
+		if (waitingFirstThree && first.transform.localScale == Vector3.one && second.transform.localScale == Vector3.one && third.transform.localScale == Vector3.one) {
 			
 
 
 
 				LeanTween.moveLocalX (bgmask, 70f, 0.1f);
 				LeanTween.moveLocalX (diving, 180f, 0.1f );
-				StartCoroutine (playTIP ());
+				StartCoroutine (playTip ());
 
-			chu = false;
+			waitingFirstThree = false;
 		}
-		deTime+= Time.deltaTime;
+		refreshTimer+= Time.deltaTime;
 		// Every refreshTime seconds (2) gives the Animator a new random "Value" in the 0 to 1
 		// range.
-		if (deTime >= refreshTime)
+		if (refreshTimer >= refreshTime)
 		{
-			deTime = 0f;
+			refreshTimer = 0f;
 			float  tValue = UnityEngine.Random.value;
 			characterAnimator.SetFloat("Value",tValue);
 		}
@@ -345,7 +345,7 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 
 	}
 
-	private IEnumerator playTIP()
+	private IEnumerator playTip()
 	{
 		yield return new WaitForSeconds (1.0f);
 		gameData.showFeedTipHandSignal.Dispatch(0,false,new Vector3[]{startPos.transform.position,endPos.transform.position});

@@ -11,7 +11,7 @@ namespace TabTale.Zenmenia
 {
 /// <summary>
 /// A brush the player drags to remove foam colliders one at a time; the step finishes once
-/// mItemCollider reaches zero.
+/// mItemCollidersLeft reaches zero.
 /// </summary>
 public class BathroomBrushDragView : TallenorUIDragView
 {
@@ -32,7 +32,7 @@ public class BathroomBrushDragView : TallenorUIDragView
 			recordParent = transform.parent;
 			// The number of foam colliders to clean; it must match how many colliders carry
 			// m_ItemID.
-			mItemCollider = 4;
+			mItemCollidersLeft = 4;
 		}
 		private void initFoam(){
 			mFinishedFoams = FindObjectsOfType<BathroomFoamControl>();
@@ -43,7 +43,7 @@ public class BathroomBrushDragView : TallenorUIDragView
 			gameData.sceneStartSignal.RemoveListener(initFoam);
 			base.OnUnRegister();
 		}
-		private int mItemCollider = 4;
+		private int mItemCollidersLeft = 4;
 		public override void OnPointerDown(PointerEventData eventData)
 		{
 			base.OnPointerDown(eventData);
@@ -141,8 +141,8 @@ public class BathroomBrushDragView : TallenorUIDragView
 						LeanTween.alpha(item.transform.gameObject, 0 ,2);
 						
 						soundManager.PlaySound (new List<string>{"3.01"}, SoundLayer.Main, false);
-						mItemCollider--;
-						if (mItemCollider == 0)
+						mItemCollidersLeft--;
+						if (mItemCollidersLeft == 0)
 						{
 							OnPointerUp(curPointEventData);
 							isFinished = true;

@@ -17,7 +17,7 @@ namespace TabTale.Zenmenia
         private BathroomShowerHeadsView m_ShowerHeadsView;
         private Vector3 startPos;
 		
-		private SPAAnimationData GetAnimData = new SPAAnimationData();
+		private SPAAnimationData mAnimData = new SPAAnimationData();
 		private Animator aniC;
 		Coroutine mSoundCoroutine;
         private bool playone = true;

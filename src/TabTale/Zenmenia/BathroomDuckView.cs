@@ -71,9 +71,9 @@ namespace TabTale.Zenmenia
             base.OnBeginDrag(eventData);
             transform.SetParent(moveParent);//fix layer and order
             // Picking up the duck hides every foam that is currently shown.
-            foreach (BathroomFoamControl mFoam in mFinishedFoams)
+            foreach (BathroomFoamControl foam in mFinishedFoams)
             {
-                mFoam.hideFoam();
+                foam.hideFoam();
             }
         }
 
