@@ -113,17 +113,13 @@ public class BathroomUIControl : GameView
 		Texture2D newImage2 = new Texture2D(imageColor2.width, imageColor2.height,TextureFormat.ARGB32, false);
 		Texture2D newImage3 = new Texture2D(imageColor3.width, imageColor3.height,TextureFormat.ARGB32, false);
 		Texture2D newImage4 = new Texture2D(imageColor4.width, imageColor4.height,TextureFormat.ARGB32, false);
-		Color[] mixedPixels1 = imageColor1.GetPixels();
-		newImage1.SetPixels(mixedPixels1); 
+		newImage1.SetPixels(imageColor1.GetPixels());
 		newImage1.Apply();
-		Color[] mixedPixels2 = imageColor2.GetPixels();
-		newImage2.SetPixels(mixedPixels2); 
+		newImage2.SetPixels(imageColor2.GetPixels());
 		newImage2.Apply();
-		Color[] mixedPixels3 = imageColor3.GetPixels();
-		newImage3.SetPixels(mixedPixels3); 
+		newImage3.SetPixels(imageColor3.GetPixels());
 		newImage3.Apply();
-		Color[] mixedPixels4 = imageColor4.GetPixels();
-		newImage4.SetPixels(mixedPixels4); 
+		newImage4.SetPixels(imageColor4.GetPixels());
 		newImage4.Apply();
 		imageColor1 = newImage1;
 		imageColor2 = newImage2;
@@ -131,14 +127,10 @@ public class BathroomUIControl : GameView
 		imageColor4 = newImage4;
 		// Fixed pixel rects mean each source texture must be at least this size, e.g. 355 by 322
 		// for the first.
-		Sprite spriteImage1 = Sprite.Create(imageColor1,new Rect(0, 0, 355, 322), new Vector2(0.5f, 0.5f));
-		Sprite spriteImage2 = Sprite.Create(imageColor2,new Rect(0, 0, 203, 311), new Vector2(0.5f, 0.5f));
-		Sprite spriteImage3 = Sprite.Create(imageColor3,new Rect(0, 0, 421, 417), new Vector2(0.5f, 0.5f));
-		Sprite spriteImage4 = Sprite.Create(imageColor4,new Rect(0, 0, 203, 311), new Vector2(0.5f, 0.5f));
-		image1.sprite = spriteImage1;
-		image2.sprite = spriteImage2;
-		image3.sprite = spriteImage3;
-		image4.sprite = spriteImage4;
+		image1.sprite = Sprite.Create(imageColor1,new Rect(0, 0, 355, 322), new Vector2(0.5f, 0.5f));
+		image2.sprite = Sprite.Create(imageColor2,new Rect(0, 0, 203, 311), new Vector2(0.5f, 0.5f));
+		image3.sprite = Sprite.Create(imageColor3,new Rect(0, 0, 421, 417), new Vector2(0.5f, 0.5f));
+		image4.sprite = Sprite.Create(imageColor4,new Rect(0, 0, 203, 311), new Vector2(0.5f, 0.5f));
 		if (reactionValue >0.5f)
 		{
 			yield return new WaitForSeconds(2.5f);

@@ -317,8 +317,7 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 		if (refreshTimer >= refreshTime)
 		{
 			refreshTimer = 0f;
-			float  tValue = UnityEngine.Random.value;
-			characterAnimator.SetFloat("Value",tValue);
+			characterAnimator.SetFloat("Value",UnityEngine.Random.value);
 		}
 		AnimatorStateInfo tStateInfo = characterAnimator.GetCurrentAnimatorStateInfo (0);
 		// The spray restarts on each frame that falls in the first 10% of the standby state.
@@ -362,7 +361,7 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 		EX.Play ();
 		// The second tween has the same target scale, so it only adds the elastic ease before the
 		// ping-pong loop begins.
-		LeanTween.scale (wan, Vector3.one * 1f, 1.0f).setEase (LeanTweenType.easeOutElastic).setOnComplete (PingpongAnim);
+		LeanTween.scale (wan, Vector3.one, 1.0f).setEase (LeanTweenType.easeOutElastic).setOnComplete (PingpongAnim);
 	}
 
 	void PingpongAnim() {
@@ -389,8 +388,7 @@ public class GameBathroomSceneManager : GameSceneManagerBase
 		thinkBubbleTimeCount = Time.time + UnityEngine.Random.Range(10f,18f);
 		
 		List<string> tLogoPool = new List<string>{ "bathroom_duck_001" };
-		var tIconSprite = Resources.Load<Sprite>(tLogoPool.GetRandomItem());
-		thinkBubbleIconImage.sprite = tIconSprite;
+		thinkBubbleIconImage.sprite = Resources.Load<Sprite>(tLogoPool.GetRandomItem());
 		thinkBubbleIconImage.SetNativeSize();
 		
 

@@ -32,8 +32,7 @@ public class BathroomBashBoottlesView : TallenorUIDragView
 				dragAudio = gameObject.AddComponent<AudioSource>();
 			}
 			// Loads the clip from Resources by its path; the drag sound depends on this path.
-			AudioClip tClip = Resources.Load<AudioClip>("Sounds/3.02");
-			dragAudio.clip = tClip;
+			dragAudio.clip = Resources.Load<AudioClip>("Sounds/3.02");
 		}
 		protected override void OnRegister()
 		{

@@ -135,8 +135,7 @@ namespace TabTale.Zenmenia
         {
 			click.noClick = false;
 			curEventSystem.enabled = false;
-			float pTweenTime = 0.2f;
-            LeanTween.move(gameObject, Vector3.zero, pTweenTime);
+            LeanTween.move(gameObject, Vector3.zero, 0.2f);
 
 			gameData.playAnimSignal.Dispatch("Duck");
             mDuckAinmator.Play("Duck", 0, 0);
