@@ -40,7 +40,7 @@ public class BedRoomAnimationEndController : StateMachineBehaviour {
 /// looping or held states.
 /// </summary>
 public class BedRoomAnimationOnceEndController : StateMachineBehaviour {
-	private bool bedroom_listen_radio_05 = false;
+	private bool radioReadySent = false;
 	public string animationName = string.Empty;
 	override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 		base.OnStateUpdate(animator, stateInfo, layerIndex);
@@ -49,10 +49,10 @@ public class BedRoomAnimationOnceEndController : StateMachineBehaviour {
 				case "bedroom_listen_radio_05":
 					// Without this guard the radio-ready signal would go out on every frame after
 					// the clip ends.
-					if(bedroom_listen_radio_05){
+					if(radioReadySent){
 						return;
 					}
-					bedroom_listen_radio_05 = true;
+					radioReadySent = true;
 					BedRoomData.Instance.bedRoomReadyListenToTheRadio.Dispatch();
 					break;
 			}
@@ -62,7 +62,7 @@ public class BedRoomAnimationOnceEndController : StateMachineBehaviour {
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 		base.OnStateExit (animator, stateInfo, layerIndex);
 		// Clearing the flag here lets the next entry into the state fire again.
-		this.bedroom_listen_radio_05 = false;
+		this.radioReadySent = false;
 	}
 }
 

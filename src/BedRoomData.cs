@@ -18,14 +18,14 @@ public class BedRoomData {
 	public Signal bedRoomUseToolFinish = new Signal();
 	public Signal bedRoomBeginPopBook = new Signal();
 	public Signal<bool> bedRoomReadBookState = new Signal<bool>();
-	public Signal<bool> bedRoomBookRecodSoundStatus = new Signal<bool>();
+	public Signal<bool> bedRoomBookRecordSoundStatus = new Signal<bool>();
 
 	public Signal bedRoomReadBookEnd = new Signal();
 	public Signal<BedRoomAnimationAvatar> bedRoomToolsAnimationEnd = new Signal<BedRoomAnimationAvatar>();
 	public Signal<int> bedRoomShowWantPop = new Signal<int>();
 	public Signal bedRoomReadyListenToTheRadio = new Signal();
 	public Signal<bool> bedRoomToggleRightPanel = new Signal<bool>();
-	public Signal<BedRoomToolType> bedRommThrow = new Signal<BedRoomToolType>();
+	public Signal<BedRoomToolType> bedRoomThrow = new Signal<BedRoomToolType>();
 
 	public Signal bedroomRequestMoodValue = new Signal();
 	public Signal<float> bedroomResponseMoodValue = new Signal<float>();
@@ -148,7 +148,7 @@ public class BedRoomData {
 
 	public int radioPlayIndex;
 
-	public float recodeClipPlayTime;
+	public float recordClipPlayTime;
 	public float moodAddValue;
 
 	/// <summary>

@@ -57,13 +57,13 @@ public class BedRoomDragButton : CUIBaseButton {
 		// The drag offset scales with screen width against a 1024-wide reference. On a 2048-wide
 		// screen it becomes (-80, 80).
 		dragOff = new Vector2 (-40f * (Screen.width / 1024f), 40f * (Screen.width / 1024f));
-		BedRoomData.Instance.bedRoomToolsEnableDrag.AddListener (bedRoomToolsEnableDraghandler);
+		BedRoomData.Instance.bedRoomToolsEnableDrag.AddListener (bedRoomToolsEnableDragHandler);
 	}
 
 	protected override void OnDisable ()
 	{
 		base.OnDisable ();
-		BedRoomData.Instance.bedRoomToolsEnableDrag.RemoveListener (bedRoomToolsEnableDraghandler);
+		BedRoomData.Instance.bedRoomToolsEnableDrag.RemoveListener (bedRoomToolsEnableDragHandler);
 	}
 
 	protected override void OnRegister ()
@@ -87,7 +87,7 @@ public class BedRoomDragButton : CUIBaseButton {
 	/// Turning drag off also ends any drag in progress. Turning it back on rechecks the unlock
 	/// state, so a tool that is still locked stays undraggable.
 	/// </summary>
-	void bedRoomToolsEnableDraghandler (bool b)
+	void bedRoomToolsEnableDragHandler (bool b)
 	{
 		if (!b) {
 			canDrag = false;
@@ -123,12 +123,12 @@ public class BedRoomDragButton : CUIBaseButton {
 			var mainCam = GameObject.Find ("Camera_UI").GetComponent<Camera> ();
 			// The guide arrow runs from the button to a point 100 units above the baby, with the
 			// start nudged by (+50, -25).
-			Vector3 v3_1 = ParkData.WordToScenePoint (dressController.mCurCharacterTrans.position);
-			v3_1.y += 100;
-			Vector3 v3_2 = ParkData.WordToScenePointForUI (mainCam, transform.position);
-			v3_2.x += 50;
-			v3_2.y -= 25;
-			BedRoomData.Instance.bedroomShowGuide.Dispatch (true, new Vector2[] { v3_2,v3_1}, true, true);
+			Vector3 guideEnd = ParkData.WordToScenePoint (dressController.mCurCharacterTrans.position);
+			guideEnd.y += 100;
+			Vector3 guideStart = ParkData.WordToScenePointForUI (mainCam, transform.position);
+			guideStart.x += 50;
+			guideStart.y -= 25;
+			BedRoomData.Instance.bedroomShowGuide.Dispatch (true, new Vector2[] { guideStart,guideEnd}, true, true);
 		}
 		 
 	}
@@ -274,11 +274,11 @@ public class BedRoomDragButton : CUIBaseButton {
 						gameData.EnableMoodAutoReduceSignal.Dispatch (false);
 						BedRoomData.Instance.currentUseToolType = toolType;
 						if (toolType == BedRoomToolType.BabyBear) {
-							BedRoomData.Instance.bedRommThrow.Dispatch (toolType);
+							BedRoomData.Instance.bedRoomThrow.Dispatch (toolType);
 							BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_Bear);
 							BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Bear, BedRoomData.BED_THROW_BEAR);
 						} else {
-							BedRoomData.Instance.bedRommThrow.Dispatch (toolType);
+							BedRoomData.Instance.bedRoomThrow.Dispatch (toolType);
 							BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_PACIFIER);
 							BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Pacifier, BedRoomData.BED_THROW_PACIFIER);
 						}
@@ -299,7 +299,7 @@ public class BedRoomDragButton : CUIBaseButton {
 					gameData.EnableMoodAutoReduceSignal.Dispatch (false);
 					if (BedRoomData.Instance.listenToTheRadioResult == BedRoomBabyIsLike.Like || BedRoomData.Instance.listenToTheRadioResult == BedRoomBabyIsLike.Throw) {
 						if (BedRoomData.Instance.listenToTheRadioResult == BedRoomBabyIsLike.Throw) {
-							BedRoomData.Instance.bedRommThrow.Dispatch (toolType);
+							BedRoomData.Instance.bedRoomThrow.Dispatch (toolType);
 							BedRoomData.Instance.currentUseToolType = toolType;
 						}
 					}
@@ -318,7 +318,7 @@ public class BedRoomDragButton : CUIBaseButton {
 					if (BedRoomData.Instance.getIsLike () == BedRoomBabyIsLike.Throw) {
 						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_BOOK);
 						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Book, BedRoomData.BED_THROW_BOOK);
-						BedRoomData.Instance.bedRommThrow.Dispatch (toolType);
+						BedRoomData.Instance.bedRoomThrow.Dispatch (toolType);
 						BedRoomData.Instance.currentUseToolType = toolType;
 					} else {
 						BedRoomData.Instance.hasKnowSingPrompt = false;
@@ -336,14 +336,14 @@ public class BedRoomDragButton : CUIBaseButton {
 					BedRoomData.Instance.toggleBedroomWant.Dispatch (BedRoomToolType.None, false);
 					gameData.EnableMoodAutoReduceSignal.Dispatch (false);
 					BedRoomData.Instance.bedRoomToggleRightPanel.Dispatch (false);
-					BedRoomBabyIsLike bottLike = BedRoomData.Instance.getIsLike ();
-					if (bottLike == BedRoomBabyIsLike.Throw) {
+					BedRoomBabyIsLike bottleLike = BedRoomData.Instance.getIsLike ();
+					if (bottleLike == BedRoomBabyIsLike.Throw) {
 						BedRoomData.Instance.inClearScreen = true;
 						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_MILK);
 						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Bottle, BedRoomData.BED_THROW_MILK);
-						BedRoomData.Instance.bedRommThrow.Dispatch (toolType);
+						BedRoomData.Instance.bedRoomThrow.Dispatch (toolType);
 						BedRoomData.Instance.currentUseToolType = toolType;
-					} else if (bottLike == BedRoomBabyIsLike.Like) {
+					} else if (bottleLike == BedRoomBabyIsLike.Like) {
 						BedRoomData.Instance.bedRoomShowTool.Dispatch (toolType);
 					} else {
 						BedRoomData.Instance.currentUseToolType = toolType;

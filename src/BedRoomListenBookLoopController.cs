@@ -2,7 +2,7 @@ using UnityEngine;
 using TabTale;
 
 /// <summary>
-/// Keeps the listen-to-book loop going for recodeClipPlayTime seconds, then lets the current loop
+/// Keeps the listen-to-book loop going for recordClipPlayTime seconds, then lets the current loop
 /// cycle finish before dispatching the end animations.
 /// </summary>
 public class BedRoomListenBookLoopController : StateMachineBehaviour {
@@ -21,7 +21,7 @@ public class BedRoomListenBookLoopController : StateMachineBehaviour {
 	override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 		base.OnStateUpdate (animator, stateInfo, layerIndex);
 		countTime += Time.deltaTime ;
-		if (!hasEnd && countTime >= BedRoomData.Instance.recodeClipPlayTime) {
+		if (!hasEnd && countTime >= BedRoomData.Instance.recordClipPlayTime) {
 			hasEnd = true;
 			// The whole loop count is stored here so the end fires only after one more full cycle.
 			// For example, at normalizedTime 2.4 the end fires at 3.0.

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Slide-in radio panel with three station screens; only one screen is opaque at a time and
-/// screentIndex (1..3) tracks which.
+/// screenIndex (1..3) tracks which.
 /// </summary>
 public class BedRoomRadioTool : GameView, IBedRoomTools
 {
@@ -53,7 +53,7 @@ public class BedRoomRadioTool : GameView, IBedRoomTools
 
     private float animationTime = 0.4f;
 
-    private int screentIndex = 1;
+    private int screenIndex = 1;
 
     /// <summary>
     /// Starts true because the panel opens in the playing state, matching the pause sprite set in
@@ -96,7 +96,7 @@ public class BedRoomRadioTool : GameView, IBedRoomTools
     {
         closeBtn.canClick = true;
         rect.anchoredPosition = new Vector2(closePos, _y);
-        screentIndex = 1;
+        screenIndex = 1;
         Color c = Color.white;
         screen1.color = c;
         c.a = 0f;
@@ -126,8 +126,8 @@ public class BedRoomRadioTool : GameView, IBedRoomTools
         if (btn == closeBtn)
         {
             BedRoomData.Instance.listenToTheRadioResult = BedRoomBabyIsLike.Like;
-            BedRoomData.Instance.bedRoomUseTool.Dispatch(toolType, true, screentIndex);
-            BedRoomData.Instance.bedRoomToolSelectOk.Dispatch(toolType, screentIndex);
+            BedRoomData.Instance.bedRoomUseTool.Dispatch(toolType, true, screenIndex);
+            BedRoomData.Instance.bedRoomToolSelectOk.Dispatch(toolType, screenIndex);
             BedRoomData.Instance.bedRoomToolSelectOk.Dispatch(toolType, 0);
         }
         else if (btn == playBtn)
@@ -220,21 +220,21 @@ public class BedRoomRadioTool : GameView, IBedRoomTools
     /// </summary>
     private void nextScreen()
     {
-        if (screentIndex == 3)
+        if (screenIndex == 3)
         {
-            screentIndex = 1; 
+            screenIndex = 1; 
             LeanTween.alpha(screen1.GetComponent<RectTransform>(), 1, 0.3f);
             LeanTween.alpha(screen3.GetComponent<RectTransform>(), 0, 0.3f);
         }
-        else if (screentIndex == 2)
+        else if (screenIndex == 2)
         {
-            screentIndex = 3;
+            screenIndex = 3;
             LeanTween.alpha(screen3.GetComponent<RectTransform>(), 1, 0.3f);
             LeanTween.alpha(screen2.GetComponent<RectTransform>(), 0, 0.3f);
         }
-        else if (screentIndex == 1)
+        else if (screenIndex == 1)
         {
-            screentIndex = 2;
+            screenIndex = 2;
             LeanTween.alpha(screen2.GetComponent<RectTransform>(), 1, 0.3f);
             LeanTween.alpha(screen1.GetComponent<RectTransform>(), 0, 0.3f);
         }
@@ -245,21 +245,21 @@ public class BedRoomRadioTool : GameView, IBedRoomTools
     /// </summary>
     private void preScreen()
     {
-        if (screentIndex == 3)
+        if (screenIndex == 3)
         {
-            screentIndex = 2;
+            screenIndex = 2;
             LeanTween.alpha(screen2.GetComponent<RectTransform>(), 1, 0.3f);
             LeanTween.alpha(screen3.GetComponent<RectTransform>(), 0, 0.3f);
         }
-        else if (screentIndex == 2)
+        else if (screenIndex == 2)
         {
-            screentIndex = 1;
+            screenIndex = 1;
             LeanTween.alpha(screen1.GetComponent<RectTransform>(), 1, 0.3f);
             LeanTween.alpha(screen2.GetComponent<RectTransform>(), 0, 0.3f);
         }
-        else if (screentIndex == 1)
+        else if (screenIndex == 1)
         {
-            screentIndex = 3;
+            screenIndex = 3;
             LeanTween.alpha(screen3.GetComponent<RectTransform>(), 1, 0.3f);
             LeanTween.alpha(screen1.GetComponent<RectTransform>(), 0, 0.3f);
         }

@@ -33,7 +33,7 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
 
     private bool showWave;
 
-    private bool isCloseBtnClick;
+    private bool hasClosed;
     
     protected override void Awake()
     {
@@ -47,8 +47,8 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
     protected override void OnDisable()
     {
         base.OnDisable();
-        BedRoomData.Instance.bedRoomBookRecodSoundStatus.RemoveListener(onBedRoomBookRecodSoundStatusHandler);
-        BedRoomData.Instance.bedRoomReadBookEnd.RemoveListener(onBedRoomReadBookEndhandler);
+        BedRoomData.Instance.bedRoomBookRecordSoundStatus.RemoveListener(onBedRoomBookRecordSoundStatusHandler);
+        BedRoomData.Instance.bedRoomReadBookEnd.RemoveListener(onBedRoomReadBookEndHandler);
         // The listen animations are replayed only when the android prompt flag was set; both
         // prompt flags are then cleared.
         if (BedRoomData.Instance.androidHasKnowSingPrompt)
@@ -62,7 +62,7 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
         BedRoomData.Instance.androidHasKnowSingPrompt = false;
     }
 
-    private void onBedRoomBookRecodSoundStatusHandler(bool b)
+    private void onBedRoomBookRecordSoundStatusHandler(bool b)
     {
         if (b)
         {
@@ -79,20 +79,20 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
     {
         if (showWave)
         {
-            // MyMax is scaled by 2.5, so an input of 0.4 already fills the wave image completely.
-            voice.fillAmount = MicrophoneController.MyMax * 2.5f;
+            // MaxLevel is scaled by 2.5, so an input of 0.4 already fills the wave image completely.
+            voice.fillAmount = MicrophoneController.MaxLevel * 2.5f;
         }
     }
 
     /// <summary>
-    /// isCloseBtnClick makes this run only once, whether it comes from the close button or the
+    /// hasClosed makes this run only once, whether it comes from the close button or the
     /// end-of-reading event.
     /// </summary>
-    private void onBedRoomReadBookEndhandler()
+    private void onBedRoomReadBookEndHandler()
     {
-        if (isCloseBtnClick)
+        if (hasClosed)
             return;
-        isCloseBtnClick = true;
+        hasClosed = true;
         BedRoomData.Instance.bedRoomReadBookState.Dispatch(false);
         DisappearPopupView();
     }
@@ -105,14 +105,14 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
 
     public void closeBtnClick()
     {
-        this.onBedRoomReadBookEndhandler();
+        this.onBedRoomReadBookEndHandler();
     }
     
     protected override void OnEnable()
     {
         base.OnEnable();
-        BedRoomData.Instance.bedRoomBookRecodSoundStatus.AddListener(onBedRoomBookRecodSoundStatusHandler);
-        BedRoomData.Instance.bedRoomReadBookEnd.AddListener(onBedRoomReadBookEndhandler);
+        BedRoomData.Instance.bedRoomBookRecordSoundStatus.AddListener(onBedRoomBookRecordSoundStatusHandler);
+        BedRoomData.Instance.bedRoomReadBookEnd.AddListener(onBedRoomReadBookEndHandler);
         // Range with int bounds excludes the upper bound, so index is 1, 2 or 3.
         int index = UnityEngine.Random.Range(1, 4);
         book1.gameObject.SetActive(false);

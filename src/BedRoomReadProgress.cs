@@ -40,7 +40,7 @@ public class BedRoomReadProgress : MonoBehaviour
     void OnDisable()
     {
         recording = false;
-        BedRoomData.Instance.bedRoomBookRecodSoundStatus.Dispatch(false);
+        BedRoomData.Instance.bedRoomBookRecordSoundStatus.Dispatch(false);
     }
 
     public void startRecording()
@@ -62,7 +62,7 @@ public class BedRoomReadProgress : MonoBehaviour
         if (per >= 1)
         {
             recording = false;
-            BedRoomData.Instance.bedRoomBookRecodSoundStatus.Dispatch(false);
+            BedRoomData.Instance.bedRoomBookRecordSoundStatus.Dispatch(false);
             BedRoomData.Instance.bedRoomReadBookEnd.Dispatch();
         }
     }

@@ -58,7 +58,7 @@ public class BedRoomTools : GameView {
 		BedRoomData.Instance.bedRoomBeginPopBook.AddListener (onBedRoomBeginPopBookHandler);
 		BedRoomData.Instance.bedRoomShowWantPop.AddListener (onBedRoomShowWantPopHandler);
 		BedRoomData.Instance.bedRoomReadyListenToTheRadio.AddListener (onBedRoomReadyListenToTheRadioHandler);
-		BedRoomData.Instance.bedRommThrow.AddListener (onBedRommThrowHandler);
+		BedRoomData.Instance.bedRoomThrow.AddListener (onBedRoomThrowHandler);
 		BedRoomData.Instance.showWantMilk.AddListener (onShowWantMilkHandler);
 
 		BedRoomData.Instance.bedroomPlaySound.AddListener (onBedroomPlaySoundHandler);
@@ -83,7 +83,7 @@ public class BedRoomTools : GameView {
 		BedRoomData.Instance.bedRoomBeginPopBook.RemoveListener (onBedRoomBeginPopBookHandler);
 		BedRoomData.Instance.bedRoomShowWantPop.RemoveListener (onBedRoomShowWantPopHandler);
 		BedRoomData.Instance.bedRoomReadyListenToTheRadio.RemoveListener (onBedRoomReadyListenToTheRadioHandler);
-		BedRoomData.Instance.bedRommThrow.RemoveListener (onBedRommThrowHandler);
+		BedRoomData.Instance.bedRoomThrow.RemoveListener (onBedRoomThrowHandler);
 		BedRoomData.Instance.showWantMilk.RemoveListener (onShowWantMilkHandler);
 
 		BedRoomData.Instance.bedroomPlaySound.RemoveListener (onBedroomPlaySoundHandler);
@@ -106,7 +106,7 @@ public class BedRoomTools : GameView {
 		}
 
 		if (currentTools != null) {
-			// Remembered so onHidCallBack can show this type once the current tool has finished
+			// Remembered so onHideCallBack can show this type once the current tool has finished
 			// hiding.
 			needShowType = type;
 			// Putting the radio away without having listened to it plays the set animation and
@@ -115,7 +115,7 @@ public class BedRoomTools : GameView {
 				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_RADIO_SET);
 				soundManager.StopSoundLayer(SoundLayer.Main);
 			}
-			currentTools.hide (onHidCallBack);
+			currentTools.hide (onHideCallBack);
 			// A want for some other tool is dropped when the player picks a different one; None
 			// (closing) keeps it.
 			if (BedRoomData.Instance.currentWant != null && BedRoomData.Instance.currentWant.type != type && type != BedRoomToolType.None) {
@@ -164,7 +164,7 @@ public class BedRoomTools : GameView {
 	/// Hide callback: clears the slot and then shows the queued type; needShowType is reset after
 	/// the recursive show so a None queue ends the chain.
 	/// </summary>
-	private void onHidCallBack (BedRoomToolType type)
+	private void onHideCallBack (BedRoomToolType type)
 	{
 		currentTools = null;
 		if (needShowType != BedRoomToolType.None) {
@@ -415,7 +415,7 @@ public class BedRoomTools : GameView {
 		}
 	}
 
-	void onBedRommThrowHandler (BedRoomToolType type)
+	void onBedRoomThrowHandler (BedRoomToolType type)
 	{
 		want.popHide ();
 		// A throw stores -0.1, which the finish handler turns into a mood reduction of 0.1.

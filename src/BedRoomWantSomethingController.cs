@@ -61,17 +61,16 @@ public class BedRoomWantSomethingController : WantSomethingController
 
 
 	/// <summary>
-	/// A bottle want opens the milk popup 2 s after the bubble finishes showing, despite the
-	/// coroutine's name.
+	/// A bottle want opens the milk popup 2 s after the bubble finishes showing.
 	/// </summary>
 	protected override void onShowOnCompleteHandler(){
 		base.onShowOnCompleteHandler();
 		if (want != null && want.type == BedRoomToolType.FeedingBottle) {
-			StartCoroutine(nextFrameDoSomething());
+			StartCoroutine(showWantMilkLater());
 		}
 	}
 
-	IEnumerator nextFrameDoSomething(){
+	IEnumerator showWantMilkLater(){
 		yield return new WaitForSeconds(2);
 		BedRoomData.Instance.showWantMilk.Dispatch ();
 	}

@@ -14,7 +14,7 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 {
 	[Inject]
 	public IModalityManager modalityManager{get; set;}
-	private MicrophoneController mMicpCtrl;
+	private MicrophoneController mMicrophoneCtrl;
 
 	protected override void OnEnable ()
 	{
@@ -26,41 +26,41 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 	{
 		base.OnDisable ();
 		BedRoomData.Instance.bedRoomReadBookState.RemoveListener (onReadBookStateHandler);
-		// InitMicp is started by name, so stopping it by name ends it.
-		StopCoroutine ("InitMicp");
+		// InitMicrophone is started by name, so stopping it by name ends it.
+		StopCoroutine ("InitMicrophone");
 	}
 
 	private void onReadBookStateHandler (bool b)
 	{
 		if (b) {
-			startMicp ();
+			startMicrophone ();
 
 			BedRoomData.Instance.bedroomStopSoundLayer.Dispatch (SoundLayer.Main);
 			soundManager.StopSoundLayer (SoundLayer.Music);
 
 			BedRoomData.Instance.inBookPlayBgMusic = false;
 		} else {
-			stopMicp ();
+			stopMicrophone ();
 		}
 	}
 
-	private void startMicp(){
-		StartCoroutine ("InitMicp");
+	private void startMicrophone(){
+		StartCoroutine ("InitMicrophone");
 	}
 
-	private void stopMicp(){
-		StopCoroutine ("InitMicp");
+	private void stopMicrophone(){
+		StopCoroutine ("InitMicrophone");
 	}
 	private bool hasInit;
 	/// <summary>
 	/// Waits for the controller's authorization, asks for record audio once per session or while
 	/// no grant is held, then waits for both grants before wiring callbacks and recording.
 	/// </summary>
-	IEnumerator InitMicp ()
+	IEnumerator InitMicrophone ()
 	{
-		mMicpCtrl = GetComponent<MicrophoneController> ();
-		mMicpCtrl.UserAuthorizationMicrophone ();
-		while (mMicpCtrl.AuthorizationMicrophoneing) {
+		mMicrophoneCtrl = GetComponent<MicrophoneController> ();
+		mMicrophoneCtrl.UserAuthorizationMicrophone ();
+		while (mMicrophoneCtrl.AuthorizationMicrophoneing) {
 			yield return new WaitForEndOfFrame ();
 		}
 
@@ -80,16 +80,16 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 			yield return new WaitForEndOfFrame ();
 		}
 
-		while (!mMicpCtrl.HasAuthorizationMicrophone) {
+		while (!mMicrophoneCtrl.HasAuthorizationMicrophone) {
 			yield return new WaitForEndOfFrame ();
 		}
-		mMicpCtrl.MicrophoneStartRecord = HandleMicrophoneStartRecord;
-		mMicpCtrl.MicrophoneEndRecord = HandleMicrophoneEndRecord;
-		mMicpCtrl.MicrophoneStartSpeak = HandleMicrophoneStartSpeak;
-		mMicpCtrl.MicrophoneEndSpeak = HandleMicrophoneEndSpeak;
+		mMicrophoneCtrl.MicrophoneStartRecord = HandleMicrophoneStartRecord;
+		mMicrophoneCtrl.MicrophoneEndRecord = HandleMicrophoneEndRecord;
+		mMicrophoneCtrl.MicrophoneStartSpeak = HandleMicrophoneStartSpeak;
+		mMicrophoneCtrl.MicrophoneEndSpeak = HandleMicrophoneEndSpeak;
 
-		mMicpCtrl.IsCanRecord = true; 
-		mMicpCtrl.Play ();
+		mMicrophoneCtrl.IsCanRecord = true; 
+		mMicrophoneCtrl.Play ();
 	}
 		
 
@@ -116,7 +116,7 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 	IEnumerator EndSpeak ()
     {
 		yield return new WaitForEndOfFrame();
-		mMicpCtrl.IsCanRecord = false;
+		mMicrophoneCtrl.IsCanRecord = false;
 	}
 
 	bool androidHasAuthorizationMicrophone = false;

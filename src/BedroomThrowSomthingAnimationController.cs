@@ -10,8 +10,8 @@ public class BedroomThrowSomthingAnimationController : StateMachineBehaviour
 	public string animationName = string.Empty;
 	public float hitTime = 0;
 
-	private bool bedroom_throw_radio;
-	private bool kitchen_throw_milk;
+	private bool radioThrowHit;
+	private bool milkThrowHit;
 
 	static readonly Dictionary<string, int> bee = new Dictionary<string, int> 
 	{
@@ -28,20 +28,20 @@ public class BedroomThrowSomthingAnimationController : StateMachineBehaviour
 			switch (animationName) {
 			
 			case "bedroom_throw_radio":
-                if (bedroom_throw_radio)
+                if (radioThrowHit)
                 {
                     return;
                 }
-                bedroom_throw_radio = true;
+                radioThrowHit = true;
                     BedRoomData.Instance.showBedroomBreakScreen.Dispatch();
 			
 				break;
             case "kitchen_throw_milk":
-                if (kitchen_throw_milk)
+                if (milkThrowHit)
                 {
                     return;
                 }
-                kitchen_throw_milk = true;
+                milkThrowHit = true;
                 if (animationName == "kitchen_throw_milk")
                 {
                     BedRoomData.Instance.showBedroomClearScreen.Dispatch();
@@ -61,7 +61,7 @@ public class BedroomThrowSomthingAnimationController : StateMachineBehaviour
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         base.OnStateExit(animator, stateInfo, layerIndex);
-        bedroom_throw_radio = false;
-        kitchen_throw_milk = false;
+        radioThrowHit = false;
+        milkThrowHit = false;
     }
 }

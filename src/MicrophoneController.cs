@@ -36,8 +36,8 @@ public class MicrophoneController : MonoBehaviour
     private const int SamplingRate = 44100;
     private const float WaitTime = 0.7f;
 
-    private int lastReadPositio;
-    private static float myMax;
+    private int lastReadPosition;
+    private static float maxLevel;
     private bool isRecordingMic;
 
     float clipPlayTime;
@@ -85,21 +85,21 @@ public class MicrophoneController : MonoBehaviour
 	}
 
 
-	bool stopRecod = false;
+	bool stopRecord = false;
 	float mStartWaitTime = 0;
 	bool mIsWaiting = false;
 
 	private void OnEnable() {
-		BedRoomData.Instance.bedRoomBookRecodSoundStatus.AddListener (onBedRoomBookRecodSoundStatusHandler);
+		BedRoomData.Instance.bedRoomBookRecordSoundStatus.AddListener (onBedRoomBookRecordSoundStatusHandler);
 	}
 
 	private void OnDisable() {
-		BedRoomData.Instance.bedRoomBookRecodSoundStatus.RemoveListener (onBedRoomBookRecodSoundStatusHandler);
+		BedRoomData.Instance.bedRoomBookRecordSoundStatus.RemoveListener (onBedRoomBookRecordSoundStatusHandler);
 	}
 
-	private void onBedRoomBookRecodSoundStatusHandler(bool b) {
+	private void onBedRoomBookRecordSoundStatusHandler(bool b) {
 		if (!b) {
-			stopRecod = true;
+			stopRecord = true;
 		}
 	}
 
@@ -109,7 +109,7 @@ public class MicrophoneController : MonoBehaviour
 
 	public void Play()
     {
-		stopRecod = false;
+		stopRecord = false;
 		StartCoroutine("startMicRecord");
     }
 
@@ -121,9 +121,9 @@ public class MicrophoneController : MonoBehaviour
 		}
 	}
 
-    public static float MyMax
+    public static float MaxLevel
     {
-        get { return myMax; }
+        get { return maxLevel; }
     }
 
     IEnumerator startMicRecord()
@@ -163,34 +163,34 @@ public class MicrophoneController : MonoBehaviour
 		yield return new WaitForSeconds(0.01f);
 		// Reading ended before a voice was heard: there is nothing to replay, so the microphone
 		// is let go and the polling ends.
-		if (stopRecod && !isRecordingMic)
+		if (stopRecord && !isRecordingMic)
 		{
 			Microphone.End(null);
 			mIsCanRecord = false;
-			stopRecod = false;
+			stopRecord = false;
 			yield break;
 		}
 		int currentPosition = Microphone.GetPosition(null);
 		// Samples since the last read; this is negative when the looping buffer wraps, and that
 		// chunk is skipped.
-		int sz = (currentPosition - lastReadPositio);
+		int sz = (currentPosition - lastReadPosition);
 
 		if(sz > 1)
 		{
 			// Reads one sample fewer than available.
 			float[] d = new float[sz-1];
-			microphoneClip.GetData(d, lastReadPositio);
+			microphoneClip.GetData(d, lastReadPosition);
 			
 			float maxValue = 0;
 			foreach(float s in d)
 			{
 				maxValue = (maxValue > Mathf.Abs(s))?maxValue:Mathf.Abs(s);
 			}
-			myMax = maxValue;
+			maxLevel = maxValue;
 			
 			if(isRecordingMic)
 			{
-				if(stopRecod) {
+				if(stopRecord) {
 					ReachMaxRecordTime = false;
 					
 					mMicrophoneRecording = false;
@@ -198,7 +198,7 @@ public class MicrophoneController : MonoBehaviour
 					
 					mIsCanRecord = false;
 					yield return new WaitForSeconds(0.2f);
-					stopRecod = false;
+					stopRecord = false;
 					
 					replayRecoredData();
 					
@@ -206,11 +206,11 @@ public class MicrophoneController : MonoBehaviour
 				}
 
 				// mIsWaiting and mStartWaitTime mark the start of silence; the recording itself
-				// only stops through stopRecod.
-				if (myMax < voiceDetectLevel && !mIsWaiting) {
+				// only stops through stopRecord.
+				if (maxLevel < voiceDetectLevel && !mIsWaiting) {
 					mStartWaitTime = Time.time;
 					mIsWaiting = true;
-				} else if (myMax >= voiceDetectLevel && mIsWaiting) {
+				} else if (maxLevel >= voiceDetectLevel && mIsWaiting) {
 					mIsWaiting = false;
 				}
 
@@ -230,9 +230,9 @@ public class MicrophoneController : MonoBehaviour
 			{
 				// Capture starts on the first chunk louder than voiceDetectLevel; the start event
 				// fires only after relexTime has passed since Play.
-				if (myMax > voiceDetectLevel)
+				if (maxLevel > voiceDetectLevel)
 				{ 
-					BedRoomData.Instance.bedRoomBookRecodSoundStatus.Dispatch(true);// 当触发了录制行为 标记为正在录制行为
+					BedRoomData.Instance.bedRoomBookRecordSoundStatus.Dispatch(true);// 当触发了录制行为 标记为正在录制行为
 					isRecordingMic = true;
 					recordData.Clear();
 					if (relexed)
@@ -248,7 +248,7 @@ public class MicrophoneController : MonoBehaviour
 			}
 		}
 		
-		lastReadPositio = currentPosition;
+		lastReadPosition = currentPosition;
 		// Starts a new coroutine to poll again instead of looping, ending after the replay or after
 		// a stop that came before any voice.
 		StartCoroutine(getMicData());
@@ -273,27 +273,27 @@ public class MicrophoneController : MonoBehaviour
             ++i;
         }
 
-        if (myClip != null)
+        if (replayClip != null)
         {
-            Destroy(myClip);
-            myClip = null;
+            Destroy(replayClip);
+            replayClip = null;
         }
         
-        myClip = AudioClip.Create("tom", s.Length, 1, SamplingRate, false, false);
+        replayClip = AudioClip.Create("tom", s.Length, 1, SamplingRate, false, false);
         
-        myClip.SetData(s, 0);
+        replayClip.SetData(s, 0);
         
-        AudioSource __audio = GetComponent<AudioSource>();
-        __audio.clip = myClip;
-        __audio.Play();
-		__audio.loop = false;
-		__audio.pitch = 1.4f;
-		__audio.volume = 1.0f;
+        AudioSource audioSource = GetComponent<AudioSource>();
+        audioSource.clip = replayClip;
+        audioSource.Play();
+		audioSource.loop = false;
+		audioSource.pitch = 1.4f;
+		audioSource.volume = 1.0f;
         // Playback length in seconds at the raised pitch; for example 88200 samples / (44100 ×
         // 1.4) ≈ 1.43 s.
-        clipPlayTime = (s.Length / (44100 * __audio.pitch));
+        clipPlayTime = (s.Length / (44100 * audioSource.pitch));
 
-        BedRoomData.Instance.recodeClipPlayTime = clipPlayTime;
+        BedRoomData.Instance.recordClipPlayTime = clipPlayTime;
 
 		StartCoroutine("waitToRestartMic");
     }
@@ -308,14 +308,14 @@ public class MicrophoneController : MonoBehaviour
 		mMicrophoneSpeaking = false;
 		MicrophoneEndSpeak();
 
-		if (myClip != null) 
+		if (replayClip != null) 
 		{
-			Destroy(myClip);
-			myClip = null;
+			Destroy(replayClip);
+			replayClip = null;
 		}
     }
 
-	private AudioClip myClip;
+	private AudioClip replayClip;
 
 	void Update () {
 		if (relexTimeData > 0 && !relexed) {
@@ -327,10 +327,10 @@ public class MicrophoneController : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if(myClip != null) 
+		if(replayClip != null) 
 		{
-			Destroy(myClip);
-			myClip = null;
+			Destroy(replayClip);
+			replayClip = null;
 		}
         
 		if(microphoneClip != null) 

@@ -377,7 +377,7 @@ public class BedroomTests : IDisposable
         Assert.Null(Harness.Popup("BedRoomReadBook"));
         Assert.Null(Harness.Popup("SingPrompt"));
         Assert.True(playback.isPlaying);
-        Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 2f / 1.4f, 4f / 1.4f);
+        Assert.InRange(BedRoomData.Instance.recordClipPlayTime, 2f / 1.4f, 4f / 1.4f);
         Assert.True(Harness.Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
         // The baby listens until the playback is over.
         Harness.Run(2f);
@@ -394,7 +394,7 @@ public class BedroomTests : IDisposable
         Speak(0.3f, 6f);
         Assert.Null(Harness.Popup("BedRoomReadBook"));
         Assert.True(playback.isPlaying);
-        Assert.InRange(BedRoomData.Instance.recodeClipPlayTime, 9.5f / 1.4f, 10.5f / 1.4f);
+        Assert.InRange(BedRoomData.Instance.recordClipPlayTime, 9.5f / 1.4f, 10.5f / 1.4f);
         Assert.True(Harness.Plays(room.baby, BedRoomData.BED_LISTENTOBOOK));
         Assert.True(Harness.Plays(room.Toy("bedRoomBook").GetComponent<Animator>(), BedRoomData.BED_BOOK_LISTEN));
     }
