@@ -96,7 +96,7 @@ public class BedRoomAnimationStartController : StateMachineBehaviour {
 					if (BedRoomData.Instance.currentUseToolType == BedRoomToolType.BabyBear) {
 						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Pillow, "bedroom_play_teddy_get_up_Pillow");
 					} else {
-						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Pillow, "bedroom_get_up_Pillow");
+						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Pillow, BedRoomData.BED_PILLOW_GET_UP);
 					}
 					
 					break;

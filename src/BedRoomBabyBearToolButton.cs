@@ -184,7 +184,7 @@ public class BedRoomBabyBearToolButton : CUIBaseButton {
 		}
 		if (pResult) {
 			if(this.getFreeEffect != null){
-				GameObject effectObj = Instantiate(getFreeEffect) as GameObject;
+				GameObject effectObj = Instantiate(getFreeEffect);
 				effectObj.transform.SetParent(this.transform);
 				effectObj.transform.localPosition = Vector3.zero;
 				effectObj.transform.localEulerAngles = Vector3.zero;

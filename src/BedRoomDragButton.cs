@@ -120,12 +120,11 @@ public class BedRoomDragButton : CUIBaseButton {
 				return;
 			}
 			BedRoomData.Instance.bedroomShowGuide.Dispatch (false, new Vector2[] { Vector2.zero, Vector2.zero }, false, false);
-			var mainCam = GameObject.Find ("Camera_UI").GetComponent<Camera> ();
 			// The guide arrow runs from the button to a point 100 units above the baby, with the
 			// start nudged by (+50, -25).
 			Vector3 guideEnd = ParkData.WordToScenePoint (dressController.mCurCharacterTrans.position);
 			guideEnd.y += 100;
-			Vector3 guideStart = ParkData.WordToScenePointForUI (mainCam, transform.position);
+			Vector3 guideStart = ParkData.WordToScenePointForUI (GameObject.Find ("Camera_UI").GetComponent<Camera> (), transform.position);
 			guideStart.x += 50;
 			guideStart.y -= 25;
 			BedRoomData.Instance.bedroomShowGuide.Dispatch (true, new Vector2[] { guideStart,guideEnd}, true, true);
@@ -145,11 +144,6 @@ public class BedRoomDragButton : CUIBaseButton {
 		BedRoomData.Instance.bedRoomShowTool.Dispatch (BedRoomToolType.None);
 		// The baby's collider is taken when the drag begins. OnDrag does nothing until it is set.
 		cc = dressController.mCurCharacterController.gameObject.GetComponent<CapsuleCollider> ();
-	}
-
-	protected override void OnButtonClick (PointerEventData eventData)
-	{
-		base.OnButtonClick (eventData);
 	}
 
 	/// <summary>
@@ -214,7 +208,7 @@ public class BedRoomDragButton : CUIBaseButton {
 		}
 		if (pResult) {
 			if (getFreeEffect != null) {
-				GameObject effect = Instantiate (getFreeEffect) as GameObject;
+				GameObject effect = Instantiate (getFreeEffect);
 				effect.transform.SetParent (transform.parent);
 				effect.transform.localPosition = Vector3.zero;
 				effect.transform.localEulerAngles = Vector3.zero;

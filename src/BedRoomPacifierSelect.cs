@@ -40,8 +40,7 @@ public class BedRoomPacifierSelect : MonoBehaviour {
 			int delta = Mathf.Abs (index - oldIndex);
 
 			oldIndex = index;
-			float time = 0.15f * delta;
-			LeanTween.move(rect,v2,time).setEase(LeanTweenType.easeOutExpo);
+			LeanTween.move(rect,v2,0.15f * delta).setEase(LeanTweenType.easeOutExpo);
 		}
 
 	}

@@ -145,7 +145,7 @@ public class BedRoomPacifierToolButton : CUIBaseButton {
 		}
 		if (pResult) {
 			if (getFreeEffect != null) {
-				GameObject effect = Instantiate (getFreeEffect) as GameObject;
+				GameObject effect = Instantiate (getFreeEffect);
 				// Unlike the drag button, the effect is parented to this button itself.
 				effect.transform.SetParent (transform);
 				effect.transform.localPosition = Vector3.zero;

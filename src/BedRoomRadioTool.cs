@@ -150,7 +150,7 @@ public class BedRoomRadioTool : GameView, IBedRoomTools
                 playBtn.GetComponent<Image>().sprite = pauseSp;
                 // Resuming replays the stored station instead of picking a new random one.
                 playRadio(false);
-                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio, "bedroom_listen_radio_06_radio");
+                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio, BedRoomData.BED_RADIO_PLAY_LOOP);
             }
         }
         else if (btn == preBtn)

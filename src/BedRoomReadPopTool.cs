@@ -35,11 +35,6 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
 
     private bool hasClosed;
     
-    protected override void Awake()
-    {
-        base.Awake();
-    }
-
     /// <summary>
     /// Listeners added in OnEnable are removed here so a reopened popup does not receive events
     /// twice.
@@ -97,12 +92,6 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
         DisappearPopupView();
     }
     
-    private void buttonClcikHandler(CUIBaseButton btn)
-    {
-        if (btn == null)
-            return;
-    }
-
     public void closeBtnClick()
     {
         this.onBedRoomReadBookEndHandler();
@@ -120,15 +109,15 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
         book3.gameObject.SetActive(false);
         if (index == 1)
         {
-            book1.gameObject.gameObject.SetActive(true);
+            book1.gameObject.SetActive(true);
         }
         else if (index == 2)
         {
-            book2.gameObject.gameObject.SetActive(true);
+            book2.gameObject.SetActive(true);
         }
         else
         {
-            book3.gameObject.gameObject.SetActive(true);
+            book3.gameObject.SetActive(true);
         }
 
         progress.setPer(0);

@@ -103,11 +103,9 @@ public class BedRoomStandby1AnimationController : StateMachineBehaviour
     private string randomPos()
     {
         string cmd = string.Empty;
-        float a = UnityEngine.Random.Range(0f, 1f);
-        if (a > 0.5f)
+        if (UnityEngine.Random.Range(0f, 1f) > 0.5f)
         {
-            int pos = UnityEngine.Random.Range(1, 7);
-            cmd = "common_pose0"+pos+"_0";
+            cmd = "common_pose0"+UnityEngine.Random.Range(1, 7)+"_0";
         }
         return cmd;
     }

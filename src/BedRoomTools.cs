@@ -471,7 +471,7 @@ public class BedRoomTools : GameView {
 
 		string name = uiPref.name;
 
-		uiPref = (GameObject)GameObject.Instantiate(uiPref);
+		uiPref = GameObject.Instantiate(uiPref);
 		uiPref.name = name;
 		uiPref.transform.SetParent (pParent.transform);
 		uiPref.transform.localScale = Vector3.one;

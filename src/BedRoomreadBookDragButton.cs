@@ -66,11 +66,9 @@ public class BedRoomreadBookDragButton : BedRoomDragButton
 
 		if (!BedRoomData.Instance.androidHasKnowSingPrompt || !androidHasAuthorizationMicrophone) {
 			androidHasAuthorizationMicrophone = false;
-			StartCoroutine (pluginManager.RequestPermission ("android.permission.RECORD_AUDIO", GameLocalization.Get ("txt_permission_rationale_use_record_audio"), (bool passed) => {
+			StartCoroutine (pluginManager.RequestPermission (GamePluginManager.PERMISSION_RECORD_AUDIO, GameLocalization.Get ("txt_permission_rationale_use_record_audio"), (bool passed) => {
 				BedRoomData.Instance.androidHasKnowSingPrompt = true;
 				androidHasAuthorizationMicrophone = passed;
-
-				return;
 			}));
 		}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Fires a screen effect once per state visit when a throw animation passes hitTime, in normalized
@@ -12,11 +11,6 @@ public class BedroomThrowSomthingAnimationController : StateMachineBehaviour
 
 	private bool radioThrowHit;
 	private bool milkThrowHit;
-
-	static readonly Dictionary<string, int> bee = new Dictionary<string, int> 
-	{
-		
-	};
 
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
@@ -42,10 +36,7 @@ public class BedroomThrowSomthingAnimationController : StateMachineBehaviour
                     return;
                 }
                 milkThrowHit = true;
-                if (animationName == "kitchen_throw_milk")
-                {
-                    BedRoomData.Instance.showBedroomClearScreen.Dispatch();
-                }
+                BedRoomData.Instance.showBedroomClearScreen.Dispatch();
 
                 break;
 			

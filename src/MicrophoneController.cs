@@ -128,8 +128,8 @@ public class MicrophoneController : MonoBehaviour
 
     IEnumerator startMicRecord()
     {
-		// Acts as an if: with no microphone the coroutine ends and nothing is recorded.
-		while (Microphone.devices.Length == 0) 
+		// With no microphone the coroutine ends and nothing is recorded.
+		if (Microphone.devices.Length == 0) 
 		{
 		   yield break;
 		}
@@ -291,7 +291,7 @@ public class MicrophoneController : MonoBehaviour
 		audioSource.volume = 1.0f;
         // Playback length in seconds at the raised pitch; for example 88200 samples / (44100 ×
         // 1.4) ≈ 1.43 s.
-        clipPlayTime = (s.Length / (44100 * audioSource.pitch));
+        clipPlayTime = (s.Length / (SamplingRate * audioSource.pitch));
 
         BedRoomData.Instance.recordClipPlayTime = clipPlayTime;
 
