@@ -19,7 +19,7 @@ public class ClinicChecklistPopupView : GameView {
 	public GameData gameData{ get; set;}
 
 	private List<ClinicToolType> clinicToolTypes;
-	private Dictionary<ClinicToolType, GameObject> finishedIamgeDic;
+	private Dictionary<ClinicToolType, GameObject> finishedImageDic;
 
 	#region implemented abstract members of GameView
 
@@ -48,20 +48,20 @@ public class ClinicChecklistPopupView : GameView {
 		clinicToolTypes = new List<ClinicToolType>{ ClinicToolType.Clip, ClinicToolType.Thermometer, ClinicToolType.Medicine, ClinicToolType.Spray,
 			ClinicToolType.Echometer, ClinicToolType.Plast, ClinicToolType.Xray, ClinicToolType.Injection };
 
-		finishedIamgeDic = new Dictionary<ClinicToolType, GameObject>();
+		finishedImageDic = new Dictionary<ClinicToolType, GameObject>();
 
 		// Walks clinicToolTypes, so imageFinishedList needs at least eight entries in the same
 		// order or indexing throws; all ticks start hidden at zero scale.
 		for (int i = 0; i < clinicToolTypes.Count; i++) {
 			imageFinishedList [i].transform.localScale = Vector3.zero;
-			finishedIamgeDic.Add (clinicToolTypes [i], imageFinishedList [i]);
+			finishedImageDic.Add (clinicToolTypes [i], imageFinishedList [i]);
 		}
 
 		// Only finished tools get a visible tick; types not in the dictionary are skipped, and
 		// duplicates just set the same scale twice.
 		for (int i = 0; i < gameData.clinicToolFinishedList.Count; i++) {
-			if (finishedIamgeDic.ContainsKey (gameData.clinicToolFinishedList [i])) {
-				finishedIamgeDic [gameData.clinicToolFinishedList[i]].transform.localScale = Vector3.one * 1.4f;
+			if (finishedImageDic.ContainsKey (gameData.clinicToolFinishedList [i])) {
+				finishedImageDic [gameData.clinicToolFinishedList[i]].transform.localScale = Vector3.one * 1.4f;
 			}
 		}
 	}

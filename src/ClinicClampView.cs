@@ -41,7 +41,7 @@ public class ClinicClampView : TallenorUIDragView {
 	ClipStatus clipStatus;
 
 	Transform curThornUI;
-	Transform curThronImage;
+	Transform curThornImage;
 	Sprite curClipSprite;
 	GameObject curTip;
 
@@ -149,13 +149,13 @@ public class ClinicClampView : TallenorUIDragView {
 				screenPos.z = 0;
 
 				// Squared distance, so checkLimitLenght is a squared radius.
-				float lenght = Vector3.SqrMagnitude (rayCastPos - screenPos);
+				float length = Vector3.SqrMagnitude (rayCastPos - screenPos);
 
 				// The loop does not stop on a hit, so with overlapping check points the last one
 				// in range wins.
-				if (lenght < checkLimitLenght) {
+				if (length < checkLimitLenght) {
 					HideTips ();
-					curThronImage = checkTrans [i];
+					curThornImage = checkTrans [i];
 					checkTrans [i].localScale = Vector3.zero;
 					// checkTrans, thornTrans, toSprites and tipImages are parallel lists; index i
 					// must match across all four.
@@ -182,13 +182,13 @@ public class ClinicClampView : TallenorUIDragView {
 			if (Mathf.Abs (disPos.x) < checkPlateLimitVec.x && Mathf.Abs (disPos.y) < checkPlateLimitVec.y) {
 				///************* WHEN THE SPRITE IS FINALLY PLACED ON THE PLATE, ALL DATA IS REMOVED **************///
 
-				checkTrans.Remove (curThronImage);
+				checkTrans.Remove (curThornImage);
 				// All four parallel lists lose the same entry here so later indices stay aligned.
 				thornTrans.Remove (curThornUI);
                 toSprites.Remove(curClipSprite);
                 tipImages.Remove (curTip);
 
-				curThronImage.localScale = Vector3.zero;
+				curThornImage.localScale = Vector3.zero;
 
 				GameObject tempObj = curThornUI.gameObject;
 				tempObj.transform.SetParent (plateUI.transform.parent);
@@ -222,7 +222,7 @@ public class ClinicClampView : TallenorUIDragView {
 		case ClipStatus.GetThorn:
 			// Letting go mid-carry restores the thorn at scale 3 and slides the plate away, so it
 			// can be grabbed again.
-			curThronImage.localScale = Vector3.one * 3;
+			curThornImage.localScale = Vector3.one * 3;
 			//Move off the plate
 			LeanTween.moveLocalX (plateUI, -200, 0.2f).setEase (LeanTweenType.easeInBack);
 			break;

@@ -104,9 +104,9 @@ public class ClinicEchometerView : TallenorUIDragView {
 		Vector3 rayCastPos = transform.TransformPoint (rayPos);
 
 		// Squared distance against checkLimitLenght, which is a squared radius.
-		float lenght = Vector3.SqrMagnitude (rayCastPos - checkTrans.position);
+		float length = Vector3.SqrMagnitude (rayCastPos - checkTrans.position);
 
-		if (lenght < checkLimitLenght) {
+		if (length < checkLimitLenght) {
 			tipImage.transform.localScale = Vector3.zero;
 			tipImage.SetActive (false);
 			gameData.hideFeedTipHandSignal.Dispatch (HandleTypes.ClickAndStay);

@@ -126,9 +126,9 @@ public class ClinicInjectionView : TallenorUIDragView {
 
 
 
-		float disRight = Vector3.SqrMagnitude (rayCastPos - checkTrans.position);
+		float distance = Vector3.SqrMagnitude (rayCastPos - checkTrans.position);
 		
-		if (disRight < checkLimitLenght) {
+		if (distance < checkLimitLenght) {
 			tipImage.transform.localScale = Vector3.zero;
 			tipImage.SetActive (false);
 			gameData.hideFeedTipHandSignal.Dispatch (HandleTypes.ClickAndStay);

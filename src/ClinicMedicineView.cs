@@ -124,8 +124,8 @@ public class ClinicMedicineView : TallenorUIDragView {
 		///check药匙位置
 		Vector3 rayCastPos = transform.TransformPoint (rayPos);
 
-		float rayLenght = Vector3.SqrMagnitude (rayCastPos - checkTrans.position);
-		if (rayLenght < checkLimitLenght) {
+		float rayLength = Vector3.SqrMagnitude (rayCastPos - checkTrans.position);
+		if (rayLength < checkLimitLenght) {
 			tipImage.transform.localScale = Vector3.zero;
 			tipImage.SetActive (false);
 			gameData.hideFeedTipHandSignal.Dispatch (HandleTypes.ClickAndStay);

@@ -35,7 +35,7 @@ public class GameClinicSceneManager : GameSceneManagerBase
 	private bool characterStatus;
 
 	// 随机播放动作间隔
-	private float animDuration = 0;
+	private float nextAnimTime = 0;
 
 	// 想法泡泡父节点
 	public GameObject thinkBubbleParent;
@@ -151,7 +151,7 @@ public class GameClinicSceneManager : GameSceneManagerBase
 
 
 		// 播放部分tools时先停止Idle动作随机
-		if (animDuration < Time.time)
+		if (nextAnimTime < Time.time)
 		{
 			// Eight is the total tool count, four in each part. Once every tool is finished,
 			// random Idle poses and the think bubble stop, and only the WinStandby blend
@@ -160,7 +160,7 @@ public class GameClinicSceneManager : GameSceneManagerBase
 			{
 				// The interval is stretched by 2.3, so a range of 2 to 5 seconds becomes roughly
 				// 4.6 to 11.5 seconds between win variations.
-				animDuration = Time.time + UnityEngine.Random.Range(2.0f, 5f) * 2.3f;
+				nextAnimTime = Time.time + UnityEngine.Random.Range(2.0f, 5f) * 2.3f;
 				if (characterAnimator.GetCurrentAnimatorStateInfo(0).IsName("WinStandby") && UnityEngine.Random.value < 0.4f)
 				{
 					// The int overload of Random.Range excludes its maximum, so Blend gets a whole
@@ -177,14 +177,14 @@ public class GameClinicSceneManager : GameSceneManagerBase
 					ShowThinkBubblePopup();
 
 					// 下次播放动作时间
-					animDuration = Time.time + UnityEngine.Random.Range(4.0f, 7f);
+					nextAnimTime = Time.time + UnityEngine.Random.Range(4.0f, 7f);
 
 					// The pose only starts near the end of an Idle cycle, so the loop is not cut
 					// off partway through.
 					if (characterAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime % 1 > 0.9f
 						&& UnityEngine.Random.value < 0.3f)
 					{
-						animDuration = Time.time + UnityEngine.Random.Range(4.0f, 8f);
+						nextAnimTime = Time.time + UnityEngine.Random.Range(4.0f, 8f);
 						characterAnimator.Play("hospital_pose", 0, 0);
 					}
 				}
@@ -346,7 +346,7 @@ public class GameClinicSceneManager : GameSceneManagerBase
 		clinicToolsInUse = pInUse;
 		// Random animations wait at least two seconds after a tool starts or stops, so the tool's
 		// reaction is not overridden at once.
-		animDuration = Time.time + 2;
+		nextAnimTime = Time.time + 2;
 
 		if (firstPartToolsFinishedNum + secondPartToolsFinishedNum == 8)
 		{
