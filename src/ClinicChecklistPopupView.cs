@@ -21,19 +21,6 @@ public class ClinicChecklistPopupView : GameView {
 	private List<ClinicToolType> clinicToolTypes;
 	private Dictionary<ClinicToolType, GameObject> finishedImageDic;
 
-	#region implemented abstract members of GameView
-
-	protected override void OnRegister ()
-	{
-		base.OnRegister ();
-	}
-
-	protected override void OnUnRegister ()
-	{
-		base.OnUnRegister ();
-	}
-
-	#endregion
 	void Start () {
 		this.InitUI ();
 		this.ShowPopup ();

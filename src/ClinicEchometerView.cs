@@ -40,11 +40,6 @@ public class ClinicEchometerView : TallenorUIDragView {
 		tipImage.SetActive (false);
 	}
 
-	protected override void OnUnRegister ()
-	{
-		base.OnUnRegister ();
-	}
-
 	#endregion
 
 	public override void OnPointerDown (PointerEventData eventData)
@@ -115,11 +110,6 @@ public class ClinicEchometerView : TallenorUIDragView {
 			// twice.
 			StartCoroutine (ProcessCompleteEvent ());
 		}
-	}
-
-	public override void OnEndDrag (PointerEventData eventData)
-	{
-		base.OnEndDrag (eventData);
 	}
 
 	IEnumerator ProcessCompleteEvent(){

@@ -58,11 +58,6 @@ public class ClinicInjectionView : TallenorUIDragView {
 		fillEmptyUI.SetActive (false);
 	}
 
-	protected override void OnUnRegister ()
-	{
-		base.OnUnRegister ();
-	}
-
 	#endregion
 
 	public override void OnPointerDown (PointerEventData eventData)
@@ -135,11 +130,6 @@ public class ClinicInjectionView : TallenorUIDragView {
 
 			StartCoroutine (ProcessCompleteEvent ());
 		}
-	}
-
-	public override void OnEndDrag (PointerEventData eventData)
-	{
-		base.OnEndDrag (eventData);
 	}
 
 	IEnumerator ProcessCompleteEvent(){

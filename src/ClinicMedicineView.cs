@@ -54,11 +54,6 @@ public class ClinicMedicineView : TallenorUIDragView {
 		tipImage.SetActive (false);
 	}
 
-	protected override void OnUnRegister ()
-	{
-		base.OnUnRegister ();
-	}
-
 	#endregion
 
 	public override void OnPointerDown (PointerEventData eventData)
@@ -113,10 +108,6 @@ public class ClinicMedicineView : TallenorUIDragView {
 		this.transform.position = uiCamera.ScreenToWorldPoint (eventData.position);
 		this.transform.position = transform.TransformPoint (offsetPos);
 
-		// targetPos is worked out before the finished check.
-		Vector3 targetPos = uiCamera.WorldToScreenPoint (this.transform.position);
-		targetPos.z = posZ;
-
 		if (isFinished) {
 			return;
 		}
@@ -132,11 +123,6 @@ public class ClinicMedicineView : TallenorUIDragView {
 
 			StartCoroutine (ProcessCompleteEvent ());
 		}
-	}
-
-	public override void OnEndDrag (PointerEventData eventData)
-	{
-		base.OnEndDrag (eventData);
 	}
 
 	IEnumerator ProcessCompleteEvent(){

@@ -207,7 +207,7 @@ public class ClinicSprayView : TallenorUIDragView
         Color pColor = checkTrans[pIndex].GetComponent<Renderer>().material.color;
         // Alpha drops by 1 per second of contact, so a wound takes about one second of continuous
         // spraying to disappear.
-        pColor.a = Mathf.Clamp(pColor.a - (Time.deltaTime * 1.0f), 0, 1);
+        pColor.a = Mathf.Clamp(pColor.a - Time.deltaTime, 0, 1);
         checkTrans[pIndex].GetComponent<Renderer>().material.color = pColor;
 
         return pColor.a == 0;
@@ -275,7 +275,7 @@ public class ClinicSprayView : TallenorUIDragView
 
         if (tipImages.Count > 0)
         {
-            gameData.showFeedTipHandSignal.Dispatch(0, false, new Vector3[] { transform.parent.position, tipImages[0].transform.position });
+            gameData.showFeedTipHandSignal.Dispatch(HandleTypes.ClickAndStay, false, new Vector3[] { transform.parent.position, tipImages[0].transform.position });
         }
     }
 
@@ -286,6 +286,6 @@ public class ClinicSprayView : TallenorUIDragView
             tipImages[i].SetActive(false);
         }
 
-        gameData.hideFeedTipHandSignal.Dispatch(0);
+        gameData.hideFeedTipHandSignal.Dispatch(HandleTypes.ClickAndStay);
     }
 }

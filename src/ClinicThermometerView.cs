@@ -41,11 +41,6 @@ public class ClinicThermometerView : TallenorUIDragView
 
     }
 
-    protected override void OnUnRegister()
-    {
-        base.OnUnRegister();
-    }
-
     public override void OnPointerDown(PointerEventData eventData)
     {
         base.OnPointerDown(eventData);
@@ -56,7 +51,7 @@ public class ClinicThermometerView : TallenorUIDragView
 
         if (!isFinished)
         {
-            gameData.showFeedTipHandSignal.Dispatch(0, false, new Vector3[] { transform.parent.position, tipImage.transform.position });
+            gameData.showFeedTipHandSignal.Dispatch(HandleTypes.ClickAndStay, false, new Vector3[] { transform.parent.position, tipImage.transform.position });
         }
     }
 
@@ -70,7 +65,7 @@ public class ClinicThermometerView : TallenorUIDragView
         transform.localEulerAngles = recordAngle;
         tipImage.SetActive(false);
 
-        gameData.hideFeedTipHandSignal.Dispatch(0);
+        gameData.hideFeedTipHandSignal.Dispatch(HandleTypes.ClickAndStay);
 
         shadowImage.SetActive(true);
         gameData.clinicToolInUseSignal.Dispatch(false);
@@ -106,16 +101,11 @@ public class ClinicThermometerView : TallenorUIDragView
             shadowImage.GetComponent<Image>().SetNativeSize();
             tipImage.transform.localScale = Vector3.zero;
             tipImage.SetActive(false);
-            gameData.hideFeedTipHandSignal.Dispatch(0);
+            gameData.hideFeedTipHandSignal.Dispatch(HandleTypes.ClickAndStay);
             // This can start once per drag frame while in range; the coroutine disables the event
             // system at once, which ends further drag events.
             StartCoroutine(ProcessCompleteEvent());
         }
-    }
-
-    public override void OnEndDrag(PointerEventData eventData)
-    {
-        base.OnEndDrag(eventData);
     }
 
     private IEnumerator ProcessCompleteEvent()

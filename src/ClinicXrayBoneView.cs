@@ -36,11 +36,6 @@ public class ClinicXrayBoneView : TallenorUIDragView
         recordSprite = GetComponent<Image>().sprite;
     }
 
-    protected override void OnUnRegister()
-    {
-        base.OnUnRegister();
-    }
-
     private void Start()
     {
         // Base registration runs a second time here on Start.
@@ -93,11 +88,6 @@ public class ClinicXrayBoneView : TallenorUIDragView
         {
             StartCoroutine(ProcessCompleteEvent());
         }
-    }
-
-    public override void OnEndDrag(PointerEventData eventData)
-    {
-        base.OnEndDrag(eventData);
     }
 
     private IEnumerator ProcessCompleteEvent()

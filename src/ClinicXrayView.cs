@@ -67,11 +67,6 @@ public class ClinicXrayView : TallenorUIDragView
         audioSource = GetComponent<AudioSource>();
     }
 
-    protected override void OnUnRegister()
-    {
-        base.OnUnRegister();
-    }
-
     public override void OnPointerDown(PointerEventData eventData)
     {
         base.OnPointerDown(eventData);
@@ -157,7 +152,7 @@ public class ClinicXrayView : TallenorUIDragView
         StopAudioSound();
 
         float pTweenTime = 0.2f;
-        LeanTween.move(gameObject, randomCheckTrans.position, pTweenTime).setOnUpdate(new Action<float>(MoveToolToCheckTrans));
+        LeanTween.move(gameObject, randomCheckTrans.position, pTweenTime).setOnUpdate(MoveToolToCheckTrans);
 
         yield return new WaitForSeconds(pTweenTime);
 
@@ -251,6 +246,6 @@ public class ClinicXrayView : TallenorUIDragView
 
     private void HideTips()
     {
-        gameData.hideFeedTipHandSignal.Dispatch(0);
+        gameData.hideFeedTipHandSignal.Dispatch(HandleTypes.ClickAndStay);
     }
 }

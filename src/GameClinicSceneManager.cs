@@ -56,12 +56,12 @@ public class GameClinicSceneManager : GameSceneManagerBase
 	protected override void OnRegister()
 	{
 		base.OnRegister();
-		nameButtonSignal.AddListener(new System.Action<string>(ProcessNameButtonClick));
-		gameData.clinicToolFinishedSignal.AddListener(new System.Action<ClinicToolType>(ProcessToolFinishedEvent));
-		gameData.playAnimSignal.AddListener(new System.Action<string>(ProcessPlayAnimEvent));
-		gameData.lollipopDragSuccessSignal.AddListener(new System.Action(ProcessLollipopSuccessEvent));
-		gameData.startDragLollipopSignal.AddListener(new Action(ProcessStartDragLollipopEvent));
-		gameData.endDragLollipopSignal.AddListener(new Action(ProcessEndDragLollipopEvent));
+		nameButtonSignal.AddListener(ProcessNameButtonClick);
+		gameData.clinicToolFinishedSignal.AddListener(ProcessToolFinishedEvent);
+		gameData.playAnimSignal.AddListener(ProcessPlayAnimEvent);
+		gameData.lollipopDragSuccessSignal.AddListener(ProcessLollipopSuccessEvent);
+		gameData.startDragLollipopSignal.AddListener(ProcessStartDragLollipopEvent);
+		gameData.endDragLollipopSignal.AddListener(ProcessEndDragLollipopEvent);
 		gameData.clinicToolInUseSignal.AddListener(ProcessClinicToolsInUseEvent);
 
 		allMultiTouch = Input.multiTouchEnabled;
@@ -88,15 +88,15 @@ public class GameClinicSceneManager : GameSceneManagerBase
 		Input.multiTouchEnabled = allMultiTouch;
 		dressController.mCurCharacterController = dressController.mCharacterController;
 
-		gameData.lollipopDragSuccessSignal.RemoveListener(new System.Action(ProcessLollipopSuccessEvent));
+		gameData.lollipopDragSuccessSignal.RemoveListener(ProcessLollipopSuccessEvent);
 		// Each RemoveListener gets a new delegate built from the same method and target, and
 		// delegates compare equal by method and target, so the handler added in OnRegister is the
 		// one removed.
-		gameData.playAnimSignal.RemoveListener(new System.Action<string>(ProcessPlayAnimEvent));
-		gameData.clinicToolFinishedSignal.RemoveListener(new System.Action<ClinicToolType>(ProcessToolFinishedEvent));
-		nameButtonSignal.RemoveListener(new System.Action<string>(ProcessNameButtonClick));
-		gameData.startDragLollipopSignal.RemoveListener(new Action(ProcessStartDragLollipopEvent));
-		gameData.endDragLollipopSignal.RemoveListener(new Action(ProcessEndDragLollipopEvent));
+		gameData.playAnimSignal.RemoveListener(ProcessPlayAnimEvent);
+		gameData.clinicToolFinishedSignal.RemoveListener(ProcessToolFinishedEvent);
+		nameButtonSignal.RemoveListener(ProcessNameButtonClick);
+		gameData.startDragLollipopSignal.RemoveListener(ProcessStartDragLollipopEvent);
+		gameData.endDragLollipopSignal.RemoveListener(ProcessEndDragLollipopEvent);
 		gameData.clinicToolInUseSignal.RemoveListener(ProcessClinicToolsInUseEvent);
 
 		base.OnUnRegister();
@@ -243,7 +243,7 @@ public class GameClinicSceneManager : GameSceneManagerBase
 		mainCharacterController.mCharacterRootTrans.localPosition = Vector3.up * 0.05f;
 
 		// 每个角色都有的散件
-		var pAllBasicDress = gameData.GameDesignDressInfos(gameData.curRole); ;
+		var pAllBasicDress = gameData.GameDesignDressInfos(gameData.curRole);
 		for (int i = 0 ; i < pAllBasicDress.Length; i++)
 		{
 			mainCharacterController.RequestNewClothByDesign(pAllBasicDress[i], false);
@@ -402,13 +402,13 @@ public class GameClinicSceneManager : GameSceneManagerBase
 		// 播放完成动画
 		if (firstPartToolsFinishedNum + secondPartToolsFinishedNum == 8)
 		{
-			GameObject finishEffectClone = Instantiate(finishedEffect) as GameObject;
+			GameObject finishEffectClone = Instantiate(finishedEffect);
 			finishEffectClone.layer = nextButton.layer;
 			finishEffectClone.transform.localScale = Vector3.one;
 			finishEffectClone.transform.position = nextButton.transform.position;
 			// The next button starts at scale zero in OnRegister and pops in here. PingpongAnim
 			// then loops it between 1 and 1.1.
-			LeanTween.scale(nextButton, Vector3.one * 1, 1.0f).setEase(LeanTweenType.easeOutElastic).setOnComplete(PingpongAnim);
+			LeanTween.scale(nextButton, Vector3.one, 1.0f).setEase(LeanTweenType.easeOutElastic).setOnComplete(PingpongAnim);
 
 			// Clears the in-use flag so Update can play the win idle variations even if the tool
 			// never sent its end signal.
@@ -448,8 +448,6 @@ public class GameClinicSceneManager : GameSceneManagerBase
 
 			// This flag blocks head taps until ProcessLollipopSuccessEvent clears it.
 			processLollipopGame = true;
-
-			return;
 		}
 	}
 
@@ -505,9 +503,7 @@ public class GameClinicSceneManager : GameSceneManagerBase
 		List<string> pAllOptionalToolList = clinicThinkBubbleIcons.Values.ToList();
 		// The values are Resources paths for the icons, loaded on demand. A missing path gives a
 		// null sprite.
-		var pSpr = Resources.Load<Sprite>(pAllOptionalToolList.GetRandomItem());
-
-		thinkBubbleIconImage.sprite = pSpr;
+		thinkBubbleIconImage.sprite = Resources.Load<Sprite>(pAllOptionalToolList.GetRandomItem());
 		thinkBubbleIconImage.SetNativeSize();
 
 		thinkBubbleParent.transform.localScale = Vector3.zero;
