@@ -27,8 +27,6 @@ public class ClinicMedicineView : TallenorUIDragView {
 	[SerializeField]
 	Animation spoonAnim;
 
-	public float posZ = 0.8f;
-
 	[SerializeField]
 	GameObject tipImage;
 

@@ -5,7 +5,6 @@ using TabTale;
 using TabTale.Zenmenia;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using Stores;
-using System;
 using System.Linq;
 using UnityEngine.UI;
 
