@@ -161,10 +161,10 @@ public class FeedApplePopupView : GameView
         gameData.hideFeedTipHandSignal.Dispatch(1);
         gameData.hideFeedTipHandSignal.Dispatch(2);
         gameData.hideFeedTipHandSignal.Dispatch(3);
-        ClosePopupup();
+        ClosePopup();
     }
 
-    private void ClosePopupup()
+    private void ClosePopup()
     {
         // miniGameFinished is set only after a shape animation finishes, so closing before that
         // reports None.

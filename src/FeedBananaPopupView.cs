@@ -180,11 +180,11 @@ public class FeedBananaPopupView : GameView
         scaleParent.transform.localScale = Vector3.zero;
         // The model's parent is scaled from zero back to its own authored scale, not to one, so
         // its prefab scale is kept.
-        Vector3 oldRotationScale = firstPartModelAnim.transform.parent.localScale;
+        Vector3 oldScale = firstPartModelAnim.transform.parent.localScale;
         firstPartModelAnim.transform.parent.localScale = Vector3.zero;
         LeanTween.scale(scaleParent, Vector3.one, 0.4f).setEase(LeanTweenType.easeOutBack);
         // The first hint hand is only scheduled once the pop-in finishes.
-        LeanTween.scale(firstPartModelAnim.transform.parent.gameObject, oldRotationScale, 0.4f).setEase(LeanTweenType.easeOutBack).setOnComplete(ProcessShowTipHand);
+        LeanTween.scale(firstPartModelAnim.transform.parent.gameObject, oldScale, 0.4f).setEase(LeanTweenType.easeOutBack).setOnComplete(ProcessShowTipHand);
 
         foodStatus = FoodStatus.Peel;
         gameData.enableUIShieldSignal.Dispatch (false);
@@ -198,10 +198,10 @@ public class FeedBananaPopupView : GameView
         gameData.hideFeedTipHandSignal.Dispatch(1);
         gameData.hideFeedTipHandSignal.Dispatch(2);
         gameData.hideFeedTipHandSignal.Dispatch(3);   
-        ClosePopupup();
+        ClosePopup();
     }
 
-    private void ClosePopupup()
+    private void ClosePopup()
     {
         // Banana is only reported as fed if a shape was completed. Otherwise None is reported.
         FeedFoodType foodType = miniGameFinished ? FeedFoodType.Banana : FeedFoodType.None;

@@ -34,9 +34,9 @@ public class FeedCleanScreenFoodPopupView : GameView {
         base.OnRegister();
 
         // The tool starts off-screen and slides to showPosX once food is set up.
-        Vector3 launcherPos = toolParent.transform.localPosition;
-        launcherPos.x = hidePosX;
-        toolParent.transform.localPosition = launcherPos;
+        Vector3 toolPos = toolParent.transform.localPosition;
+        toolPos.x = hidePosX;
+        toolParent.transform.localPosition = toolPos;
 
         gameData.initCleanScreenFoodSignal.AddListener(ProcessInitCleanFoodEvent);
         gameData.closeCleanScreenGameSignal.AddListener(ClosePopupView);

@@ -197,18 +197,18 @@ public class FeedCleanScreenToolView : TallenorUIDragView
         }
         mTargetTexture.Apply();
         int pixelNum = 0;
-        Color32[] pp = mTargetTexture.GetPixels32();
+        Color32[] pixels = mTargetTexture.GetPixels32();
 
-        for (int i = 0; i < pp.Length; i++)
+        for (int i = 0; i < pixels.Length; i++)
         {
             // Alpha is a byte here: below 100 (about 0.39) counts as cleared.
-            if (pp[i].a < 100)
+            if (pixels[i].a < 100)
             {
                 pixelNum++;
             }
         }
         // An image counts as cleared when more than 80% of its pixels are mostly transparent.
-        if (pixelNum / (float)pp.Length > 0.8f)
+        if (pixelNum / (float)pixels.Length > 0.8f)
         {
             return true;
         }

@@ -139,10 +139,10 @@ public class FeedFoodTopUIPopupView : GameView
     /// </summary>
     public void DispearPopupView()
     {
-        ClosePopupup();
+        ClosePopup();
     }
 
-    private void ClosePopupup()
+    private void ClosePopup()
     {
         Destroy(gameObject);
     }

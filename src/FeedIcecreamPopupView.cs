@@ -193,7 +193,7 @@ public class FeedIcecreamPopupView : GameView
         gameData.hideFeedTipHandSignal.Dispatch(3);
         icecreamModel.transform.parent.localScale = Vector3.zero;
 
-        ClosePopupup();
+        ClosePopup();
     }
 
 
@@ -204,7 +204,7 @@ public class FeedIcecreamPopupView : GameView
     {
         gameData.showFeedGameTopUISignal.Dispatch();
     }
-    private void ClosePopupup()
+    private void ClosePopup()
     {
         // Tells the game the ice cream round is over before this view is destroyed.
         gameData.FeedMiniGameOverSignal.Dispatch(FeedFoodType.Icecream);

@@ -121,7 +121,7 @@ public class FeedMilkPopupView : GameView {
 		// The model is collapsed before the popup is destroyed so the 3D scene disappears in the
 		// same frame.
 		foodModel.transform.parent.localScale = Vector3.zero;
-		this.ClosePopupup();
+		this.ClosePopup();
 	}
 
 	private void OpenPopup()
@@ -131,7 +131,7 @@ public class FeedMilkPopupView : GameView {
         gameData.showFeedGameTopUISignal.Dispatch();
 	}
 
-	private void ClosePopupup()
+	private void ClosePopup()
 	{
 		// The game-over signal is dispatched before Destroy, so listeners run while this view
 		// still exists.

@@ -310,7 +310,7 @@ public class FeedMiniGameDragFeederView : TallenorUIDragView
 		if (dis < 2) {
 			this.gameData.hideFeedTipHandSignal.Dispatch(2);
 			this.fillImageWorked = true;
-			this.ShowEffetParticle ();
+			this.ShowEffectParticle ();
 			// Records the first successful pour, which switches later hints to the delayed path.
 			if (!this.recordStateModel.HasStringKey (this.useItemFirstFlow)) {
 				this.recordStateModel.SetString (this.useItemFirstFlow, "firstFlow");
@@ -353,7 +353,7 @@ public class FeedMiniGameDragFeederView : TallenorUIDragView
 	}
 
 
-	private void ShowEffetParticle()
+	private void ShowEffectParticle()
 	{
 		if (this.effectParticle == null) {
 			return;

@@ -230,8 +230,8 @@ public class FeedMiniGameDragItemView : TallenorUIDragView
 
         // The check compares squared distances, so checkLimitLenght is a squared length. For
         // example, a limit of 100 means a distance of 10 world units.
-        float pSqrLenght = Vector3.SqrMagnitude(pRayPos - pCheckPos);
-        if (pSqrLenght < checkLimitLenght)
+        float pSqrLength = Vector3.SqrMagnitude(pRayPos - pCheckPos);
+        if (pSqrLength < checkLimitLenght)
         {            
             gameData.hideFeedTipHandSignal.Dispatch(2);
             StartCoroutine(ProcessCompleteEvent());

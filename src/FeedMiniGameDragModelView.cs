@@ -234,9 +234,9 @@ public class FeedMiniGameDragModelView : TallenorUIDragView
         // popup clears the reference after every drop, which lets the next drag create a new one.
         if (gameData.curFeedDragModelItem == null)
         {
-            GameObject pItemFormat = allDragItemPrefabs[curItemIndex];
-            gameData.curFeedDragModelItem = Instantiate(pItemFormat);
-            gameData.curFeedDragModelItem.name = pItemFormat.name;
+            GameObject pItemPrefab = allDragItemPrefabs[curItemIndex];
+            gameData.curFeedDragModelItem = Instantiate(pItemPrefab);
+            gameData.curFeedDragModelItem.name = pItemPrefab.name;
         }
         
         transform.position = uiCamera.ScreenToWorldPoint(eventData.position);

@@ -94,7 +94,7 @@ public class FeedPorridgePopupView : GameView
         float parentWidth = parentRectTransform.rect.width;
         float parentHeight = parentRectTransform.rect.height;
 
-        Vector3 targetPlantLocalPos = bottomLeftAnchor.transform.InverseTransformPoint(viewRectPointTrans.transform.position);
+        Vector3 viewRectLocalPos = bottomLeftAnchor.transform.InverseTransformPoint(viewRectPointTrans.transform.position);
 
         // Viewport values are fractions of the canvas. For example, 742 / 1484 gives w = 0.5.
         float w = viewRectSize.x / parentWidth;
@@ -103,8 +103,8 @@ public class FeedPorridgePopupView : GameView
         // The rect is centred on viewRectPointTrans relative to the bottom-left anchor and clamped
         // at 0 so it never starts off-screen to the left or bottom. The right and top edges are
         // not clamped.
-        float x = Mathf.Clamp(targetPlantLocalPos.x - viewRectSize.x * 0.5f, 0, float.MaxValue) / parentWidth;
-        float y = Mathf.Clamp(targetPlantLocalPos.y - viewRectSize.y * 0.5f, 0, float.MaxValue) / parentHeight;
+        float x = Mathf.Clamp(viewRectLocalPos.x - viewRectSize.x * 0.5f, 0, float.MaxValue) / parentWidth;
+        float y = Mathf.Clamp(viewRectLocalPos.y - viewRectSize.y * 0.5f, 0, float.MaxValue) / parentHeight;
 
         var cameraRect = new Rect(x, y, w, h);
         modelCamera.rect = cameraRect;
@@ -114,10 +114,10 @@ public class FeedPorridgePopupView : GameView
         scaleParent.transform.localScale = Vector3.zero;
         // The bowl parent's authored scale is saved so it can grow back from zero to that scale
         // instead of to one.
-        Vector3 pRecordForamt = foodModel.transform.parent.localScale;
+        Vector3 pRecordScale = foodModel.transform.parent.localScale;
         foodModel.transform.parent.localScale = Vector3.zero;
         LeanTween.scale(scaleParent, Vector3.one, 0.4f).setEase(LeanTweenType.easeOutBack).setOnComplete(OpenPopup);
-        LeanTween.scale(foodModel.transform.parent.gameObject, pRecordForamt, 0.4f).setEase(LeanTweenType.easeOutBack);
+        LeanTween.scale(foodModel.transform.parent.gameObject, pRecordScale, 0.4f).setEase(LeanTweenType.easeOutBack);
         foodStatus = FoodStatus.Slice;
     }
 
@@ -130,13 +130,13 @@ public class FeedPorridgePopupView : GameView
         tapGestureSignal.RemoveListener(ProcessTapGesture);
         foodModel.transform.parent.localScale = Vector3.zero;
 
-        ClosePopupup();
+        ClosePopup();
     }
     private void OpenPopup()
     {
         gameData.showFeedGameTopUISignal.Dispatch();
     }
-    private void ClosePopupup()
+    private void ClosePopup()
     {
         gameData.FeedMiniGameOverSignal.Dispatch(FeedFoodType.Porridge);
         Destroy(gameObject);       

@@ -18,7 +18,7 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 	[Inject]
 	public GamePlayerDressController dressController { get; set;}
 	[Inject]
-	public GameRecordStateModel recorStateModel { get; set;}
+	public GameRecordStateModel recordStateModel { get; set;}
 	[Inject]
 	public SoundManager soundManager { get; set;}
 	[Inject]
@@ -132,12 +132,12 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 		// during registration before this Start runs.
 		ResumeStatus ();
 
-		Transform pAppearTrans = dressController.mCurCharacterTrans.transform;
-		rightEyeTrans = pAppearTrans.FindNode("Bone001");
-		leftEyeTrans = pAppearTrans.FindNode("Bone001(mirrored)");
-		headTrans = pAppearTrans.FindNode ("Bip001 Head");
+		Transform pCharacterTrans = dressController.mCurCharacterTrans.transform;
+		rightEyeTrans = pCharacterTrans.FindNode("Bone001");
+		leftEyeTrans = pCharacterTrans.FindNode("Bone001(mirrored)");
+		headTrans = pCharacterTrans.FindNode ("Bip001 Head");
 
-		mouthTrans = pAppearTrans.FindNode ("Dummy001");
+		mouthTrans = pCharacterTrans.FindNode ("Dummy001");
 
 		rightEyeFocus = new GameObject("rightEyeFocus").transform;
 		leftEyeFocus = new GameObject("leftEyeFocus").transform;
@@ -228,9 +228,9 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 		headTrans.up = pRecordRotDir;
 		// Subtracts 90 degrees about local Y to line up the head bone with the aim.
 		headTrans.localEulerAngles -= Vector3.up*90;
-		Quaternion pMyRot = headTrans.rotation;
+		Quaternion pHeadRot = headTrans.rotation;
 		headTrans.parent.rotation = pParentRot;
-		headTrans.rotation = pMyRot;
+		headTrans.rotation = pHeadRot;
 
 		//eyes lookat target
 		Vector3 pRightEyeCenter = rightEyeCenter;
@@ -249,7 +249,7 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 	}
 
 	private void ProcessLollipopAppeared() {
-		if (!recorStateModel.HasStringKey ("Lollipop_DragTip_1")) {
+		if (!recordStateModel.HasStringKey ("Lollipop_DragTip_1")) {
 			// Until the first point has ever been touched, the hand shows a straight move from the
 			// handle to the first path point.
 			gameData.showFeedTipHandSignal.Dispatch (1000, false, new Vector3[]{transform.position, allCheckPoints [0].position});
@@ -274,7 +274,7 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 		gameData.hideFeedTipHandSignal.Dispatch (1000);
 		soundManager.PlaySound (new List<string>{"1.02"}, SoundLayer.Main, false);
 
-		if (!recorStateModel.HasStringKey ("Lollipop_DragTip_2")) {
+		if (!recordStateModel.HasStringKey ("Lollipop_DragTip_2")) {
 			List<Vector3> pShowPoints = new List<Vector3> ();
 			for (int i = 0; i < allCheckPoints.Count; i++) {
 				pShowPoints.Add (allCheckPoints [i].position);
@@ -311,10 +311,10 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 				startCheck = true;
 				curTriggerNum++;
 				PlayTriggerPointAudio ();
-				if (!recorStateModel.HasStringKey ("Lollipop_DragTip_1")) {
-					recorStateModel.SetString ("Lollipop_DragTip_1", "firstFlow");
+				if (!recordStateModel.HasStringKey ("Lollipop_DragTip_1")) {
+					recordStateModel.SetString ("Lollipop_DragTip_1", "firstFlow");
 				
-					if (!recorStateModel.HasStringKey ("Lollipop_DragTip_2")) {
+					if (!recordStateModel.HasStringKey ("Lollipop_DragTip_2")) {
 						List<Vector3> pShowPoints = new List<Vector3> ();
 						for (int i = 0; i < allCheckPoints.Count; i++) {
 							pShowPoints.Add (allCheckPoints [i].position);
@@ -348,9 +348,9 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 			// Reaching the last point finishes the game; the second tip key is recorded so the
 			// path hint is not shown again.
 			if (allCheckPoints.Count == 0) {
-				if (!recorStateModel.HasStringKey ("Lollipop_DragTip_2"))
+				if (!recordStateModel.HasStringKey ("Lollipop_DragTip_2"))
 				{
-					recorStateModel.SetString ("Lollipop_DragTip_2", "firstFlow");
+					recordStateModel.SetString ("Lollipop_DragTip_2", "firstFlow");
 				}
 				ProcessCompletedEvent ();
 			}
@@ -408,7 +408,7 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 
 		curEventSystem.enabled = true;
 
-		StartCoroutine (StartEatLolipopProcess ());
+		StartCoroutine (StartEatLollipopProcess ());
 	}
 
 	private void HideHandUI() {
@@ -444,7 +444,7 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 		ShowHandUI ();
 	}
 
-	private IEnumerator StartEatLolipopProcess() {
+	private IEnumerator StartEatLollipopProcess() {
 		gameData.playAnimSignal.Dispatch ("EatLolipop");
 
 		// Moves the dragged model out of view while the eating animation plays.

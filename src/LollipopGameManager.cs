@@ -18,7 +18,7 @@ public class LollipopGameManager : GameView
 	[Inject]
 	public GameData gameData {get;set;}
 	[Inject]
-	public GameRecordStateModel recorStateModel {get;set;}
+	public GameRecordStateModel recordStateModel {get;set;}
 
 	protected override void OnRegister()
 	{
@@ -29,7 +29,7 @@ public class LollipopGameManager : GameView
 		}
 		int pRandom = Random.Range (0, allPointParents.Count);
 		// First-time players always get the first point set, which the tutorial hand expects.
-		if (!recorStateModel.HasStringKey ("Lollipop_DragTip_1")) {
+		if (!recordStateModel.HasStringKey ("Lollipop_DragTip_1")) {
 			pRandom = 0;
 		}
 		curPointParent = allPointParents [pRandom];
