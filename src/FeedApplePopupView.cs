@@ -134,8 +134,7 @@ public class FeedApplePopupView : GameView
         // edge.
         float pViewStartX = Mathf.Clamp(pViewRectPos.x - viewRectSize.x * 0.5f, 0f, float.MaxValue) / pParentWidth;
         float pViewStartY = Mathf.Clamp(pViewRectPos.y - viewRectSize.y * 0.5f, 0f, float.MaxValue) / pParentHeight;
-        Rect pNewRect = new Rect(pViewStartX, pViewStartY, pViewWidth, pViewHeight);
-        modelCamera.rect = pNewRect;
+        modelCamera.rect = new Rect(pViewStartX, pViewStartY, pViewWidth, pViewHeight);
     }
 
     #region Popup Appear & Disappear
@@ -395,7 +394,6 @@ public class FeedApplePopupView : GameView
         gameData.hideFeedTipHandSignal.Dispatch(1);
         LeanTween.moveLocal (modelCamera.gameObject, new Vector3 (32f, 94f, -95f), 1f);
         LeanTween.rotateLocal (modelCamera.gameObject, new Vector3 (48.0f, 18.01f, 0.71f), 1f);
-		foodStatus = FoodStatus.UseShape;
 		yield return new WaitForSeconds (1f);
 		// The shape tool bar is shown after the 1 s camera move to the shape view.
 		gameData.showFeedGameTopUISignal.Dispatch ();
@@ -421,7 +419,6 @@ public class FeedApplePopupView : GameView
         {
             shapeModelAnims[i].gameObject.SetActive(false);
         }
-        GameObject pOldModel = null;
         // The first pick has no previous shape to fly away.
         if (firstUseShapeItem)
         {
@@ -439,7 +436,6 @@ public class FeedApplePopupView : GameView
             yield return new WaitForEndOfFrame();
             flyIntoAnim.transform.localScale = pScale;
             flyIntoAnim.Play((flyIntoAnim.clip).name);
-            pOldModel = flyIntoAnim.gameObject;
             yield return new WaitForSeconds(flyIntoAnim.clip.length);
             shapeFlyAwayAnims[curShapeIndex].gameObject.SetActive(false);
         }

@@ -171,8 +171,7 @@ public class FeedBananaPopupView : GameView
         float rectX = Mathf.Clamp(pointPos.x - viewRectSize.x * 0.5f, 0, float.MaxValue) / parentWidth;
         float rectY = Mathf.Clamp(pointPos.y - viewRectSize.y * 0.5f, 0, float.MaxValue) / parentHeight;
 
-        Rect viewRect = new Rect(rectX, rectY, rectWidth, rectHeight);
-        modelCamera.rect = viewRect;
+        modelCamera.rect = new Rect(rectX, rectY, rectWidth, rectHeight);
     }
 
     void AppearPopupView()
@@ -495,8 +494,6 @@ public class FeedBananaPopupView : GameView
             shapeModelAnims[i].gameObject.SetActive(false);
         }
 
-        GameObject oldModel = null;
-
         if (firstUseShapeItem)
         {
             firstUseShapeItem = false;
@@ -508,7 +505,6 @@ public class FeedBananaPopupView : GameView
 
             flyIntoAnim.gameObject.SetActive(true);
             flyIntoAnim.Play();
-            oldModel = flyIntoAnim.gameObject;
 
             yield return new WaitForSeconds(flyIntoAnim.clip.length);
             shapeFlyAwayAnims[curShapeIndex].gameObject.SetActive(false);

@@ -25,11 +25,6 @@ public class FeedBreakScreenPopupVoew : GameView {
         effectAnim.playAutomatically = false;
     }
 
-    protected override void OnUnRegister()
-    {
-        base.OnUnRegister();
-    }
-
     // Use this for initialization
     void Start () {
         StartCoroutine(PlayEffectAnim());
@@ -53,7 +48,7 @@ public class FeedBreakScreenPopupVoew : GameView {
                 Color oldColor = childImages[i].color;
                 // Alpha falls by 1 per dispearSpeed seconds. Example: with dispearSpeed 2, alpha
                 // goes from 1 to 0 in 2s. Images that start below full alpha reach 0 sooner.
-                oldColor.a = Mathf.Clamp(oldColor.a - Time.deltaTime * 1f / dispearSpeed, 0, 1);
+                oldColor.a = Mathf.Clamp(oldColor.a - Time.deltaTime / dispearSpeed, 0, 1);
                 childImages[i].color = oldColor;
             }
             yield return new WaitForEndOfFrame();

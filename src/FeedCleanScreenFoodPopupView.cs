@@ -68,11 +68,6 @@ public class FeedCleanScreenFoodPopupView : GameView {
         base.OnUnRegister();
     }
 
-    // Use this for initialization
-    void Start () {
-
-	}
-
     void ProcessLoadLevelEvent(GameSceneID pSceneId)
     {
         loadLevelSignal.RemoveListener(ProcessLoadLevelEvent);
@@ -108,7 +103,7 @@ public class FeedCleanScreenFoodPopupView : GameView {
         {
             Texture2D foodTexture2d = Resources.Load<Texture2D>(allFoodTextures.GetRandomItem());
             // A runtime copy of the loaded texture is assigned.
-            foodTexture2d = (Texture2D)Instantiate(foodTexture2d);
+            foodTexture2d = Instantiate(foodTexture2d);
             foodTextureCopies.Add(foodTexture2d);
             allFoodImages[i].texture = foodTexture2d;
             allFoodImages[i].SetNativeSize();
@@ -162,7 +157,7 @@ public class FeedCleanScreenFoodPopupView : GameView {
         {
             GameObject particleObj = Instantiate(finishedParticle);
             particleObj.transform.SetParent(transform.parent);
-            particleObj.gameObject.layer = LayerMask.NameToLayer("UI");
+            particleObj.layer = LayerMask.NameToLayer("UI");
             // Sized to fill the UI canvas. It is parented outside this popup so it outlives the
             // close, and it is destroyed after 10s.
             particleObj.transform.localScale = new Vector3(800, 600, 2);

@@ -42,9 +42,6 @@ public class FeedCleanScreenToolView : TallenorUIDragView
 
     Texture2D mTargetTexture;
     
-	/// <summary>用于插值的变量</summary>
-	UnityEngine.Vector2 mLastPaintPos;
-    Vector3 recordTriggerPos;
 	#endregion
 	//=================非SerilizeField参数声明区域 region end==================
 	
@@ -62,11 +59,6 @@ public class FeedCleanScreenToolView : TallenorUIDragView
 
     }
 	
-	protected override void OnUnRegister()
-	{
-        
-		base.OnUnRegister();
-	}
 	#endregion
 	private void Start()
 	{
@@ -75,8 +67,7 @@ public class FeedCleanScreenToolView : TallenorUIDragView
 	    }
 
         // Loaded once and looped only while dragging and music is not muted.
-        AudioClip sound = Resources.Load<AudioClip>(@"Sounds/3.09_2");
-        dragAudio.clip = sound;
+        dragAudio.clip = Resources.Load<AudioClip>(@"Sounds/3.09_2");
         uiCamera = GetComponentInParent<Camera>();
 	    // Brush is a 180x150 rectangle in the image's local units, centred on triggerTrans.
 	    brushSize = new Vector2(180,150);
@@ -112,7 +103,6 @@ public class FeedCleanScreenToolView : TallenorUIDragView
         // the grab point, sits under the finger.
         transform.position = uiCamera.ScreenToWorldPoint(eventData.position);
         this.transform.position = this.transform.TransformPoint(offsetPos);
-        recordTriggerPos = triggerTrans.position;
 
     }
 
@@ -139,7 +129,6 @@ public class FeedCleanScreenToolView : TallenorUIDragView
                 finishedImages.Add(allCheckRawIamges[i]);
             }
         }
-        recordTriggerPos = triggerTrans.position;
         // Completion needs three cleared images (one drag frame may clear several); with fewer
         // than three listed, this never fires.
         if (finishedImages.Count >= 3)
@@ -148,10 +137,6 @@ public class FeedCleanScreenToolView : TallenorUIDragView
         }
     }
 
-    public override void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData)
-	{
-	    base.OnEndDrag(eventData);
-	}
     private void ProcessCompleteEvent()
     {
         // Set first so any further drag frames skip erasing and cannot dispatch the signal twice.
@@ -216,26 +201,5 @@ public class FeedCleanScreenToolView : TallenorUIDragView
         {
             return false;
         }
-    }
-    /// <summary>
-    /// Never called, and its loops do not paint anything.
-    /// </summary>
-    private void PaintPoint(Vector3 pTempPos)
-    {
-        for (int i = Mathf.CeilToInt(pTempPos.x - brushSize.x); i < Mathf.CeilToInt(pTempPos.x + brushSize.x); i++)
-        {
-            for (int j = Mathf.CeilToInt(pTempPos.y - brushSize.y); j < Mathf.CeilToInt(pTempPos.y + brushSize.y); j++)
-            {
-                if (pTempPos.x < -mTargetTexture.width * 0.5f || pTempPos.x > mTargetTexture.width *0.5f)
-                {
-                    continue;
-                }
-                if (pTempPos.y < -mTargetTexture.height * 0.5f || pTempPos.y > mTargetTexture.height * 0.5f)
-                {
-                    continue;
-                }
-            }
-        }
-
     }
 }

@@ -149,8 +149,7 @@ public class FeedDragButtonView : TallenorUIDragView
         transform.position = uiCamera.ScreenToWorldPoint(eventData.position);
         this.transform.position = this.transform.TransformPoint(offsetPos);
         Vector3 foodPos = transform.TransformPoint(rayPos);
-        Vector3 checkPos = checkTrans.position;
-        float curDis = Vector3.SqrMagnitude(foodPos - checkPos);
+        float curDis = Vector3.SqrMagnitude(foodPos - checkTrans.position);
         // The squared distance is compared with checkLimitLenght, so that limit must be a squared
         // length.
         if (curDis < checkLimitLenght)
@@ -162,11 +161,6 @@ public class FeedDragButtonView : TallenorUIDragView
             StartCoroutine(ProcessCompleteEvent());
         }
     }
-
-	public override void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData)
-	{
-	    base.OnEndDrag(eventData);
-	}
 
     IEnumerator ProcessCompleteEvent()
     {
@@ -218,12 +212,6 @@ public class FeedDragButtonView : TallenorUIDragView
         OnPointerUp(curPointEventData);
         curEventSystem.enabled = true;
     }
-    private void ChangeImageSprite(Sprite pSprite)
-    {
-        GetComponent<Image>().sprite = pSprite;
-        GetComponent<Image>().SetNativeSize();
-    }
-
     /// <summary>
     /// Lock state in order: neverLocked wins, then owned product, then video availability, which
     /// picks get-free or lock UI.

@@ -32,16 +32,6 @@ public class FeedDragModelView : GameView, IBeginDragHandler, IDragHandler, IEnd
     #region TallenorUI方法
     [Inject] 
     public GameData gameData { get; set; }
-	/// <summary>UI的初始化方法</summary>
-	protected override void OnRegister()
-	{
-		base.OnRegister();
-	}
-	
-	protected override void OnUnRegister()
-	{
-		base.OnUnRegister();
-	}
 	#endregion
 
     public void OnBeginDrag(PointerEventData eventData)

@@ -18,7 +18,6 @@ public class FeedFoodTopUIPopupView : GameView
     public Image closeButton;
     public Sprite fromSprite;
     public Sprite toSprite;
-    private Sprite recordSprite;
     public GameObject finishedEffect;
 
 	#endregion
@@ -183,7 +182,7 @@ public class FeedFoodTopUIPopupView : GameView
         effect.layer = closeButton.gameObject.layer;
         effect.transform.localScale = Vector3.one;
         effect.transform.position = closeButton.transform.position;
-        LeanTween.scale(closeButton.gameObject, Vector3.one * 1f, 1f).setEase(LeanTweenType.easeOutElastic).setOnComplete(PingpongAnim);
+        LeanTween.scale(closeButton.gameObject, Vector3.one, 1f).setEase(LeanTweenType.easeOutElastic).setOnComplete(PingpongAnim);
     }
 
     private void PingpongAnim()

@@ -10,16 +10,8 @@ using UnityEngine.UI;
 /// </summary>
 public class FeedIcecreamPopupView : GameView
 {
-    private enum FoodStatus
-    {
-        None,
-        Slice,//切食材
-        UseShape,//使用模具
-    }
 	//=================SerilizeField参数声明区域AddSerilizeField region begin==================
 	#region SerilizeField参数声明区域AddSerilizeField
-	FoodStatus foodStatus = FoodStatus.None;
-
     public GameObject scaleParent;
     public GameObject modelParent;
 
@@ -32,7 +24,6 @@ public class FeedIcecreamPopupView : GameView
     Vector2 viewRectSize = new Vector2(742, 538);
     public GameObject bottomLeftAnchor;
 
-    private bool initModel = false;// 标记物体已经出生
     public float limitZ = 1;
 	#endregion
 	//=================SerilizeField参数声明区域AddSerilizeField region end==================
@@ -161,8 +152,7 @@ public class FeedIcecreamPopupView : GameView
         // canvas size; e.g. centre x 600, canvas 1920: (600-371)/1920 ≈ 0.12.
         float x = Mathf.Clamp((vRectAnchorLocalPos.x - (viewRectSize.x / 2)), 0, float.MaxValue) / parentSizeW;
         float y = Mathf.Clamp((vRectAnchorLocalPos.y - (viewRectSize.y / 2)), 0, float.MaxValue) / parentSizeH;
-        Rect uiCameraRect = new Rect(x, y, w, h);
-        modelCamera.rect = uiCameraRect;
+        modelCamera.rect = new Rect(x, y, w, h);
     }
 
     #region 弹出和弹回动画
@@ -178,8 +168,6 @@ public class FeedIcecreamPopupView : GameView
         icecreamModel.transform.parent.localScale = Vector3.zero;
         LeanTween.scale(scaleParent, Vector3.one, 0.4f).setEase(LeanTweenType.easeOutBack).setOnComplete(OpenPopup);
         LeanTween.scale(icecreamModel.transform.parent.gameObject, modelScale, 0.4f).setEase(LeanTweenType.easeOutBack);
-        // The Slice status is set but not read anywhere.
-        foodStatus = FoodStatus.Slice;
     }
 
 
@@ -312,7 +300,7 @@ public class FeedIcecreamPopupView : GameView
                                     dragItem.transform.position = hit.point;
                                     dragItem.transform.forward = hit.normal;
                                     soundManager.PlaySound(new List<string> { "1.02" }, SoundLayer.Main);
-                                    GameObject addModelItem = Instantiate(dragItem) as GameObject;
+                                    GameObject addModelItem = Instantiate(dragItem);
                                     addModelItem.name = dragItem.name;
                                     addModelItem.transform.SetParent(gameData.curFeedAddFoodParent.transform);
                                     Transform[] allChild = addModelItem.GetComponentsInChildren<Transform>();
@@ -346,7 +334,6 @@ public class FeedIcecreamPopupView : GameView
                             Destroy(gameData.curFeedDragModelItem);
                             gameData.curFeedDragModelItem = null;
                         }
-                        initModel = false;
                     }
                     break;
                 }

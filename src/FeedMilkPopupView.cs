@@ -45,13 +45,6 @@ public class FeedMilkPopupView : GameView {
 	}
 	#endregion
 
-	private enum FoodStatus{
-		None,
-		Slice,
-		UseShape
-	}
-
-	private FoodStatus foodStatus = FoodStatus.None;
 	public GameObject scaleParent;
 	public GameObject modelParent;
 	private Camera modelCamera;
@@ -59,9 +52,7 @@ public class FeedMilkPopupView : GameView {
 	public Animation feederAnim;
 	public GameObject viewRectPointTrans;
 	public GameObject bottomLeftAnchor;
-	public float limitZ = 1;
 	private Vector2 viewRectSize = new Vector2(742, 538);
-	private bool initModel = false;
 
 	private void Start()
 	{
@@ -94,8 +85,7 @@ public class FeedMilkPopupView : GameView {
 		var viewRectX = Mathf.Clamp ((rectPointPos.x - this.viewRectSize.x * 0.5f), 0, float.MaxValue) / uiWidth;
 		var viewRectY = Mathf.Clamp ((rectPointPos.y - this.viewRectSize.y * 0.5f), 0, float.MaxValue) / uiHeight;
 
-		Rect pointRect = new Rect (viewRectX, viewRectY, viewRectWidth, viewRectHeight);
-		this.modelCamera.rect = pointRect;
+		this.modelCamera.rect = new Rect (viewRectX, viewRectY, viewRectWidth, viewRectHeight);
 	}
 
 	private void AppearPopupView()
@@ -109,7 +99,6 @@ public class FeedMilkPopupView : GameView {
 		// on a half-scaled popup.
 		LeanTween.scale (this.scaleParent, Vector3.one, 0.4f).setEase (LeanTweenType.easeOutBack).setOnComplete (this.OpenPopup);
 		LeanTween.scale (this.foodModel.transform.parent.gameObject, scaleValue, 0.3f);
-		this.foodStatus = FoodStatus.Slice;
 	}
 
 	public void DispearPopupView()
@@ -148,83 +137,6 @@ public class FeedMilkPopupView : GameView {
                 break;
         }
     }
-
-	/// <summary>
-	/// Status 1 follows the dragged model under the pointer, and status 2 drops it. On the first
-	/// move the item is reparented under foodModel and its layer is copied to every child, so the
-	/// model camera renders it.
-	/// </summary>
-	private void ProcessModelItemDrag(int pDragStatus , Vector3 pScreenPos)
-	{
-		switch (pDragStatus) 
-		{
-		    case 1: 
-				if (this.gameData.curFeedDragModelItem != null) {
-					if (!this.initModel) {
-						this.initModel = true;
-						this.gameData.curFeedDragModelItem.transform.SetParent(this.foodModel.transform);
-						var childsArr = this.gameData.curFeedDragModelItem.GetComponentsInChildren<Transform>();
-						for(int i= 0; i < childsArr.Length; i++)
-						{
-							childsArr[i].gameObject.layer = this.foodModel.layer;
-						}
-						this.gameData.curFeedDragModelItem.transform.localScale = Vector3.one;
-						if(this.gameData.curFeedAddFoodParent == null)
-						{
-							this.gameData.curFeedAddFoodParent = new GameObject("AddFoodParent");
-						}
-					}
-					// ScreenToWorldPoint needs a z depth, so the item is held at limitZ from the
-					// model camera.
-					pScreenPos.z = this.limitZ;
-					var tPos = this.modelCamera.ScreenToWorldPoint (pScreenPos);
-					this.gameData.curFeedDragModelItem.transform.position = tPos;
-
-				}
-			break;
-
-			case 2:
-				if (this.gameData.curFeedDragModelItem != null) {
-					var ray = this.modelCamera.ScreenPointToRay(pScreenPos);
-										
-					RaycastHit hitInfo;
-					if(Physics.Raycast(ray , out hitInfo))
-					{
-						// A drop lands only on the object with this exact name; any other hit, or
-						// a miss, falls through to the cleanup below.
-						if(hitInfo.transform.name == "kitchen_oatmeal_002")
-						{
-							var addFoodItem = this.gameData.curFeedDragModelItem;
-							addFoodItem.transform.localScale = Vector3.one * 1.5f;
-							addFoodItem.transform.position = hitInfo.point;
-							addFoodItem.transform.forward = hitInfo.normal;
-							// The live drag item is cleared before cloning, so the original stays
-							// in place and the cleanup below skips it. The clone goes into
-							// porridgeAddFoods with its list index appended to its name.
-							this.gameData.curFeedDragModelItem = null;
-							var newItem = Instantiate(addFoodItem);
-							newItem.name = addFoodItem.name;
-							newItem.transform.SetParent(this.gameData.curFeedAddFoodParent.transform);
-							var childsArr = newItem.GetComponentsInChildren<Transform>();
-							for(int i= 0; i < childsArr.Length; i++)
-							{
-								childsArr[i].gameObject.layer = this.gameData.curFeedAddFoodParent.layer;
-							}
-							newItem.name = newItem.name + "_" + this.gameData.porridgeAddFoods.Count.ToString();
-							this.gameData.porridgeAddFoods.Add(newItem);
-						}
-					}
-
-					if (this.gameData.curFeedDragModelItem != null) {
-						Destroy(this.gameData.curFeedDragModelItem);
-						this.gameData.curFeedDragModelItem = null;
-					}
-					// Resetting initModel lets the next drag reparent and relayer its new item.
-					this.initModel = false;
-				}
-			break;
-		}
-	}
 
 	#region 小动画
 

@@ -41,7 +41,6 @@ public class FeedMiniGameDragFeederView : TallenorUIDragView
 
 	private bool handledTool;
 	public float unhandleTime = 5;
-	private Vector3 curScreenPos;
 	private bool fillImageWorked;
 	private bool isAudioPlayed = false;
 
@@ -180,7 +179,7 @@ public class FeedMiniGameDragFeederView : TallenorUIDragView
 					// On completion the counter is set to 3 and a drag-release is dispatched, so
 					// the popup starts its close animation.
 					this.gameData.curMilkAddPowderTime = 3;
-					this.gameData.dragUISignal.Dispatch (2 , new Vector3(0 ,0 ,0));
+					this.gameData.dragUISignal.Dispatch (2 , Vector3.zero);
 					// Disabling the event system around the synthetic OnPointerUp ends the drag in
 					// code. StopDragItem does the same.
 					this.curEventSystem.enabled = false;
@@ -250,8 +249,7 @@ public class FeedMiniGameDragFeederView : TallenorUIDragView
 				// The listener is removed in RewardResultEvent only for the matching item key, or
 				// when the view unregisters.
 				rewardAdResultSignal.AddListener (RewardResultEvent);
-				GameElementData gameElementdata = new GameElementData (GameElementType.State, this.itemName, 0);
-				requestRvSignal.Dispatch (gameElementdata);
+				requestRvSignal.Dispatch (new GameElementData (GameElementType.State, this.itemName, 0));
 				StopDragItem ();
 			} else {
 
@@ -403,11 +401,6 @@ public class FeedMiniGameDragFeederView : TallenorUIDragView
 		curEventSystem.enabled = true;
 	}
 
-	private void ChangeImageSprite(Sprite pSprite)
-	{
-		GetComponent<UnityEngine.UI.Image>().sprite = pSprite;
-		GetComponent<UnityEngine.UI.Image>().SetNativeSize();
-	}
     
   
     private void InitStatus()

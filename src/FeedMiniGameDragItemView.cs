@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using TabTale;
 using TabTale.Zenmenia;
 using TabTale.Publishing;
@@ -226,11 +225,10 @@ public class FeedMiniGameDragItemView : TallenorUIDragView
             return;
 
         Vector3 pRayPos = transform.TransformPoint(rayPos);
-        Vector3 pCheckPos = checkTrans.position;
 
         // The check compares squared distances, so checkLimitLenght is a squared length. For
         // example, a limit of 100 means a distance of 10 world units.
-        float pSqrLength = Vector3.SqrMagnitude(pRayPos - pCheckPos);
+        float pSqrLength = Vector3.SqrMagnitude(pRayPos - checkTrans.position);
         if (pSqrLength < checkLimitLenght)
         {            
             gameData.hideFeedTipHandSignal.Dispatch(2);
@@ -289,12 +287,6 @@ public class FeedMiniGameDragItemView : TallenorUIDragView
         curEventSystem.enabled = false;
         OnPointerUp(curPointEventData);
         curEventSystem.enabled = true;
-    }
-
-    void ChangeImageSprite(Sprite pSprite)
-    {
-        GetComponent<Image>().sprite = pSprite;
-        GetComponent<Image>().SetNativeSize();
     }
 
     void InitStatus()

@@ -157,10 +157,9 @@ public class FeedMiniGameDragModelView : TallenorUIDragView
 
         if (rotateTipUI != null)
         {
-            var tipRotateAuto = rotateTipUI.GetComponent<UIAutoRotate>();
             // The tip is not switched off here. It is only told to stop after its own set
             // duration.
-            tipRotateAuto.stopAfterADuration = true;        
+            rotateTipUI.GetComponent<UIAutoRotate>().stopAfterADuration = true;        
         }
     }
 

@@ -10,10 +10,6 @@ using System.Collections.Generic;
 /// </summary>
 public class FeedPorridgePopupView : GameView
 {
-    private enum FoodStatus { None, Slice, UseShape}
-
-    private FoodStatus foodStatus;
-
     public GameObject scaleParent;
     public GameObject modelParent;
     private Camera modelCamera;
@@ -27,8 +23,6 @@ public class FeedPorridgePopupView : GameView
     /// </summary>
     private Vector2 viewRectSize = new Vector2(742, 538);
 
-
-    private bool initModel;
 
     public float limitZ = 1f;
 
@@ -106,8 +100,7 @@ public class FeedPorridgePopupView : GameView
         float x = Mathf.Clamp(viewRectLocalPos.x - viewRectSize.x * 0.5f, 0, float.MaxValue) / parentWidth;
         float y = Mathf.Clamp(viewRectLocalPos.y - viewRectSize.y * 0.5f, 0, float.MaxValue) / parentHeight;
 
-        var cameraRect = new Rect(x, y, w, h);
-        modelCamera.rect = cameraRect;
+        modelCamera.rect = new Rect(x, y, w, h);
     }
     private void AppearPopupView()
     {
@@ -118,7 +111,6 @@ public class FeedPorridgePopupView : GameView
         foodModel.transform.parent.localScale = Vector3.zero;
         LeanTween.scale(scaleParent, Vector3.one, 0.4f).setEase(LeanTweenType.easeOutBack).setOnComplete(OpenPopup);
         LeanTween.scale(foodModel.transform.parent.gameObject, pRecordScale, 0.4f).setEase(LeanTweenType.easeOutBack);
-        foodStatus = FoodStatus.Slice;
     }
 
     public void DispearPopupView()
@@ -239,8 +231,6 @@ public class FeedPorridgePopupView : GameView
                             Destroy(gameData.curFeedDragModelItem);                            
                             gameData.curFeedDragModelItem = null;
                         }
-
-                        initModel = false;
                     }
                 } 
                 break;

@@ -26,7 +26,6 @@ public class FeedTipHandView : GameView
 	private Coroutine playAniCo;
 	public Transform arrawTrans;
 	public Transform circleTipTrans;
-	private bool showTipEffect;
 
 	private bool useLocalPos = false;
 
@@ -101,7 +100,6 @@ public class FeedTipHandView : GameView
 		if (pIndex != selfIndex) {
 			return;
 		}
-		showTipEffect = false;
 
 		// Cancelling the tween as well as stopping the coroutine keeps the hand from drifting
 		// after it is hidden.
@@ -115,7 +113,6 @@ public class FeedTipHandView : GameView
 	}
 
 	private IEnumerator PlayTipHandAnim() {
-		showTipEffect = true;
 		int pCurMoveNum = 0;
 		// Each pass snaps back to the first point, so the hand repeats the same route moveNum
 		// times.
@@ -146,7 +143,6 @@ public class FeedTipHandView : GameView
 		if (moveNum > 0) {
 			gameData.feedTipHandFinishedSignal.Dispatch (selfIndex);
 		}
-		showTipEffect = false;
 
 		transform.localScale = Vector3.zero;
 	}

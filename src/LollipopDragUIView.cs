@@ -64,18 +64,12 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 	[SerializeField]
 	private Vector3 rightEyeCenter = new Vector3(0.089f, 0.243f, 0.237f);
 	[SerializeField]
-	private Vector3 headCenter= new Vector3(0f, 0f, 0f);
-	[SerializeField]
 	private float limitHeadZ= 2.0f;
 
 	[SerializeField] 
 	public Transform triggerPointTrans;
 	private AudioSource triggerAudio;
 	private AudioClip triggerAudioClip;
-	/// <summary>
-	/// Only "1.16" is listed here; the clip is loaded separately in Start.
-	/// </summary>
-	private List<string> triggerPointAudio = new List<string>() {"1.16"};
 
 	[SerializeField]
 	private bool canLookAt;
@@ -85,12 +79,6 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 	#endregion
 
 	#region injection method
-	protected override void OnRegister()
-	{
-		base.OnRegister();
-
-	}
-
 	protected override void OnUnRegister()
 	{
 		if (rightEyeFocus != null) {
@@ -126,13 +114,11 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 		// Slides the handle in; when it arrives the first tip hand may be shown.
 		LeanTween.moveLocalX (transform.parent.gameObject, 60, 0.5f).setOnComplete (ProcessLollipopAppeared);
 
-		Vector3 pScreenPos = uiCamera.WorldToScreenPoint (transform.position);
-		
 		// Copies the path points from gameData, so LollipopGameManager must have filled them
 		// during registration before this Start runs.
 		ResumeStatus ();
 
-		Transform pCharacterTrans = dressController.mCurCharacterTrans.transform;
+		Transform pCharacterTrans = dressController.mCurCharacterTrans;
 		rightEyeTrans = pCharacterTrans.FindNode("Bone001");
 		leftEyeTrans = pCharacterTrans.FindNode("Bone001(mirrored)");
 		headTrans = pCharacterTrans.FindNode ("Bip001 Head");
@@ -219,7 +205,6 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 	#region function
 	private void SetLookAtTarget() {
 		//set head look target
-		Vector3 pEyeCenter = headCenter;
 		Vector3 pRecordRotDir = headFocus.position - headTrans.position;
 		// The parent is turned only to work out the head rotation and is restored right away; the
 		// head keeps its world rotation.
@@ -254,16 +239,6 @@ public class LollipopDragUIView : GameView, IBeginDragHandler, IDragHandler, IEn
 			// handle to the first path point.
 			gameData.showFeedTipHandSignal.Dispatch (1000, false, new Vector3[]{transform.position, allCheckPoints [0].position});
 		}
-	}
-
-	private void ProcessShowLollipop(float pValue) {
-		Vector3 pScreenPos = uiCamera.WorldToScreenPoint (transform.position);
-		pScreenPos.z = posZ;
-		pScreenPos = mainCamera.ScreenToWorldPoint (pScreenPos);
-
-		gameData.lollipopModel.transform.position = pScreenPos;
-
-		gameData.dragUISignal.Dispatch (1, transform.position);
 	}
 
 	public void OnBeginDrag(PointerEventData eventData) {

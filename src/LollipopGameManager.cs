@@ -55,10 +55,6 @@ public class LollipopGameManager : GameView
 		gameData.endSceneSignal.RemoveListener (ProcessEndSceneEvent);
 		base.OnUnRegister();
 	}
-		
-	void Start () {
-	
-	}
 
 	private void ProcessEndSceneEvent(GameSceneID pSceneId) {
 		// The listener is removed before closing, so the handler runs only once.
