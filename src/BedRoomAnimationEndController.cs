@@ -15,7 +15,7 @@ public class BedRoomAnimationEndController : StateMachineBehaviour {
 		if (stateInfo.normalizedTime >= 1 && stateInfo.IsName(animationName)) {
 			switch (animationName) {	
 				case "bedroom_get_up_1":
-					BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio, BedRoomData.BED_RADIO_SET);
+					BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio, BedRoomData.BED_RADIO_SET);
 					BedRoomData.Instance.bedroomStopSoundLayer.Dispatch(TabTale.SoundLayer.Main);
 					break;
 				case "common_refused_things":
@@ -81,7 +81,7 @@ public class BedRoomAnimationStartController : StateMachineBehaviour {
 				case "bedroom_lay_down_0":
 				case "bedroom_play_teddy_lay_down":
 				case "bedroom_nipple_lay_down":
-					BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Pillow, "common_crawl_down_Pillow");
+					BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Pillow, "common_crawl_down_Pillow");
 					break;
 				case "bedroom_get_up":
 				case "bedroom_get_up_1":
@@ -94,14 +94,14 @@ public class BedRoomAnimationStartController : StateMachineBehaviour {
 						BedRoomData.Instance.bedroomPlaySound.Dispatch ("2.27", TabTale.SoundLayer.Main);
 					}
 					if (BedRoomData.Instance.currentUseToolType == BedRoomToolType.BabyBear) {
-						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Pillow, "bedroom_play_teddy_get_up_Pillow");
+						BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Pillow, "bedroom_play_teddy_get_up_Pillow");
 					} else {
-						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Pillow, BedRoomData.BED_PILLOW_GET_UP);
+						BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Pillow, BedRoomData.BED_PILLOW_GET_UP);
 					}
 					
 					break;
 				case "bedroom_listen_radio_04":
-					BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio, BedRoomData.BED_RADIO_SET);
+					BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio, BedRoomData.BED_RADIO_SET);
 					BedRoomData.Instance.bedroomStopSoundLayer.Dispatch(TabTale.SoundLayer.Main);
 
 					break;

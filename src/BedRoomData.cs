@@ -13,7 +13,7 @@ public class BedRoomData {
 	public Signal<BedRoomToolType, int> bedRoomSelectToolIndex = new Signal<BedRoomToolType, int>();
 	public Signal<BedRoomToolType, bool, int> bedRoomUseTool = new Signal<BedRoomToolType, bool, int>();
 	public Signal<bool> bedRoomToolsEnableDrag = new Signal<bool>();
-	public Signal<BedRoomAnimationAvatar, String> bedRoomPlayAniamtion = new Signal<BedRoomAnimationAvatar, string>();
+	public Signal<BedRoomAnimationAvatar, String> bedRoomPlayAnimation = new Signal<BedRoomAnimationAvatar, string>();
 
 	public Signal bedRoomUseToolFinish = new Signal();
 	public Signal bedRoomBeginPopBook = new Signal();

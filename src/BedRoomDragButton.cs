@@ -122,9 +122,9 @@ public class BedRoomDragButton : CUIBaseButton {
 			BedRoomData.Instance.bedroomShowGuide.Dispatch (false, new Vector2[] { Vector2.zero, Vector2.zero }, false, false);
 			// The guide arrow runs from the button to a point 100 units above the baby, with the
 			// start nudged by (+50, -25).
-			Vector3 guideEnd = ParkData.WordToScenePoint (dressController.mCurCharacterTrans.position);
+			Vector3 guideEnd = ParkData.WorldToScenePoint (dressController.mCurCharacterTrans.position);
 			guideEnd.y += 100;
-			Vector3 guideStart = ParkData.WordToScenePointForUI (GameObject.Find ("Camera_UI").GetComponent<Camera> (), transform.position);
+			Vector3 guideStart = ParkData.WorldToScenePointForUI (GameObject.Find ("Camera_UI").GetComponent<Camera> (), transform.position);
 			guideStart.x += 50;
 			guideStart.y -= 25;
 			BedRoomData.Instance.bedroomShowGuide.Dispatch (true, new Vector2[] { guideStart,guideEnd}, true, true);
@@ -269,12 +269,12 @@ public class BedRoomDragButton : CUIBaseButton {
 						BedRoomData.Instance.currentUseToolType = toolType;
 						if (toolType == BedRoomToolType.BabyBear) {
 							BedRoomData.Instance.bedRoomThrow.Dispatch (toolType);
-							BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_Bear);
-							BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Bear, BedRoomData.BED_THROW_BEAR);
+							BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_Bear);
+							BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Bear, BedRoomData.BED_THROW_BEAR);
 						} else {
 							BedRoomData.Instance.bedRoomThrow.Dispatch (toolType);
-							BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_PACIFIER);
-							BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Pacifier, BedRoomData.BED_THROW_PACIFIER);
+							BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_PACIFIER);
+							BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Pacifier, BedRoomData.BED_THROW_PACIFIER);
 						}
 					}
 					break;
@@ -310,8 +310,8 @@ public class BedRoomDragButton : CUIBaseButton {
 					gameData.EnableMoodAutoReduceSignal.Dispatch (false);
 					BedRoomData.Instance.bedRoomToggleRightPanel.Dispatch (false);
 					if (BedRoomData.Instance.getIsLike () == BedRoomBabyIsLike.Throw) {
-						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_BOOK);
-						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Book, BedRoomData.BED_THROW_BOOK);
+						BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_BOOK);
+						BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Book, BedRoomData.BED_THROW_BOOK);
 						BedRoomData.Instance.bedRoomThrow.Dispatch (toolType);
 						BedRoomData.Instance.currentUseToolType = toolType;
 					} else {
@@ -333,8 +333,8 @@ public class BedRoomDragButton : CUIBaseButton {
 					BedRoomBabyIsLike bottleLike = BedRoomData.Instance.getIsLike ();
 					if (bottleLike == BedRoomBabyIsLike.Throw) {
 						BedRoomData.Instance.inClearScreen = true;
-						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_MILK);
-						BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Bottle, BedRoomData.BED_THROW_MILK);
+						BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_MILK);
+						BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Bottle, BedRoomData.BED_THROW_MILK);
 						BedRoomData.Instance.bedRoomThrow.Dispatch (toolType);
 						BedRoomData.Instance.currentUseToolType = toolType;
 					} else if (bottleLike == BedRoomBabyIsLike.Like) {

@@ -29,8 +29,8 @@ public class BedRoomListenBookLoopController : StateMachineBehaviour {
 		}
 		// This keeps dispatching on every frame until the animator leaves the state.
 		if(hasEnd && (stateInfo.normalizedTime  - lastCount) >= 1){
-			BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.BED_LISTENTOBOOK_End);
-			BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Book, BedRoomData.BED_BOOK_LISTEN_END);
+			BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.BED_LISTENTOBOOK_End);
+			BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Book, BedRoomData.BED_BOOK_LISTEN_END);
 		}
 	}
 

@@ -142,7 +142,7 @@ public class BedRoomRadioTool : GameView, IBedRoomTools
                 playBtn.GetComponent<Image>().sprite = playSp;
                 BedRoomData.Instance.bedroomStopSoundLayer.Dispatch(SoundLayer.Main);
                 BedRoomData.Instance.inPlayRadioMusic = false;
-                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio, "bedroom_radio_standby");
+                BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio, "bedroom_radio_standby");
             }
             else
             {
@@ -150,7 +150,7 @@ public class BedRoomRadioTool : GameView, IBedRoomTools
                 playBtn.GetComponent<Image>().sprite = pauseSp;
                 // Resuming replays the stored station instead of picking a new random one.
                 playRadio(false);
-                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio, BedRoomData.BED_RADIO_PLAY_LOOP);
+                BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio, BedRoomData.BED_RADIO_PLAY_LOOP);
             }
         }
         else if (btn == preBtn)
@@ -194,7 +194,7 @@ public class BedRoomRadioTool : GameView, IBedRoomTools
         // stations keeps the current loop running.
         if (!BedRoomData.Instance.inPlayRadioMusic)
         {
-            BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio, BedRoomData.BED_RADIO_PLAY_LOOP);
+            BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio, BedRoomData.BED_RADIO_PLAY_LOOP);
         }
         BedRoomData.Instance.inPlayRadioMusic = true;
     }

@@ -48,8 +48,8 @@ public class BedRoomReadPopTool : TabTale.Zenmenia.TallenorUIPopupView, IBedRoom
         // prompt flags are then cleared.
         if (BedRoomData.Instance.androidHasKnowSingPrompt)
         {
-            BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.BED_LISTENTOBOOK);
-            BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Book, BedRoomData.BED_BOOK_LISTEN);
+            BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.BED_LISTENTOBOOK);
+            BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Book, BedRoomData.BED_BOOK_LISTEN);
 
         }
 

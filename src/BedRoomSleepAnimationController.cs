@@ -28,10 +28,10 @@ public class BedRoomSleepAnimationController : StateMachineBehaviour {
             switch (BedRoomData.Instance.currentUseToolType)
             {
                 case BedRoomToolType.Radio:
-                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.BED_SLEEP_2);
+                    BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.BED_SLEEP_2);
                     break;
                 default:
-                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.BED_SLEEP_1);
+                    BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.BED_SLEEP_1);
                     break;
             }
         }

@@ -9,7 +9,7 @@ public class BedRoomStandby1AnimationController : StateMachineBehaviour
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
         base.OnStateEnter(animator, stateInfo, layerIndex);
-        BedRoomData.Instance.bedroomResponseMoodValue.AddListener(onGetMoodeValueHandler);
+        BedRoomData.Instance.bedroomResponseMoodValue.AddListener(onGetMoodValueHandler);
         BedRoomData.Instance.bedroomRequestMoodValue.Dispatch();
         // moodValue here still holds the last received value unless the response listener answers
         // synchronously during the request dispatch.
@@ -34,7 +34,7 @@ public class BedRoomStandby1AnimationController : StateMachineBehaviour
             string pose = string.Empty;
             if (moodValue == 0)
             {
-                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_CRY);
+                BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_CRY);
                 // Except in common_standby_1 or clear-screen mode, tools are re-enabled and the
                 // tool use is marked finished.
                 if (isName != "common_standby_1" && !BedRoomData.Instance.inClearScreen)
@@ -49,14 +49,14 @@ public class BedRoomStandby1AnimationController : StateMachineBehaviour
             }
             else if (moodValue > 0 && moodValue < 0.25f)
             {
-                pose = randomPos();
+                pose = randomPose();
                 if (pose == string.Empty)
                 {
-                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SCREAM);
+                    BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SCREAM);
                 }
                 else
                 {
-                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, pose);
+                    BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, pose);
                 }
                 if (isName != "common_standby_1" && !BedRoomData.Instance.inClearScreen)
                 {
@@ -70,14 +70,14 @@ public class BedRoomStandby1AnimationController : StateMachineBehaviour
             }
             else if (moodValue >= 0.25f && moodValue < 0.5f)
             {
-                pose = randomPos();
+                pose = randomPose();
                 if (pose == string.Empty)
                 {
-                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
+                    BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
                 }
                 else
                 {
-                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, pose);
+                    BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, pose);
                 }
                 if (isName != "common_standby_1" && !BedRoomData.Instance.inClearScreen)
                 {
@@ -91,7 +91,7 @@ public class BedRoomStandby1AnimationController : StateMachineBehaviour
             }
             else
             {
-                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
+                BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
             }
         }
 	}
@@ -100,7 +100,7 @@ public class BedRoomStandby1AnimationController : StateMachineBehaviour
     /// Returns empty about half the time; otherwise one of common_pose01_0 to common_pose06_0, as
     /// the int Range excludes 7.
     /// </summary>
-    private string randomPos()
+    private string randomPose()
     {
         string cmd = string.Empty;
         if (UnityEngine.Random.Range(0f, 1f) > 0.5f)
@@ -113,10 +113,10 @@ public class BedRoomStandby1AnimationController : StateMachineBehaviour
     override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
         base.OnStateExit(animator, stateInfo, layerIndex);
-        BedRoomData.Instance.bedroomResponseMoodValue.RemoveListener(onGetMoodeValueHandler);
+        BedRoomData.Instance.bedroomResponseMoodValue.RemoveListener(onGetMoodValueHandler);
 	}
 
-    private void onGetMoodeValueHandler(float fvalue)
+    private void onGetMoodValueHandler(float fvalue)
     {
         moodValue = fvalue;
     }

@@ -112,7 +112,7 @@ public class BedRoomTools : GameView {
 			// Putting the radio away without having listened to it plays the set animation and
 			// stops the main layer music it started.
 			if (currentTools.getToolType () == BedRoomToolType.Radio && type == BedRoomToolType.None &&  (BedRoomData.Instance.inListenToTheRadio ==false)) {
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_RADIO_SET);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_RADIO_SET);
 				soundManager.StopSoundLayer(SoundLayer.Main);
 			}
 			currentTools.hide (onHideCallBack);
@@ -141,12 +141,12 @@ public class BedRoomTools : GameView {
 				radioTool.show ();
 				currentTools = radioTool;
 			}
-			BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_RADIOSET);
-			BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_RADIO_RISING);
+			BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_RADIOSET);
+			BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_RADIO_RISING);
 			break;
 		case BedRoomToolType.Book:
 			BedRoomData.Instance.bedroomPlaySound.Dispatch ("2.28", SoundLayer.Main);
-			BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_READBOOK);
+			BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_READBOOK);
 			// Book and bottle have no drag tool, so use is dispatched at once with success and
 			// index 0.
 			BedRoomData.Instance.bedRoomUseTool.Dispatch (BedRoomToolType.Book, true, 0);
@@ -221,8 +221,8 @@ public class BedRoomTools : GameView {
 				BedRoomData.Instance.currentUseToolType = BedRoomToolType.Pacifier;
 				BedRoomData.Instance.bedRoomToolsEnableDrag.Dispatch (false);
 
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.BED_SUCK_PACIFIER);
-			    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Pacifier , BedRoomData.PACIFIER);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.BED_SUCK_PACIFIER);
+			    BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Pacifier , BedRoomData.PACIFIER);
 
 				BedRoomData.Instance.bedroomPlaySound.Dispatch ("2.91", SoundLayer.Main);
 
@@ -240,7 +240,7 @@ public class BedRoomTools : GameView {
 					BedRoomData.Instance.currentWant = new BedRoomWantSomething (BedRoomToolType.Pacifier, getRandomIndexBut(selectIndex));
 				}
 
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.COMMON_REFUSED_THINGS);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.COMMON_REFUSED_THINGS);
 			}
 			break;
 		case BedRoomToolType.BabyBear:
@@ -250,8 +250,8 @@ public class BedRoomTools : GameView {
 				BedRoomData.Instance.currentUseToolType = BedRoomToolType.BabyBear;
 				BedRoomData.Instance.bedRoomToolsEnableDrag.Dispatch (false);
 
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.BED_PLAYTEDDYBEAR);
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Bear , BedRoomData.BEAR);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.BED_PLAYTEDDYBEAR);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Bear , BedRoomData.BEAR);
 
 				BedRoomData.Instance.bedroomPlaySound.Dispatch ("2.90", SoundLayer.Main);
 
@@ -265,7 +265,7 @@ public class BedRoomTools : GameView {
 					BedRoomData.Instance.currentWant = new BedRoomWantSomething (BedRoomToolType.BabyBear, getRandomIndexBut(selectIndex));
 				}
 
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.COMMON_REFUSED_THINGS);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.COMMON_REFUSED_THINGS);
 			}
 			break;
 		case BedRoomToolType.Radio:
@@ -275,8 +275,8 @@ public class BedRoomTools : GameView {
 				BedRoomData.Instance.currentUseToolType = BedRoomToolType.Radio;
 				BedRoomData.Instance.bedRoomToolsEnableDrag.Dispatch (false);
 
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.BED_LAYDOWN_0);
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_RADIO_PLAY_LOOP);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.BED_LAYDOWN_0);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_RADIO_PLAY_LOOP);
 
 				// Music layer stops so the radio track on the main layer plays alone;
 				// inPlayRadioMusic keeps a second track from starting.
@@ -292,8 +292,8 @@ public class BedRoomTools : GameView {
 					soundManager.PlaySound (new List<string>{"sleep_music_0" + BedRoomData.getRandomRadioPlayIndex()}, SoundLayer.Main, true);
 				}
 				BedRoomData.Instance.inPlayRadioMusic = true;
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_RADIO_PLAY_LOOP);
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.COMMON_REFUSED_RADIO);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_RADIO_PLAY_LOOP);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.COMMON_REFUSED_RADIO);
 			}
 			break;
 		case BedRoomToolType.Book:
@@ -303,7 +303,7 @@ public class BedRoomTools : GameView {
 				BedRoomData.Instance.bedRoomToggleRightPanel.Dispatch(false);
 				BedRoomData.Instance.currentUseToolType = BedRoomToolType.Book;
 				BedRoomData.Instance.bedRoomToolsEnableDrag.Dispatch (false);
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Book , BedRoomData.BOOK);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Book , BedRoomData.BOOK);
 
 				BedRoomData.Instance.moodAddValue = 0.2f;
 			}
@@ -317,8 +317,8 @@ public class BedRoomTools : GameView {
 				BedRoomData.Instance.bedRoomToolsEnableDrag.Dispatch (false);
 				BedRoomData.Instance.moodAddValue = 0.2f;
 
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.BED_FEED_MILK);
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Bottle , BedRoomData.MILK);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.BED_FEED_MILK);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Bottle , BedRoomData.MILK);
 			} else {
 				// A random want (type None) is replaced too, so a refused bottle always turns into
 				// a bottle want with index 1.
@@ -326,7 +326,7 @@ public class BedRoomTools : GameView {
 					BedRoomData.Instance.currentWant = new BedRoomWantSomething (BedRoomToolType.FeedingBottle, 1);
 				}
 
-				BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.COMMON_REFUSED_THINGS);
+				BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body , BedRoomData.COMMON_REFUSED_THINGS);
 			}
 			break;
 		default:
@@ -404,8 +404,8 @@ public class BedRoomTools : GameView {
 			BedRoomData.Instance.bedRoomUseTool.Dispatch (BedRoomToolType.Radio, true,index);
 			break;
 		case BedRoomBabyIsLike.Throw:
-			BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_RADIO);
-			BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_THROW_RADIO);
+			BedRoomData.Instance.bedRoomPlayAnimation.Dispatch (BedRoomAnimationAvatar.Body, BedRoomData.BED_BABY_THROW_RADIO);
+			BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Radio , BedRoomData.BED_THROW_RADIO);
 			break;
 		case BedRoomBabyIsLike.Unlike:
 			BedRoomData.Instance.bedRoomUseTool.Dispatch (BedRoomToolType.Radio, false,index);

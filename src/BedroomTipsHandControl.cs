@@ -55,7 +55,7 @@ public class BedroomTipsHandControl : MonoBehaviour
 		img.sprite = sps [currentIndex];
 	}
 
-	private float testTimes = 0.2f;
+	private float frameInterval = 0.2f;
 
 	void Update(){
 		
@@ -64,7 +64,7 @@ public class BedroomTipsHandControl : MonoBehaviour
 		}
 
 		times += Time.deltaTime;
-		if (times > testTimes) {
+		if (times > frameInterval) {
 			times = 0;
 			currentIndex++;
 			// Without isMove the frames loop; with it, the last frame is held and one tween

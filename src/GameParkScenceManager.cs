@@ -180,16 +180,16 @@ public class GameParkScenceManager : GameSceneManagerBase
         BedRoomData.Instance.currentUseToolType = BedRoomToolType.None;
         ParkData.Instance.currentTool = ParkToolType.None;
         ParkData.Instance.getIceCount = 1;
-        ParkData.Instance.ice1OnFaceDispear = false;
-        ParkData.Instance.ice2OnFaceDispear = false;
-        ParkData.Instance.ice3OnFaceDispear = false;
+        ParkData.Instance.ice1OnFaceDisappear = false;
+        ParkData.Instance.ice2OnFaceDisappear = false;
+        ParkData.Instance.ice3OnFaceDisappear = false;
         ParkData.Instance.iceTruckCanClick = false;
         ParkData.Instance.inClearFace = false;
         ParkData.Instance.getBalloonCount = 0;
         ParkData.Instance.hasShowJumpFill = false;
         ParkData.Instance.jumpInWant = false;
         ParkData.Instance.jumpFillOnceTimes = 0;
-        ParkData.Instance.jumpTotoalFillTimes = 0;
+        ParkData.Instance.jumpTotalFillTimes = 0;
         ParkData.Instance.jumpPumpInPress = false;
         ParkData.Instance.changeMoodValue = 0f;
         ParkData.Instance.carouselCanYun = false;
@@ -218,7 +218,7 @@ public class GameParkScenceManager : GameSceneManagerBase
         switch (pAnimState)
         {
             case "EatLolipop":
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_EAT_LOLLIPOP);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_EAT_LOLLIPOP);
                 break;
         } 
     }
@@ -247,12 +247,12 @@ public class GameParkScenceManager : GameSceneManagerBase
 
     private void onMoodValueBelowHalfSignalHandler()
     {
-        ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
+        ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
     }
 
     private void onStartDragLollipopSignalHandler()
     {
-        ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_STANDBY_2);
+        ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_STANDBY_2);
     }
 
     private void onEndDragLollipopSignalHandler()
@@ -261,19 +261,19 @@ public class GameParkScenceManager : GameSceneManagerBase
         // speaks, and 0.5 or more stands by. A negative value would also fall through to standby.
         if (this.gameData.curMoodValue == 0f)
         {
-            ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_CRY);
+            ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_CRY);
         }
         else if (this.gameData.curMoodValue > 0f && this.gameData.curMoodValue < 0.25f)
         {
-            ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SCREAM);
+            ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SCREAM);
         }
         else if (this.gameData.curMoodValue >= 0.25f && this.gameData.curMoodValue < 0.5f)
         {
-            ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
+            ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
         }
         else
         {
-            ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
+            ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
         }
     }
 
@@ -347,8 +347,8 @@ public class GameParkScenceManager : GameSceneManagerBase
         // The rope point is raised by 0.5 world units before conversion, so the guide target sits
         // above the rope end.
         ballRopePos.y += 0.5f;
-        Vector3 btnPos =  (Vector3)ParkData.WordToScenePoint(ballRopePos);
-        Vector3 pos =  (Vector3)ParkData.WordToScenePointForUI(camera,FindObjectOfType<ParkBallBoonQiQiuControl>().transform.position);
+        Vector3 btnPos =  (Vector3)ParkData.WorldToScenePoint(ballRopePos);
+        Vector3 pos =  (Vector3)ParkData.WorldToScenePointForUI(camera,FindObjectOfType<ParkBallBoonQiQiuControl>().transform.position);
         // The start of the guide hand is offset by 50 UI units on x and y from the control's
         // screen position.
         pos.x += 50;
@@ -360,8 +360,8 @@ public class GameParkScenceManager : GameSceneManagerBase
     {
         Camera camera = GameObject.Find("Camera_UI").GetComponent<Camera>();
         // A fixed world point is used as the target of the jump-fill guide.
-        Vector3 btnPos =  (Vector3)ParkData.WordToScenePoint(new Vector3(-0.639f, 0.131f, 0.52f));
-        Vector3 pos =  (Vector3)ParkData.WordToScenePointForUI(camera,FindObjectOfType<ParkJumpFillBuutonControl>().transform.position);
+        Vector3 btnPos =  (Vector3)ParkData.WorldToScenePoint(new Vector3(-0.639f, 0.131f, 0.52f));
+        Vector3 pos =  (Vector3)ParkData.WorldToScenePointForUI(camera,FindObjectOfType<ParkJumpFillBuutonControl>().transform.position);
         pos.x += 50;
         pos.y += 50;
         ParkData.Instance.parkShowGuide.Dispatch(true, new Vector2[]{pos,btnPos}, true,true);
@@ -476,11 +476,11 @@ public class GameParkScenceManager : GameSceneManagerBase
             this.lastHitHeadTime = 0f;
             if (this.gameData.curMoodValue < 0.5f)
             {
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_TAP_FALL_DOWN_1);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_TAP_FALL_DOWN_1);
             }
             else
             {
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_TAP_FALL_DOWN);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_TAP_FALL_DOWN);
             }
             // After a fall-down the head area stays hidden until showParkHitHeadArea dispatches
             // true again.
@@ -488,11 +488,11 @@ public class GameParkScenceManager : GameSceneManagerBase
         }
         else if (this.gameData.curMoodValue < 0.5f)
         {
-            ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_TAP_HEAD_1);
+            ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_TAP_HEAD_1);
         }
         else
         {
-            ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_TAP_HEAD);
+            ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_TAP_HEAD);
         }
     }
 

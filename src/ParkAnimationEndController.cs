@@ -34,7 +34,7 @@ public class ParkAnimationEndController : StateMachineBehaviour {
 				ParkData.Instance.parkToolsEnableDrag.Dispatch (true);
 				break;
 			case "park_fall_down":
-				ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.IcecreamTruck, ParkData.PARK_ICE_TRUCK_XIAOSHI);
+				ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.IcecreamTruck, ParkData.PARK_ICE_TRUCK_XIAOSHI);
 				ParkData.Instance.parkPlaySound.Dispatch ("8.06");
 				break;
 			case "fill_balloon":
@@ -48,10 +48,10 @@ public class ParkAnimationEndController : StateMachineBehaviour {
 				ParkData.Instance.parkLollipopEnd.Dispatch ();
 				break;
 			case "icecream_truck_chuxian":
-				ParkIceCreamTruckControl objs = (ParkIceCreamTruckControl)GameObject.FindObjectOfType (typeof(ParkIceCreamTruckControl));
+				ParkIceCreamTruckControl truck = (ParkIceCreamTruckControl)GameObject.FindObjectOfType (typeof(ParkIceCreamTruckControl));
 				// Shifts the tap hint 100 canvas units above the truck; both guide points are the
 				// same, so the hint is shown as a tap rather than a drag.
-				Vector3 ve = ParkData.WordToScenePoint (objs.transform.position);
+				Vector3 ve = ParkData.WorldToScenePoint (truck.transform.position);
 				ve.y += 100;
 				ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{ ve, ve }, false, false);
 				// Truck taps are accepted only after the appear animation has finished.
@@ -66,13 +66,13 @@ public class ParkAnimationEndController : StateMachineBehaviour {
 				ParkData.Instance.iceTruckCanClick = true;
 				break;
 			case "jump_pump_enter":
-				ParkJumpFillPressControl fillObjs = (ParkJumpFillPressControl)GameObject.FindObjectOfType (typeof(ParkJumpFillPressControl));
-				Vector3 vector1 = fillObjs.transform.position;
+				ParkJumpFillPressControl pump = (ParkJumpFillPressControl)GameObject.FindObjectOfType (typeof(ParkJumpFillPressControl));
+				Vector3 vector1 = pump.transform.position;
 				// World-unit offset that places the hint over the pump handle; the same offset is
 				// used by the jump controller.
 				vector1.x -= 0.15f;
 				vector1.y += 0.06f;
-				vector1 =ParkData.WordToScenePoint (vector1);
+				vector1 =ParkData.WorldToScenePoint (vector1);
 				ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{ vector1, vector1 },false,false);
 				break;
 			case "park_fly_up":

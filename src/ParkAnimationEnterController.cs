@@ -45,7 +45,7 @@ public class ParkAnimationEnterController : StateMachineBehaviour {
 			case "park_swing_away_swing":
 				// The baby's fly-down state is started as the swing-away state begins, so the two
 				// Animators stay in step.
-				ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BABY_SWING_AWAY_2);
+				ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BABY_SWING_AWAY_2);
 				ParkData.Instance.parkSwingBabyBack.Dispatch ();
 				break;
 			}

@@ -16,8 +16,8 @@ public class ParkAnimationJumpPumpUpdateController : StateMachineBehaviour {
 		ParkData.Instance.jumpPumpInPress = false;
 		//表现宝宝跳起一次（如果这次按了三次则跳起并飞走）
 		if (ParkData.Instance.jumpFillOnceTimes >= 3) {
-			ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_JUMP_BABY_JUMP);
-			ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Inflatable, ParkData.PARK_BOUNCER_JUMP);
+			ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_JUMP_BABY_JUMP);
+			ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Inflatable, ParkData.PARK_BOUNCER_JUMP);
 			ParkData.Instance.jumpInWant = false;
 			ParkData.Instance.hasShowJumpFill = false;
 			ParkData.Instance.jumpFillOnceTimes = 0;

@@ -32,34 +32,34 @@ public class ParkAnimationPlayerJumpUpdateController : StateMachineBehaviour {
 		if (stateInfo.normalizedTime >= need_loop_times && stateInfo.IsName (ParkData.PARK_JUMP_BABY_JUMP)) {
 			// After three want-fill rounds, the next bounce ends the bouncer game instead of
 			// asking for more air.
-			if (ParkData.Instance.jumpTotoalFillTimes >= 3) {
-				ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_JUMP_BABY_FLY);
-				ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Inflatable, ParkData.PARK_BOUNCER_FLY);
+			if (ParkData.Instance.jumpTotalFillTimes >= 3) {
+				ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_JUMP_BABY_FLY);
+				ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Inflatable, ParkData.PARK_BOUNCER_FLY);
 				ParkData.Instance.parkJumpGameOver.Dispatch ();
 				ParkData.Instance.parkPlaySound.Dispatch ("8.10");
 				return;
 			} else {
 				
-				ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_JUMP_BABY_WANT_FILL);
-				ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Inflatable, ParkData.PARK_BOUNCER_WANT);
+				ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_JUMP_BABY_WANT_FILL);
+				ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Inflatable, ParkData.PARK_BOUNCER_WANT);
 				ParkData.Instance.jumpInWant = true;
 				
 				// Incremented only after the want animations are dispatched, so the first round
 				// sees 1 below.
-				ParkData.Instance.jumpTotoalFillTimes++;
+				ParkData.Instance.jumpTotalFillTimes++;
 				//显示小手
 				if (!ParkData.Instance.hasShowJumpFill){
 					// The first round uses the animated hand; later rounds use the generic guide
 					// positioned at the pump.
-					if (ParkData.Instance.jumpTotoalFillTimes == 1) {
+					if (ParkData.Instance.jumpTotalFillTimes == 1) {
 						ParkData.Instance.hasShowJumpFill = true;
 						ParkData.Instance.parkShowJumpHand.Dispatch (true);
 					} else {
-						ParkJumpFillPressControl fillObjs = (ParkJumpFillPressControl)GameObject.FindObjectOfType (typeof(ParkJumpFillPressControl));
-						Vector3 vector1 = fillObjs.transform.position;
+						ParkJumpFillPressControl pump = (ParkJumpFillPressControl)GameObject.FindObjectOfType (typeof(ParkJumpFillPressControl));
+						Vector3 vector1 = pump.transform.position;
 						vector1.x -= 0.15f;
 						vector1.y +=0.06f;
-						vector1 =ParkData.WordToScenePoint (vector1);
+						vector1 =ParkData.WorldToScenePoint (vector1);
 						
 						ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{ vector1, vector1 },false,false);
 					}

@@ -39,7 +39,7 @@ public class ParkAnimationUpdateController : StateMachineBehaviour {
 				}
 				icecream_truck_xiaoshi = true;
 				animator.enabled = false;
-				ParkData.Instance.parkIceBeginDispear.Dispatch ();
+				ParkData.Instance.parkIceBeginDisappear.Dispatch ();
 				//关闭动画，不再是循环动画
 				
 				break;
@@ -64,7 +64,7 @@ public class ParkAnimationUpdateController : StateMachineBehaviour {
 				// arming.
 				if(ParkData.Instance.carouselCanYun){
 					ParkData.Instance.carouselCanYun = false;
-					ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_CAROUSE_8_1);
+					ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_CAROUSEL_8_1);
 				}
 				break;
 			case "balloon_in":
@@ -83,17 +83,17 @@ public class ParkAnimationUpdateController : StateMachineBehaviour {
 		// Depends on the balloon prefab instance and its child being found by exact path; a
 		// renamed object makes Find return null.
 		Vector3 targetPos = GameObject.Find ("ParkBallboon(Clone)/park@balloon_Into_out").transform.position;
-		Camera noviceUI = GameObject.Find ("Camera_UI").GetComponent<Camera> ();
+		Camera uiCamera = GameObject.Find ("Camera_UI").GetComponent<Camera> ();
 		// Half a world unit above the balloon target, used as the guide's drop point.
 		targetPos.y += 0.5f;
-		Vector3 vePos = ParkData.WordToScenePoint (targetPos);
-		Vector3 getBoonPoints = ParkData.WordToScenePointForUI (noviceUI, ((ParkBallBoonQiQiuControl)FindObjectOfType (typeof(ParkBallBoonQiQiuControl))).transform.position);
+		Vector3 vePos = ParkData.WorldToScenePoint (targetPos);
+		Vector3 iconPos = ParkData.WorldToScenePointForUI (uiCamera, ((ParkBallBoonQiQiuControl)FindObjectOfType (typeof(ParkBallBoonQiQiuControl))).transform.position);
 		// Offsets the drag start by 50 canvas units in each direction from the balloon icon.
-		getBoonPoints.x += 50;
-		getBoonPoints.y += 50;
+		iconPos.x += 50;
+		iconPos.y += 50;
 		// The array runs from the icon to the target, giving a drag-path guide with mask and
 		// highlight.
-		ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{ getBoonPoints, vePos },true,true);
+		ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{ iconPos, vePos },true,true);
 	}
 
 	override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)

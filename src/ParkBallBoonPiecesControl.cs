@@ -40,14 +40,14 @@ public	GameObject taraget;
 	void onMoveEnd(){
 		// Reads the scale at the moment the first leg completes, which by then is already half
 		// size.
-		LeanTween.move (this.gameObject, taraget.transform.position, 0.5f).setOnComplete (onMoveFininsh);
+		LeanTween.move (this.gameObject, taraget.transform.position, 0.5f).setOnComplete (onMoveFinish);
 		Vector3 scal = (this.gameObject).transform.localScale;
 		scal *= 0.5f;
 		LeanTween.scale (this.gameObject, scal, 0.5f);
 		ParkData.Instance.parkPlaySound.Dispatch ("8.14");
 	}
 
-	void onMoveFininsh(){
+	void onMoveFinish(){
 		//告诉场景，我送到了，宝宝可以你激动起来了
 		ParkData.Instance.parkDragBallboonPieces.Dispatch ();
 	}

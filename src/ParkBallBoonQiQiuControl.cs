@@ -50,7 +50,7 @@ public class ParkBallBoonQiQiuControl : CUIBaseButton {
 			// Ends the drag at once so the balloon is delivered a single time.
 			stopDrag (false,false);
 
-			ParkData.Instance.parkCreatBall.Dispatch ();
+			ParkData.Instance.parkCreateBall.Dispatch ();
 
 			ParkData.Instance.toggleParkWant.Dispatch (ParkToolType.Balloon, false);
 			ParkData.Instance.parkShowGuide.Dispatch (false, new Vector2[]{ Vector2.one, Vector2.one }, false, false);

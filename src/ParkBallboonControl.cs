@@ -59,8 +59,8 @@ public class ParkBallboonControl : ParkToolBaseControl
 	/// </summary>
 	protected override void OnEnable(){
 		base.OnEnable();
-		ParkData.Instance.parkCreatBall.AddListener(onParkCreatBallHandler);
-		ParkData.Instance.parkBabyGetBalloon.AddListener (onParkBabyGetBalloonhandler);
+		ParkData.Instance.parkCreateBall.AddListener(onParkCreateBallHandler);
+		ParkData.Instance.parkBabyGetBalloon.AddListener (onParkBabyGetBalloonHandler);
 		ParkData.Instance.parkBabyAndBalloonStartFly.AddListener (onParkBabyAndBalloonStartFlyHandler);
 		ParkData.Instance.parkBabyBalloonGameOver.AddListener (onParkBabyBalloonGameOverHandler);
 		ParkData.Instance.parkDragBallboonPieces.AddListener (onParkDragBallboonPiecesHandler);
@@ -70,8 +70,8 @@ public class ParkBallboonControl : ParkToolBaseControl
 
 	protected override void OnDisable(){
 		base.OnDisable();
-		ParkData.Instance.parkCreatBall.RemoveListener (onParkCreatBallHandler);
-		ParkData.Instance.parkBabyGetBalloon.RemoveListener (onParkBabyGetBalloonhandler);
+		ParkData.Instance.parkCreateBall.RemoveListener (onParkCreateBallHandler);
+		ParkData.Instance.parkBabyGetBalloon.RemoveListener (onParkBabyGetBalloonHandler);
 		ParkData.Instance.parkBabyAndBalloonStartFly.RemoveListener (onParkBabyAndBalloonStartFlyHandler);
 		ParkData.Instance.parkBabyBalloonGameOver.RemoveListener (onParkBabyBalloonGameOverHandler);
 		ParkData.Instance.parkDragBallboonPieces.RemoveListener (onParkDragBallboonPiecesHandler);
@@ -82,7 +82,7 @@ public class ParkBallboonControl : ParkToolBaseControl
 	/// <summary>
 	/// 氢气球被膨胀时.
 	/// </summary>
-	void onParkCreatBallHandler(){
+	void onParkCreateBallHandler(){
 		//赋值模型
 		hydrogen.gameObject.SetActive(false);
 		hydrogenAni.enabled=false;
@@ -101,7 +101,7 @@ public class ParkBallboonControl : ParkToolBaseControl
 
 
 	//当宝宝获得气球
-	void onParkBabyGetBalloonhandler(){
+	void onParkBabyGetBalloonHandler(){
 		//判断第几次
 		ParkData.Instance.toggleParkWant.Dispatch (ParkToolType.Balloon,false);
 		// getBalloonCount is raised by the drag control before this signal, so it runs from 1 to 5
@@ -115,7 +115,7 @@ public class ParkBallboonControl : ParkToolBaseControl
 			// balloonColors is read from index 1 upward, since the drag control writes slot
 			// getBalloonCount right after incrementing it; slot 0 is never written there.
 			smrA1.material.SetColor("_Discolor",ParkData.Instance.balloonColors[1]);
-			ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_A01);
+			ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_A01);
 			// setLineMat must run after the colors are set, because it copies these same materials
 			// onto the strings.
 			setLineMat(balloon1,1);
@@ -125,7 +125,7 @@ public class ParkBallboonControl : ParkToolBaseControl
 			balloon2.gameObject.SetActive(true);
 			smrB1.material.SetColor("_Discolor",ParkData.Instance.balloonColors [1]);
 			smrB2.material.SetColor("_Discolor",ParkData.Instance.balloonColors [2]);
-			ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_B01);
+			ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_B01);
 			setLineMat(balloon2,2);
 			break;
 		case 3:
@@ -135,7 +135,7 @@ public class ParkBallboonControl : ParkToolBaseControl
 			smrC1.material.SetColor("_Discolor",ParkData.Instance.balloonColors [1]);
 			smrC2.material.SetColor("_Discolor",ParkData.Instance.balloonColors [2]);
 			smrC3.material.SetColor("_Discolor",ParkData.Instance.balloonColors [3]);
-			ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_C01);
+			ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_C01);
 			setLineMat(balloon3,3);
 			break;
 		case 4:
@@ -147,7 +147,7 @@ public class ParkBallboonControl : ParkToolBaseControl
 			smrD2.material.SetColor("_Discolor",ParkData.Instance.balloonColors [2]);
 			smrD3.material.SetColor("_Discolor",ParkData.Instance.balloonColors [3]);
 			smrD4.material.SetColor("_Discolor",ParkData.Instance.balloonColors [4]);
-			ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_D01);
+			ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_D01);
 			setLineMat(balloon4,4);
 			break;
 		case 5:
@@ -161,7 +161,7 @@ public class ParkBallboonControl : ParkToolBaseControl
 			smrE3.material.SetColor("_Discolor",ParkData.Instance.balloonColors [3]);
 			smrE4.material.SetColor("_Discolor",ParkData.Instance.balloonColors [4]);
 			smrE5.material.SetColor("_Discolor",ParkData.Instance.balloonColors [5]);
-			ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_E01);
+			ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_E01);
 			setLineMat(balloon5,5);
 			break;
 		}
@@ -176,8 +176,8 @@ public class ParkBallboonControl : ParkToolBaseControl
 		balloon5.gameObject.SetActive (false);
 		balloonEnd.gameObject.SetActive (true);
 		ParkData.Instance.parkPlaySound.Dispatch ("2.68");
-		ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_BABY_FLY_UP);
-		ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.BalloonEnd, ParkData.PARK_BALLOON_FLY_UP);
+		ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, ParkData.PARK_BALLOON_BABY_FLY_UP);
+		ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.BalloonEnd, ParkData.PARK_BALLOON_FLY_UP);
 		smr_End1.material.SetColor("_Discolor",ParkData.Instance.balloonColors [1]);
 		smr_End2.material.SetColor("_Discolor",ParkData.Instance.balloonColors [2]);
 		smr_End3.material.SetColor("_Discolor",ParkData.Instance.balloonColors [3]);
@@ -225,7 +225,7 @@ public class ParkBallboonControl : ParkToolBaseControl
 			ParkData.Instance.parkBabyBalloonGameOver.Dispatch ();
 			gameObject.SetActive (false);
 			clearCount = 0;
-			ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
+			ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
 		}
 	}
 
@@ -246,7 +246,7 @@ public class ParkBallboonControl : ParkToolBaseControl
 		ParkBallBoonPiecesControl[] pieces = FindObjectsOfType<ParkBallBoonPiecesControl> ();
 		for (int i = 0, len = pieces.Length; i < len; i++) {
 			if (pieces [i].index == 3) {
-				Vector3 pos= (Vector3)ParkData.WordToScenePoint (pieces [i].transform.position);
+				Vector3 pos= (Vector3)ParkData.WorldToScenePoint (pieces [i].transform.position);
 				// The hand is moved 30 scene units right and 30 down from the piece, so it sits
 				// beside the piece rather than over it.
 				pos.x+=30;
@@ -263,30 +263,30 @@ public class ParkBallboonControl : ParkToolBaseControl
 	/// </summary>
 	void setLineMat(GameObject target,int index){
 		if (index == 1) {
-			ParkBalloonLineControl[] scripts1 = target.GetComponentsInChildren<ParkBalloonLineControl>();
-			scripts1[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrA1.material;
+			ParkBalloonLineControl[] lineControls = target.GetComponentsInChildren<ParkBalloonLineControl>();
+			lineControls[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrA1.material;
 		}else if (index == 2) {
-			ParkBalloonLineControl[] scripts1 = target.GetComponentsInChildren<ParkBalloonLineControl>();
-			scripts1[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrB1.material;
-			scripts1[3].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrB2.material;
+			ParkBalloonLineControl[] lineControls = target.GetComponentsInChildren<ParkBalloonLineControl>();
+			lineControls[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrB1.material;
+			lineControls[3].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrB2.material;
 		}else if (index == 3) {
-			ParkBalloonLineControl[] scripts1 = target.GetComponentsInChildren<ParkBalloonLineControl>();
-			scripts1[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrC1.material;
-			scripts1[3].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrC2.material;
-			scripts1[1].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrC3.material;
+			ParkBalloonLineControl[] lineControls = target.GetComponentsInChildren<ParkBalloonLineControl>();
+			lineControls[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrC1.material;
+			lineControls[3].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrC2.material;
+			lineControls[1].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrC3.material;
 		}else if (index == 4) {
-			ParkBalloonLineControl[] scripts1 = target.GetComponentsInChildren<ParkBalloonLineControl>();
-			scripts1[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrD1.material;
-			scripts1[3].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrD2.material;
-			scripts1[1].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrD3.material;
-			scripts1[2].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrD4.material;
+			ParkBalloonLineControl[] lineControls = target.GetComponentsInChildren<ParkBalloonLineControl>();
+			lineControls[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrD1.material;
+			lineControls[3].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrD2.material;
+			lineControls[1].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrD3.material;
+			lineControls[2].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrD4.material;
 		}else if (index == 5) {
-			ParkBalloonLineControl[] scripts1 = target.GetComponentsInChildren<ParkBalloonLineControl>();
-			scripts1[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE1.material;
-			scripts1[3].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE2.material;
-			scripts1[1].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE3.material;
-			scripts1[2].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE4.material;
-			scripts1[0].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE5.material;
+			ParkBalloonLineControl[] lineControls = target.GetComponentsInChildren<ParkBalloonLineControl>();
+			lineControls[4].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE1.material;
+			lineControls[3].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE2.material;
+			lineControls[1].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE3.material;
+			lineControls[2].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE4.material;
+			lineControls[0].gameObject.GetComponent<SkinnedMeshRenderer>().material=smrE5.material;
 		}
 
 	}

@@ -10,18 +10,18 @@ public class ParkBallboonDragControl : MonoBehaviour
 	/// cc.center and cc.height are saved on enable and restored on disable; enabling twice without
 	/// a disable would overwrite the saved values with the shrunk ones.
 	/// </summary>
-	private Vector3 baseOffset=Vector3.zero;
+	private Vector3 baseCenter=Vector3.zero;
 	private CapsuleCollider cc;
 	public MeshRenderer mr;
 	void OnEnable(){
 		//获取宝宝胶囊类，调整拖动气球的框架
-		GameCharacterController gccc = FindObjectOfType<GameCharacterController>();
-		cc=gccc.gameObject.GetComponent<CapsuleCollider>();
+		GameCharacterController characterController = FindObjectOfType<GameCharacterController>();
+		cc=characterController.gameObject.GetComponent<CapsuleCollider>();
 		//传入气球颜色
 		mr.material.SetColor("_Discolor",ParkData.Instance.currentBalloonColor);
 		//记录旧值
-		baseOffset = cc.center;
-		oldHeigh = cc.height;
+		baseCenter = cc.center;
+		oldHeight = cc.height;
 		// While a balloon is dragged, the baby's collider is shrunk to a 0.2-high capsule near its
 		// feet, so a drop counts only over that small area.
 		cc.center = new Vector3 (0, 0.1f, 0);
@@ -29,11 +29,11 @@ public class ParkBallboonDragControl : MonoBehaviour
 	}
 
 	void OnDisable(){
-		cc.center = baseOffset;
-		cc.height = oldHeigh;
+		cc.center = baseCenter;
+		cc.height = oldHeight;
 	}
 
-	private float oldHeigh;
+	private float oldHeight;
 	void Update(){
 		//拖动结束
 		if (inDrag) {
@@ -72,7 +72,7 @@ public class ParkBallboonDragControl : MonoBehaviour
 							ParkData.Instance.balloonColors [ParkData.Instance.getBalloonCount] = ParkData.Instance.currentBalloonColor;
 							ParkData.Instance.parkBabyGetBalloon.Dispatch ();
 							if (ParkData.Instance.getBalloonCount == 5) {
-								ParkData.Instance.parkPlayAniamtion.Dispatch (ParkAnimationAvatar.BalloonHydrogen, ParkData.PARK_BALLOON_OUT);
+								ParkData.Instance.parkPlayAnimation.Dispatch (ParkAnimationAvatar.BalloonHydrogen, ParkData.PARK_BALLOON_OUT);
 							}
 						}
 

@@ -49,9 +49,9 @@ public class ParkBalloonOnHydrogenControl : MonoBehaviour
 		// balloon, and runs to the baby's position.
 		pos.y = 0.5f;
 		pos.x+=0.1f;
-		Vector3 pos2 =(Vector3)ParkData.WordToScenePoint (pos);
-		GameCharacterController gccc = FindObjectOfType<GameCharacterController>();
-		Vector3 pos3 =(Vector3)ParkData.WordToScenePoint (gccc.transform.position);
+		Vector3 pos2 =(Vector3)ParkData.WorldToScenePoint (pos);
+		GameCharacterController characterController = FindObjectOfType<GameCharacterController>();
+		Vector3 pos3 =(Vector3)ParkData.WorldToScenePoint (characterController.transform.position);
 		ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{(Vector2)pos2,(Vector2)pos3}, true,true);
 	}
 
@@ -71,16 +71,16 @@ public class ParkBalloonOnHydrogenControl : MonoBehaviour
 		// dragOffset is handed to the drag control but Update there does not use offset, so the
 		// balloon snaps to the cursor.
 		Vector3 dragOffset = this.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, worldPosition.z));
-		ParkBallboonControl bc = GetComponentInParent<ParkBallboonControl>();
-		if (bc != null) {
-			bc.dragControl.screenSpaceZ = worldPosition.z;
-			bc.dragControl.offset = dragOffset;
-			bc.dragControl.inDrag = true;
+		ParkBallboonControl balloonControl = GetComponentInParent<ParkBallboonControl>();
+		if (balloonControl != null) {
+			balloonControl.dragControl.screenSpaceZ = worldPosition.z;
+			balloonControl.dragControl.offset = dragOffset;
+			balloonControl.dragControl.inDrag = true;
 			// The drag object is activated after inDrag and the depth are set, so its first Update
 			// already follows the mouse.
-			bc.dragControl.gameObject.SetActive (true);
-			bc.hydrogenCreat.gameObject.SetActive (false);
-			bc.hydrogen.gameObject.SetActive (true);
+			balloonControl.dragControl.gameObject.SetActive (true);
+			balloonControl.hydrogenCreat.gameObject.SetActive (false);
+			balloonControl.hydrogen.gameObject.SetActive (true);
 		}
 	}
 }

@@ -15,7 +15,7 @@ public class ParkCarouselControl : ParkToolBaseControl
 
     private Vector3 parkCarouselCenter;
     private float speed;
-    private bool candrag = true;
+    private bool canDrag = true;
     private bool inGame;
     /// <summary>
     /// Negative, so the carousel always turns one way; each swipe adds one step, e.g. three swipes
@@ -49,7 +49,7 @@ public class ParkCarouselControl : ParkToolBaseControl
     /// </summary>
     private Vector3 oldRotation;
 
-    private Vector3 oldPostion;
+    private Vector3 oldPosition;
 
     #region engine inject
 
@@ -72,7 +72,7 @@ public class ParkCarouselControl : ParkToolBaseControl
         // Pivot is cached once; the spin orbits this fixed point even if centerTrs moves later.
         parkCarouselCenter = centerTrs.position;
         oldRotation = dressController.mCurCharacterTrans.localEulerAngles;
-        oldPostion = dressController.mCurCharacterTrans.localPosition;
+        oldPosition = dressController.mCurCharacterTrans.localPosition;
         inGame = true;
         // Animator is off while the code drives the transforms by hand, otherwise it would
         // overwrite them each frame.
@@ -107,7 +107,7 @@ public class ParkCarouselControl : ParkToolBaseControl
             return;
         }
 
-        if (candrag == false)
+        if (canDrag == false)
         {
             return;
         }
@@ -159,7 +159,7 @@ public class ParkCarouselControl : ParkToolBaseControl
                 ParkData.Instance.parkShowDirNotice.Dispatch(false, 1);
                 // One swipe per lap: drag re-opens in Update once the character passes near a y
                 // angle of 0.
-                candrag = false;
+                canDrag = false;
                 currentCountDelayTime = 0;
                 dragTimes++;
 
@@ -167,7 +167,7 @@ public class ParkCarouselControl : ParkToolBaseControl
                 //play aniamtion or sound
                 if (dragTimes == 1)
                 {
-                    ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_CAROUSE_4_1);
+                    ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_CAROUSEL_4_1);
                     soundManager.PlaySound(new List<string>() { "8.05" }, TabTale.SoundLayer.Main, true);
                 }
                 // Speed grows only by multiplication, so a zero speed would never start; -1 seeds
@@ -198,9 +198,9 @@ public class ParkCarouselControl : ParkToolBaseControl
         // start.
         reset();
         dressController.mCurCharacterTrans.localEulerAngles = oldRotation;
-        dressController.mCurCharacterTrans.localPosition = oldPostion;
-        ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Carousel, ParkData.PARK_CAROUSE_RISING);
-        ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_CAROUSE_8_3);
+        dressController.mCurCharacterTrans.localPosition = oldPosition;
+        ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Carousel, ParkData.PARK_CAROUSEL_RISING);
+        ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_CAROUSEL_8_3);
 
         if (gameEndCallBack != null)
         {
@@ -235,12 +235,12 @@ public class ParkCarouselControl : ParkToolBaseControl
                 return;
             }
             rotationTarget.Rotate(Vector3.left, Time.deltaTime * speed);
-            var y_bigger = dressController.mCurCharacterTrans.rotation.eulerAngles.y;
+            var y_current = dressController.mCurCharacterTrans.rotation.eulerAngles.y;
             // lastTimes stops this from re-enabling drag more than once per swipe.
-            if (candrag == false && lastTimes != dragTimes && Mathf.Abs(y_bigger) <= 10)
+            if (canDrag == false && lastTimes != dragTimes && Mathf.Abs(y_current) <= 10)
             {
                 lastTimes = dragTimes;
-                candrag = true;
+                canDrag = true;
             }
 
             dressController.mCurCharacterTrans.RotateAround(parkCarouselCenter, Vector3.up, Time.deltaTime * speed);
@@ -271,7 +271,7 @@ public class ParkCarouselControl : ParkToolBaseControl
                     ParkData.Instance.toggleParkWant.Dispatch(ParkToolType.Carousel, true);
                     if (speed != 0)
                     {
-                        ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_CAROUSE_4_3);
+                        ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_CAROUSEL_4_3);
                     }
                     if (ParkData.Instance.carouselNoticeTimes < 2)
                     {
@@ -309,7 +309,7 @@ public class ParkCarouselControl : ParkToolBaseControl
         inGame = false;
         ani.enabled = true;
         this.hasFly = false;
-        this.candrag = true;
+        this.canDrag = true;
         this.lastC = false;
         lastHalfC = false;
         targetSpeed = 0;

@@ -38,27 +38,27 @@ public class ParkData {
 	/// The park_ prefixed names play on the baby body; unprefixed names such as carousel01 play on
 	/// the prop's own Animator.
 	/// </summary>
-	public static string PARK_CAROUSE_1 = "park_carousel01";//装入动画
-	public static string PARK_CAROUSE_2 = "park_carousel02";//宝宝愿望动画（旋转）
-	public static string PARK_CAROUSE_2_1 = "park_carousel02_1";//宝宝愿望动画（无旋转）
-	public static string PARK_CAROUSE_3 = "park_carousel03";
-	public static string PARK_CAROUSE_5 = "park_carousel05";
-	public static string PARK_CAROUSE_7 = "park_carousel07";//宝宝升天动画
-	public static string PARK_CAROUSE_8_1 = "park_carousel08_01";
-	public static string PARK_CAROUSE_4_1 = "park_carousel04_01";
-	public static string PARK_CAROUSE_8_3 = "park_carousel08_03";
-	public static string PARK_CAROUSE_4_3 = "park_carousel04_03";
+	public static string PARK_CAROUSEL_1 = "park_carousel01";//装入动画
+	public static string PARK_CAROUSEL_2 = "park_carousel02";//宝宝愿望动画（旋转）
+	public static string PARK_CAROUSEL_2_1 = "park_carousel02_1";//宝宝愿望动画（无旋转）
+	public static string PARK_CAROUSEL_3 = "park_carousel03";
+	public static string PARK_CAROUSEL_5 = "park_carousel05";
+	public static string PARK_CAROUSEL_7 = "park_carousel07";//宝宝升天动画
+	public static string PARK_CAROUSEL_8_1 = "park_carousel08_01";
+	public static string PARK_CAROUSEL_4_1 = "park_carousel04_01";
+	public static string PARK_CAROUSEL_8_3 = "park_carousel08_03";
+	public static string PARK_CAROUSEL_4_3 = "park_carousel04_03";
 
-	public static string PARK_CAROUSE_SET = "carousel01";//旋转木马宝宝装入（平移）
-	public static string PARK_CAROUSE_RISING = "carousel07";
+	public static string PARK_CAROUSEL_SET = "carousel01";//旋转木马宝宝装入（平移）
+	public static string PARK_CAROUSEL_RISING = "carousel07";
 
 	public static string  PARK_SWING_2 = "park_swing_02";//宝宝荡秋千动画（坐上）
 	public static string PARK_SWING_3 = "park_swing_03";//宝宝荡秋千动画
 	public static string PARK_WANT_SWING = "park_want_swing";//宝宝荡秋千动画
 	public static string PARK_BABY_SWING_AWAY_1 = "park_swing_away_01";//离开秋千宝宝踢动画（从上离开）
 	public static string PARK_BABY_SWING_AWAY_2 = "park_swing_away_02";//离开秋千宝宝踢动画（从上飞下来）
-	public static string PARK_BABAY_SWING_IDEL = "park_want_swing_02";
-	public static string PARK_BABAY_SWING_IDEL_2_1 = "park_want_swing_02_1";
+	public static string PARK_BABY_SWING_IDLE = "park_want_swing_02";
+	public static string PARK_BABY_SWING_IDLE_2_1 = "park_want_swing_02_1";
 
 	/// <summary>
 	/// Swing-side state names mirror the baby's swing states so both Animators can be driven
@@ -154,7 +154,7 @@ public class ParkData {
 
 	private static ParkData _this;
 	//进入公园后是否是第一次
-	public bool firsetEnterPark;
+	public bool firstEnterPark;
 
 	//气球在高达上面是否允许拖动
 	public bool ballboonCanGetup;
@@ -197,9 +197,9 @@ public class ParkData {
 
 
 	//摧毁冰棍只摧毁后两个，脸上第一个冰棍消失了
-	public bool  ice1OnFaceDispear = false;
-	public bool ice2OnFaceDispear = false;
-	public bool ice3OnFaceDispear = false;
+	public bool  ice1OnFaceDisappear = false;
+	public bool ice2OnFaceDisappear = false;
+	public bool ice3OnFaceDisappear = false;
 	//冰糕车点击表现--》出现冰激凌--》消失
 	public bool iceTruckCanClick = false;
 	
@@ -219,7 +219,7 @@ public class ParkData {
 	/// Counts the want-fill rounds across the whole bouncer game; the jump controller ends the game
 	/// once it reaches 3.
 	/// </summary>
-	public int  jumpTotoalFillTimes;
+	public int  jumpTotalFillTimes;
 
 	//宝宝是否在按打气筒
 	public bool jumpPumpInPress;
@@ -240,7 +240,7 @@ public class ParkData {
 	/// Example: reference 1280x720, screen 2560x1440, match 0.5 gives a ratio of 2, so screen point
 	/// (1000,600) becomes (500,300).
 	/// </summary>
-	public static Vector2 WordToScenePoint(Vector3 wordPosition){
+	public static Vector2 WorldToScenePoint(Vector3 worldPosition){
 
 		// Looks the canvas up by path on every call; it throws if Camera_UI/Canvas_UI is absent or
 		// inactive.
@@ -250,7 +250,7 @@ public class ParkData {
 		// Blends the width and height scale factors linearly by matchWidthOrHeight, where 0 means
 		// width only and 1 means height only.
 		float scaleRatio = ((Screen.width / canvasScaler.referenceResolution.x) * (1-canvasScaler.matchWidthOrHeight)) + ((Screen.height / canvasScaler.referenceResolution.y) * canvasScaler.matchWidthOrHeight);
-		Vector2 ve = RectTransformUtility.WorldToScreenPoint(Camera.main, wordPosition);
+		Vector2 ve = RectTransformUtility.WorldToScreenPoint(Camera.main, worldPosition);
 		return new Vector2(ve.x / scaleRatio,  ve.y / scaleRatio);
 
 	}
@@ -258,13 +258,13 @@ public class ParkData {
 	/// <summary>
 	/// Same conversion, but projects through the given UI camera instead of Camera.main.
 	/// </summary>
-	public static Vector2 WordToScenePointForUI(Camera uiCamera,Vector3 wordPosition){
+	public static Vector2 WorldToScenePointForUI(Camera uiCamera,Vector3 worldPosition){
 		
 		CanvasScaler canvasScaler = GameObject.Find ("Camera_UI/Canvas_UI").gameObject.GetComponent<CanvasScaler> ();
 		float referenceResolutionX = canvasScaler.referenceResolution.x;
 		float referenceResolutionY = canvasScaler.referenceResolution.y;
 		float scaleRatio = ((Screen.width / canvasScaler.referenceResolution.x) * (1-canvasScaler.matchWidthOrHeight)) + ((Screen.height / canvasScaler.referenceResolution.y) * canvasScaler.matchWidthOrHeight);
-		Vector2 ve = RectTransformUtility.WorldToScreenPoint(uiCamera, wordPosition);
+		Vector2 ve = RectTransformUtility.WorldToScreenPoint(uiCamera, worldPosition);
 		return new Vector2(ve.x / scaleRatio, ve.y / scaleRatio);
 		
 	}
@@ -274,7 +274,7 @@ public class ParkData {
 	public Signal<ParkToolType> parkUseTool = new Signal<ParkToolType>();
 
 	//播放宝宝动画
-	public Signal<ParkAnimationAvatar,string> parkPlayAniamtion = new Signal<ParkAnimationAvatar,string> ();
+	public Signal<ParkAnimationAvatar,string> parkPlayAnimation = new Signal<ParkAnimationAvatar,string> ();
 
 	//使用道具，条件达成，可以进行使用工具
 
@@ -293,7 +293,7 @@ public class ParkData {
 	public Signal parkAddIce = new Signal();
 
 	//通知冰激凌开始消失
-	public Signal parkIceBeginDispear = new Signal();
+	public Signal parkIceBeginDisappear = new Signal();
 
 	//显示手
 	public Signal<bool> parkShowIcecreamHand = new Signal<bool>();
@@ -301,7 +301,7 @@ public class ParkData {
 	public Signal<bool> parkShowJumpHand = new Signal<bool>();
 
 	//产生气球
-	public Signal parkCreatBall = new Signal();
+	public Signal parkCreateBall = new Signal();
 
 	//气球可以拖拽
 	public Signal parkBallCanDrag = new Signal();

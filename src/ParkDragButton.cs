@@ -74,19 +74,19 @@ public class ParkDragButton : CUIBaseButton
     {
         base.Start();
         // Shows the drag guide once, on the first unlocked visit, from the swing button.
-        if (toolType == ParkToolType.Swing && ParkData.Instance.firsetEnterPark == false && !mainController.GetSceneIsLocked(GameSceneID.Park))
+        if (toolType == ParkToolType.Swing && ParkData.Instance.firstEnterPark == false && !mainController.GetSceneIsLocked(GameSceneID.Park))
         {
             // 推手势和吧唧
             var camera = GameObject.Find("Camera_UI").GetComponent<Camera>();
-            var transform1 = (Vector3)ParkData.WordToScenePoint(dressController.mCurCharacterTrans.position);
-            transform1.y = transform1.y + 100;
+            var characterPoint = (Vector3)ParkData.WorldToScenePoint(dressController.mCurCharacterTrans.position);
+            characterPoint.y = characterPoint.y + 100;
 
-            var transform2 = (Vector3)ParkData.WordToScenePointForUI(camera, transform.position);
-            transform2.x = transform2.x + 50;
-            transform2.y = transform2.y - 25;
+            var buttonPoint = (Vector3)ParkData.WorldToScenePointForUI(camera, transform.position);
+            buttonPoint.x = buttonPoint.x + 50;
+            buttonPoint.y = buttonPoint.y - 25;
 
-            ParkData.Instance.parkShowGuide.Dispatch(true, new Vector2[]{ transform2,transform1 }, true, true);
-            ParkData.Instance.firsetEnterPark = true;
+            ParkData.Instance.parkShowGuide.Dispatch(true, new Vector2[]{ buttonPoint,characterPoint }, true, true);
+            ParkData.Instance.firstEnterPark = true;
         }
 
 
@@ -259,15 +259,15 @@ public class ParkDragButton : CUIBaseButton
 
             // 推手势和吧唧
             var camera = GameObject.Find("Camera_UI").GetComponent<Camera>();
-            var transform1 = (Vector3)ParkData.WordToScenePoint(dressController.mCurCharacterTrans.position);
-            transform1.y = transform1.y + 100;
+            var characterPoint = (Vector3)ParkData.WorldToScenePoint(dressController.mCurCharacterTrans.position);
+            characterPoint.y = characterPoint.y + 100;
 
-            var transform2 = (Vector3)ParkData.WordToScenePointForUI(camera, transform.position);
-            transform2.x = transform2.x + 50;
-            transform2.y = transform2.y - 25;
+            var buttonPoint = (Vector3)ParkData.WorldToScenePointForUI(camera, transform.position);
+            buttonPoint.x = buttonPoint.x + 50;
+            buttonPoint.y = buttonPoint.y - 25;
 
-            ParkData.Instance.parkShowGuide.Dispatch(true, new Vector2[] { transform2, transform1 }, true, true);
-            ParkData.Instance.firsetEnterPark = true;
+            ParkData.Instance.parkShowGuide.Dispatch(true, new Vector2[] { buttonPoint, characterPoint }, true, true);
+            ParkData.Instance.firstEnterPark = true;
         }
     }
 

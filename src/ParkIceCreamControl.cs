@@ -48,7 +48,7 @@ public class ParkIceCreamControl : ParkToolBaseControl
     private List<Material> faceBallMasList = new List<Material>();
 
     private Vector3 oldRotation;
-    private Vector3 oldPostion;
+    private Vector3 oldPosition;
     /// <summary>
     /// Keeps one colour per scoop so the fallen copies can match the scoops that were stacked.
     /// </summary>
@@ -81,7 +81,7 @@ public class ParkIceCreamControl : ParkToolBaseControl
         base.OnEnable();
 
         ParkData.Instance.parkAddIce.AddListener(onParkAddIceHandler);
-        ParkData.Instance.parkIceBeginDispear.AddListener(onParkIceBeginDispear);
+        ParkData.Instance.parkIceBeginDisappear.AddListener(onParkIceBeginDisappear);
         ParkData.Instance.parkShowIcecreamHand.AddListener(onParkShowIcecreamHandHandler);
     }
 
@@ -90,7 +90,7 @@ public class ParkIceCreamControl : ParkToolBaseControl
         base.OnDisable();
 
 		ParkData.Instance.parkAddIce.RemoveListener(onParkAddIceHandler);
-        ParkData.Instance.parkIceBeginDispear.RemoveListener(onParkIceBeginDispear);
+        ParkData.Instance.parkIceBeginDisappear.RemoveListener(onParkIceBeginDisappear);
         ParkData.Instance.parkShowIcecreamHand.RemoveListener(onParkShowIcecreamHandHandler);
     }
     
@@ -111,51 +111,51 @@ public class ParkIceCreamControl : ParkToolBaseControl
                 colorList[0] = randomColor();
                 ballMasList[0].SetColor("_Discolor", colorList[0]);
 
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_CATCH_02);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_CATCH_02);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_CATCH_02);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_CATCH_02);
 
                 break;
             case 2:
                 colorList[1] = randomColor();
                 ballMasList[1].SetColor("_Discolor", colorList[1]);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_CATCH_03);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_CATCH_03);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_CATCH_03);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_CATCH_03);
                 if (!ice2.gameObject.activeSelf)
                 {
                     ice2.gameObject.SetActive(true);
                 }
 
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream2, ParkData.PARK_ICE_02_CATCH_03);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream2, ParkData.PARK_ICE_02_CATCH_03);
 
                 break;
             case 3:
                 colorList[2] = randomColor();
                 ballMasList[2].SetColor("_Discolor", colorList[2]);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_CATCH_04);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_CATCH_04);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream2, ParkData.PARK_ICE_02_CATCH_04);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_CATCH_04);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_CATCH_04);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream2, ParkData.PARK_ICE_02_CATCH_04);
 
                 if (!ice3.gameObject.activeSelf)
                 {
                     ice3.gameObject.SetActive(true);
                 }
 
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream3, ParkData.PARK_ICE_03_CATCH_04);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream3, ParkData.PARK_ICE_03_CATCH_04);
 
                 break;
             case 4:
                 colorList[3] = randomColor();
                 ballMasList[3].SetColor("_Discolor", colorList[3]);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_CATCH_05);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_CATCH_05);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream2, ParkData.PARK_ICE_02_CATCH_05);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream3, ParkData.PARK_ICE_03_CATCH_05);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_CATCH_05);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_CATCH_05);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream2, ParkData.PARK_ICE_02_CATCH_05);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream3, ParkData.PARK_ICE_03_CATCH_05);
                 if (!ice4.gameObject.activeSelf)
                 {
                     ice4.gameObject.SetActive(true);
                 }
 
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream4, ParkData.PARK_ICE_04_CATCH_05);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream4, ParkData.PARK_ICE_04_CATCH_05);
 
                 break;
             // The fifth tap reuses the five stored colours on the fallen scoops. The face copies
@@ -171,17 +171,17 @@ public class ParkIceCreamControl : ParkToolBaseControl
                 faceBallMasList[0].SetColor("_Discolor", colorList[4]);
                 faceBallMasList[1].SetColor("_Discolor", colorList[1]);
                 faceBallMasList[2].SetColor("_Discolor", colorList[2]);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_FALL_DOWN);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_FALL_DOWN);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream2, ParkData.PARK_ICE_02_FALL_DOWN);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream3, ParkData.PARK_ICE_03_FALL_DOWN);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream4, ParkData.PARK_ICE_04_FALL_DOWN);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_ICE_BABY_FALL_DOWN);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream1, ParkData.PARK_ICE_01_FALL_DOWN);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream2, ParkData.PARK_ICE_02_FALL_DOWN);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream3, ParkData.PARK_ICE_03_FALL_DOWN);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream4, ParkData.PARK_ICE_04_FALL_DOWN);
                 if (!ice5.gameObject.activeSelf)
                 {
                     ice5.gameObject.SetActive(true);
                 }
 
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Icecream5, ParkData.PARK_ICE_05_FALL_DOWN);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Icecream5, ParkData.PARK_ICE_05_FALL_DOWN);
                 iceFallFace1.gameObject.SetActive(true);
                 iceFallFace2.gameObject.SetActive(true);
                 iceFallFace3.gameObject.SetActive(true);
@@ -206,26 +206,26 @@ public class ParkIceCreamControl : ParkToolBaseControl
     /// Slides all leftover scoops to the same point over 0.5 s. Only the last tween has a
     /// completion callback, because all of them share the same length and finish together.
     /// </summary>
-    private void onParkIceBeginDispear()
+    private void onParkIceBeginDisappear()
     {
-        float dis = 0.5f;
+        float duration = 0.5f;
         var v3 = new Vector3(0f, -0.1f, 0f);
         //掉落
         //地上的
-        LeanTween.move(iceFall1, v3, dis);
-        LeanTween.move(iceFall2, v3, dis);
-        LeanTween.move(iceFall3, v3, dis);
-        LeanTween.move(iceFall4, v3, dis);
-        LeanTween.move(iceFall5, v3, dis);
+        LeanTween.move(iceFall1, v3, duration);
+        LeanTween.move(iceFall2, v3, duration);
+        LeanTween.move(iceFall3, v3, duration);
+        LeanTween.move(iceFall4, v3, duration);
+        LeanTween.move(iceFall5, v3, duration);
 
         //脸上的
-        LeanTween.move(ice2, v3, dis);
-        LeanTween.move(ice3, v3, dis);
-        LeanTween.move(ice4, v3, dis);
-        LeanTween.move(ice5, v3, dis);
+        LeanTween.move(ice2, v3, duration);
+        LeanTween.move(ice3, v3, duration);
+        LeanTween.move(ice4, v3, duration);
+        LeanTween.move(ice5, v3, duration);
 
         //车上的最后一个
-        LeanTween.move(ice1.transform.parent.gameObject, v3, dis).setOnComplete(groundIceDispearEnd);
+        LeanTween.move(ice1.transform.parent.gameObject, v3, duration).setOnComplete(groundIceDisappearEnd);
     }
 
     /// <summary>
@@ -267,7 +267,7 @@ public class ParkIceCreamControl : ParkToolBaseControl
         iceFall3.transform.localPosition = v3;
         iceFall4.transform.localPosition = v3;
         iceFall5.transform.localPosition = v3;
-        // The truck scoop is moved by its parent in onParkIceBeginDispear, so the parent is the
+        // The truck scoop is moved by its parent in onParkIceBeginDisappear, so the parent is the
         // transform that has to be put back.
         ice1.transform.parent.localPosition = v3;
 
@@ -278,9 +278,9 @@ public class ParkIceCreamControl : ParkToolBaseControl
 
 
         ParkData.Instance.getIceCount = 1;
-        ParkData.Instance.ice1OnFaceDispear = false;
-        ParkData.Instance.ice2OnFaceDispear = false;
-        ParkData.Instance.ice3OnFaceDispear = false;
+        ParkData.Instance.ice1OnFaceDisappear = false;
+        ParkData.Instance.ice2OnFaceDisappear = false;
+        ParkData.Instance.ice3OnFaceDisappear = false;
         ParkData.Instance.iceTruckCanClick = false;
 
         // The object is switched off before the callback runs, so OnDisable has already removed
@@ -292,7 +292,7 @@ public class ParkIceCreamControl : ParkToolBaseControl
         }
     }
 
-    private void groundIceDispearEnd()
+    private void groundIceDisappearEnd()
     {
         ParkData.Instance.parkShowIcecreamHand.Dispatch(true);
     }

@@ -19,7 +19,7 @@ public class ParkIceCreamTruckControl : MonoBehaviour
             if (hit.transform.name == truckName)
             {
                 //播放唱歌动画
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.IcecreamTruck, ParkData.PARK_ICE_TRUCK_DIANJI);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.IcecreamTruck, ParkData.PARK_ICE_TRUCK_DIANJI);
                 ParkData.Instance.parkAddIce.Dispatch();
                 ParkData.Instance.parkShowGuide.Dispatch(false, new[] {Vector2.zero, Vector2.zero}, false, false);
                 ParkData.Instance.parkPlaySound.Dispatch("8.07");

@@ -23,13 +23,13 @@ public class ParkIceOnFaceControl : MonoBehaviour
         if (baseC.a <= 0){
             switch(index){
                 case 1:
-                    ParkData.Instance.ice1OnFaceDispear = true;
+                    ParkData.Instance.ice1OnFaceDisappear = true;
                     break;
                 case 2:
-                    ParkData.Instance.ice2OnFaceDispear = true;
+                    ParkData.Instance.ice2OnFaceDisappear = true;
                     break;
                 case 3:
-                    ParkData.Instance.ice3OnFaceDispear = true;
+                    ParkData.Instance.ice3OnFaceDisappear = true;
                     break;
             }
         }

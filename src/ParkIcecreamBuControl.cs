@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class ParkIcecreamBuControl : CUIBaseButton
 {
 
-    private ParkIceOnFaceControl[] pfcs;
+    private ParkIceOnFaceControl[] faceScoops;
 
     public Image img;
 
@@ -26,7 +26,7 @@ public class ParkIcecreamBuControl : CUIBaseButton
         base.OnBeginDrag(eventData);
         // Looks up the face scoops once for each drag, so the list only holds scoops that are
         // active when the drag begins.
-        pfcs = FindObjectsOfType<ParkIceOnFaceControl>();
+        faceScoops = FindObjectsOfType<ParkIceOnFaceControl>();
         img.sprite = changeSp;
         img.SetNativeSize();
         ParkData.Instance.parkShowIcecreamHand.Dispatch(false);
@@ -40,12 +40,12 @@ public class ParkIcecreamBuControl : CUIBaseButton
 
         // This is checked on every drag event. Once all three face scoops are cleared, the drag
         // stops and the success effects play.
-        if (ParkData.Instance.ice1OnFaceDispear && ParkData.Instance.ice2OnFaceDispear && ParkData.Instance.ice3OnFaceDispear)
+        if (ParkData.Instance.ice1OnFaceDisappear && ParkData.Instance.ice2OnFaceDisappear && ParkData.Instance.ice3OnFaceDisappear)
         {
             ParkData.Instance.hasClearFace = true;
             stopDrag(true);
             ParkData.Instance.inClearFace = false;
-            ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_HAPPY);
+            ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_HAPPY);
 
             if (finishedParticle != null)
             {
@@ -59,25 +59,25 @@ public class ParkIcecreamBuControl : CUIBaseButton
                 Destroy(newp, 10f);
             }
         }
-        if (pfcs == null)
+        if (faceScoops == null)
         {
             return;
         }
 
-        var len = pfcs.Length;
+        var len = faceScoops.Length;
 
         var ray = Camera.main.ScreenPointToRay(eventData.position);
         for (var i = 0; i < len; i++)
         {
             RaycastHit hit;
-            if (pfcs[i].bc.Raycast(ray, out hit, Mathf.Infinity))
+            if (faceScoops[i].bc.Raycast(ray, out hit, Mathf.Infinity))
             {
                 // Checking isPlaying stops the wipe sound from starting over on every drag frame.
                 if (aso != null && !aso.isPlaying)
                 {
                     aso.Play();
                 }
-                pfcs[i].changeAlpha();
+                faceScoops[i].changeAlpha();
             }
 
         }

@@ -28,7 +28,7 @@ public class ParkJumpControl : ParkToolBaseControl
     private Vector3 charBasePos;
 
     private Vector3 oldRotation;
-    private Vector3 oldPostion;
+    private Vector3 oldPosition;
     private int clearCount;
 
 
@@ -49,7 +49,7 @@ public class ParkJumpControl : ParkToolBaseControl
         base.gameStart();
 
         oldRotation = dressController.mCurCharacterTrans.localEulerAngles;
-        oldPostion = dressController.mCurCharacterTrans.localPosition;
+        oldPosition = dressController.mCurCharacterTrans.localPosition;
         shadow.localScale = Vector3.zero;
         LeanTween.scale(shadow.gameObject, new Vector3(0.1f, 0.1f, 0.1f), 1.4f);
     }
@@ -79,18 +79,18 @@ public class ParkJumpControl : ParkToolBaseControl
 
     private void onParkJumpBedBiggerHandler()
     {
-        float dis = 0.05f;
-        var newV3 = bed.transform.localScale;
-        newV3.x += dis;
-        newV3.y += dis;
-        newV3.z += dis;
+        float scaleStep = 0.05f;
+        var bedScale = bed.transform.localScale;
+        bedScale.x += scaleStep;
+        bedScale.y += scaleStep;
+        bedScale.z += scaleStep;
 
-        LeanTween.scale(bed, newV3, 1f).setOnComplete(onBiggerEndHandler);
-        var newMVec3 = dressController.mCurCharacterTrans.position;
+        LeanTween.scale(bed, bedScale, 1f).setOnComplete(onBiggerEndHandler);
+        var characterPos = dressController.mCurCharacterTrans.position;
         // The height follows the bed scale plus 0.02 for each total fill so far. For example, with
         // a base y of 1, scale 1.1 and 2 earlier fills, y is 1.1 + 0.06 = 1.16.
-        newMVec3.y = charBasePos.y * newV3.y + 0.02f * (ParkData.Instance.jumpTotoalFillTimes + 1);
-        LeanTween.move(dressController.mCurCharacterTrans.gameObject, newMVec3, 1f);
+        characterPos.y = charBasePos.y * bedScale.y + 0.02f * (ParkData.Instance.jumpTotalFillTimes + 1);
+        LeanTween.move(dressController.mCurCharacterTrans.gameObject, characterPos, 1f);
     }
 
     private void onBiggerEndHandler()
@@ -100,8 +100,8 @@ public class ParkJumpControl : ParkToolBaseControl
 
     private void onParkJumpGameOverHandler()
     {
-        LeanTween.moveLocal(dressController.mCurCharacterTrans.gameObject, oldPostion, 0.1f);
-        ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.InflatableFill, ParkData.PARK_JUMP_PUMP_EXIT);
+        LeanTween.moveLocal(dressController.mCurCharacterTrans.gameObject, oldPosition, 0.1f);
+        ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.InflatableFill, ParkData.PARK_JUMP_PUMP_EXIT);
 
         explosive.gameObject.SetActive(true);
         if (!piecesAni.enabled)
@@ -138,7 +138,7 @@ public class ParkJumpControl : ParkToolBaseControl
             // does not cover it.
             if (controls[i].index == 3)
             {
-                var newV2 = ParkData.WordToScenePoint(controls[i].transform.position);
+                var newV2 = ParkData.WorldToScenePoint(controls[i].transform.position);
                 newV2.x += 30f;
                 newV2.y -= 30f;
                 ParkData.Instance.parkShowGuide.Dispatch(true, new[] {newV2, newV2}, false, false);
@@ -181,7 +181,7 @@ public class ParkJumpControl : ParkToolBaseControl
         ParkData.Instance.hasShowJumpFill = false;
         ParkData.Instance.jumpInWant = false;
         ParkData.Instance.jumpFillOnceTimes = 0;
-        ParkData.Instance.jumpTotoalFillTimes = 0;
+        ParkData.Instance.jumpTotalFillTimes = 0;
         ParkData.Instance.jumpPumpInPress = false;
         ParkData.Instance.hasGiveFill = false;
     }

@@ -32,7 +32,7 @@ public class ParkJumpFillBuutonControl : CUIBaseButton
 			// Setting this before the drag stops tells OnEndDrag not to show the hand hint again.
 			ParkData.Instance.hasGiveFill = true;
 			stopDrag(false);
-            ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.InflatableFill, ParkData.PARK_JUMP_PUMP_ENTER);
+            ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.InflatableFill, ParkData.PARK_JUMP_PUMP_ENTER);
             ParkData.Instance.parkShowJumpHand.Dispatch(false);
             ParkData.Instance.parkShowGuide.Dispatch(false, new[] {Vector2.one, Vector2.one}, false, false);
 		}

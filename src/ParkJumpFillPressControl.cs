@@ -25,7 +25,7 @@ public class ParkJumpFillPressControl : MonoBehaviour
             ParkData.Instance.jumpFillOnceTimes++;
             ParkData.Instance.jumpInWant = true;
             ParkData.Instance.parkJumpBedBigger.Dispatch();
-            ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.InflatableFill, ParkData.PARK_JUMP_PUMP_PRESS);
+            ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.InflatableFill, ParkData.PARK_JUMP_PUMP_PRESS);
             ParkData.Instance.toggleParkWant.Dispatch(ParkToolType.Inflatable, false);
         }
 

@@ -39,7 +39,7 @@ public class ParkJumpPiecesControl : MonoBehaviour
 
     private void onMoveEnd()
     {
-        LeanTween.move(gameObject, taraget.transform.position, 0.5f).setOnComplete(onMoveFininsh);
+        LeanTween.move(gameObject, taraget.transform.position, 0.5f).setOnComplete(onMoveFinish);
 
         var scal = gameObject.transform.localScale;
         scal *= 0.5f;
@@ -47,7 +47,7 @@ public class ParkJumpPiecesControl : MonoBehaviour
         ParkData.Instance.parkPlaySound.Dispatch("8.14");
     }
 
-    private void onMoveFininsh()
+    private void onMoveFinish()
     {
         ParkData.Instance.parkDragJumpPieces.Dispatch();
     }

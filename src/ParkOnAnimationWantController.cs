@@ -43,7 +43,7 @@ public class ParkOnAnimationWantController : StateMachineBehaviour
             else if (type == ParkToolType.Icecream)
             {
                 var c = FindObjectOfType<ParkIceCreamTruckControl>();
-                var v2 = ParkData.WordToScenePoint(c.transform.position);
+                var v2 = ParkData.WorldToScenePoint(c.transform.position);
                 // Puts the guide 100 points above the truck's screen position.
                 v2.y += 100;
                 ParkData.Instance.parkShowGuide.Dispatch(true, new[]{v2, v2},false,false);

@@ -19,7 +19,7 @@ public class ParkStandby1AnimationController : StateMachineBehaviour
     {
         base.OnStateEnter(animator, stateInfo, layerIndex);
 
-        ParkData.Instance.parkResponseMoodValue.AddListener(onGetMoodeValueHandler);
+        ParkData.Instance.parkResponseMoodValue.AddListener(onGetMoodValueHandler);
         ParkData.Instance.parkRequestMoodValue.Dispatch();
 
         // This reads the mood cached before the listener was added; it reflects the new request
@@ -48,7 +48,7 @@ public class ParkStandby1AnimationController : StateMachineBehaviour
             // poses, and anything else, including negative values, plays the standby animation.
             if (moodValue == 0)
             {
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_CRY);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.COMMON_CRY);
 
                 // The drag re-enable is skipped when this behaviour sits on the "common_standby_1"
                 // state.
@@ -59,14 +59,14 @@ public class ParkStandby1AnimationController : StateMachineBehaviour
             }
             else if ((moodValue > 0f) && (moodValue < 0.25f))
             {
-                results = randomPos();
+                results = randomPose();
                 if (results == string.Empty)
                 {
-                    ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SCREAM);
+                    ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SCREAM);
                 }
                 else
                 {
-                    ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, results);
+                    ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, results);
                 }
 
                 if (isName != "common_standby_1")
@@ -76,14 +76,14 @@ public class ParkStandby1AnimationController : StateMachineBehaviour
             }
             else if ((moodValue >= 0.25f) && (moodValue < 0.5f))
             {
-                results = randomPos();
+                results = randomPose();
                 if (results == string.Empty)
                 {
-                    ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
+                    ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
                 }
                 else
                 {
-                    ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, results);
+                    ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, results);
                 }
 
                 if (isName != "common_standby_1")
@@ -93,7 +93,7 @@ public class ParkStandby1AnimationController : StateMachineBehaviour
             }
             else
             {
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
             }
         }
 
@@ -104,7 +104,7 @@ public class ParkStandby1AnimationController : StateMachineBehaviour
     /// animation. Otherwise Range(1, 7) excludes 7, so names run from "common_pose01_0" to
     /// "common_pose06_0".
     /// </summary>
-    private string randomPos()
+    private string randomPose()
     {
         string result = string.Empty;
         float percent = UnityEngine.Random.Range(0f, 1f);
@@ -121,10 +121,10 @@ public class ParkStandby1AnimationController : StateMachineBehaviour
         base.OnStateExit(animator, stateInfo, layerIndex);
 
         // Pairs with the AddListener in OnStateEnter so repeated entries do not stack handlers.
-        ParkData.Instance.parkResponseMoodValue.RemoveListener(onGetMoodeValueHandler);
+        ParkData.Instance.parkResponseMoodValue.RemoveListener(onGetMoodValueHandler);
     }
 
-    private void onGetMoodeValueHandler(float fvalue)
+    private void onGetMoodValueHandler(float fvalue)
     {
         moodValue = fvalue;
     }

@@ -30,7 +30,7 @@ public class ParkSwingControl : ParkToolBaseControl
     /// rotationOff.
     /// </summary>
     private float stepSpeed = -100f;
-    private Vector3 parkCarouselCenter;
+    private Vector3 swingCenter;
     private float speed;
 
     private Vector2 startPos = Vector2.zero;
@@ -46,14 +46,14 @@ public class ParkSwingControl : ParkToolBaseControl
     private float delayTime;
 
     private Vector3 oldRotation;
-    private Vector3 oldPostion;
+    private Vector3 oldPosition;
     private float oldSpeed;
     private int countTimes;
 
     private bool dragAgain;
 
-    private bool godHight;
-    private int godHightTimes;
+    private bool reachedTop;
+    private int reachedTopTimes;
 
 
     private float offSpeed = 15f;
@@ -80,9 +80,9 @@ public class ParkSwingControl : ParkToolBaseControl
     {
         base.gameStart();
 
-        parkCarouselCenter = centerTrs.position;
+        swingCenter = centerTrs.position;
         oldRotation = dressController.mCurCharacterTrans.localEulerAngles;
-        oldPostion = dressController.mCurCharacterTrans.localPosition;
+        oldPosition = dressController.mCurCharacterTrans.localPosition;
         inGame = true;
         // targetSpeed is never assigned, so the swing always starts at rest with speed 0.
         speed = targetSpeed;
@@ -120,7 +120,7 @@ public class ParkSwingControl : ParkToolBaseControl
             return;
         }
 
-        if (godHight)
+        if (reachedTop)
         {
             return;
         }
@@ -193,12 +193,12 @@ public class ParkSwingControl : ParkToolBaseControl
 
                 // Adds a short 0.2 s ramp of up to 10 extra degrees, but only on the outward swing
                 // and at most once per swing.
-                if (dir > 0 && !dir_once && !godHight)
+                if (dir > 0 && !dir_once && !reachedTop)
                 {
                     LeanTween.cancel(rotationTarget.gameObject);
 
                     moreSpeed = 0f;
-                    LeanTween.value(rotationTarget.gameObject, callOnUpdateHandler1, 0f, moreToSpeed, 0.2f).setEase(LeanTweenType.easeInOutSine);
+                    LeanTween.value(rotationTarget.gameObject, callOnMoreSpeedUpdateHandler, 0f, moreToSpeed, 0.2f).setEase(LeanTweenType.easeInOutSine);
                     dir_once = true;
                 }
 
@@ -209,7 +209,7 @@ public class ParkSwingControl : ParkToolBaseControl
                     dragAgain = false;
 
                     speed = 1;
-                    ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_BABAY_SWING_IDEL_2_1);
+                    ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_BABY_SWING_IDLE_2_1);
 
                     LeanTween.value(this.gameObject, callOnUpdateHandler, 1, 15f, 0.6f).setEase(LeanTweenType.easeInOutSine).setOnComplete(onceRunCompleteHandler).setOnCompleteParam(dir);
                 }
@@ -217,7 +217,7 @@ public class ParkSwingControl : ParkToolBaseControl
         }
     }
 
-    private void callOnUpdateHandler1(float value)
+    private void callOnMoreSpeedUpdateHandler(float value)
     {
         moreSpeed = value;
     }
@@ -242,9 +242,9 @@ public class ParkSwingControl : ParkToolBaseControl
         if (speed == 179)
         {
 
-            godHightTimes++;
+            reachedTopTimes++;
 
-            if (godHightTimes == 3)
+            if (reachedTopTimes == 3)
             {
                 hasFly = true;
 
@@ -256,11 +256,11 @@ public class ParkSwingControl : ParkToolBaseControl
                 {
                     ani.enabled = true;
                 }
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Swing, ParkData.PARK_SWING_AWAY);//away
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Swing, ParkData.PARK_SWING_AWAY);//away
             }
             else
             {
-                godHight = true;
+                reachedTop = true;
 
                 // The sign is flipped before the completion handler runs, because that handler
                 // flips dir again and tweens toward -speed.
@@ -279,7 +279,7 @@ public class ParkSwingControl : ParkToolBaseControl
     /// Called at each end of the swing. dir alternates, so a left swing always returns
     /// symmetrically, and the right end decides whether to add amplitude.
     /// </summary>
-    private void onceRunCompleteHandler(object maxValue)
+    private void onceRunCompleteHandler(object dirParam)
     {
         if (hasFly)
         {
@@ -326,13 +326,13 @@ public class ParkSwingControl : ParkToolBaseControl
                 {
                     ani.enabled = true;
                 }
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_WANT_SWING);
-                ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Swing, ParkData.PARK_WANT_SWING_SWING);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_WANT_SWING);
+                ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Swing, ParkData.PARK_WANT_SWING_SWING);
             }
             else//shake
             {
                 float valueAdd = 0;
-                if (!godHight)
+                if (!reachedTop)
                 {
                     if (dragAgain)
                     {
@@ -377,23 +377,23 @@ public class ParkSwingControl : ParkToolBaseControl
             shadow.getShadowTrans().localScale = temp;
 
             //刷新角色
-            float zx = speed - oldSpeed;
+            float deltaAngle = speed - oldSpeed;
             rotationTarget.localEulerAngles = new Vector3(0f, speed, 0f);
             oldSpeed = speed;
             if (!hasFly)
             {
-                dressController.mCurCharacterTrans.RotateAround(parkCarouselCenter, centerTrs.up, zx);
+                dressController.mCurCharacterTrans.RotateAround(swingCenter, centerTrs.up, deltaAngle);
 
                 currentCountDelayTime += Time.deltaTime;
                 // After 5 s without a swipe, the want bubble appears again. The direction hint is
                 // shown only while swingNoticeTimes is below 2.
-                if (!godHight && currentCountDelayTime >= showPopNeedDelayTime)
+                if (!reachedTop && currentCountDelayTime >= showPopNeedDelayTime)
                 {
                     currentCountDelayTime = 0;
                     ParkData.Instance.toggleParkWant.Dispatch(ParkToolType.Swing, true);
                     if (speed > 0)
                     {
-                        ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_SWING_3);
+                        ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body, ParkData.PARK_SWING_3);
                     }
 
                     if (ParkData.Instance.swingNoticeTimes < 2)
@@ -411,14 +411,14 @@ public class ParkSwingControl : ParkToolBaseControl
         ani.enabled = true;
         hasFly = false;
         dragAgain = false;
-        godHight = false;
+        reachedTop = false;
         dir_once = false;
 
         speed = 0f;
         oldSpeed = 0f;
 
         currentCountDelayTime = 0;
-        godHightTimes = 0;
+        reachedTopTimes = 0;
 
         onceRunTime = 1f;
     }
@@ -443,7 +443,7 @@ public class ParkSwingControl : ParkToolBaseControl
     {
         yield return new WaitForEndOfFrame();
 
-        dressController.mCurCharacterTrans.localPosition = oldPostion;
+        dressController.mCurCharacterTrans.localPosition = oldPosition;
         dressController.mCurCharacterTrans.localEulerAngles = Vector3.zero;
 
         shadow.getShadowTrans().localScale = shadow.scale;

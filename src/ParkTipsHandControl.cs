@@ -14,7 +14,7 @@ public class ParkTipsHandControl : MonoBehaviour
     private int currentIndex;
     private int total;
     private float times;
-    private float testTimes = 0.2F;
+    private float frameInterval = 0.2F;
     public bool isMove;
 
     private Vector2 fromP;
@@ -79,7 +79,7 @@ public class ParkTipsHandControl : MonoBehaviour
 
         times += Time.deltaTime;
 
-        if (times > testTimes)
+        if (times > frameInterval)
         {
             times = 0;
 

@@ -67,7 +67,7 @@ public class ParkTools : GameView
 		base.OnEnable ();
 
 		ParkData.Instance.parkUseTool.AddListener(onParkUseToolHandler);
-		ParkData.Instance.parkPlayAniamtion.AddListener(onParkPlayAniamtionHandler);
+		ParkData.Instance.parkPlayAnimation.AddListener(onParkPlayAnimationHandler);
 		ParkData.Instance.parkGameReady.AddListener(onParkGameReadyHandler);
 
 		ParkData.Instance.parkToolsEnableDrag.AddListener(onParkToolsEnableDragHandler);
@@ -81,7 +81,7 @@ public class ParkTools : GameView
 		base.OnDisable ();
 
 		ParkData.Instance.parkUseTool.RemoveListener(onParkUseToolHandler);
-		ParkData.Instance.parkPlayAniamtion.RemoveListener(onParkPlayAniamtionHandler);
+		ParkData.Instance.parkPlayAnimation.RemoveListener(onParkPlayAnimationHandler);
 		ParkData.Instance.parkGameReady.RemoveListener(onParkGameReadyHandler);
 
 		ParkData.Instance.parkToolsEnableDrag.RemoveListener(onParkToolsEnableDragHandler);
@@ -99,10 +99,10 @@ public class ParkTools : GameView
 	{
 		switch (type) {
 		case ParkToolType.Carousel:
-			onParkPlayAniamtionHandler(ParkAnimationAvatar.Body,ParkData.PARK_CAROUSE_1);
+			onParkPlayAnimationHandler(ParkAnimationAvatar.Body,ParkData.PARK_CAROUSEL_1);
 			// The tool animation call is what loads and places the prefab, so it must run before
 			// the game starts or before anything reads the tool field.
-			onParkPlayAniamtionHandler(ParkAnimationAvatar.Carousel,ParkData.PARK_CAROUSE_SET);
+			onParkPlayAnimationHandler(ParkAnimationAvatar.Carousel,ParkData.PARK_CAROUSEL_SET);
 
 			LeanTween.move(Camera.main.gameObject, new Vector3(-0.01f,0.58f,1.70f), 1.0f).setEase(LeanTweenType.easeOutCubic);
 			break;
@@ -114,8 +114,8 @@ public class ParkTools : GameView
 				// session would not play.
 				parkSwing.ani.enabled=true;
 			}
-			onParkPlayAniamtionHandler(ParkAnimationAvatar.Body,ParkData.PARK_SWING_2);
-			onParkPlayAniamtionHandler(ParkAnimationAvatar.Swing,ParkData.PARK_SWING_SET);
+			onParkPlayAnimationHandler(ParkAnimationAvatar.Body,ParkData.PARK_SWING_2);
+			onParkPlayAnimationHandler(ParkAnimationAvatar.Swing,ParkData.PARK_SWING_SET);
 
 			LeanTween.move(Camera.main.gameObject, new Vector3(0.07f,0.77f,2.28f), 1.0f).setEase(LeanTweenType.easeOutCubic);
 			break;
@@ -126,8 +126,8 @@ public class ParkTools : GameView
 				parkIceCream.truckAni.enabled=true;
 			}
 
-			onParkPlayAniamtionHandler(ParkAnimationAvatar.Body,ParkData.PARK_ICE_BABY_CATCH_01);
-			onParkPlayAniamtionHandler(ParkAnimationAvatar.IcecreamTruck,ParkData.PARK_ICE_TRUCK_CHUXIAN);
+			onParkPlayAnimationHandler(ParkAnimationAvatar.Body,ParkData.PARK_ICE_BABY_CATCH_01);
+			onParkPlayAnimationHandler(ParkAnimationAvatar.IcecreamTruck,ParkData.PARK_ICE_TRUCK_CHUXIAN);
 
 			soundManager.PlaySound(new List<string>(new string[] { "8.06" }) , SoundLayer.Main, false);
 
@@ -139,7 +139,7 @@ public class ParkTools : GameView
 			break;
 
 		case ParkToolType.Balloon:
-			onParkPlayAniamtionHandler(ParkAnimationAvatar.BalloonHydrogen,ParkData.PARK_BALLOON_IN);
+			onParkPlayAnimationHandler(ParkAnimationAvatar.BalloonHydrogen,ParkData.PARK_BALLOON_IN);
 
 			ParkData.Instance.parkShowBalloonHand.Dispatch(true);
 
@@ -151,8 +151,8 @@ public class ParkTools : GameView
 			break;
 
 		case ParkToolType.Inflatable:
-			onParkPlayAniamtionHandler(ParkAnimationAvatar.Body,ParkData.PARK_JUMP_BABY_READY);
-			onParkPlayAniamtionHandler(ParkAnimationAvatar.Inflatable,ParkData.PARK_BOUNCER_PA);
+			onParkPlayAnimationHandler(ParkAnimationAvatar.Body,ParkData.PARK_JUMP_BABY_READY);
+			onParkPlayAnimationHandler(ParkAnimationAvatar.Inflatable,ParkData.PARK_BOUNCER_PA);
 
 			onParkGameReadyHandler(ParkToolType.Inflatable);
 
@@ -165,7 +165,7 @@ public class ParkTools : GameView
 	/// Plays a state from time zero on layer 0. Missing animators are skipped quietly, so an
 	/// unknown avatar or absent body does nothing.
 	/// </summary>
-	private void onParkPlayAniamtionHandler(ParkAnimationAvatar avatarType,string aniName)
+	private void onParkPlayAnimationHandler(ParkAnimationAvatar avatarType,string aniName)
 	{	
 		switch (avatarType) {
 		case ParkAnimationAvatar.Body:
@@ -177,7 +177,7 @@ public class ParkTools : GameView
 			break;
 
 		case ParkAnimationAvatar.Carousel:
-			Animator carouselAni=getToolAnimatior(avatarType);
+			Animator carouselAni=getToolAnimator(avatarType);
 			if(carouselAni!=null)
 			{	
 				carouselAni.Play(aniName,0,0);
@@ -185,7 +185,7 @@ public class ParkTools : GameView
 			break;
 
 		case ParkAnimationAvatar.Swing:
-			Animator swingAni=getToolAnimatior(avatarType);
+			Animator swingAni=getToolAnimator(avatarType);
 			if(swingAni!=null)
 			{	
 				swingAni.Play(aniName,0,0);
@@ -198,7 +198,7 @@ public class ParkTools : GameView
 		case ParkAnimationAvatar.Icecream3:
 		case ParkAnimationAvatar.Icecream4:
 		case ParkAnimationAvatar.Icecream5:
-			Animator iceCreamAni=getToolAnimatior(avatarType);
+			Animator iceCreamAni=getToolAnimator(avatarType);
 			if(iceCreamAni!=null)
 			{	
 				iceCreamAni.Play(aniName,0,0);
@@ -212,7 +212,7 @@ public class ParkTools : GameView
 		case ParkAnimationAvatar.Balloon4:
 		case ParkAnimationAvatar.Balloon5:
 		case ParkAnimationAvatar.BalloonEnd:
-			Animator balloonAni=getToolAnimatior(avatarType);
+			Animator balloonAni=getToolAnimator(avatarType);
 			if(balloonAni!=null)
 			{	
 				balloonAni.Play(aniName,0,0);
@@ -221,7 +221,7 @@ public class ParkTools : GameView
 
 		case ParkAnimationAvatar.Inflatable:
 		case ParkAnimationAvatar.InflatableFill:
-			Animator inflatableAni=getToolAnimatior(avatarType);
+			Animator inflatableAni=getToolAnimator(avatarType);
 			if(inflatableAni!=null)
 			{	
 				inflatableAni.Play(aniName,0,0);
@@ -339,9 +339,9 @@ public class ParkTools : GameView
 		{
 			if (b) 
 			{
-				ParkRoomWantSomething noowWant = new ParkRoomWantSomething (type, 0);
-				ParkData.Instance.currentWant = noowWant;
-				want.setCurrentWant (noowWant);
+				ParkRoomWantSomething newWant = new ParkRoomWantSomething (type, 0);
+				ParkData.Instance.currentWant = newWant;
+				want.setCurrentWant (newWant);
 			} else 
 			{
 				ParkData.Instance.currentWant=null;
@@ -360,7 +360,7 @@ public class ParkTools : GameView
 	/// live prefab of a different tool type. The new prefab copies the character's local scale,
 	/// rotation and position so it lines up with the child.
 	/// </summary>
-	private Animator getToolAnimatior(ParkAnimationAvatar type)
+	private Animator getToolAnimator(ParkAnimationAvatar type)
 	{	
 		switch (type) {
 		case ParkAnimationAvatar.Carousel:
@@ -622,7 +622,7 @@ public class ParkTools : GameView
 	{
 		if(type==ParkToolType.Inflatable)
 		{
-			ParkData.Instance.parkPlayAniamtion.Dispatch(ParkAnimationAvatar.Body,ParkData.COMMON_STANDBY);
+			ParkData.Instance.parkPlayAnimation.Dispatch(ParkAnimationAvatar.Body,ParkData.COMMON_STANDBY);
 		}
 	}
 

@@ -494,8 +494,8 @@ public class BedroomTests : IDisposable
         using Harness game = new Harness();
         Room room = Enter(game);
         EventTrigger bear = room.drag[BedRoomToolType.BabyBear].GetComponent<EventTrigger>();
-        Vector2 from = ParkData.WordToScenePointForUI(GameObject.Find("Camera_UI").GetComponent<Camera>(), bear.transform.position) + new Vector2(50f, -25f);
-        Vector2 to = ParkData.WordToScenePoint(room.baby.transform.position) + new Vector2(0f, 100f);
+        Vector2 from = ParkData.WorldToScenePointForUI(GameObject.Find("Camera_UI").GetComponent<Camera>(), bear.transform.position) + new Vector2(50f, -25f);
+        Vector2 to = ParkData.WorldToScenePoint(room.baby.transform.position) + new Vector2(0f, 100f);
 
         bear.OnPointerDown(Harness.Pointer(Vector3.zero));
         Assert.Equal(from, room.hand.rect.anchoredPosition);

@@ -462,7 +462,7 @@ public class ParkTests : IDisposable
         Enter();
         ParkTipsHandControl hand = manager.tipsHandControl;
         Assert.True(hand.gameObject.activeSelf && hand.isMove && manager.circle_tips.gameObject.activeSelf);
-        Assert.Equal(ParkData.WordToScenePoint(Baby.position) + new Vector2(0f, 100f), manager.circle_tips.rectTransform.anchoredPosition);
+        Assert.Equal(ParkData.WorldToScenePoint(Baby.position) + new Vector2(0f, 100f), manager.circle_tips.rectTransform.anchoredPosition);
         Vector2 from = hand.rect.anchoredPosition;
         Harness.Run(0.8f);
         Assert.NotEqual(from, hand.rect.anchoredPosition);

@@ -102,7 +102,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         gameData.endDragLollipopSignal.AddListener(onEndDragLollipopSignalHandler);
         gameData.FeedMiniGameOverSignal.AddListener(ProcessMiniGameFinished);
 
-        BedRoomData.Instance.bedRoomPlayAniamtion.AddListener(onBedRoomPlayAniamtionHandler);
+        BedRoomData.Instance.bedRoomPlayAnimation.AddListener(onBedRoomPlayAnimationHandler);
         BedRoomData.Instance.bedRoomToolsAnimationEnd.AddListener(onBedRoomToolsAnimationEndHandler);
         BedRoomData.Instance.bedRoomUseTool.AddListener(onBedRoomUseToolHandler);
         BedRoomData.Instance.bedRoomUseToolFinish.AddListener(onBedRoomUseToolFinishHandler);
@@ -153,7 +153,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         gameData.endDragLollipopSignal.RemoveListener(onEndDragLollipopSignalHandler);
         gameData.FeedMiniGameOverSignal.RemoveListener(ProcessMiniGameFinished);
 
-        BedRoomData.Instance.bedRoomPlayAniamtion.RemoveListener(onBedRoomPlayAniamtionHandler);
+        BedRoomData.Instance.bedRoomPlayAnimation.RemoveListener(onBedRoomPlayAnimationHandler);
         BedRoomData.Instance.bedRoomToolsAnimationEnd.RemoveListener(onBedRoomToolsAnimationEndHandler);
         BedRoomData.Instance.bedRoomUseTool.RemoveListener(onBedRoomUseToolHandler);
         BedRoomData.Instance.bedRoomUseToolFinish.RemoveListener(onBedRoomUseToolFinishHandler);
@@ -319,7 +319,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         {
             case "EatLolipop":
                 {
-                    BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_EAT_LOLLIPOP);
+                    BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_EAT_LOLLIPOP);
                     break;
                 }
             default:
@@ -350,12 +350,12 @@ public class GameBedroomScenceManager : GameSceneManagerBase
 
     private void onMoodValueBelowHalfSignalHandler()
     {
-        BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
+        BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
     }
 
     private void onStartDragLollipopSignalHandler()
     {
-        BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_STANDBY_2);
+        BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_STANDBY_2);
     }
 
     private void onEndDragLollipopSignalHandler()
@@ -364,19 +364,19 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         // anything else gives standby. For example, 0.3 speaks and 0.5 stands by.
         if (gameData.curMoodValue == 0)
         {
-            BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_CRY);
+            BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_CRY);
         }
         else if (gameData.curMoodValue > 0f && gameData.curMoodValue < 0.25f)
         {
-            BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SCREAM);
+            BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SCREAM);
         }
         else if (gameData.curMoodValue >= 0.25f && gameData.curMoodValue < 0.5f)
         {
-            BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
+            BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_SPEAK);
         }
         else
         {
-            BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
+            BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, BedRoomData.COMMON_STANDBY);
         }
     }
 
@@ -394,7 +394,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         }
     }
 
-    private void onBedRoomPlayAniamtionHandler(BedRoomAnimationAvatar avatarType, string aniName)
+    private void onBedRoomPlayAnimationHandler(BedRoomAnimationAvatar avatarType, string aniName)
     {
         switch (avatarType)
         {
@@ -647,11 +647,11 @@ public class GameBedroomScenceManager : GameSceneManagerBase
             lastHitHeadTime = 0;
             if (gameData.curMoodValue < 0.5f)
             {
-                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_TAP_FALL_DOWN_1);
+                BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_TAP_FALL_DOWN_1);
             }
             else
             {
-                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_TAP_FALL_DOWN);
+                BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_TAP_FALL_DOWN);
             }
             // After the fall, the tap area stays hidden until showBedRoomHitHeadArea dispatches
             // true.
@@ -661,11 +661,11 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         {
             if (gameData.curMoodValue < 0.5f)
             {
-                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_TAP_HEAD_1);
+                BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_TAP_HEAD_1);
             }
             else
             {
-                BedRoomData.Instance.bedRoomPlayAniamtion.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_TAP_HEAD);
+                BedRoomData.Instance.bedRoomPlayAnimation.Dispatch(BedRoomAnimationAvatar.Body, ParkData.COMMON_TAP_HEAD);
             }
         }
         
