@@ -17,7 +17,6 @@ public class GameBedroomScenceManager : GameSceneManagerBase
     /// 
     private GameCharacterController mainCharacterController;
 
-    private Camera mainCamera;
     public RuntimeAnimatorController animatorController;
     /// <summary>
     /// BedRoomEntry场景下的枕头动画
@@ -214,7 +213,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
             yield return new WaitForEndOfFrame();
         }
         GameObject go = Resources.Load("BedRoomPacifier", typeof(GameObject)) as GameObject;
-        bedRoomPacifier = (GameObject)Instantiate(go);
+        bedRoomPacifier = Instantiate(go);
         // Each toy copies the character's local scale, rotation and position, so its animation
         // lines up with the character's body. This holds only while both sit under the same parent
         // space.
@@ -225,7 +224,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         bedRoomPacifier.gameObject.SetActive(false);
 
         go = Resources.Load("BedRoomBear", typeof(GameObject)) as GameObject;
-        bedRoomBear = (GameObject)Instantiate(go);
+        bedRoomBear = Instantiate(go);
         bedRoomBear.transform.localScale = mainCharacterController.mCharacterTrans.localScale;
         bedRoomBear.transform.localEulerAngles = mainCharacterController.mCharacterTrans.localEulerAngles;
         bedRoomBear.transform.localPosition = mainCharacterController.mCharacterTrans.localPosition;
@@ -233,7 +232,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         bedRoomBear.gameObject.SetActive(false);
 
         go = Resources.Load("BedRoomRadio", typeof(GameObject)) as GameObject;
-        bedRoomRadio = (GameObject)Instantiate(go);
+        bedRoomRadio = Instantiate(go);
         bedRoomRadio.transform.localScale = mainCharacterController.mCharacterTrans.localScale;
         bedRoomRadio.transform.localEulerAngles = mainCharacterController.mCharacterTrans.localEulerAngles;
         bedRoomRadio.transform.localPosition = mainCharacterController.mCharacterTrans.localPosition;
@@ -241,7 +240,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         bedRoomRadio.gameObject.SetActive(false);
 
         go = Resources.Load("BedRoomBook", typeof(GameObject)) as GameObject;
-        bedRoomBook = (GameObject)Instantiate(go);
+        bedRoomBook = Instantiate(go);
         bedRoomBook.transform.localScale = mainCharacterController.mCharacterTrans.localScale;
         bedRoomBook.transform.localEulerAngles = mainCharacterController.mCharacterTrans.localEulerAngles;
         bedRoomBook.transform.localPosition = mainCharacterController.mCharacterTrans.localPosition;
@@ -250,7 +249,7 @@ public class GameBedroomScenceManager : GameSceneManagerBase
         bookAnimator = bedRoomBook.GetComponentInChildren<Animator>();
 
         go = Resources.Load("BedRoomBottle", typeof(GameObject)) as GameObject;
-        bedRoomBottle = (GameObject)Instantiate(go);
+        bedRoomBottle = Instantiate(go);
         bedRoomBottle.transform.localScale = mainCharacterController.mCharacterTrans.localScale;
         bedRoomBottle.transform.localEulerAngles = mainCharacterController.mCharacterTrans.localEulerAngles;
         bedRoomBottle.transform.localPosition = mainCharacterController.mCharacterTrans.localPosition;
@@ -268,8 +267,6 @@ public class GameBedroomScenceManager : GameSceneManagerBase
 
         yield return new WaitForSeconds(0.5f);
         gameData.EnableMoodAutoReduceSignal.Dispatch(true);
-
-        yield break;
     }
 
     protected override void PlayEnd(GameSceneID pSceneId)

@@ -16,8 +16,6 @@ public class GameParkScenceManager : GameSceneManagerBase
 
     private GameCharacterController mainCharacterController;
 
-    private Camera mainCamera;
-
     public RuntimeAnimatorController animatorController;
 
     private Animator characterAnimator;
@@ -347,24 +345,24 @@ public class GameParkScenceManager : GameSceneManagerBase
         // The rope point is raised by 0.5 world units before conversion, so the guide target sits
         // above the rope end.
         ballRopePos.y += 0.5f;
-        Vector3 btnPos =  (Vector3)ParkData.WorldToScenePoint(ballRopePos);
-        Vector3 pos =  (Vector3)ParkData.WorldToScenePointForUI(camera,FindObjectOfType<ParkBallBoonQiQiuControl>().transform.position);
+        Vector3 targetPos =  ParkData.WorldToScenePoint(ballRopePos);
+        Vector3 pos =  ParkData.WorldToScenePointForUI(camera,FindObjectOfType<ParkBallBoonQiQiuControl>().transform.position);
         // The start of the guide hand is offset by 50 UI units on x and y from the control's
         // screen position.
         pos.x += 50;
         pos.y += 50;
-        ParkData.Instance.parkShowGuide.Dispatch(true, new Vector2[]{pos,btnPos}, true,true);
+        ParkData.Instance.parkShowGuide.Dispatch(true, new Vector2[]{pos,targetPos}, true,true);
     }
 
     private void onJumpHandShowEnd()
     {
         Camera camera = GameObject.Find("Camera_UI").GetComponent<Camera>();
         // A fixed world point is used as the target of the jump-fill guide.
-        Vector3 btnPos =  (Vector3)ParkData.WorldToScenePoint(new Vector3(-0.639f, 0.131f, 0.52f));
-        Vector3 pos =  (Vector3)ParkData.WorldToScenePointForUI(camera,FindObjectOfType<ParkJumpFillBuutonControl>().transform.position);
+        Vector3 targetPos =  ParkData.WorldToScenePoint(new Vector3(-0.639f, 0.131f, 0.52f));
+        Vector3 pos =  ParkData.WorldToScenePointForUI(camera,FindObjectOfType<ParkJumpFillBuutonControl>().transform.position);
         pos.x += 50;
         pos.y += 50;
-        ParkData.Instance.parkShowGuide.Dispatch(true, new Vector2[]{pos,btnPos}, true,true);
+        ParkData.Instance.parkShowGuide.Dispatch(true, new Vector2[]{pos,targetPos}, true,true);
     }
 
     private void onParkRequestMoodValueHandler()

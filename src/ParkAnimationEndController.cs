@@ -48,7 +48,7 @@ public class ParkAnimationEndController : StateMachineBehaviour {
 				ParkData.Instance.parkLollipopEnd.Dispatch ();
 				break;
 			case "icecream_truck_chuxian":
-				ParkIceCreamTruckControl truck = (ParkIceCreamTruckControl)GameObject.FindObjectOfType (typeof(ParkIceCreamTruckControl));
+				ParkIceCreamTruckControl truck = GameObject.FindObjectOfType<ParkIceCreamTruckControl> ();
 				// Shifts the tap hint 100 canvas units above the truck; both guide points are the
 				// same, so the hint is shown as a tap rather than a drag.
 				Vector3 ve = ParkData.WorldToScenePoint (truck.transform.position);
@@ -66,7 +66,7 @@ public class ParkAnimationEndController : StateMachineBehaviour {
 				ParkData.Instance.iceTruckCanClick = true;
 				break;
 			case "jump_pump_enter":
-				ParkJumpFillPressControl pump = (ParkJumpFillPressControl)GameObject.FindObjectOfType (typeof(ParkJumpFillPressControl));
+				ParkJumpFillPressControl pump = GameObject.FindObjectOfType<ParkJumpFillPressControl> ();
 				Vector3 vector1 = pump.transform.position;
 				// World-unit offset that places the hint over the pump handle; the same offset is
 				// used by the jump controller.

@@ -13,7 +13,7 @@ public class ParkAnimationEnterController : StateMachineBehaviour {
 		if (stateInfo.IsName (aniName)) {
 			switch (aniName) {
 			case "jump_bouncer_fly":
-				ParkJumpControl jumpControl = (ParkJumpControl)GameObject.FindObjectOfType (typeof(ParkJumpControl));
+				ParkJumpControl jumpControl = GameObject.FindObjectOfType<ParkJumpControl> ();
 				// Zero scale hides the bouncer shadow while the bouncer flies away.
 				jumpControl.shadow.localScale = Vector3.zero;
 

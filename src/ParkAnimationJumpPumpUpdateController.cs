@@ -2,10 +2,6 @@ using UnityEngine;
 
 //打气筒按完了
 public class ParkAnimationJumpPumpUpdateController : StateMachineBehaviour {
-	public ParkAnimationJumpPumpUpdateController ()
-	{
-	}
-	
 	/// <summary>
 	/// Runs when a pump-press state ends, clearing the pressing flag so the next press is accepted.
 	/// </summary>

@@ -9,15 +9,6 @@ public class ParkAnimationPlayerJumpUpdateController : StateMachineBehaviour {
 	/// </summary>
 	bool end;
 	float need_loop_times = 2f;
-	public ParkAnimationPlayerJumpUpdateController ()
-	{
-	}
-	
-	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-	{
-		base.OnStateEnter(animator, stateInfo, layerIndex);
-	}
-	
 	
 	override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
@@ -55,7 +46,7 @@ public class ParkAnimationPlayerJumpUpdateController : StateMachineBehaviour {
 						ParkData.Instance.hasShowJumpFill = true;
 						ParkData.Instance.parkShowJumpHand.Dispatch (true);
 					} else {
-						ParkJumpFillPressControl pump = (ParkJumpFillPressControl)GameObject.FindObjectOfType (typeof(ParkJumpFillPressControl));
+						ParkJumpFillPressControl pump = GameObject.FindObjectOfType<ParkJumpFillPressControl> ();
 						Vector3 vector1 = pump.transform.position;
 						vector1.x -= 0.15f;
 						vector1.y +=0.06f;

@@ -87,7 +87,7 @@ public class ParkAnimationUpdateController : StateMachineBehaviour {
 		// Half a world unit above the balloon target, used as the guide's drop point.
 		targetPos.y += 0.5f;
 		Vector3 vePos = ParkData.WorldToScenePoint (targetPos);
-		Vector3 iconPos = ParkData.WorldToScenePointForUI (uiCamera, ((ParkBallBoonQiQiuControl)FindObjectOfType (typeof(ParkBallBoonQiQiuControl))).transform.position);
+		Vector3 iconPos = ParkData.WorldToScenePointForUI (uiCamera, FindObjectOfType<ParkBallBoonQiQiuControl> ().transform.position);
 		// Offsets the drag start by 50 canvas units in each direction from the balloon icon.
 		iconPos.x += 50;
 		iconPos.y += 50;

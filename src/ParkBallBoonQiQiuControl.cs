@@ -28,7 +28,7 @@ public class ParkBallBoonQiQiuControl : CUIBaseButton {
 		ParkData.Instance.hideGuideHandImage.Dispatch ();
 		// Caches the collider of the first hydrogen target with type 1; the drag does nothing if
 		// none exists.
-		ParkBalloonOnHydrogenControl[] allObj = (ParkBalloonOnHydrogenControl[])GameObject.FindObjectsOfType (typeof(ParkBalloonOnHydrogenControl));
+		ParkBalloonOnHydrogenControl[] allObj = GameObject.FindObjectsOfType<ParkBalloonOnHydrogenControl> ();
 
 		for (int i=0,count=allObj.Length; i<count; i++) {
 			if (allObj [i].type == 1) {

@@ -86,8 +86,6 @@ public class ParkBallboonControl : ParkToolBaseControl
 		//赋值模型
 		hydrogen.gameObject.SetActive(false);
 		hydrogenAni.enabled=false;
-		Vector3 v = hydrogen.transform.localPosition;
-		hydrogen.transform.localPosition=v;
 		hydrogenCreat.gameObject.SetActive (true);
 	
 		hydrogenCreat.transform.localPosition = hydrogen.transform.localPosition;
@@ -246,12 +244,12 @@ public class ParkBallboonControl : ParkToolBaseControl
 		ParkBallBoonPiecesControl[] pieces = FindObjectsOfType<ParkBallBoonPiecesControl> ();
 		for (int i = 0, len = pieces.Length; i < len; i++) {
 			if (pieces [i].index == 3) {
-				Vector3 pos= (Vector3)ParkData.WorldToScenePoint (pieces [i].transform.position);
+				Vector2 pos= ParkData.WorldToScenePoint (pieces [i].transform.position);
 				// The hand is moved 30 scene units right and 30 down from the piece, so it sits
 				// beside the piece rather than over it.
 				pos.x+=30;
 				pos.y-=30;
-				ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{(Vector2)pos,(Vector2)pos}, false, false);
+				ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{pos,pos}, false, false);
 				ParkData.Instance.ballboonPiecesGuide=true;
 				break;
 			}

@@ -49,10 +49,10 @@ public class ParkBalloonOnHydrogenControl : MonoBehaviour
 		// balloon, and runs to the baby's position.
 		pos.y = 0.5f;
 		pos.x+=0.1f;
-		Vector3 pos2 =(Vector3)ParkData.WorldToScenePoint (pos);
+		Vector2 pos2 =ParkData.WorldToScenePoint (pos);
 		GameCharacterController characterController = FindObjectOfType<GameCharacterController>();
-		Vector3 pos3 =(Vector3)ParkData.WorldToScenePoint (characterController.transform.position);
-		ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{(Vector2)pos2,(Vector2)pos3}, true,true);
+		Vector2 pos3 =ParkData.WorldToScenePoint (characterController.transform.position);
+		ParkData.Instance.parkShowGuide.Dispatch (true, new Vector2[]{pos2,pos3}, true,true);
 	}
 
 	/// <summary>

@@ -23,12 +23,10 @@ public class ParkCarouselControl : ParkToolBaseControl
     /// </summary>
     private float stepSpeed = -100;
 
-    private bool hasFly;
     private bool lastC;
     private bool lastHalfC;
     private float half_r_y;
     private Vector2 startPos = Vector2.zero;
-    private bool isUGUITouched;
 
     private int dragTimes;
     private float targetSpeed;
@@ -120,12 +118,9 @@ public class ParkCarouselControl : ParkToolBaseControl
         switch (pDragGesture.Phase)
         {
             case ContinuousGesturePhase.Started:
-                // Starts are already filtered above, so this always records false.
-                isUGUITouched = mainController.IsUGUITouched;
                 startPos = pDragGesture.StartPosition;
                 break;
             case ContinuousGesturePhase.Ended:
-                isUGUITouched = false;
                 checkDrag(pDragGesture.Position.x - startPos.x, pDragGesture.Position.y - startPos.y);
                 break;
         }
@@ -308,7 +303,6 @@ public class ParkCarouselControl : ParkToolBaseControl
         speed = 0;
         inGame = false;
         ani.enabled = true;
-        this.hasFly = false;
         this.canDrag = true;
         this.lastC = false;
         lastHalfC = false;

@@ -245,8 +245,6 @@ public class ParkData {
 		// Looks the canvas up by path on every call; it throws if Camera_UI/Canvas_UI is absent or
 		// inactive.
 		CanvasScaler canvasScaler = GameObject.Find ("Camera_UI/Canvas_UI").gameObject.GetComponent<CanvasScaler> ();
-		float referenceResolutionX = canvasScaler.referenceResolution.x;
-		float referenceResolutionY = canvasScaler.referenceResolution.y;
 		// Blends the width and height scale factors linearly by matchWidthOrHeight, where 0 means
 		// width only and 1 means height only.
 		float scaleRatio = ((Screen.width / canvasScaler.referenceResolution.x) * (1-canvasScaler.matchWidthOrHeight)) + ((Screen.height / canvasScaler.referenceResolution.y) * canvasScaler.matchWidthOrHeight);
@@ -261,8 +259,6 @@ public class ParkData {
 	public static Vector2 WorldToScenePointForUI(Camera uiCamera,Vector3 worldPosition){
 		
 		CanvasScaler canvasScaler = GameObject.Find ("Camera_UI/Canvas_UI").gameObject.GetComponent<CanvasScaler> ();
-		float referenceResolutionX = canvasScaler.referenceResolution.x;
-		float referenceResolutionY = canvasScaler.referenceResolution.y;
 		float scaleRatio = ((Screen.width / canvasScaler.referenceResolution.x) * (1-canvasScaler.matchWidthOrHeight)) + ((Screen.height / canvasScaler.referenceResolution.y) * canvasScaler.matchWidthOrHeight);
 		Vector2 ve = RectTransformUtility.WorldToScreenPoint(uiCamera, worldPosition);
 		return new Vector2(ve.x / scaleRatio, ve.y / scaleRatio);

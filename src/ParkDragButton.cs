@@ -78,10 +78,10 @@ public class ParkDragButton : CUIBaseButton
         {
             // 推手势和吧唧
             var camera = GameObject.Find("Camera_UI").GetComponent<Camera>();
-            var characterPoint = (Vector3)ParkData.WorldToScenePoint(dressController.mCurCharacterTrans.position);
+            var characterPoint = ParkData.WorldToScenePoint(dressController.mCurCharacterTrans.position);
             characterPoint.y = characterPoint.y + 100;
 
-            var buttonPoint = (Vector3)ParkData.WorldToScenePointForUI(camera, transform.position);
+            var buttonPoint = ParkData.WorldToScenePointForUI(camera, transform.position);
             buttonPoint.x = buttonPoint.x + 50;
             buttonPoint.y = buttonPoint.y - 25;
 
@@ -117,11 +117,6 @@ public class ParkDragButton : CUIBaseButton
     {
         base.OnUnRegister();
         refreshRvSignal.RemoveListener(InitStatus);
-    }
-
-    protected override void OnButtonClick(PointerEventData eventData)
-    {
-        base.OnButtonClick(eventData);
     }
 
     private void InitStatus()
@@ -259,10 +254,10 @@ public class ParkDragButton : CUIBaseButton
 
             // 推手势和吧唧
             var camera = GameObject.Find("Camera_UI").GetComponent<Camera>();
-            var characterPoint = (Vector3)ParkData.WorldToScenePoint(dressController.mCurCharacterTrans.position);
+            var characterPoint = ParkData.WorldToScenePoint(dressController.mCurCharacterTrans.position);
             characterPoint.y = characterPoint.y + 100;
 
-            var buttonPoint = (Vector3)ParkData.WorldToScenePointForUI(camera, transform.position);
+            var buttonPoint = ParkData.WorldToScenePointForUI(camera, transform.position);
             buttonPoint.x = buttonPoint.x + 50;
             buttonPoint.y = buttonPoint.y - 25;
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,11 +11,6 @@ public class ParkHitTimeAnimationController : StateMachineBehaviour
     private bool carousel01;
     private bool jump_bouncer_pa;
     private bool park_swing_away_swing;
-
-    /// <summary>
-    /// Never read or written in the code shown here.
-    /// </summary>
-    static Dictionary<string, int> bga;
 
     public string animationName = string.Empty;
 

@@ -47,8 +47,6 @@ public class ParkIceCreamControl : ParkToolBaseControl
     private List<Material> groundBallMasList = new List<Material>();
     private List<Material> faceBallMasList = new List<Material>();
 
-    private Vector3 oldRotation;
-    private Vector3 oldPosition;
     /// <summary>
     /// Keeps one colour per scoop so the fallen copies can match the scoops that were stacked.
     /// </summary>
@@ -102,7 +100,6 @@ public class ParkIceCreamControl : ParkToolBaseControl
     {
         ParkData.Instance.toggleParkWant.Dispatch(ParkToolType.Icecream, false);
 
-        var oldRot = Vector3.zero;
         // Each case recolours the new scoop and restarts every visible scoop on the animation for
         // the new stack height, so the body and all scoops stay in step.
         switch (ParkData.Instance.getIceCount)

@@ -51,7 +51,7 @@ public class ParkIcecreamBuControl : CUIBaseButton
             {
                 var newp = Instantiate(finishedParticle);
                 newp.transform.SetParent(GameObject.Find("Camera_UI/Canvas_UI").transform);
-                newp.gameObject.layer = LayerMask.NameToLayer("UI");
+                newp.layer = LayerMask.NameToLayer("UI");
                 // The effect is placed under a UI canvas, so it needs this large scale to show at
                 // a visible size.
                 newp.transform.localScale = new Vector3(800f, 600f, 2f);

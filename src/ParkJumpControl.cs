@@ -27,7 +27,6 @@ public class ParkJumpControl : ParkToolBaseControl
     
     private Vector3 charBasePos;
 
-    private Vector3 oldRotation;
     private Vector3 oldPosition;
     private int clearCount;
 
@@ -48,7 +47,6 @@ public class ParkJumpControl : ParkToolBaseControl
     {
         base.gameStart();
 
-        oldRotation = dressController.mCurCharacterTrans.localEulerAngles;
         oldPosition = dressController.mCurCharacterTrans.localPosition;
         shadow.localScale = Vector3.zero;
         LeanTween.scale(shadow.gameObject, new Vector3(0.1f, 0.1f, 0.1f), 1.4f);

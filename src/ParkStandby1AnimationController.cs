@@ -11,10 +11,6 @@ public class ParkStandby1AnimationController : StateMachineBehaviour
 
     private float moodValue;
 
-    public ParkStandby1AnimationController()
-    {
-    }
-
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         base.OnStateEnter(animator, stateInfo, layerIndex);

@@ -25,11 +25,6 @@ public class ParkSwingControl : ParkToolBaseControl
     public Transform rotationTarget;
     public Animator ani;
 
-    /// <summary>
-    /// Neither stepSpeed nor offV3's other uses touch the swing logic; offV3 is only applied by
-    /// rotationOff.
-    /// </summary>
-    private float stepSpeed = -100f;
     private Vector3 swingCenter;
     private float speed;
 
@@ -38,17 +33,11 @@ public class ParkSwingControl : ParkToolBaseControl
     private int dir = 1;
     private bool hasFly;
 
-    private bool isUGUITouched;
-
-    private int dragTimes;
     private float targetSpeed;
     private int addSpeed = 20;
-    private float delayTime;
 
-    private Vector3 oldRotation;
     private Vector3 oldPosition;
     private float oldSpeed;
-    private int countTimes;
 
     private bool dragAgain;
 
@@ -56,7 +45,6 @@ public class ParkSwingControl : ParkToolBaseControl
     private int reachedTopTimes;
 
 
-    private float offSpeed = 15f;
     private float showPopNeedDelayTime = 5f;
     private float currentCountDelayTime;
     private float moreSpeed;
@@ -81,7 +69,6 @@ public class ParkSwingControl : ParkToolBaseControl
         base.gameStart();
 
         swingCenter = centerTrs.position;
-        oldRotation = dressController.mCurCharacterTrans.localEulerAngles;
         oldPosition = dressController.mCurCharacterTrans.localPosition;
         inGame = true;
         // targetSpeed is never assigned, so the swing always starts at rest with speed 0.
@@ -141,14 +128,12 @@ public class ParkSwingControl : ParkToolBaseControl
         {
             case ContinuousGesturePhase.Started:
             {
-                isUGUITouched = mainController.IsUGUITouched;
                 startPos = pDragGesture.StartPosition;
 
                 break;
             }
             case ContinuousGesturePhase.Ended:
             {
-                isUGUITouched = false;
                 checkDrag(pDragGesture.Position.x - startPos.x, pDragGesture.Position.y - startPos.y);
                 break;
             }

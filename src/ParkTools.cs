@@ -374,7 +374,7 @@ public class ParkTools : GameView
 			if(parkCarousel==null)
 			{
 				GameObject loadObj=Resources.Load("ParkCarousel",typeof(GameObject)) as GameObject;
-				GameObject obj=Instantiate(loadObj) as GameObject;
+				GameObject obj=Instantiate(loadObj);
 				parkCarousel=obj.GetComponent<ParkCarouselControl>();
 				parkCarousel.transform.localScale=dressController.mCurCharacterTrans.localScale;
 				parkCarousel.transform.localEulerAngles=dressController.mCurCharacterTrans.localEulerAngles;
@@ -392,7 +392,7 @@ public class ParkTools : GameView
 			if(parkSwing==null)
 			{
 				GameObject loadObj=Resources.Load("ParkSwing",typeof(GameObject)) as GameObject;
-				GameObject obj=Instantiate(loadObj) as GameObject;
+				GameObject obj=Instantiate(loadObj);
 				parkSwing=obj.GetComponent<ParkSwingControl>();
 				parkSwing.transform.localScale=dressController.mCurCharacterTrans.localScale;
 				parkSwing.transform.localEulerAngles=dressController.mCurCharacterTrans.localEulerAngles;
@@ -557,7 +557,7 @@ public class ParkTools : GameView
 		if(parkIceCream==null)
 		{
 			GameObject loadObj=Resources.Load("ParkIceCream",typeof(GameObject)) as GameObject;
-			GameObject obj=Instantiate(loadObj) as GameObject;
+			GameObject obj=Instantiate(loadObj);
 			parkIceCream=obj.GetComponent<ParkIceCreamControl>();
 			parkIceCream.transform.localScale=dressController.mCurCharacterTrans.localScale;
 			parkIceCream.transform.localEulerAngles=dressController.mCurCharacterTrans.localEulerAngles;
@@ -575,7 +575,7 @@ public class ParkTools : GameView
 		if(parkBalloon==null)
 		{
 			GameObject loadObj=Resources.Load("ParkBallboon",typeof(GameObject)) as GameObject;
-			GameObject obj=Instantiate(loadObj) as GameObject;
+			GameObject obj=Instantiate(loadObj);
 			parkBalloon=obj.GetComponent<ParkBallboonControl>();
 			parkBalloon.transform.localScale=dressController.mCurCharacterTrans.localScale;
 			parkBalloon.transform.localEulerAngles=dressController.mCurCharacterTrans.localEulerAngles;
@@ -598,7 +598,7 @@ public class ParkTools : GameView
 		if(parkJump==null)
 		{
 			GameObject loadObj=Resources.Load("ParkJump",typeof(GameObject)) as GameObject;
-			GameObject obj=Instantiate(loadObj) as GameObject;
+			GameObject obj=Instantiate(loadObj);
 			parkJump=obj.GetComponent<ParkJumpControl>();
 			parkJump.transform.localScale=dressController.mCurCharacterTrans.localScale;
 			parkJump.transform.localEulerAngles=dressController.mCurCharacterTrans.localEulerAngles;
