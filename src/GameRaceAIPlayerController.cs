@@ -35,7 +35,7 @@ public class GameRaceAIPlayerController : GameView
     private Animator mAiBicycleAnimator;
     private float mCurSpeed = Init_Speed;
     private float mRealSpeed = Min_Speed;
-    private bool mLitimSpeed;
+    private bool mLimitSpeed;
 
     public float RealSpeed
     {
@@ -216,7 +216,7 @@ public class GameRaceAIPlayerController : GameView
     /// <summary>
     /// Clamps to mMaxSpeed, otherwise eases mCurSpeed toward max and mRealSpeed toward mCurSpeed at
     /// rate deltaTime*4; at 60 fps that closes about 6.7% of the gap per frame. Frozen while
-    /// mLitimSpeed is set.
+    /// mLimitSpeed is set.
     /// </summary>
     private void setSpeed()
     {
@@ -226,7 +226,7 @@ public class GameRaceAIPlayerController : GameView
         }
         else
         {
-            if (!mLitimSpeed)
+            if (!mLimitSpeed)
             {
                 mCurSpeed = Mathf.Lerp(mCurSpeed, mMaxSpeed, Time.deltaTime * 4f);
                 mRealSpeed = Mathf.Lerp(mRealSpeed, mCurSpeed, Time.deltaTime * 4f);
@@ -309,9 +309,9 @@ public class GameRaceAIPlayerController : GameView
     /// </summary>
     IEnumerator WaitBunny()
     {
-        mLitimSpeed = true;
+        mLimitSpeed = true;
         yield return new WaitForSeconds(0.3f);
-        mLitimSpeed = false;
+        mLimitSpeed = false;
     }
 
     /// <summary>

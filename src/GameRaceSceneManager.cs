@@ -68,10 +68,10 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	private Material booMaterial;
 	private int mCurPuppyOrder;
 	private int mRecorCameraCull;
-	private float mFontPosY;
+	private float mJumpPosY;
 	private bool mIsPause;
 	private float mCameraDistanceBoo;
-	private int BoneNum;
+	private int mCandyNum;
 	private float mGameTime;
 	[SerializeField]
 	private GameObject mAIPlayerPrefabs;
@@ -91,18 +91,18 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	private float mLastSpeed;
 	private float mAddZValue;
 	private float mAddYValue;
-	private float mAddAngelXValue;
+	private float mAddAngleXValue;
 	public AudioSource CarRolling;
 	public AudioSource CarRollingMax;
 	private float mCameraPosY;
-	private float mCameraAngelX;
-	private float changeDirInl;
+	private float mCameraAngleX;
+	private float changeDirInterval;
 	private float lastDir;
 	private bool isPauseShow;
 	private bool isFinishPanelShow;
 	private float mCurSpeed = 2f;
 	private float mMaxSpeed = 6f;
-	private bool mIsCanDarg = true;
+	private bool mIsCanDrag = true;
 	private int mLastRankNum = 1;
 	private int moveDir = 1;
 
@@ -116,7 +116,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	public GamePaueseSignal gamePauseSignal { get; set; }
 
 	[Inject]
-	public GameResumeSignal gameResumeSinal { get; set; }
+	public GameResumeSignal gameResumeSignal { get; set; }
 
 	[Inject]
 	public GameData m_GameData { get; set; }
@@ -212,9 +212,9 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	protected override void AddListeners()
 	{
 		dragGestureSignal.AddListener(ProcessDragGesture);
-		tapGestureSignal.AddListener(ProcessDownGesture);
+		tapGestureSignal.AddListener(ProcessTapGesture);
 		gamePauseSignal.AddListener(PauseGame);
-		gameResumeSinal.AddListener( ResumeGame );
+		gameResumeSignal.AddListener( ResumeGame );
 		idButtonSignal.AddListener(OnButtonClick);
 
 		GameRaceObstacle.onTriggerPuppy += OnPuppyTriggerObstacle;
@@ -232,9 +232,9 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	protected override void RemoveListeners()
 	{
 		dragGestureSignal.RemoveListener(ProcessDragGesture );
-		tapGestureSignal.RemoveListener(ProcessDownGesture);
+		tapGestureSignal.RemoveListener(ProcessTapGesture);
 		gamePauseSignal.RemoveListener( PauseGame );
-		gameResumeSinal.RemoveListener( ResumeGame );
+		gameResumeSignal.RemoveListener( ResumeGame );
 		idButtonSignal.RemoveListener(OnButtonClick);
 
 		GameRaceObstacle.onTriggerPuppy -= OnPuppyTriggerObstacle;
@@ -303,7 +303,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		var renders = mCharacterRootTrans.parent.GetComponentsInChildren<Renderer>();
 
 		Shader shader=Shader.Find("Custom/Curved");
-		Shader shader_token_bellyring = Shader.Find("Custom/Curved_Opaque");
+		Shader shaderOpaque = Shader.Find("Custom/Curved_Opaque");
 		foreach (var render in renders) {
 
 			// Particle and speed-line renderers keep their own materials.
@@ -320,7 +320,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 				Material newMatItem=null;
 				if (render.gameObject.name == "head")
 				{
-					newMatItem= new Material(shader_token_bellyring);
+					newMatItem= new Material(shaderOpaque);
 				}
 				else
 				{
@@ -554,11 +554,11 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		}
 	}
 
-	void changeAerated (bool pIsAerated)
+	void changeAerated (bool pCanAerate)
 	{
 		// true restores the normal cap of 6 and hides the boost effects. false raises the cap to 9
 		// and plays the boost effects and camera kick.
-		if (pIsAerated)
+		if (pCanAerate)
 		{
 			mMaxSpeed = Max_Speed;
 			mCarEffect.hideEffects ();
@@ -633,7 +633,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 			m_MainCamera.localPosition = new Vector3(mCharacterRootTrans.localPosition.x*2/3,
 			                                         mCameraPosY + mCharacterRootTrans.localPosition.y / 2 - mAddYValue,
 			                                         mCharacterRootTrans.localPosition.z - mCameraDistanceBoo -  mAddZValue);
-			m_MainCamera.localEulerAngles = new Vector3(mCameraAngelX -  mAddAngelXValue, m_MainCamera.localEulerAngles.y, m_MainCamera.localEulerAngles.z);
+			m_MainCamera.localEulerAngles = new Vector3(mCameraAngleX -  mAddAngleXValue, m_MainCamera.localEulerAngles.y, m_MainCamera.localEulerAngles.z);
 		}
 	}
 
@@ -650,7 +650,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 
 	private void changeCameraDistanceBooAngleX(float pValue)
 	{
-		mAddAngelXValue =  pValue;
+		mAddAngleXValue =  pValue;
 	}
 	#endregion
 
@@ -670,22 +670,22 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		case ContinuousGesturePhase.Started:
 			break;
 			
-		// mIsCanDarg lets one drag trigger at most one action. It is re-armed when the gesture
+		// mIsCanDrag lets one drag trigger at most one action. It is re-armed when the gesture
 		// finishes.
 		case ContinuousGesturePhase.Updated:
-				if (!mIsCanDarg)
+				if (!mIsCanDrag)
 				{
 					break;
 				}
 
-				var dragtemp_x = gesture.Position.x - gesture.StartPosition.x;
-				var dragtemp_y = gesture.Position.y - gesture.StartPosition.y;
-				var length = (Mathf.Sqrt((float)(Mathf.Pow(dragtemp_x,2))+Mathf.Pow(dragtemp_y,2)));
+				var dragX = gesture.Position.x - gesture.StartPosition.x;
+				var dragY = gesture.Position.y - gesture.StartPosition.y;
+				var length = (Mathf.Sqrt((float)(Mathf.Pow(dragX,2))+Mathf.Pow(dragY,2)));
 				// During a tutorial prompt, only the prompted direction is accepted, and it clears
 				// the stop set by the guide obstacle.
 				if (isGuideLeft) {
-					float value = (Mathf.Abs (dragtemp_x) - Mathf.Abs (dragtemp_y));
-					if (length > 0 && value > 0 && dragtemp_x < 0) {
+					float value = (Mathf.Abs (dragX) - Mathf.Abs (dragY));
+					if (length > 0 && value > 0 && dragX < 0) {
 						mUIManager.ShowGuid (GameRaceSceneUIControl.GuideType.None);
 						isGuideLeft = false;
 						CarRolling.Play ();
@@ -695,8 +695,8 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 					}
 
 				} else if (isGuideRight) {
-					float value = (Mathf.Abs (dragtemp_x) - Mathf.Abs (dragtemp_y));
-					if (length > 0 && value > 0 && dragtemp_x > 0) {
+					float value = (Mathf.Abs (dragX) - Mathf.Abs (dragY));
+					if (length > 0 && value > 0 && dragX > 0) {
 						mUIManager.ShowGuid (GameRaceSceneUIControl.GuideType.None);
 						isGuideRight = false;
 						CarRolling.Play ();
@@ -705,8 +705,8 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 
 					}
 				} else if (isGuideUp) {
-					float value = (Mathf.Abs (dragtemp_x) - Mathf.Abs (dragtemp_y));
-					if (length > 0 && value < 0 && dragtemp_y > 0) {
+					float value = (Mathf.Abs (dragX) - Mathf.Abs (dragY));
+					if (length > 0 && value < 0 && dragY > 0) {
 						mUIManager.ShowGuid (GameRaceSceneUIControl.GuideType.None);
 						isGuideUp = false;
 						CarRolling.Play ();
@@ -722,7 +722,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 					}
 
 					if (length > 0) {
-						mIsCanDarg = false;
+						mIsCanDrag = false;
 						var dragtempX = gesture.Position.x - gesture.StartPosition.x;
 						var dragtempY = gesture.Position.y - gesture.StartPosition.y;
 
@@ -769,12 +769,12 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 				}
 			break;
 		case ContinuousGesturePhase.Finished:
-			mIsCanDarg = true;
+			mIsCanDrag = true;
 			break;
 		}
 	}
 
-	private void ProcessDownGesture(TapGesture gesture)
+	private void ProcessTapGesture(TapGesture gesture)
 	{
 		if (isGuideTitle)
 		{
@@ -791,21 +791,21 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	IEnumerator BounceBack (OperatDir pDire)
 	{
 		float tPosX = 0.35f;
-		float tAngelY = mChangeLineRot;
+		float tAngleY = mChangeLineRot;
 		if (pDire == OperatDir.Left)
 		{
 			tPosX = -0.35f;
-			tAngelY = -90;
+			tAngleY = -90;
 		}
 		else if (pDire == OperatDir.Right)
 		{
 			tPosX = 0.25f;
-			tAngelY = 90;
+			tAngleY = 90;
 		}
 
 		// Zeroing the target speed makes setSpeed ramp back up, so the bounce also costs speed.
 		mCurSpeed = 0;
-		mCurCharacterRootTransEulY = tAngelY;
+		mCurCharacterRootTransEulY = tAngleY;
 		// The yaw is set for 0.15 s and then reset. SetBooTransform also eases it toward 0 each
 		// frame.
 		yield return new WaitForSeconds (0.15f);
@@ -851,7 +851,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 
 	private void JumpYChange (float value)
 	{
-		mFontPosY = value;
+		mJumpPosY = value;
 	}
 
 #endregion
@@ -877,7 +877,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		// The camera pose at the end of the intro animation becomes the base for the offsets
 		// applied in LateUpdate.
 		mCameraPosY = m_MainCamera.transform.localPosition.y;
-		mCameraAngelX = m_MainCamera.transform.localEulerAngles.x;
+		mCameraAngleX = m_MainCamera.transform.localEulerAngles.x;
 		mCameraDistanceBoo = Mathf.Abs(m_MainCamera.transform.position.z - mCharacterRootTrans.position.z);
 		mCurRaceProgress = RaceProgress.Race;
 		playAni(BooAnimType.Run);
@@ -896,9 +896,9 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		{
 		case  GameObstacleId.Candy:
 			Destroy(go);
-			BoneNum++;
+			mCandyNum++;
 			soundManager.PlaySound(new List<string>{"7.05"}, SoundLayer.Main, false);
-			mUIManager.SetCoinNum(BoneNum);
+			mUIManager.SetCoinNum(mCandyNum);
 			mUIManager.AddAeratedValue ();
 			mCarEffect.playCandyEffect ();
 			break;
@@ -970,25 +970,25 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		{
 			return;
 		}
-		float offr_X = m_GameData.Offset.x;
+		float offsetX = m_GameData.Offset.x;
 		// The curved-world offset sways sideways at 0.0008 per second and is clamped to ±0.003.
-		// The direction flips every 6 s. changeDirInl starts at 0, so the first call flips moveDir
+		// The direction flips every 6 s. changeDirInterval starts at 0, so the first call flips moveDir
 		// to -1.
-		offr_X += Time.deltaTime * 0.0008f*moveDir;
+		offsetX += Time.deltaTime * 0.0008f*moveDir;
 
-		offr_X = Mathf.Clamp(offr_X , -0.003f, 0.003f);
+		offsetX = Mathf.Clamp(offsetX , -0.003f, 0.003f);
 
-		UpdateValueCallBack( offr_X );
+		UpdateValueCallBack( offsetX );
 
-		if (changeDirInl > 0)
+		if (changeDirInterval > 0)
 		{
-			changeDirInl-=Time.deltaTime;
+			changeDirInterval-=Time.deltaTime;
 
 		}
 		else
 		{
 			moveDir *=-1;
-			changeDirInl = 6;
+			changeDirInterval = 6;
 		}
 	}
 	
@@ -1044,7 +1044,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 			Destroy (bodyRigidbody);
 		}
 
-		mUIManager.ShowGetAwardUI((int)mGameTime,BoneNum,mLastRankNum);
+		mUIManager.ShowGetAwardUI((int)mGameTime,mCandyNum,mLastRankNum);
 		isFinishPanelShow = true;
 
 	}
@@ -1086,25 +1086,25 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 			if (hit.transform.GetComponent<GameRaceObstacle>().mObstacleId == GameObstacleId.Bridge)
 			{
 
-				mColloderPosY = hit.point.y;
+				mColliderPosY = hit.point.y;
 				return true;
 			}
 		}
 		return false;
 	}
 
-	private float mColloderPosY;
+	private float mColliderPosY;
 	private int GetRank()
 	{
-		var playeprogress = mCharacterRootTrans.position.z;
+		var playerProgress = mCharacterRootTrans.position.z;
 		var aiprogress1 = mAIPlayers[0].transform. position.z;
 		var aiprogress2 = mAIPlayers[1].transform. position.z;
 		// Ties count as ahead: equal z with the leading AI still ranks 1.
-		if (playeprogress>=Mathf.Max(aiprogress1,aiprogress2))
+		if (playerProgress>=Mathf.Max(aiprogress1,aiprogress2))
 		{
 			return 1;
 		}
-		else if (playeprogress<Mathf.Min(aiprogress1,aiprogress2))
+		else if (playerProgress<Mathf.Min(aiprogress1,aiprogress2))
 		{
 			return 3;
 		}
@@ -1152,7 +1152,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 			break;
 		}
 		float pPosY = mCharacterRootTrans.localPosition.y;
-		// isOnBridge also writes mColloderPosY, so it must run before the branches below read that
+		// isOnBridge also writes mColliderPosY, so it must run before the branches below read that
 		// value.
 		if (isOnBridge())
 		{
@@ -1160,35 +1160,35 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 			{
 				if (curJumpType == JumpType.Up)
 				{
-					pPosY = mFontPosY;
+					pPosY = mJumpPosY;
 				}
 				else
 				{
 					// While falling onto a bridge, the rider snaps to its top once the tween drops
 					// below it, and the jump ends early: its fall tween stops, so a new jump's height
 					// is its own.
-					if (mFontPosY < mColloderPosY)
+					if (mJumpPosY < mColliderPosY)
 					{
-						pPosY = mColloderPosY;
+						pPosY = mColliderPosY;
 						mIsJump =false;
 						LeanTween.cancel(mCharacterRootTrans.gameObject);
 					}
 					else
 					{
-						pPosY = mFontPosY;
+						pPosY = mJumpPosY;
 					}
 				}
 			}
 			else
 			{
-				pPosY = mColloderPosY;
+				pPosY = mColliderPosY;
 			}
 		}
 		else
 		{
 			if (mIsJump)
 			{
-				pPosY = mFontPosY;
+				pPosY = mJumpPosY;
 			}
 			else
 			{
@@ -1309,7 +1309,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		mIsLimitSpeed = true;
 
 		mCurSpeed = 0;
-		if (!mUIManager.isAerated)
+		if (!mUIManager.canAerate)
 		{
 			mCarEffect.hideEffects();
 		}
@@ -1340,7 +1340,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 
 
 		mIsSlowDown = false;
-		if (!mUIManager.isAerated)
+		if (!mUIManager.canAerate)
 		{
 			mCarEffect.showEffects();
 			StartCoroutine(cameraEffect ());

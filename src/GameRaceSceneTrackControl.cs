@@ -81,10 +81,10 @@ public class GameRaceSceneTrackControl : GameView
 		this.GenerHardBarriers();
 		// Runs after both sets are built, so it walks their renderers only if they are children of
 		// this object, which they are not.
-		this.addMateralTrack();
+		this.addMaterialTrack();
 	}
 
-	private void addMateralTrack()
+	private void addMaterialTrack()
 	{
 		Renderer[] componentsInChildren = base.gameObject.GetComponentsInChildren<Renderer>();
 		for (int i = 0; i < componentsInChildren.Length; i++)
@@ -100,18 +100,18 @@ public class GameRaceSceneTrackControl : GameView
 		this.barrierground = new GameObject("BarriersGround");
 		this.barrierground.transform.SetParent(base.transform.parent);
 		// Rows are 14 units apart; a 100-unit track gives ceil(7.14) - 1 = 7 rows.
-		int num = Mathf.CeilToInt(this.mTrackLength / 14f) - 1;
-		// The upper bound is exclusive, so rocket rows fall in 1..num-3; row 0 is never a rocket.
-		int num2 = Random.Range(1, num - 2);
-		int num3 = -1;
+		int rowCount = Mathf.CeilToInt(this.mTrackLength / 14f) - 1;
+		// The upper bound is exclusive, so rocket rows fall in 1..rowCount-3; row 0 is never a rocket.
+		int rocketRow = Random.Range(1, rowCount - 2);
+		int secondRocketRow = -1;
 		// About a 25% chance of a second rocket row, redrawn until it differs from the first; with
-		// num of 4 or less the range holds one value, so there is no second rocket.
-		if (num > 4 && Random.Range(0, 100) < 25)
+		// rowCount of 4 or less the range holds one value, so there is no second rocket.
+		if (rowCount > 4 && Random.Range(0, 100) < 25)
 		{
-			num3 = Random.Range(1, num - 2);
-			while (num3 == num2)
+			secondRocketRow = Random.Range(1, rowCount - 2);
+			while (secondRocketRow == rocketRow)
 			{
-				num3 = Random.Range(1, num - 2);
+				secondRocketRow = Random.Range(1, rowCount - 2);
 			}
 		}
 		// Tested after the rocket rows are drawn, so the random draws happen even when nothing is
@@ -120,34 +120,34 @@ public class GameRaceSceneTrackControl : GameView
 		{
 			return;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < rowCount; i++)
 		{
-			GameObject gameObject;
+			GameObject barrier;
 			float x = 0f;
 			if (i == 0 && this.mData.needGuide)
 			{
 				// When the guide is needed, row 0 is always the tutorial obstacle, placed at z =
 				// 5.
-				gameObject = CCTool.AddChild(this.barrierground, this.guideGameobjectPrefabs.gameObject);
-				gameObject.transform.localPosition = new Vector3(x, 0f, 5f);
-				List<Material> list = gameObject.GetComponent<GameRaceTrackBarrierCollierControl>().ChildenMaterial();
+				barrier = CCTool.AddChild(this.barrierground, this.guideGameobjectPrefabs.gameObject);
+				barrier.transform.localPosition = new Vector3(x, 0f, 5f);
+				List<Material> list = barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials();
 				this.mData.needChangeWithTimeList.AddRange(list);
 			}
 			else
 			{
-				if (i == num2 || i == num3)
+				if (i == rocketRow || i == secondRocketRow)
 				{
 					int index = Random.Range(0, this.specialRocketBarrieModels.Count);
-					gameObject = CCTool.AddChild(this.barrierground, this.specialRocketBarrieModels[index].gameObject);
+					barrier = CCTool.AddChild(this.barrierground, this.specialRocketBarrieModels[index].gameObject);
 				}
 				else
 				{
-					int index2 = Random.Range(0, this.barrieModels.Count);
-					gameObject = CCTool.AddChild(this.barrierground, this.barrieModels[index2].gameObject);
+					int index = Random.Range(0, this.barrieModels.Count);
+					barrier = CCTool.AddChild(this.barrierground, this.barrieModels[index].gameObject);
 				}
 				// Row i sits at z = 14i + 5, so row 3 is at 47.
-				gameObject.transform.localPosition = new Vector3(0f, 0f, (float)i * 14f + 5f);
-				List<Material> list2 = gameObject.GetComponent<GameRaceTrackBarrierCollierControl>().ChildenMaterial();
+				barrier.transform.localPosition = new Vector3(0f, 0f, (float)i * 14f + 5f);
+				List<Material> list2 = barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials();
 				// Every spawned obstacle's materials join the shared list, so both sets feed it
 				// even though only one is shown.
 				this.mData.needChangeWithTimeList.AddRange(list2);
@@ -162,46 +162,46 @@ public class GameRaceSceneTrackControl : GameView
 		this.hardbarrierground = new GameObject("HardBarriersGround");
 		this.hardbarrierground.transform.SetParent(base.transform.parent);
 		// Same layout with 16-unit spacing; a 100-unit track gives ceil(6.25) - 1 = 6 rows.
-		int num = Mathf.CeilToInt(this.mTrackLength / 16f) - 1;
-		int num2 = Random.Range(1, num - 2);
-		int num3 = -1;
-		if (num > 4 && Random.Range(0, 100) < 25)
+		int rowCount = Mathf.CeilToInt(this.mTrackLength / 16f) - 1;
+		int rocketRow = Random.Range(1, rowCount - 2);
+		int secondRocketRow = -1;
+		if (rowCount > 4 && Random.Range(0, 100) < 25)
 		{
-			num3 = Random.Range(1, num - 2);
-			while (num3 == num2)
+			secondRocketRow = Random.Range(1, rowCount - 2);
+			while (secondRocketRow == rocketRow)
 			{
-				num3 = Random.Range(1, num - 2);
+				secondRocketRow = Random.Range(1, rowCount - 2);
 			}
 		}
 		if (this.hardBarrieModels == null || this.hardBarrieModels.Count <= 0)
 		{
 			return;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < rowCount; i++)
 		{
-			GameObject gameObject;
+			GameObject barrier;
 			float x = 0f;
 			if (i == 0 && this.mData.needGuide)
 			{
-				gameObject = CCTool.AddChild(this.hardbarrierground, this.guideGameobjectPrefabs.gameObject);
-				gameObject.transform.localPosition = new Vector3(x, 0f, 5f);
-				List<Material> list = gameObject.GetComponent<GameRaceTrackBarrierCollierControl>().ChildenMaterial();
+				barrier = CCTool.AddChild(this.hardbarrierground, this.guideGameobjectPrefabs.gameObject);
+				barrier.transform.localPosition = new Vector3(x, 0f, 5f);
+				List<Material> list = barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials();
 				this.mData.needChangeWithTimeList.AddRange(list);
 			}
 			else
 			{
-				if (i == num2 || i == num3)
+				if (i == rocketRow || i == secondRocketRow)
 				{
 					int index = Random.Range(0, this.specialRocketBarrieModels.Count);
-					gameObject = CCTool.AddChild(this.hardbarrierground, this.specialRocketBarrieModels[index].gameObject);
+					barrier = CCTool.AddChild(this.hardbarrierground, this.specialRocketBarrieModels[index].gameObject);
 				}
 				else
 				{
-					int index2 = Random.Range(0, this.hardBarrieModels.Count);
-					gameObject = CCTool.AddChild(this.hardbarrierground, this.hardBarrieModels[index2].gameObject);
+					int index = Random.Range(0, this.hardBarrieModels.Count);
+					barrier = CCTool.AddChild(this.hardbarrierground, this.hardBarrieModels[index].gameObject);
 				}
-				gameObject.transform.localPosition = new Vector3(0f, 0f, (float)i * 16f + 5f);
-				List<Material> list2 = gameObject.GetComponent<GameRaceTrackBarrierCollierControl>().ChildenMaterial();
+				barrier.transform.localPosition = new Vector3(0f, 0f, (float)i * 16f + 5f);
+				List<Material> list2 = barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials();
 				this.mData.needChangeWithTimeList.AddRange(list2);
 			}
 		}

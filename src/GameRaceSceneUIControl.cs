@@ -86,7 +86,7 @@ public class GameRaceSceneUIControl : GameView {
 
     private Color mDisableColor;
     private GameObject effectPanel;
-    private GameObject effectPanle_Bottom;
+    private GameObject effectPanelBottom;
 
     //教學引導畫面關閉後的Callback
     public Action CloseGuideCallBack;
@@ -114,7 +114,7 @@ public class GameRaceSceneUIControl : GameView {
     public UnityEngine.UI.Image mAeratedIconEffect;
     public GameObject mAeratedIcon;
     private float animTime = 0.4f;
-    public bool isAerated = true;
+    public bool canAerate = true;
 
     public enum GuideType {
         None = 0,
@@ -137,7 +137,7 @@ public class GameRaceSceneUIControl : GameView {
     public GamePaueseSignal gamePauseSignal { get; set; }
 
     [Inject]
-    public GameResumeSignal gameResumeSinal { get; set; }
+    public GameResumeSignal gameResumeSignal { get; set; }
 
     [Inject]
     public GameRecordStateModel recordStateModel { get; set; }
@@ -195,7 +195,7 @@ public class GameRaceSceneUIControl : GameView {
         mCurGuideType = GuideType.None;
 
         effectPanel = transform.FindChild("effect").gameObject;
-        effectPanle_Bottom = transform.FindChild("bottom_effectpanel").gameObject;
+        effectPanelBottom = transform.FindChild("bottom_effectpanel").gameObject;
 
         mPauseBtn = transform.FindChild("Anchor_TopLeft/Image_PauseButton").gameObject;
         mBackBtn = transform.FindChild("Anchor_TopLeft/Image_HomeButton").gameObject;
@@ -366,7 +366,7 @@ public class GameRaceSceneUIControl : GameView {
 
         // Resume is dispatched only after the full countdown. `CloseReady` stops the coroutine
         // before this point, so an interrupted countdown never resumes.
-        gameResumeSinal.Dispatch();
+        gameResumeSignal.Dispatch();
     }
 
     public void ShowPauseUI()
@@ -494,15 +494,15 @@ public class GameRaceSceneUIControl : GameView {
         StartCoroutine(getAwardUIAnim(time,coinNum));
     }
 
-    private IEnumerator getAwardUIAnim(int time,int condyNum)
+    private IEnumerator getAwardUIAnim(int time,int candyNum)
     {
         // Candy score is quadratic in the count, with ±10% randomness. For example, 30 candies at
         // factor 1.0 give 100*900/140 = 642.
-        int temp1Score = (int)(100 * condyNum * condyNum / (140f * UnityEngine.Random.Range(0.9f,1.1f)));
+        int candyScore = (int)(100 * candyNum * candyNum / (140f * UnityEngine.Random.Range(0.9f,1.1f)));
         // Adds a time bonus inversely proportional to race time in seconds. For example, 60 s at
         // factor 1.0 gives 47/60*10000 = 7833, so the total is 8475.
-        int temp2Score = temp1Score + (int)(47 * UnityEngine.Random.Range(0.9f,1.1f) / (float)time * 10000);
-        mScore = temp2Score;
+        int totalScore = candyScore + (int)(47 * UnityEngine.Random.Range(0.9f,1.1f) / (float)time * 10000);
+        mScore = totalScore;
         // The record is read before it is overwritten, so the "new record" check at the end still
         // compares against the old value.
         int pCurRecordNum = recordStateModel.easyRecord;
@@ -539,12 +539,12 @@ public class GameRaceSceneUIControl : GameView {
         List<string> tempAudioList = new List<string>{"7.09"};
         // The count-ups run one after another, each lasting 2 s and followed by a 2 s wait. The
         // record text first counts to the candy score, then on to the total.
-        LeanTween.value(mFinishCondyText.gameObject,showFinishCondyText,0,condyNum,2);
+        LeanTween.value(mFinishCondyText.gameObject,showFinishCondyText,0,candyNum,2);
         soundManager.PlaySound(tempAudioList, SoundLayer.Main, true);
 
         yield return new WaitForSeconds(2);
 
-        LeanTween.value(mFinishRecordNum.gameObject,showFinishRecordText,0,temp1Score,2);
+        LeanTween.value(mFinishRecordNum.gameObject,showFinishRecordText,0,candyScore,2);
 
         yield return new WaitForSeconds(2);
 
@@ -554,7 +554,7 @@ public class GameRaceSceneUIControl : GameView {
 
 
 
-        LeanTween.value(mFinishRecordNum.gameObject,showFinishRecordText,temp1Score,temp2Score,2);
+        LeanTween.value(mFinishRecordNum.gameObject,showFinishRecordText,candyScore,totalScore,2);
 
         yield return new WaitForSeconds(2);
 
@@ -631,42 +631,42 @@ public class GameRaceSceneUIControl : GameView {
     public void setProgress(BooProgressType type,float progress,GameRaceSceneManager.TrackType tracktype= GameRaceSceneManager.TrackType.CenterTrack)
     {
         // Maps progress 0..1 onto y -242..250. For example, 0.5 gives 4.
-        float tempValue = -242 + 492 * Mathf.Clamp(progress, 0f, 1f);
-        GameObject pTempParObj = null;
-        float pTempValue = 0;
+        float posY = -242 + 492 * Mathf.Clamp(progress, 0f, 1f);
+        GameObject marker = null;
+        float posX = 0;
 
         switch (type)
         {
             case BooProgressType.Me:
-                pTempParObj = mProgress_me;
+                marker = mProgress_me;
                 if (tracktype == GameRaceSceneManager.TrackType.CenterTrack)
                 {
                     // Lerp with `deltaTime*10` moves about a sixth of the way per frame at 60 fps,
                     // giving a smooth lane change.
-                    pTempValue = Mathf.Lerp(pTempParObj.transform.localPosition.x, 0,Time.deltaTime*10f);
+                    posX = Mathf.Lerp(marker.transform.localPosition.x, 0,Time.deltaTime*10f);
                 }
                 else if (tracktype == GameRaceSceneManager.TrackType.LeftTrack)
                 {
-                    pTempValue = Mathf.Lerp(pTempParObj.transform.localPosition.x, -21,Time.deltaTime*10f);
+                    posX = Mathf.Lerp(marker.transform.localPosition.x, -21,Time.deltaTime*10f);
                 }
                 else if (tracktype == GameRaceSceneManager.TrackType.RightTrack)
                 {
-                    pTempValue = Mathf.Lerp(pTempParObj.transform.localPosition.x, 21,Time.deltaTime*10f);
+                    posX = Mathf.Lerp(marker.transform.localPosition.x, 21,Time.deltaTime*10f);
                 }
                 break;
             case BooProgressType.LeftType:
-                pTempParObj = mProgress_player1;
-                pTempValue = -21;
+                marker = mProgress_player1;
+                posX = -21;
                 break;
             case BooProgressType.RightType:
-                pTempParObj = mProgress_player2;
-                pTempValue = 21;
+                marker = mProgress_player2;
+                posX = 21;
                 break;
         }
 
-        if (pTempParObj != null)
+        if (marker != null)
         {
-            pTempParObj.transform.localPosition = new Vector3(pTempValue, tempValue, 0);
+            marker.transform.localPosition = new Vector3(posX, posY, 0);
         }
     }
 
@@ -705,7 +705,7 @@ public class GameRaceSceneUIControl : GameView {
     {
         CCTool.AddChild(effectPanel,Resources.Load("CongratulationParticleParent") as GameObject);
 
-        CCTool.AddChild(effectPanle_Bottom,Resources.Load("fire_effect") as GameObject);
+        CCTool.AddChild(effectPanelBottom,Resources.Load("fire_effect") as GameObject);
     }
 
     private void showAeratedEffect()
@@ -726,23 +726,23 @@ public class GameRaceSceneUIControl : GameView {
     /// </summary>
     public void AddAeratedValue()
     {
-        if (isAerated == false)
+        if (canAerate == false)
         {
             return;
         }
 
         AeratedImage.fillAmount = AeratedImage.fillAmount + 1 / 30f > 1f ? 1f : AeratedImage.fillAmount + 1 / 30f;
 
-        // Once full, the boost turns on (`isAerated` false) and the meter drains to 0 over
+        // Once full, the boost turns on (`canAerate` false) and the meter drains to 0 over
         // `AeratedFullTime` (5 s). `recordValue` turns it off at the end.
         if (AeratedImage.fillAmount >= 1)
         {
-            isAerated = false;
+            canAerate = false;
             showAeratedEffect();
 
             if(OnChangeAerated != null)
             {
-                OnChangeAerated(isAerated);
+                OnChangeAerated(canAerate);
             }
 
             LeanTween.value(gameObject,recordValue,1,0,AeratedFullTime);
@@ -755,7 +755,7 @@ public class GameRaceSceneUIControl : GameView {
     /// </summary>
     public void RocketAerated()
     {
-        if(isAerated == false)
+        if(canAerate == false)
         {
             LeanTween.cancel(gameObject);
         }
@@ -769,12 +769,12 @@ public class GameRaceSceneUIControl : GameView {
 
         if(AeratedImage.fillAmount >= 1)
         {
-            isAerated = false;
+            canAerate = false;
             showAeratedEffect();
 
             if(OnChangeAerated != null)
             {
-                OnChangeAerated(isAerated);
+                OnChangeAerated(canAerate);
             }
 
             LeanTween.value(gameObject,recordValue,1,0,AeratedFullTime);
@@ -791,12 +791,12 @@ public class GameRaceSceneUIControl : GameView {
 
         if(AeratedImage.fillAmount == 0)
         {
-            isAerated = true;
+            canAerate = true;
             hideAeratedEffect();
 
             if(OnChangeAerated != null)
             {
-                OnChangeAerated(isAerated);
+                OnChangeAerated(canAerate);
             }
         }
     }

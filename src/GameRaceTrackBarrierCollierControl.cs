@@ -12,15 +12,15 @@ public class GameRaceTrackBarrierCollierControl : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
     {
-        AddColloderForAllChildren(this.transform);
+        AddColliderForAllChildren(this.transform);
 	}
 	
     /// <summary>
     /// Collects one material per renderer. Reading `.material` gives the renderer its own instance.
     /// </summary>
-    public List<Material>  ChildenMaterial()
+    public List<Material>  ChildrenMaterials()
     {
-        List<Material> mtarials = new List<Material>();
+        List<Material> materials = new List<Material>();
         Renderer[] renders =this.transform.GetComponentsInChildren<Renderer>();
         foreach(Renderer render in renders)
         {
@@ -28,16 +28,16 @@ public class GameRaceTrackBarrierCollierControl : MonoBehaviour {
             {
 
             }
-            mtarials.Add(render.material);
+            materials.Add(render.material);
         }
-        return mtarials;
+        return materials;
     }
 
     /// <summary>
     /// Recursively gives every child mesh a trigger collider. Unity requires a `MeshCollider` to be
     /// convex to act as a trigger.
     /// </summary>
-    private void AddColloderForAllChildren(Transform parent)
+    private void AddColliderForAllChildren(Transform parent)
     {
         if (parent.childCount > 0)
         {
@@ -59,27 +59,27 @@ public class GameRaceTrackBarrierCollierControl : MonoBehaviour {
                     mc.isTrigger = true;
                 }
 
-                AddColloderForAllChildren(child);
+                AddColliderForAllChildren(child);
             }
         }
 
         // Shuffles the three lane offsets. This runs at every recursion level, and the top-level
         // call runs last, so its shuffle sets the final positions.
-        int []num=new int[]{-1,0,1};
+        int []lanes=new int[]{-1,0,1};
 
-        for(int i = 0; i < num.Length; i ++)
+        for(int i = 0; i < lanes.Length; i ++)
         {
             // Fisher-Yates shuffle: the range `i..Length-1` gives each ordering equal chance.
-            int  randomInt = Random.Range(i,num.Length);
-            int temp = num[i];
-            num[i]=num[randomInt];
-            num[randomInt]= temp;
+            int  randomInt = Random.Range(i,lanes.Length);
+            int temp = lanes[i];
+            lanes[i]=lanes[randomInt];
+            lanes[randomInt]= temp;
         }
 
         // `mLineObjs` must hold at most 3 entries. The lanes land at x -0.6, 0 and 0.6.
         for (int i = 0; i < mLineObjs.Length; i++)
         {
-            mLineObjs[i].transform.localPosition = new Vector3((float)num[i] * 0.6f, 0.0f, 0.0f);
+            mLineObjs[i].transform.localPosition = new Vector3((float)lanes[i] * 0.6f, 0.0f, 0.0f);
         }
     }
 }
