@@ -15,7 +15,6 @@ public class GameRaceAIPlayerController : GameView
     public Action<GameRaceAIPlayerController> onTriggerPuppy;
 
     private GameObject mAIPlayer;
-    private bool mIsFinished;
     private float mMaxSpeed;
     private float mInitMaxSpeed;
     private bool isJump;
@@ -64,7 +63,6 @@ public class GameRaceAIPlayerController : GameView
                 break;
             case AIStatus.AIStatus_Finished:
 
-                SetSpeed();
                 this.transform.localPosition += new Vector3(0, 0, mRealSpeed * Time.deltaTime);
 
                 break;
@@ -102,7 +100,7 @@ public class GameRaceAIPlayerController : GameView
     IEnumerator GameOverEffect()
     {
         // Slow-down length is random between 1.2 and 1.5 seconds.
-        var time = UnityEngine.Random.Range(1.2f, Init_Speed);
+        var time = UnityEngine.Random.Range(1.2f, 1.5f);
         LeanTween.value(gameObject, (pValue) => CollideSpeedDown(pValue), mRealSpeed, 0f, time);
         yield return new WaitForSeconds(time);
     }
@@ -152,8 +150,6 @@ public class GameRaceAIPlayerController : GameView
         mMaxSpeed = mInitMaxSpeed;
 
         mAIPlayer = pAIPlayer;
-
-        mIsFinished = false;
 
         mAiPlayerAnimator = this.gameObject.GetComponentInChildren<Animator>();
         mAiBicycleAnimator = pBicycle.GetComponentInChildren<Animator>();
@@ -239,10 +235,6 @@ public class GameRaceAIPlayerController : GameView
     /// </summary>
     void SetAITransform()
     {
-        // SetSpeed is empty, so speed only changes through setSpeed at the end of this method and
-        // through the tweens.
-        SetSpeed();
-
         this.transform.localPosition += new Vector3(0, 0, mRealSpeed * Time.deltaTime);
 
         RaycastHit lHit;
@@ -361,9 +353,5 @@ public class GameRaceAIPlayerController : GameView
                 mAiBicycleAnimator.Play("race_finish", 0, 0);
                 break;
         }
-    }
-
-    private void SetSpeed()
-    {
     }
 }

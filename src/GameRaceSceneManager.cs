@@ -15,10 +15,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	public const float Max_SpeedUp=9;
 	public const float JUMP_HEIGHT = 0.6f;
 	private const int RoleNum = 2;
-	private const int BoneUnit_Win = 30;
-	private const int BoneUnit_Lost = 50;
 
-	private const float Min_Speed = 0;
 	private const float Init_Speed = 2;
 
 	public enum TrackType
@@ -28,9 +25,6 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		RightTrack,
 	}
 
-	const int CurveNum = 4;
-	const float CurveAngle = 1;
-
 	private bool isGuideLeft=false;
 	private bool isGuideRight=false;
 	private bool isGuideUp=false;
@@ -39,18 +33,15 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	public GameRaceSceneTrackControl mRaceControl;
 	public GameRaceSceneUIControl mUIManager;
 
-	private Transform mRecordMainCameraTrans;
 	private Transform m_MainCamera;
 
 	private bool mIsJump = false;
-	private bool mIsSlowDown=false;
 	private bool mIsLimitSpeed = false;
 	public GameObject mSky;
 	private Transform mCharacterRootTrans;
 	private TrackType mCurTrackType;
 	private float mCurCharacterRootTransEulY = 0;
 	private float mCurCharacterTransEulY = 0;
-	private float mRecordCharacterPosX;
 	private GameObject cameraAnimParent;
 	private GameObject cameraAnimPos;
 	private GameObject cameraAnimTarget;
@@ -62,12 +53,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	private GameRaceAIPlayerController[] mAIPlayers;
 	private JumpType curJumpType;
 	private float mRealSpeed;
-	private float mIncreaseSpeed;
 
-	private Shader racesceneBooShader;
-	private Material booMaterial;
-	private int mCurPuppyOrder;
-	private int mRecorCameraCull;
 	private float mJumpPosY;
 	private bool mIsPause;
 	private float mCameraDistanceBoo;
@@ -78,17 +64,13 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	public GameObject mBicyclePrefab;
 	private GameObject mBicycle;
 	private Animator bicycleAnimator;
-	private float mRecordColliderRadius;
 	[SerializeField]
 	private Material mRaceShadow;
-	private Material mShadowMaterial;
 	private GameCharacterController mainCharacterController;
 	public RuntimeAnimatorController animatorController;
 	private Animator characterAnimator;
-	private Vector3 recordScale;
 	private GameRaceCarView mCarEffect;
 	private Dictionary<Renderer, Material[]> booMaterialsRecord;
-	private float mLastSpeed;
 	private float mAddZValue;
 	private float mAddYValue;
 	private float mAddAngleXValue;
@@ -97,11 +79,9 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	private float mCameraPosY;
 	private float mCameraAngleX;
 	private float changeDirInterval;
-	private float lastDir;
 	private bool isPauseShow;
-	private bool isFinishPanelShow;
-	private float mCurSpeed = 2f;
-	private float mMaxSpeed = 6f;
+	private float mCurSpeed = Init_Speed;
+	private float mMaxSpeed = Max_Speed;
 	private bool mIsCanDrag = true;
 	private int mLastRankNum = 1;
 	private int moveDir = 1;
@@ -204,11 +184,6 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		CarRollingMax = GameObject.Find("race_bicycle_001").GetComponent<AudioSource>();
 	}
 
-	protected override void OnUnRegister()
-	{
-		base.OnUnRegister();
-	}
-
 	protected override void AddListeners()
 	{
 		dragGestureSignal.AddListener(ProcessDragGesture);
@@ -220,8 +195,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		GameRaceObstacle.onTriggerPuppy += OnPuppyTriggerObstacle;
 		GameRaceSceneUIControl.OnChangeAerated +=changeAerated;
 		SubscribeToBackButtonEvent();
-		mRecorCameraCull = Camera.main.cullingMask;
-		// Adds the Obstacle layer to the camera. The original mask is kept in mRecorCameraCull.
+		// Adds the Obstacle layer to the camera.
 		Camera.main.cullingMask=Camera.main.cullingMask | 1 << LayerMask.NameToLayer("Obstacle");
 
 		Resources.Load("race@boo_001_01ani");
@@ -247,8 +221,6 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	IEnumerator InitCharacter()
 	{
 		mainCharacterController = dressController.CreateMainCharacter(true);
-		recordScale = mainCharacterController.mCharacterTrans.localScale;
-		// The dressed scale is recorded before the race forces it to one.
 		mainCharacterController.mCharacterTrans.localScale = Vector3.one;
 		mCharacterRootTrans = mainCharacterController.mCharacterTrans;
 		mCharacterRootTrans.gameObject.tag = "Player";
@@ -680,7 +652,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 
 				var dragX = gesture.Position.x - gesture.StartPosition.x;
 				var dragY = gesture.Position.y - gesture.StartPosition.y;
-				var length = (Mathf.Sqrt((float)(Mathf.Pow(dragX,2))+Mathf.Pow(dragY,2)));
+				var length = (Mathf.Sqrt(Mathf.Pow(dragX,2)+Mathf.Pow(dragY,2)));
 				// During a tutorial prompt, only the prompted direction is accepted, and it clears
 				// the stop set by the guide obstacle.
 				if (isGuideLeft) {
@@ -723,13 +695,11 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 
 					if (length > 0) {
 						mIsCanDrag = false;
-						var dragtempX = gesture.Position.x - gesture.StartPosition.x;
-						var dragtempY = gesture.Position.y - gesture.StartPosition.y;
 
-						var temp = (Mathf.Abs (dragtempX) - Mathf.Abs (dragtempY));
+						var temp = (Mathf.Abs (dragX) - Mathf.Abs (dragY));
 						// Mostly horizontal drags steer. Mostly vertical upward drags jump.
 						if (temp > 0.0f) {
-							if (dragtempX > 0) {
+							if (dragX > 0) {
 								switch(getChangeLineType(OperatDir.Right))
 								{
 									case ChangeLinType.GroundToGround:
@@ -745,7 +715,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 									case ChangeLinType.BridgeToLowBridge:
 									break;
 								}
-							} else if (dragtempX < 0) {
+							} else if (dragX < 0) {
 								switch(getChangeLineType(OperatDir.Left))
 								{
 									case ChangeLinType.BridgeToLowBridge:
@@ -760,7 +730,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 										break;
 								}
 							}
-						} else if (dragtempY > 0) {
+						} else if (dragY > 0) {
 							if (!mIsJump) {
 								StartCoroutine (Jump ());
 							}
@@ -790,16 +760,13 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 
 	IEnumerator BounceBack (OperatDir pDire)
 	{
-		float tPosX = 0.35f;
 		float tAngleY = mChangeLineRot;
 		if (pDire == OperatDir.Left)
 		{
-			tPosX = -0.35f;
 			tAngleY = -90;
 		}
 		else if (pDire == OperatDir.Right)
 		{
-			tPosX = 0.25f;
 			tAngleY = 90;
 		}
 
@@ -1045,8 +1012,6 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		}
 
 		mUIManager.ShowGetAwardUI((int)mGameTime,mCandyNum,mLastRankNum);
-		isFinishPanelShow = true;
-
 	}
 
 	void CollideSpeedDown (float value)
@@ -1116,8 +1081,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		
 	private void UpdateRank()
 	{
-		int rank = GetRank ();
-		mLastRankNum=rank;
+		mLastRankNum=GetRank ();
 	}
 
 	private float mTrackLength;
@@ -1127,7 +1091,6 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	{
 
 
-		UpdateSpeed (mRealSpeed/5);
 		mCharacterRootTrans.localPosition = mCharacterRootTrans.localPosition + new Vector3(0, 0, mRealSpeed*Time.deltaTime);
 
 		float pPosX = mCharacterRootTrans.localPosition.x;
@@ -1209,7 +1172,7 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		mUIManager.setProgress(BooProgressType.Me, calculateProgress(mCharacterRootTrans), mCurTrackType);
 		for (int i = 0; i < mAIPlayers.Length; i++)
 		{
-			mUIManager.setProgress((BooProgressType)(i == 0 ? BooProgressType.LeftType : BooProgressType.RightType),
+			mUIManager.setProgress(i == 0 ? BooProgressType.LeftType : BooProgressType.RightType,
 			                       calculateProgress(mAIPlayers[i].transform),
 			                       TrackType.CenterTrack);
 		}
@@ -1305,7 +1268,6 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 
 	IEnumerator SlowDown()
 	{
-		mIsSlowDown = true;
 		mIsLimitSpeed = true;
 
 		mCurSpeed = 0;
@@ -1339,7 +1301,6 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		mIsLimitSpeed = false;
 
 
-		mIsSlowDown = false;
 		if (!mUIManager.canAerate)
 		{
 			mCarEffect.showEffects();
@@ -1371,10 +1332,6 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 		mCurSpeed = Mathf.Lerp (mCurSpeed, mMaxSpeed, Time.deltaTime * 4f);
 		mRealSpeed = Mathf.Lerp (mRealSpeed, mCurSpeed, Time.deltaTime * 4);
 		}
-	}
-
-	private void UpdateSpeed(float speed)
-	{
 	}
 
 	#endregion
@@ -1441,10 +1398,6 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 	private void ChangeLine(OperatDir pDire)
 	{
 
-		bool hasTrackChange = false;
-
-		float _changeTrackWidth = 0f;
-
 		switch(mCurTrackType)
 		{
 		case TrackType.LeftTrack:
@@ -1455,37 +1408,25 @@ public class GameRaceSceneManager : GameSceneManagerBase, TabTale.IBackButtonLis
 				// Lane changes tilt the rider ±60°. SetBooTransform eases the tilt back to 0.
 				mCurCharacterRootTransEulY = mChangeLineRot;
 				mCurTrackType = TrackType.CenterTrack;
-
-				hasTrackChange = true;
-				_changeTrackWidth = 0;
 			}
 			break;
 		case TrackType.CenterTrack:
 			if (pDire == OperatDir.Left)
 			{
-				mCurCharacterRootTransEulY = -60;
+				mCurCharacterRootTransEulY = -mChangeLineRot;
 				mCurTrackType = TrackType.LeftTrack;
-
-				hasTrackChange = true;
-				_changeTrackWidth = -TrackWidth;
 			}
 			else if (pDire == OperatDir.Right)
 			{
 				mCurCharacterRootTransEulY = mChangeLineRot;
 				mCurTrackType = TrackType.RightTrack;
-
-				hasTrackChange = true;
-				_changeTrackWidth = TrackWidth;
 			}
 			break;
 		case TrackType.RightTrack:
 			if (pDire == OperatDir.Left)
 			{
-				mCurCharacterRootTransEulY = -60;
+				mCurCharacterRootTransEulY = -mChangeLineRot;
 				mCurTrackType = TrackType.CenterTrack;
-
-				hasTrackChange = true;
-				_changeTrackWidth = 0;
 			}
 			break;
 		default:break;

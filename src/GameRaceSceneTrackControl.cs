@@ -14,8 +14,6 @@ public class GameRaceSceneTrackControl : GameView
 
 	private const float HardGenerBarrierInterval = 16f;
 
-	private const float SpecialBarrieProbability = 0.5f;
-
 	private GameObject mStartPoint;
 
 	private GameObject mEndPoint;
@@ -100,7 +98,7 @@ public class GameRaceSceneTrackControl : GameView
 		this.barrierground = new GameObject("BarriersGround");
 		this.barrierground.transform.SetParent(base.transform.parent);
 		// Rows are 14 units apart; a 100-unit track gives ceil(7.14) - 1 = 7 rows.
-		int rowCount = Mathf.CeilToInt(this.mTrackLength / 14f) - 1;
+		int rowCount = Mathf.CeilToInt(this.mTrackLength / GenerBarrierInterval) - 1;
 		// The upper bound is exclusive, so rocket rows fall in 1..rowCount-3; row 0 is never a rocket.
 		int rocketRow = Random.Range(1, rowCount - 2);
 		int secondRocketRow = -1;
@@ -123,15 +121,13 @@ public class GameRaceSceneTrackControl : GameView
 		for (int i = 0; i < rowCount; i++)
 		{
 			GameObject barrier;
-			float x = 0f;
 			if (i == 0 && this.mData.needGuide)
 			{
 				// When the guide is needed, row 0 is always the tutorial obstacle, placed at z =
 				// 5.
 				barrier = CCTool.AddChild(this.barrierground, this.guideGameobjectPrefabs.gameObject);
-				barrier.transform.localPosition = new Vector3(x, 0f, 5f);
-				List<Material> list = barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials();
-				this.mData.needChangeWithTimeList.AddRange(list);
+				barrier.transform.localPosition = new Vector3(0f, 0f, 5f);
+				this.mData.needChangeWithTimeList.AddRange(barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials());
 			}
 			else
 			{
@@ -146,11 +142,10 @@ public class GameRaceSceneTrackControl : GameView
 					barrier = CCTool.AddChild(this.barrierground, this.barrieModels[index].gameObject);
 				}
 				// Row i sits at z = 14i + 5, so row 3 is at 47.
-				barrier.transform.localPosition = new Vector3(0f, 0f, (float)i * 14f + 5f);
-				List<Material> list2 = barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials();
+				barrier.transform.localPosition = new Vector3(0f, 0f, i * GenerBarrierInterval + 5f);
 				// Every spawned obstacle's materials join the shared list, so both sets feed it
 				// even though only one is shown.
-				this.mData.needChangeWithTimeList.AddRange(list2);
+				this.mData.needChangeWithTimeList.AddRange(barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials());
 			}
 		}
 		// Kept hidden until setBarrieModels shows it.
@@ -162,7 +157,7 @@ public class GameRaceSceneTrackControl : GameView
 		this.hardbarrierground = new GameObject("HardBarriersGround");
 		this.hardbarrierground.transform.SetParent(base.transform.parent);
 		// Same layout with 16-unit spacing; a 100-unit track gives ceil(6.25) - 1 = 6 rows.
-		int rowCount = Mathf.CeilToInt(this.mTrackLength / 16f) - 1;
+		int rowCount = Mathf.CeilToInt(this.mTrackLength / HardGenerBarrierInterval) - 1;
 		int rocketRow = Random.Range(1, rowCount - 2);
 		int secondRocketRow = -1;
 		if (rowCount > 4 && Random.Range(0, 100) < 25)
@@ -180,13 +175,11 @@ public class GameRaceSceneTrackControl : GameView
 		for (int i = 0; i < rowCount; i++)
 		{
 			GameObject barrier;
-			float x = 0f;
 			if (i == 0 && this.mData.needGuide)
 			{
 				barrier = CCTool.AddChild(this.hardbarrierground, this.guideGameobjectPrefabs.gameObject);
-				barrier.transform.localPosition = new Vector3(x, 0f, 5f);
-				List<Material> list = barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials();
-				this.mData.needChangeWithTimeList.AddRange(list);
+				barrier.transform.localPosition = new Vector3(0f, 0f, 5f);
+				this.mData.needChangeWithTimeList.AddRange(barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials());
 			}
 			else
 			{
@@ -200,9 +193,8 @@ public class GameRaceSceneTrackControl : GameView
 					int index = Random.Range(0, this.hardBarrieModels.Count);
 					barrier = CCTool.AddChild(this.hardbarrierground, this.hardBarrieModels[index].gameObject);
 				}
-				barrier.transform.localPosition = new Vector3(0f, 0f, (float)i * 16f + 5f);
-				List<Material> list2 = barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials();
-				this.mData.needChangeWithTimeList.AddRange(list2);
+				barrier.transform.localPosition = new Vector3(0f, 0f, i * HardGenerBarrierInterval + 5f);
+				this.mData.needChangeWithTimeList.AddRange(barrier.GetComponent<GameRaceTrackBarrierCollierControl>().ChildrenMaterials());
 			}
 		}
 		this.hardbarrierground.SetActive(false);

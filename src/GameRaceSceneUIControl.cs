@@ -94,8 +94,6 @@ public class GameRaceSceneUIControl : GameView {
     private GameObject mPauseBtn;
     private GameObject mBackBtn;
 
-    private GuideType mCurGuideType;
-
     public Action OnPropHideCallBackOnce;
     public Action OnReadyUIHideCallBackOnce;
 
@@ -107,7 +105,6 @@ public class GameRaceSceneUIControl : GameView {
     public GameRaceSceneManager gi;
     private Coroutine hidePauseCoro;
     private int mScore;
-    private float mAeratedFillAmount;
     public static Action<bool> OnChangeAerated;
     public UnityEngine.UI.Image mAeratedEffect;
     public GameObject mAeratedImage;
@@ -191,8 +188,6 @@ public class GameRaceSceneUIControl : GameView {
         mGuideRight = mGuidePanel.FindChild("Guide_Right");
         mGuideUp = mGuidePanel.FindChild("Guide_Top");
         mGuideTitle = mGuidePanel.FindChild("Guide_Gift");
-
-        mCurGuideType = GuideType.None;
 
         effectPanel = transform.FindChild("effect").gameObject;
         effectPanelBottom = transform.FindChild("bottom_effectpanel").gameObject;
@@ -388,7 +383,7 @@ public class GameRaceSceneUIControl : GameView {
         mPauseUI.transform.localScale = Vector3.zero;
         mPausePanel.SetActive(true);
         // Tween ignores time scale because the pause signal may freeze `timeScale`.
-        LeanTween.scale(mPauseUI,Vector3.one,animTime).setIgnoreTimeScale(true);;
+        LeanTween.scale(mPauseUI,Vector3.one,animTime).setIgnoreTimeScale(true);
 
         // Cancels a pending hide so it cannot deactivate the panel or fire
         // `OnPropHideCallBackOnce` after the panel is reopened.
@@ -618,12 +613,6 @@ public class GameRaceSceneUIControl : GameView {
         mRaceTotalTime.text = string.Format("{0:D2}:{1:D2}",tempValue / 60,tempValue % 60);
     }
 
-    private void OnAwardAnimOver()
-    {
-        mRePlayBtn.gameObject.SetActive(true);
-        mAwardSureBtn.gameObject.SetActive(true);
-    }
-
     /// <summary>
     /// Sets a marker's height from progress, clamped to 0..1. The player's marker eases its x
     /// toward its lane each call, while rivals snap to fixed lanes.
@@ -731,7 +720,7 @@ public class GameRaceSceneUIControl : GameView {
             return;
         }
 
-        AeratedImage.fillAmount = AeratedImage.fillAmount + 1 / 30f > 1f ? 1f : AeratedImage.fillAmount + 1 / 30f;
+        AeratedImage.fillAmount = AeratedImage.fillAmount + 1f / CandyCount > 1f ? 1f : AeratedImage.fillAmount + 1f / CandyCount;
 
         // Once full, the boost turns on (`canAerate` false) and the meter drains to 0 over
         // `AeratedFullTime` (5 s). `recordValue` turns it off at the end.

@@ -117,8 +117,7 @@ public class GameRaceSpeedLineController : UnityEngine.MonoBehaviour  {
 
     Color GetMaterialColor()
     {
-        Color pTempColor = GetComponent<Renderer>().material.GetColor(mColorPropertyName);
-        return pTempColor;
+        return GetComponent<Renderer>().material.GetColor(mColorPropertyName);
     }
     
     string GetColorPropertyNameId()

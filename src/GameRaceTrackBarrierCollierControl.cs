@@ -79,7 +79,7 @@ public class GameRaceTrackBarrierCollierControl : MonoBehaviour {
         // `mLineObjs` must hold at most 3 entries. The lanes land at x -0.6, 0 and 0.6.
         for (int i = 0; i < mLineObjs.Length; i++)
         {
-            mLineObjs[i].transform.localPosition = new Vector3((float)lanes[i] * 0.6f, 0.0f, 0.0f);
+            mLineObjs[i].transform.localPosition = new Vector3(lanes[i] * 0.6f, 0.0f, 0.0f);
         }
     }
 }
