@@ -16,7 +16,6 @@ public class GameRaceAIPlayerController : GameView
 
     private GameObject mAIPlayer;
     private float mMaxSpeed;
-    private float mInitMaxSpeed;
     private bool isJump;
     private enum AiAnimType
     {
@@ -146,8 +145,7 @@ public class GameRaceAIPlayerController : GameView
         float pInitMaxSpeed
         )
     {
-        mInitMaxSpeed = pInitMaxSpeed;
-        mMaxSpeed = mInitMaxSpeed;
+        mMaxSpeed = pInitMaxSpeed;
 
         mAIPlayer = pAIPlayer;
 

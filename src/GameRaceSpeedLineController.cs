@@ -16,7 +16,7 @@ public class GameRaceSpeedLineController : UnityEngine.MonoBehaviour  {
         // Checked in order. The last name the shader has wins, so `_TintColor` is preferred over
         // `_MainColor`.
         mCollectColorPropertyNames = new []{"_MainColor","_TintColor"};
-        mColorPropertyName = GetColorPropertyNameId();
+        mColorPropertyName = GetColorPropertyName();
 
         // Requires at least one stored colour.
         mCurShowColor = mStoredColrs[0];
@@ -120,7 +120,7 @@ public class GameRaceSpeedLineController : UnityEngine.MonoBehaviour  {
         return GetComponent<Renderer>().material.GetColor(mColorPropertyName);
     }
     
-    string GetColorPropertyNameId()
+    string GetColorPropertyName()
     {
         string pTempColorPropertyName = string.Empty;
 
