@@ -81,28 +81,28 @@ public class GameManager : GameView
 
 	private void InitModelCameraViewportRect()
 	{
-		RectTransform parentRrt = GetComponentInParent<CanvasScaler> ().GetComponent<RectTransform>();
-		if (parentRrt == null)
+		RectTransform canvasRect = GetComponentInParent<CanvasScaler> ().GetComponent<RectTransform>();
+		if (canvasRect == null)
 		{
 			Debug.LogError("Parent Size Not Get !");
 			return;
 		}
 
-		float parentRrtWidth = parentRrt.rect.width;
-		float parentRrtHeight = parentRrt.rect.height;
+		float canvasWidth = canvasRect.rect.width;
+		float canvasHeight = canvasRect.rect.height;
 
 		// Local to the bottom-left anchor, so the origin is the canvas corner that Camera.rect
 		// also measures from. The factors below treat these local units as canvas units.
 		Vector3 modelCameraPointInCanvas = bottomLeftAnchor.transform.InverseTransformPoint(viewRectPointTrans.transform.position);
 
-		float modelCameraViewRectXFactor = viewRectSize.x/parentRrtWidth;
-		float modelCameraViewRectYFactor = viewRectSize.y/parentRrtHeight;
+		float modelCameraViewRectXFactor = viewRectSize.x/canvasWidth;
+		float modelCameraViewRectYFactor = viewRectSize.y/canvasHeight;
 
 		// Left edge of the view rect as a 0..1 viewport fraction, clamped so it never goes below
 		// zero. With a 1920x1080 canvas, a 960x540 view rect and its centre at (960,540), start is
 		// (0.25,0.25) and size is (0.5,0.5).
-		float modelCameraViewRectStartXFactor = Mathf.Clamp(modelCameraPointInCanvas.x - viewRectSize.x*0.5f,0,float.MaxValue) / parentRrtWidth;
-		float modelCameraViewRectStartYFactor = Mathf.Clamp(modelCameraPointInCanvas.y-viewRectSize.y*0.5f,0,float.MaxValue)/parentRrtHeight;
+		float modelCameraViewRectStartXFactor = Mathf.Clamp(modelCameraPointInCanvas.x - viewRectSize.x*0.5f,0,float.MaxValue) / canvasWidth;
+		float modelCameraViewRectStartYFactor = Mathf.Clamp(modelCameraPointInCanvas.y-viewRectSize.y*0.5f,0,float.MaxValue)/canvasHeight;
 
 		Rect rect = new Rect(modelCameraViewRectStartXFactor,modelCameraViewRectStartYFactor,modelCameraViewRectXFactor,modelCameraViewRectYFactor);
 
