@@ -14,8 +14,6 @@ public class GameManager : GameView
 {
     static public bool canDraw = true;
 
-    private int linesCount;
-
     public GameObject cursor;
     public GameObject linePrefab;
     public GameObject stampPrefab;
@@ -104,9 +102,7 @@ public class GameManager : GameView
 		float modelCameraViewRectStartXFactor = Mathf.Clamp(modelCameraPointInCanvas.x - viewRectSize.x*0.5f,0,float.MaxValue) / canvasWidth;
 		float modelCameraViewRectStartYFactor = Mathf.Clamp(modelCameraPointInCanvas.y-viewRectSize.y*0.5f,0,float.MaxValue)/canvasHeight;
 
-		Rect rect = new Rect(modelCameraViewRectStartXFactor,modelCameraViewRectStartYFactor,modelCameraViewRectXFactor,modelCameraViewRectYFactor);
-
-		modelCamera.rect = rect;
+		modelCamera.rect = new Rect(modelCameraViewRectStartXFactor,modelCameraViewRectStartYFactor,modelCameraViewRectXFactor,modelCameraViewRectYFactor);
 	}
 
     private void OnEnable()
@@ -118,25 +114,6 @@ public class GameManager : GameView
         // Contents must exist before Init, because LoadCurrentCharacter indexes them.
         InstantiateDrawingContents ();
         Init ();
-    }
-
-    private IEnumerator appear()
-    {
-        mCanPainting = false;
-        mSaveCloseImage.sprite = mCloseSpr;
-        scaleParent.transform.localScale = Vector3.zero;
-        uiEvents = FindObjectOfType<UIEvents>();
-
-        InstantiateDrawingContents();
-
-        // Painting stays blocked while the panel scales in over 0.5 s. Init runs only after the
-        // tween has finished.
-        LeanTween.scale(scaleParent, Vector3.one, 0.5f);
-        yield return new WaitForSeconds(0.5f);
-
-        Init();
-
-        mCanPainting = true;
     }
 
     private void Init()
@@ -155,8 +132,6 @@ public class GameManager : GameView
         cursorClickSize = cursorDefaultSize / 1.2f;
         interactable = false;
         clickDownOnDrawArea = false;
-        linesCount = 0;
-        
         ChangeCursorToArrow();
         
         if (currentTool != null)
@@ -192,14 +167,12 @@ public class GameManager : GameView
         UseFeature ();
     }
 
-    bool LineDrawing;
     private void FeatureOnClickBegan()
     {
         switch (currentTool.feature)
         {
             case Tool.ToolFeature.Line:
             {
-                LineDrawing = true;
                 LineFeatureOnClickBegan ();
             }
             break;
@@ -226,7 +199,6 @@ public class GameManager : GameView
         {
             case Tool.ToolFeature.Line:
             {
-                LineDrawing = false;
                 LineFeatureOnClickReleased ();
             }
             break;
@@ -382,7 +354,7 @@ public class GameManager : GameView
         {
             if (Input.touchCount != 0)
             {
-                clickPosition = (Vector3)Input.GetTouch(0).position;
+                clickPosition = Input.GetTouch(0).position;
             }
         }
         else
@@ -396,62 +368,14 @@ public class GameManager : GameView
         return clickPosition;
     }
 
-    void UseLineFeature()
-    {
-        if (Application.isMobilePlatform)
-        {
-            if (Input.touchCount != 0)
-            {
-                Touch touch = Input.GetTouch(0);
-                
-                if (touch.phase == TouchPhase.Began)
-                {
-                    LineDrawing = true;
-                    LineFeatureOnClickBegan ();
-                }
-                else if(touch.phase == TouchPhase.Ended && LineDrawing)
-                {
-                    LineDrawing = false;
-                    LineFeatureOnClickReleased ();
-                }
-            }
-        }
-        else
-        {
-            if (Input.GetMouseButtonDown(0))
-            {
-                LineDrawing = true;
-                LineFeatureOnClickBegan ();
-            }
-            else if (Input.GetMouseButtonUp(0) && LineDrawing)
-            {
-                LineDrawing = false;
-                LineFeatureOnClickReleased ();
-            }
-        }
-
-        // Ends an open stroke as soon as drawing is switched off mid-stroke.
-        if (canDraw == false && LineDrawing == true)
-        {
-            LineDrawing = false;
-            LineFeatureOnClickReleased();
-        }
-
-        if (currentLine != null)
-        {
-            currentLine.AddPoint(GetCurrentToolNibPos());
-        }
-    }
-
     void LineFeatureOnClickBegan()
     {
         SetCursorClickSize ();
 
-        GameObject go = (GameObject)Instantiate(linePrefab, Vector3.zero, Quaternion.identity);
+        GameObject go = Instantiate(linePrefab, Vector3.zero, Quaternion.identity);
         go.transform.SetParent(Area.charactersDrawingContents[Character.currentCharacterIndex].transform);
         go.name = "Line";
         currentLine = go.GetComponent<Line>();
-        linesCount++;
         
         //Increase currentSortingOrder
         Area.charactersDrawingContents[Character.currentCharacterIndex].currentSortingOrder++;
@@ -503,44 +427,13 @@ public class GameManager : GameView
 		currentLine = null;
     }
 
-    void UseStampFeature()
-    {
-        if (Application.isMobilePlatform)
-        {
-            if (Input.touchCount != 0)
-            {
-                Touch touch = Input.GetTouch(0);
-                
-                if (touch.phase == TouchPhase.Began)
-                {
-                    StampFeatureOnClickBegan();
-                }
-                else if(touch.phase == TouchPhase.Ended)
-                {
-                    StampFeatureOnClickReleased();
-                }
-            }
-        }
-        else
-        {
-            if (Input.GetMouseButtonDown(0))
-            {
-                StampFeatureOnClickBegan();
-            }
-            else if (Input.GetMouseButtonUp(0))
-            {
-                StampFeatureOnClickReleased();
-            }
-        }
-    }
-
     void StampFeatureOnClickBegan()
     {
         SetCursorClickSize ();
         soundManager.PlaySound(CustomSoundMapping.Map.CategoryButtonClick, SoundLayer.Main, false);
         
         // Stamps land at the raw click point, not the nib offset used by lines.
-        GameObject go = (GameObject)Instantiate(stampPrefab, GetCurrentPlatformClickPosition(), Quaternion.identity);
+        GameObject go = Instantiate(stampPrefab, GetCurrentPlatformClickPosition(), Quaternion.identity);
         go.name = "Stamp";
         go.transform.SetParent(Area.charactersDrawingContents[Character.currentCharacterIndex].transform);
         // Random.Range with ints excludes the upper bound, giving a tilt of -15 to 14 degrees.
@@ -581,43 +474,10 @@ public class GameManager : GameView
         SetCursorDefaultSize ();
     }
 
-    void UseFillFeature()
-    {
-        if (Application.isMobilePlatform)
-        {
-            if (Input.touchCount != 0)
-            {
-                Touch touch = Input.GetTouch(0);
-                
-                if (touch.phase == TouchPhase.Began)
-                {
-                    FillFeatureOnClickBegan ();
-                }
-                else if(touch.phase == TouchPhase.Ended)
-                {
-                    FillFeatureOnClickReleased ();
-                }
-            }
-        }
-        else
-        {
-            if (Input.GetMouseButtonDown(0))
-            {
-                FillFeatureOnClickBegan();
-            }
-            else if (Input.GetMouseButtonUp(0))
-            {
-                FillFeatureOnClickReleased();
-            }
-        }
-    }
-
     void FillFeatureOnClickBegan()
     {
         SetCursorClickSize ();
 
-        RaycastHit2D targetObject = Physics2D.Raycast(GetCurrentPlatformClickPosition(), Vector2.zero);
-        
         Debug.DrawLine(GetCurrentPlatformClickPosition(), Vector2.zero, Color.green);
         
         // Filling with the colour already shown does nothing, so repeated taps add no history
@@ -708,9 +568,6 @@ public class GameManager : GameView
         }
         if(thicknessSizeImages != null)
         {
-            Color color = currentToolContent.value;
-            color.a = 1;
-
             foreach (Image image in thicknessSizeImages)
             {
                 // Compares by GameObject, so each image must sit on the same object as its
@@ -811,12 +668,8 @@ public class GameManager : GameView
 
         //Instantiate tool contents
 
-        Vector3 contentRotation;
-
         foreach (Tool tool in tools)
         {
-            contentRotation = new Vector3(0,0,tool.contentRotation);
-            
             for (int i=0; i<tool.contents.Count; i++)
             {
                 if (tool.contents[i] == null)
@@ -829,7 +682,7 @@ public class GameManager : GameView
                 // Resetting to the prefab keeps the clones from being cloned.
                 tool.contents [i] = tool.initContents [i];
 
-                GameObject go = (GameObject)Instantiate(tool.contents[i].gameObject, Vector3.zero, Quaternion.identity);
+                GameObject go = Instantiate(tool.contents[i].gameObject, Vector3.zero, Quaternion.identity);
 
                 go.name = tool.contents[i].name;
                 go.transform.SetParent (toolContentsParent);
@@ -1084,7 +937,6 @@ public class GameManager : GameView
             }
         }
         
-        linesCount = 0;
         // Both counters restart, so the next stroke begins again from order 1, raised past any
         // later fill.
         Area.charactersDrawingContents[Character.currentCharacterIndex].currentSortingOrder = 0;

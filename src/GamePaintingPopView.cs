@@ -83,12 +83,10 @@ public class GamePaintingPopView : GameView
         {
             rect.SetHeight(height);
             // Tall grids move down by 1.5 times their height.
-            Vector3 pos = Vector3.down * rect.GetHeight() * 1.5f;
-            rect.localPosition = pos;
+            rect.localPosition = Vector3.down * rect.GetHeight() * 1.5f;
         }
         else
         {
-            ScrollRect scrollRect = go_grid.GetComponentInParent<ScrollRect>();
             rect.SetHeight(700);
             // Placed by the same rule, so a taller set's offset does not stay.
             rect.localPosition = Vector3.down * rect.GetHeight() * 1.5f;

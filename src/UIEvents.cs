@@ -10,12 +10,6 @@ using System.Collections;
 /// </summary>
 public class UIEvents : TabTale.GameView
 {
-	private Tool mFontEraserTool;
-	private Tool mEraserTool;
-	private ToolContent mFontEraserToolContent;
-	private ToolContent mEraserToolContent;
-	
-	
 	[Inject]
 	public TabTale.SoundManager soundManager { get;set; }
 	public void PointerButtonEvent(Pointer pointer)
@@ -141,14 +135,10 @@ public class UIEvents : TabTale.GameView
 		if(tool==null)
 			return;
 		
-		mEraserTool=tool;
-		
 		GameManager gameManager=FindObjectOfType<GameManager>();
 
 		if(tool.useAsToolContent)
 		{
-			// The content in use before the eraser is remembered, then the eraser's own replaces it.
-			mFontEraserToolContent=gameManager.currentToolContent;
 			gameManager.currentToolContent=tool.GetComponent<ToolContent>();
 			
 		}
@@ -172,13 +162,10 @@ public class UIEvents : TabTale.GameView
 				gameManager.currentCursorShadowSprite=null;
 		}
 		
-		// This must run before currentTool is reassigned, so the old tool is the one deselected
-		// and remembered.
+		// This must run before currentTool is reassigned, so the old tool is the one deselected.
 		gameManager.currentTool.DisableSelection();
 		// Unlike ToolClickEvent, no sound plays and the new tool's selection and contents are not
 		// shown.
-		mFontEraserTool=gameManager.currentTool;
-
 		gameManager.currentTool=tool;
 		
 	}

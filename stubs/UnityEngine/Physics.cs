@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics queries: Ray, RaycastHit, Physics.Raycast/RaycastAll/Linecast
 // computed for real against box, sphere and capsule colliders of active objects (enabled, in the
-// layer mask), plus LayerMask names, Rigidbody and Physics2D. There is no simulation.
+// layer mask), plus LayerMask names and Rigidbody. There is no simulation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -243,15 +243,5 @@ namespace UnityEngine
             s_Names.Add(layerName);
             return s_Names.Count - 1;
         }
-    }
-
-    public struct RaycastHit2D
-    {
-    }
-
-    /// <summary>2D physics: the game has no 2D colliders, so a ray hits nothing.</summary>
-    public static class Physics2D
-    {
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return default(RaycastHit2D); }
     }
 }
