@@ -40,14 +40,14 @@ public class PhotoStudioPhotoPrefabView : GameView
 			Time.timeScale = 0f ;		
 		}
 		// Matches the frame to the screen aspect at its fixed height.
-		float mImageWidth = Screen.width * (mPhotoImageBG.rectTransform.GetHeight () / Screen.height);
-		mPhotoImageBG.rectTransform.SetWidth (mImageWidth);
+		float frameWidth = Screen.width * (mPhotoImageBG.rectTransform.GetHeight () / Screen.height);
+		mPhotoImageBG.rectTransform.SetWidth (frameWidth);
 		
-		float mImageWidth2 = Screen.width * (mPhotoImage.rectTransform.GetHeight () / Screen.height);
+		float photoWidth = Screen.width * (mPhotoImage.rectTransform.GetHeight () / Screen.height);
 		//image width 768   padding 17
-		mPhotoImage.rectTransform.SetWidth (mImageWidth2 + 34 * (mImageWidth2 / mPhotoImage.rectTransform.GetWidth ()));
+		mPhotoImage.rectTransform.SetWidth (photoWidth + 34 * (photoWidth / mPhotoImage.rectTransform.GetWidth ()));
 		
-		mCloseBtnImage.rectTransform.localPosition = new Vector3 (mImageWidth / 2 - 30, mCloseBtnImage.rectTransform.localPosition.y, 0);
+		mCloseBtnImage.rectTransform.localPosition = new Vector3 (frameWidth / 2 - 30, mCloseBtnImage.rectTransform.localPosition.y, 0);
 	}
 
 	

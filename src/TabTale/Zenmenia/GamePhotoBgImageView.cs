@@ -57,7 +57,7 @@ namespace TabTale.Zenmenia
 
 		private bool isAdapting = false;
 
-		private int isChangeTex = 0;
+		private int texChangeDir = 0;
 
 		private bool hasCorrectPos = false;
 
@@ -174,9 +174,9 @@ namespace TabTale.Zenmenia
 			
 			// Crops the texture to the view's aspect like a cover fit: the longer axis is cut and
 			// the visible band is centred.
-			bool b = (selfImage.texture.height / (float)selfImage.texture.width > imageHeight / imageWidth);
+			bool textureTaller = (selfImage.texture.height / (float)selfImage.texture.width > imageHeight / imageWidth);
 			Rect rect = new Rect(0f, 0f, 1f, 1f);
-			if (b)
+			if (textureTaller)
 			{
 				// E.g. a 1000x1000 texture in a 1366x768 view scales to 1366 high, so uv height is
 				// 768/1366 = 0.56 and y is 0.22.
@@ -198,8 +198,8 @@ namespace TabTale.Zenmenia
 		private void ChangeImageBgByIndex()
 		{
 			// After a three-width jump this slot now shows the picture three steps away, so
-			// isChangeTex (+1 or -1) shifts the index by three.
-			selfBgIndex -= isChangeTex * 3;
+			// texChangeDir (+1 or -1) shifts the index by three.
+			selfBgIndex -= texChangeDir * 3;
 			// A single add or subtract of Count is only enough while the list has at least three
 			// entries.
 			if (selfBgIndex < 0)
@@ -317,16 +317,16 @@ namespace TabTale.Zenmenia
 			transform.localPosition += (float)imageWidth * 3 * Vector3.right * (float)k;
 			targetMovePos += (float)imageWidth * 3 * Vector3.right * (float)k;
 			recordPos += (float)imageWidth * 3 * Vector3.right * (float)k;
-			isChangeTex = -k;
+			texChangeDir = -k;
 			ChangeBgUIImage();
 		}
 
 		private void ChangeBgUIImage()
 		{
-			if (isChangeTex == 0)
+			if (texChangeDir == 0)
 				return;
 			ChangeImageBgByIndex();
-			isChangeTex = 0;
+			texChangeDir = 0;
 		}
 
 		private void ChangeBgImage()

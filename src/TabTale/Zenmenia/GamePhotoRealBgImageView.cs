@@ -88,12 +88,12 @@ namespace TabTale.Zenmenia
 
 			// Above 1024 px wide, half resolution is requested for both axes, e.g. 2048x1536 asks
 			// for 1024x768 at 12 fps; the camera may give other sizes.
-			int maxPixel = Screen.width > 1024 ? (int)(Screen.width * 0.5f) : Screen.width;
+			int maxPixelX = Screen.width > 1024 ? (int)(Screen.width * 0.5f) : Screen.width;
 			int maxPixelY = Screen.width > 1024 ? (int)(Screen.height * 0.5f) : Screen.height;
 			int frameRate = 12;
 			tempWebCamSize = Vector2.zero;
 			webCamScaled = false;
-			webCamTexture = new WebCamTexture(webCamDeviceName, maxPixel, maxPixelY, frameRate);
+			webCamTexture = new WebCamTexture(webCamDeviceName, maxPixelX, maxPixelY, frameRate);
 
 		}
 
@@ -181,9 +181,9 @@ namespace TabTale.Zenmenia
 				else if (!webCamScaled)
 				{
 					Rect uvRect = new Rect(0f, 0f, 1f, 1f);				
-					bool b = (webCamTexture.height / (float)webCamTexture.width > imageHeight / imageWidth);
+					bool textureTaller = (webCamTexture.height / (float)webCamTexture.width > imageHeight / imageWidth);
 
-					if (b)
+					if (textureTaller)
 					{
 						float newHeight = imageWidth / webCamTexture.width * webCamTexture.height;
 						uvRect.height = imageHeight / newHeight;
@@ -206,11 +206,11 @@ namespace TabTale.Zenmenia
 			if(selfOrientation == Screen.orientation)
 				return;
 			
-			CheckFrontCamOritentation ();
-			CheckoutBackCamOrientation ();
+			CheckFrontCamOrientation ();
+			CheckBackCamOrientation ();
 		}
 		
-		private void CheckFrontCamOritentation()
+		private void CheckFrontCamOrientation()
 		{
 			if(selfBgType != PhotoBgType.RealBg_FrontCamera)
 				return;
@@ -233,7 +233,7 @@ namespace TabTale.Zenmenia
 			transform.localScale = temp;
 		}
 
-		private void CheckoutBackCamOrientation()
+		private void CheckBackCamOrientation()
 		{
 
 			if(selfBgType != PhotoBgType.RealBg_BackCamera)
