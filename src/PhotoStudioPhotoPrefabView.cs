@@ -62,8 +62,7 @@ public class PhotoStudioPhotoPrefabView : GameView
 		
 		mPhotoImage.texture = pTexture2D;
 		
-		byte[] pBytes = pTexture2D.EncodeToPNG();
-		System.IO.File.WriteAllBytes(gamePluginManager.ScreenshotPath("/ZenmeNia_SuperModel_PhotoStudio_ZenmeNia.png"), pBytes);
+		System.IO.File.WriteAllBytes(gamePluginManager.ScreenshotPath("/ZenmeNia_SuperModel_PhotoStudio_ZenmeNia.png"), pTexture2D.EncodeToPNG());
 		prefabViewAppear();
 	}
 	

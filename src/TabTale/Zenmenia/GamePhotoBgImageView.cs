@@ -59,8 +59,6 @@ namespace TabTale.Zenmenia
 
 		private int texChangeDir = 0;
 
-		private bool hasCorrectPos = false;
-
 		private bool isProcessEnd = false;
 
 		private int moveDir = 0;
@@ -138,7 +136,7 @@ namespace TabTale.Zenmenia
 			
 			imageHeight = GetComponent<RectTransform>().GetHeight();
 			float rateHeightWidth = height / imageWidth;
-			float screenHeightWidth = (float)Screen.height / (float)Screen.width;
+			float screenHeightWidth = (float)Screen.height / Screen.width;
 			
 			// Until the canvas has the same height/width ratio as the screen, layout is treated as
 			// not settled yet; sizing is retried on the next call.
@@ -153,8 +151,7 @@ namespace TabTale.Zenmenia
 			
 			// Index 0, 1, 2 lays the slots out at -width, 0 and +width, so index 1 starts in the
 			// centre.
-			Vector3 pos = new Vector3(imageWidth * (selfBgIndex - 1), transform.localPosition.y, 0);
-			transform.localPosition = pos;
+			transform.localPosition = new Vector3(imageWidth * (selfBgIndex - 1), transform.localPosition.y, 0);
 			
 			Vector3 pos1 = transform.localPosition;
 			pos1.y = isSelfType ? 0 : 1000;
@@ -286,7 +283,7 @@ namespace TabTale.Zenmenia
 				// Follows the finger directly; the Lerp in Update is turned off until the drag
 				// ends.
 				targetMovePos = transform.localPosition;
-				targetMovePos.x += pDeltaPos.x * 1f;
+				targetMovePos.x += pDeltaPos.x;
 				transform.localPosition = targetMovePos;
 				
 				if(pDeltaPos.x > 0)
@@ -314,9 +311,9 @@ namespace TabTale.Zenmenia
 			moveDir = 0;
 			// Position, target and record shift together, so the snap in progress keeps its
 			// relative distance.
-			transform.localPosition += (float)imageWidth * 3 * Vector3.right * (float)k;
-			targetMovePos += (float)imageWidth * 3 * Vector3.right * (float)k;
-			recordPos += (float)imageWidth * 3 * Vector3.right * (float)k;
+			transform.localPosition += imageWidth * 3 * Vector3.right * k;
+			targetMovePos += imageWidth * 3 * Vector3.right * k;
+			recordPos += imageWidth * 3 * Vector3.right * k;
 			texChangeDir = -k;
 			ChangeBgUIImage();
 		}
@@ -355,8 +352,7 @@ namespace TabTale.Zenmenia
 		private IEnumerator ProcessDownloadImageByAlbum()
 		{
 			Texture2D pTexture = null;
-			string pHeadString = Application.platform == RuntimePlatform.Android ? "file://" : "file://";
-			string pIconPath = pHeadString + tallenorAssetData.targetIconPaths[0];
+			string pIconPath = "file://" + tallenorAssetData.targetIconPaths[0];
 		
 			WWW www = new WWW(pIconPath);
 			yield return www;

@@ -145,7 +145,7 @@ namespace TabTale.Zenmenia
 			imageHeight = scaler.GetComponent<RectTransform> ().GetHeight ();
 			
 			float rateHeightWidth = imageHeight / imageWidth;
-			float screenHeightWidth = (float)Screen.height / (float)Screen.width;
+			float screenHeightWidth = (float)Screen.height / Screen.width;
 			
 			if (Mathf.Abs (rateHeightWidth - screenHeightWidth) > 0.001f) {
 				return;
